@@ -1,0 +1,150 @@
+using RALVEVIK;
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+
+
+namespace NORDATIX
+{
+    public partial class OverrideXbotGuiCtrl : UserControl, IGUICommandExecutorV2, IGUICommandDataV2
+    {
+        private object[] _cmdArgs;
+
+        public OverrideXbotGuiCtrl()
+        {
+            InitializeComponent();
+
+            _cmdName = "OverrideXbot";
+
+        }
+
+
+        #region IGUICommandExecutor Implementation ------------------------------
+
+
+        /// <summary>
+        /// public readonly static RoutedEvent:  command executor interface member, 
+        /// strictly to specify the event called on command execution.
+        /// </summary>
+        public static readonly RoutedEvent SendCommandEvent = EventManager.RegisterRoutedEvent(
+            MethodInfo.GetCurrentMethod().DeclaringType.FullName,
+            RoutingStrategy.Bubble, typeof(RoutedEventHandler),
+            typeof(OverrideXbotGuiCtrl));
+
+
+        /// <summary>
+        /// Interface property, indicates the "source" of the command, where all 
+        /// commands are sourced either from "local" (local device+app) 
+        /// or from "net" (generated from a remote device through the network.
+        /// </summary>
+        public COMMANDSOURCE cmdSource
+        {
+            get { return RALVEVIK.COMMANDSOURCE.LOCAL; }
+        }
+
+        /// <summary>
+        /// command executor interface event called on command execution.
+        /// </summary>
+        public event RoutedEventHandler SendCommandClick
+        {
+            add { AddHandler(SendCommandEvent, value); }
+            remove { RemoveHandler(SendCommandEvent, value); }
+        }
+
+        /// <summary>
+        /// private _cmdArgs:  private data stored in the User Control, 
+        /// a object data array that stores the necessary argument data
+        /// for the command to execute.
+        /// </summary>
+        public object[] cmdArgs
+        {
+            get { return _cmdArgs; }
+        }
+
+        /// <summary>
+        /// _cmdName:  private data stored in user control, the name of the 
+        /// command that corresponds to the GUI control
+        /// </summary>
+        private string _cmdName = "";
+        /// <summary>
+        /// command executor interface property get.  public access, returns _cmd_name private element
+        /// </summary>
+        public string cmdName
+        {
+            get { return _cmdName; }
+
+        }
+
+        /// <summary>
+        /// Creates a CommandHistoryDisplayEntry object that is displayed in the command history
+        /// in the main GUI display.  This implementation writes a cusomt entry detailing
+        /// the Xbot ID.
+        /// </summary>
+        /// <param name="rtnCode"></param>
+        /// <param name="args">
+        /// args[0] = xbot id
+        /// </param>
+        /// <returns></returns>
+        public CommandHistoryDisplayEntry ProcessReturn(PMCLIB.PMCRTN rtnCode, object[] args)
+        {
+            // args[0] = xbot id
+            return new CommandHistoryDisplayEntry(
+                ">>[Override XBot] for XBot ID " + args[0].ToString(),
+                rtnCode.ToString(),
+                (int)rtnCode != 0);
+        }
+
+        #endregion
+
+
+
+        // COMMAND EXECUTION ON "send" button click --------------------------
+        /// <summary>
+        /// Event handler called when the command "send" button is clicked.  Implementing classes should collect 
+        /// argument/parameters at this time, perform any necessary input validation, 
+        /// and then call SendCommandEvent to execute the command
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void SendCommand_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // try to validate input and fetch data 
+                int xbotid = (int)InputXbotID.GetValue();
+                double vel_mult = (double)InputSpeedOverride.GetValue();
+                double acc_mult = (double)InputAccelOverride.GetValue();
+
+                _cmdArgs = new object[]
+                {   
+                    xbotid,                 // uint, the Xbot ID of the Xbot to override
+                    (float)vel_mult,        // float, velocity override multiplier, valid range
+                    (float)acc_mult,        // float, acceleration override multiplier, valid range
+                };
+
+
+                // Execute the command through the bubbling mechanism
+                // The MainGUI code automatically handles:
+                // 1) send this command to the proper device through the mvDev or DirectExe
+                // 2) collect and print return data
+                RoutedEventArgs cmdEventArgs = new RoutedEventArgs(OverrideXbotGuiCtrl.SendCommandEvent);
+                this.RaiseEvent(cmdEventArgs);
+
+            }
+            catch (InvalidInputDataException iide)
+            {
+                MessageBox.Show(iide.Message);
+            }
+            catch (System.Exception)
+            {
+                MessageBox.Show("Could not send command due to an unkown error, please restart the PMT" +
+                    " and try again.");
+            }
+
+        }
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace NORDATIX
+{
+    class TracerAndLoggerMotionHelper
+    {
+        public TracerAndLoggerMotionHelper()
+        {
+        }
+    }
+}

@@ -1,0 +1,32 @@
+namespace NORDATIX
+{
+    public class JerkLimitGuiCtrlViewModel : PropertyChangedViewModelBase
+    {
+        private string jerkLabelUnit;
+        private int selectedAxis;
+
+        public string JerkLabelUnit
+        {
+            get => jerkLabelUnit;
+            set => SetField(ref jerkLabelUnit, value);
+        }
+
+        public int SelectedAxis
+        {
+            get => selectedAxis;
+            set => SetField(ref selectedAxis, value);
+        }
+
+        public void UpdateJerkUnit()
+        {
+            if (SelectedAxis == 1)
+            {
+                JerkLabelUnit = "(rad/s³)";
+            }
+            else
+            {
+                JerkLabelUnit = "(m/s³)";
+            }
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using System;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using RALVEVIK;
+using PMCLIB;
+
+namespace NORDATIX
+{
+    /// <summary>
+    /// Interaction logic for XIDGetStationStatusGuiCtrl.xaml
+    /// </summary>
+    public partial class XIDGetStationStatusGuiCtrl : UserControl, IGUICommandExecutorV2
+    {
+        private object[] _cmdArgs;
+        string _cmdName = "";
+
+        public static readonly RoutedEvent SendCommandEvent = EventManager.RegisterRoutedEvent(MethodInfo.GetCurrentMethod().DeclaringType.FullName, RoutingStrategy.Bubble, typeof(RoutedEventHandler), MethodInfo.GetCurrentMethod().DeclaringType);
+
+        public XIDGetStationStatusGuiCtrl()
+        {
+            InitializeComponent();
+            _cmdName = "GetXIDStationStatus";
+        }
+
+        public COMMANDSOURCE cmdSource => COMMANDSOURCE.XBOT_CONTROL;
+
+        public object[] cmdArgs
+        {
+            get
+            {
+                return _cmdArgs;
+            }
+        }
+
+        public string cmdName => _cmdName;
+
+        public CommandHistoryDisplayEntry ProcessReturn(PMCRTN rtnCode, object[] args)
+        {
+            string cmdHistoryEntry = ">>[Get XID Scan Station Status]";
+
+            StatusTextBox.Text = "";
+
+            if (rtnCode == PMCRTN.OK)
+            {
+                StatusTextBox.Text = string.Format("Station ID {0} has {1} movers of type {2}. \n", args[0], args[1], (XBOTTYPE)args[3]) +
+                                     string.Format("The station is currently in state {0}.", ((XID_STATION_STATUS)args[2]));
+            }
+            else
+            {
+                StatusTextBox.Text = string.Format("Command rejected with {0}", rtnCode);
+            }
+
+
+            return new CommandHistoryDisplayEntry(cmdHistoryEntry, rtnCode.ToString(), rtnCode != PMCRTN.OK);
+        }
+
+        public event RoutedEventHandler SendCommandClick
+        {
+            add { AddHandler(SendCommandEvent, value); }
+            remove { RemoveHandler(SendCommandEvent, value); }
+        }
+
+        private void SendCommand_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                int stationID = (int)InputStationID.GetValue();
+
+                _cmdArgs = new object[] { stationID, 0, 0, 0 };
+                RoutedEventArgs newEventArgs = new RoutedEventArgs(SendCommandEvent);
+                RaiseEvent(newEventArgs);
+            }
+            catch (InvalidInputDataException ee)
+            {
+                MessageBox.Show(ee.Message);
+            }
+            catch (Exception ee)
+            {
+                MessageBox.Show("Could not send command due to an unkown error, please restart the PMT and try again.");
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RALVEVIK.Configuration
+{
+    internal struct PM7DofData
+    {
+        public double[] posData;
+    }
+}

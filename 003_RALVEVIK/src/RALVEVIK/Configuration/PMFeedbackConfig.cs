@@ -1,0 +1,7 @@
+namespace RALVEVIK.Configuration
+{
+    internal struct PMFeedbackConfig
+    {
+        public int[] feedbackArray;
+    }
+}

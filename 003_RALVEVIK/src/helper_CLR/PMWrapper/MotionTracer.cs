@@ -1,0 +1,66 @@
+using PMCLIB;
+
+namespace RALVEVIK
+{
+    class MotionTracer : TracerAndLogger
+    {
+        public class TraceParameters
+        {
+            public enum TRACETYPES
+            {
+                POSITION = 0,
+                FORCE = 1,
+                POSITIONING_ERROR = 2,
+                XBOTSTATE = 3,
+                POWER_CONSUMPTION = 4
+            }
+
+            public enum TRACETYPEOPTIONS
+            {
+                REFERENCE = 0,
+                FEEDBACK = 1
+            }
+
+            public int XbotID { get; set; }
+            public int AxisID { get; set; }
+            public TRACETYPES TraceType {get; set;}
+            public TRACETYPEOPTIONS TraceOption { get; set; }
+            public int TraceDuractionMillisecs { get; set; }
+            public int TraceSamplingPeriodMillisecs { get; set; }
+        }
+
+        private TMXITraceData _traceData;
+
+        public int DefineTrace(TMXITraceParams traceParameters, CMD_DOMAIN domain)
+        {
+            var defineTracerStatus = DefineTraceParameters(traceParameters, domain);
+            return defineTracerStatus;
+
+        }
+
+        public TMXITraceData SavedTraceData
+        {
+            get { return (TMXITraceData)SerializerHelper.BinaryCopy(_traceData); }
+        }
+
+        public TRACE_STATUS CheckTrace()
+        {
+            return GetCurrentTraceStatus();
+        }
+
+        public int GetTrace(out TMXITraceData traceData)
+        {
+            return GetTraceData(out traceData);
+        }
+
+        public int SaveTraceData()
+        {
+            return GetTraceData(out _traceData);
+        }
+
+        public int StopCurrentTrace()
+        {
+            return StopTrace();
+        }
+    }
+}

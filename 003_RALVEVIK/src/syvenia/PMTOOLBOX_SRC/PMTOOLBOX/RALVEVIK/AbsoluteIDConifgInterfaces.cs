@@ -1,0 +1,10 @@
+namespace RALVEVIK
+{
+    /// <summary>
+    /// interface for getting flyway id information
+    /// </summary>
+    internal interface IFlywayIDInfo
+    {
+        int GetFlywayID();
+    }
+}

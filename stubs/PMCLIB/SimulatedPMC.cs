@@ -1,0 +1,154 @@
+// Stand-in for the maker's PMCLIB (not in this repository): the state of one simulated PMC.
+// Every facade of this stand-in (PMCCommands, PMAppCommands, PMCXI, TM4A, AM4A, TraceService)
+// acts on this one state. Tests and examples set it up with SimulatedPMC.Setup.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+
+namespace PMCLIB
+{
+    /// <summary>One mover of the simulated PMC. Positions in metres and radians.</summary>
+    public sealed class SimMover
+    {
+        /// <summary>One straight segment of travel, from Start to End, between two clock times.</summary>
+        internal sealed class Segment
+        {
+            public double[] Start;
+            public double[] End;
+            public double T0;
+            public double T1;
+            public int CmdLabel;
+        }
+
+        internal readonly List<Segment> Segments = new List<Segment>();
+        internal double[] Rest = new double[6];
+
+        public int ID { get; internal set; }
+        public bool Levitated { get; internal set; }
+        public int StereotypeID { get; internal set; }
+        public int LastCmdLabel { get; internal set; }
+
+        internal SimMover(int id, double x, double y)
+        {
+            ID = id;
+            Rest[0] = x;
+            Rest[1] = y;
+        }
+
+        /// <summary>Position (x, y, z, rx, ry, rz) at the simulated clock's current time.</summary>
+        public double[] Position
+        {
+            get
+            {
+                lock (SimulatedPMC.Sync)
+                {
+                    double now = SimulatedPMC.Now;
+                    Drop(now);
+                    if (Segments.Count == 0) return (double[])Rest.Clone();
+                    Segment s = Segments[0];
+                    if (now <= s.T0) return (double[])s.Start.Clone();
+                    double f = s.T1 > s.T0 ? Math.Min(1, (now - s.T0) / (s.T1 - s.T0)) : 1;
+                    return s.Start.Select((v, i) => v + (s.End[i] - v) * f).ToArray();
+                }
+            }
+        }
+
+        /// <summary>True while the mover has travel left to do.</summary>
+        public bool IsMoving
+        {
+            get { lock (SimulatedPMC.Sync) { Drop(SimulatedPMC.Now); return Segments.Count > 0; } }
+        }
+
+        /// <summary>Where the mover will be when all queued travel is done.</summary>
+        public double[] FinalTarget
+        {
+            get { lock (SimulatedPMC.Sync) { return (double[])(Segments.Count > 0 ? Segments[Segments.Count - 1].End : Rest).Clone(); } }
+        }
+
+        /// <summary>Queues a straight move to target (null entries keep their value) at the given speed
+        /// (m/s, or rad/s for the rotations); returns the travel time in seconds.</summary>
+        public double Enqueue(double?[] target, double speed, int cmdLabel = 0)
+        {
+            lock (SimulatedPMC.Sync)
+            {
+                double now = SimulatedPMC.Now;
+                Drop(now);
+                double[] start = FinalTarget;
+                double[] end = start.Select((v, i) => i < target.Length && target[i].HasValue ? target[i].Value : v).ToArray();
+                double dist = Math.Sqrt(end.Select((v, i) => (v - start[i]) * (v - start[i])).Sum());
+                double time = speed > 0 ? dist / speed : 0;
+                double t0 = Segments.Count > 0 ? Segments[Segments.Count - 1].T1 : now;
+                Segments.Add(new Segment { Start = start, End = end, T0 = t0, T1 = t0 + time, CmdLabel = cmdLabel });
+                LastCmdLabel = cmdLabel;
+                return time;
+            }
+        }
+
+        /// <summary>Stops where the mover is now and drops all queued travel.</summary>
+        public void Stop()
+        {
+            lock (SimulatedPMC.Sync)
+            {
+                Rest = Position;
+                Segments.Clear();
+            }
+        }
+
+        private void Drop(double now)
+        {
+            while (Segments.Count > 0 && Segments[0].T1 <= now)
+            {
+                Rest = Segments[0].End;
+                Segments.RemoveAt(0);
+            }
+        }
+    }
+
+    /// <summary>The one simulated controller that every facade of the stand-in talks to.</summary>
+    public static partial class SimulatedPMC
+    {
+        internal static readonly object Sync = new object();
+        private static readonly Stopwatch Clock = Stopwatch.StartNew();
+
+        /// <summary>Seconds on the simulated clock.</summary>
+        public static double Now => Clock.Elapsed.TotalSeconds;
+
+        /// <summary>The address at which the simulated PMC answers.</summary>
+        public static string Address { get; private set; } = "127.0.0.1";
+
+        /// <summary>Size of one flyway in metres (Series-4: 0.24).</summary>
+        public static double FlywaySize { get; private set; } = 0.24;
+        public static int FlywayColumns { get; private set; }
+        public static int FlywayRows { get; private set; }
+        public static bool Connected { get; internal set; }
+
+        /// <summary>The PMC's movers by ID.</summary>
+        public static readonly SortedDictionary<int, SimMover> Movers = new SortedDictionary<int, SimMover>();
+
+        /// <summary>Sets up the simulated PMC: a grid of columns x rows flyways and the movers on it
+        /// (id, x, y in metres). Clears every other state; the PMC is left disconnected.</summary>
+        public static void Setup(int columns, int rows, params (int id, double x, double y)[] movers)
+        {
+            Setup("127.0.0.1", columns, rows, movers);
+        }
+
+        /// <summary>As Setup, with the address at which the PMC answers.</summary>
+        public static void Setup(string address, int columns, int rows, params (int id, double x, double y)[] movers)
+        {
+            lock (Sync)
+            {
+                Address = address;
+                FlywayColumns = columns;
+                FlywayRows = rows;
+                Connected = false;
+                Movers.Clear();
+                foreach (var m in movers) Movers[m.id] = new SimMover(m.id, m.x, m.y);
+                ResetParts?.Invoke();
+            }
+        }
+
+        /// <summary>Each part of the stand-in that keeps state of its own clears it here on Setup.</summary>
+        internal static event Action ResetParts;
+    }
+}

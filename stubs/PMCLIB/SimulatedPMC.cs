@@ -28,6 +28,23 @@ namespace PMCLIB
         public bool Levitated { get; internal set; }
         public int StereotypeID { get; internal set; }
         public int LastCmdLabel { get; internal set; }
+        /// <summary>Set by MobilityControl: a disabled mover takes no motion.</summary>
+        public bool Disabled { get; internal set; }
+        /// <summary>Set by a stop command; cleared by the next motion.</summary>
+        public bool Stopped { get; internal set; }
+
+        /// <summary>The mover's state as the PMC reports it.</summary>
+        public XBOTSTATE State
+        {
+            get
+            {
+                if (SimulatedPMC.Status != PMCSTATUS.PMCSTATUS_OPERATIONAL) return XBOTSTATE.XBOTSTATE_LANDED;
+                if (Disabled) return XBOTSTATE.XBOTSTATE_DISABLED;
+                if (!Levitated) return XBOTSTATE.XBOTSTATE_LANDED;
+                if (IsMoving) return XBOTSTATE.XBOTSTATE_MOTION;
+                return Stopped ? XBOTSTATE.XBOTSTATE_STOPPED : XBOTSTATE.XBOTSTATE_IDLE;
+            }
+        }
 
         internal SimMover(int id, double x, double y)
         {
@@ -81,6 +98,7 @@ namespace PMCLIB
                 double t0 = Segments.Count > 0 ? Segments[Segments.Count - 1].T1 : now;
                 Segments.Add(new Segment { Start = start, End = end, T0 = t0, T1 = t0 + time, CmdLabel = cmdLabel });
                 LastCmdLabel = cmdLabel;
+                Stopped = false;
                 return time;
             }
         }
@@ -92,6 +110,7 @@ namespace PMCLIB
             {
                 Rest = Position;
                 Segments.Clear();
+                Stopped = true;
             }
         }
 
@@ -142,10 +161,98 @@ namespace PMCLIB
                 FlywayColumns = columns;
                 FlywayRows = rows;
                 Connected = false;
+                Status = PMCSTATUS.PMCSTATUS_INACTIVE;
                 Movers.Clear();
                 foreach (var m in movers) Movers[m.id] = new SimMover(m.id, m.x, m.y);
                 ResetParts?.Invoke();
             }
+        }
+
+        /// <summary>The PMC's status (ccSta); moves with activation, deactivation and service mode.</summary>
+        public static PMCSTATUS Status { get; internal set; } = PMCSTATUS.PMCSTATUS_INACTIVE;
+
+        /// <summary>What a disconnected PMC's status reads as.</summary>
+        public static PMCSTATUS ReportedStatus => Connected ? Status : PMCSTATUS.PMCSTATUS_NO_COMM;
+
+        /// <summary>Activates the movers: the PMC becomes operational, the movers are found landed.</summary>
+        public static PMCRTN Activate()
+        {
+            lock (Sync)
+            {
+                if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
+                if (Status == PMCSTATUS.PMCSTATUS_SERVICE || Status == PMCSTATUS.PMCSTATUS_ERROR) return PMCRTN.PMC_INVALID_STATE;
+                if (Status != PMCSTATUS.PMCSTATUS_OPERATIONAL)
+                {
+                    Status = PMCSTATUS.PMCSTATUS_OPERATIONAL;
+                    foreach (var m in Movers.Values) { m.Stop(); m.Stopped = false; m.Levitated = false; m.Disabled = false; }
+                }
+                return PMCRTN.OK;
+            }
+        }
+
+        /// <summary>Deactivates: every mover stops and lands, the PMC becomes inactive.</summary>
+        public static PMCRTN Deactivate()
+        {
+            lock (Sync)
+            {
+                if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
+                foreach (var m in Movers.Values) { m.Stop(); m.Stopped = false; m.Levitated = false; }
+                if (Status == PMCSTATUS.PMCSTATUS_OPERATIONAL) Status = PMCSTATUS.PMCSTATUS_INACTIVE;
+                return PMCRTN.OK;
+            }
+        }
+
+        /// <summary>Levitates (true) or lands one mover, or all with id 0.</summary>
+        public static PMCRTN Levitate(int xbotID, bool levitate)
+        {
+            lock (Sync)
+            {
+                if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
+                if (Status != PMCSTATUS.PMCSTATUS_OPERATIONAL) return PMCRTN.PMC_INVALID_STATE;
+                if (xbotID != 0 && !Movers.ContainsKey(xbotID)) return PMCRTN.PMC_NO_VALID_MOVER;
+                foreach (var m in Movers.Values.Where(v => xbotID == 0 || v.ID == xbotID))
+                {
+                    m.Stop();
+                    m.Stopped = false;
+                    m.Levitated = levitate;
+                }
+                return PMCRTN.OK;
+            }
+        }
+
+        /// <summary>Enters (true) or leaves service mode; only from an inactive PMC.</summary>
+        public static PMCRTN SetService(bool service)
+        {
+            lock (Sync)
+            {
+                if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
+                if (service && Status == PMCSTATUS.PMCSTATUS_OPERATIONAL) return PMCRTN.PMC_INVALID_STATE;
+                if (!service && Status != PMCSTATUS.PMCSTATUS_SERVICE) return PMCRTN.PMC_INVALID_STATE;
+                Status = service ? PMCSTATUS.PMCSTATUS_SERVICE : PMCSTATUS.PMCSTATUS_INACTIVE;
+                return PMCRTN.OK;
+            }
+        }
+
+        /// <summary>Reboot: movers land, the PMC comes back inactive.</summary>
+        public static PMCRTN Reboot()
+        {
+            lock (Sync)
+            {
+                if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
+                foreach (var m in Movers.Values) { m.Stop(); m.Stopped = false; m.Levitated = false; m.Disabled = false; }
+                Status = PMCSTATUS.PMCSTATUS_INACTIVE;
+                return PMCRTN.OK;
+            }
+        }
+
+        /// <summary>The mover for a command: error if disconnected, not operational, unknown or not levitated.</summary>
+        public static PMCRTN CheckMover(int xbotID, out SimMover mover)
+        {
+            mover = null;
+            if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
+            if (!Movers.TryGetValue(xbotID, out mover)) return PMCRTN.PMC_NO_VALID_MOVER;
+            if (Status != PMCSTATUS.PMCSTATUS_OPERATIONAL || !mover.Levitated || mover.Disabled) return PMCRTN.PMC_INVALID_STATE;
+            return PMCRTN.OK;
         }
 
         /// <summary>Each part of the stand-in that keeps state of its own clears it here on Setup.</summary>

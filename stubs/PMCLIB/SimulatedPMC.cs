@@ -103,6 +103,61 @@ namespace PMCLIB
             }
         }
 
+        /// <summary>Queues a move to target (null entries keep their value) that takes the given seconds.</summary>
+        public double EnqueueTimed(double?[] target, double seconds, int cmdLabel = 0)
+        {
+            lock (SimulatedPMC.Sync)
+            {
+                double now = SimulatedPMC.Now;
+                Drop(now);
+                double[] start = FinalTarget;
+                double[] end = start.Select((v, i) => i < target.Length && target[i].HasValue ? target[i].Value : v).ToArray();
+                double t0 = Segments.Count > 0 ? Segments[Segments.Count - 1].T1 : now;
+                Segments.Add(new Segment { Start = start, End = end, T0 = t0, T1 = t0 + Math.Max(0, seconds), CmdLabel = cmdLabel });
+                LastCmdLabel = cmdLabel;
+                Stopped = false;
+                return Math.Max(0, seconds);
+            }
+        }
+
+        /// <summary>Clock time when all queued travel is done.</summary>
+        public double BusyUntil
+        {
+            get { lock (SimulatedPMC.Sync) { Drop(SimulatedPMC.Now); return Segments.Count > 0 ? Segments[Segments.Count - 1].T1 : SimulatedPMC.Now; } }
+        }
+
+        /// <summary>Clock time when the queued command with this label starts or ends; null if none is queued.</summary>
+        public double? LabelTime(int cmdLabel, bool end)
+        {
+            lock (SimulatedPMC.Sync)
+            {
+                Drop(SimulatedPMC.Now);
+                var s = end ? Segments.LastOrDefault(g => g.CmdLabel == cmdLabel) : Segments.FirstOrDefault(g => g.CmdLabel == cmdLabel);
+                return s == null ? (double?)null : (end ? s.T1 : s.T0);
+            }
+        }
+
+        /// <summary>The label of the command being executed, or the last one.</summary>
+        public int CurrentCmdLabel
+        {
+            get { lock (SimulatedPMC.Sync) { Drop(SimulatedPMC.Now); return Segments.Count > 0 ? Segments[0].CmdLabel : LastCmdLabel; } }
+        }
+
+        /// <summary>Queued travel that is left: (target, seconds, label); used to pause and resume.</summary>
+        internal List<(double[] target, double seconds, int label)> Remaining()
+        {
+            lock (SimulatedPMC.Sync)
+            {
+                double now = SimulatedPMC.Now;
+                Drop(now);
+                return Segments.Select(g => (g.End, g.T1 - Math.Max(now, g.T0), g.CmdLabel)).ToList();
+            }
+        }
+
+        /// <summary>Motions held while the mover's motion buffer is blocked.</summary>
+        internal readonly List<(int label, Func<SimMover, double> cmd)> Buffered = new List<(int, Func<SimMover, double>)>();
+        public bool BufferBlocked { get; internal set; }
+
         /// <summary>Stops where the mover is now and drops all queued travel.</summary>
         public void Stop()
         {

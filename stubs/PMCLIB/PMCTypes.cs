@@ -6,6 +6,8 @@ namespace PMCLIB
     {
         public PMCRTN PmcRtn;
         public double TravelTimeSecs;
+
+        public static implicit operator PMCRTN(MotionRtn r) => r.PmcRtn;
     }
 
     public class XBotStatus
@@ -103,6 +105,8 @@ namespace PMCLIB
         public double payloadCGXm;
         public double payloadCGYm;
         public double payloadCGZm;
+
+        internal MoverStereotypeData Copy() => (MoverStereotypeData)MemberwiseClone();
     }
 
     public class MoverStereotypeDefinitionReturn

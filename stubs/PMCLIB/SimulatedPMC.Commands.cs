@@ -390,6 +390,13 @@ namespace PMCLIB
             }
         }
 
+        /// <summary>IDs of the movers whose centre lies in a zone.</summary>
+        internal static int[] MoversInZone(SimZone z)
+        {
+            return Movers.Values.Where(m => { double[] p = m.Position; return p[0] >= z.Xbl && p[0] <= z.Xtr && p[1] >= z.Ybl && p[1] <= z.Ytr; })
+                .Select(m => m.ID).ToArray();
+        }
+
         /// <summary>The PMC's check for mover-addressed settings: connected and a known mover.</summary>
         public static PMCRTN CheckKnownMover(int xbotID)
         {

@@ -490,14 +490,6 @@ namespace PMCLIB
         ERR_GROUND = 0,
     }
 
-    /// <summary>Motion type in a mover's buffer.</summary>
-    public enum AM4AMOTIONTYPE
-    {
-        LINEAR = 0,
-        CIRCLE = 1,
-        SIX_DOF = 2,
-    }
-
     /// <summary>Part of the PMC an error belongs to.</summary>
     public enum PMC_SUB_ID
     {

@@ -6,8 +6,6 @@ namespace PMCLIB
     {
         public PMCRTN PmcRtn;
         public double TravelTimeSecs;
-
-        public static implicit operator PMCRTN(MotionRtn r) => r.PmcRtn;
     }
 
     public class XBotStatus
@@ -240,6 +238,12 @@ namespace PMCLIB
 
     /// <summary>Named in <c>using static</c> by callers.</summary>
     public static class ClassPMCData { }
+
+    /// <summary>Return code of the general DLL calls, compared as uint.</summary>
+    public static class PMCGeneralDLL
+    {
+        public const uint PMC_SUCCESS = (uint)PMCRTN.PMC_SUCCESS;
+    }
 
     /// <summary>Named in <c>using static</c> by callers.</summary>
     public static class PMCFunctions { }

@@ -282,33 +282,10 @@ namespace PMCLIB
         INVALID_OPERATION = 1,
     }
 
-    /// <summary>System state.</summary>
-    public enum SYSSTA
-    {
-        INIT_STA = 0,
-        WORK_STA = 1,
-    }
-
     /// <summary>Activation mode.</summary>
     public enum ACTIVATIONMODE
     {
         NORMAL = 0, INITIALIZETMS = 0,
-    }
-
-    /// <summary>Mastership function.</summary>
-    public enum TM4AMasterSHipControlFunc
-    {
-        TM4A_MAST_QUERY = 0,
-        TM4A_MAST_ASSERT = 1,
-        TM4A_MAST_RELEASE = 2,
-    }
-
-    /// <summary>Configuration block of the PMC.</summary>
-    public enum ConfigurationHandlerNumber
-    {
-        UCONFIG = 0,
-        CONFIG_TRAJ = 1,
-        CONFIG_CAM = 2,
     }
 
     /// <summary>Zone control operation.</summary>

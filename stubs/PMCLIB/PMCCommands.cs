@@ -250,7 +250,6 @@ namespace PMCLIB
                 for (int i = 0; i < xbotCount; i++)
                 {
                     SimMover m = SimulatedPMC.Movers[xbotIDs[i]];
-                    if (option == ASYNCOPTIONS.MOVEALL) m.Stop();
                     m.Enqueue(new double?[] { targetsXMeters[i], targetsYMeters[i] }, maxSpeed);
                 }
                 return PMCRTN.OK;

@@ -212,7 +212,7 @@ namespace PMCLIB
             {
                 if (!SimulatedPMC.Connected) { r.PmcRtn = PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER; return r; }
                 if (!SimulatedPMC.Queues.TryGetValue(queueID, out var q)) { r.PmcRtn = PMCRTN.PMC_NOT_FOUND; return r; }
-                r.queueInfo = new QueueInfo { QueuedXBotsCount = q.XbotIDs.Count, QueuedXBotsIDs = q.XbotIDs.ToArray() };
+                r.queueInfo = new QueueInfo { QueuedXBotsIDs = q.XbotIDs.ToArray() };
             }
             return r;
         }

@@ -59,7 +59,6 @@ namespace PMCLIB
         public int groupID;
         /// <summary>0 none, 1 group exists.</summary>
         public int groupStatus;
-        public bool isBonded;
         public int groupMembersCount;
         public int[] groupMembersIDs;
     }
@@ -127,12 +126,9 @@ namespace PMCLIB
         public int externalOrFBInputChannelID;
     }
 
+    /// <summary>One noise to inject into a mover (passed through; callers set no fields).</summary>
     public struct NoiseDefinition
     {
-        public int axis;
-        public double amplitude;
-        public double frequencyHz;
-        public double durationSecs;
     }
 
     public class QueueDefinition
@@ -160,7 +156,6 @@ namespace PMCLIB
 
     public struct QueueInfo
     {
-        public int QueuedXBotsCount;
         public int[] QueuedXBotsIDs;
     }
 

@@ -366,7 +366,6 @@ namespace PMCLIB
                 if (g != null)
                 {
                     info.groupStatus = 1;
-                    info.isBonded = g.Bonded;
                     info.groupMembersCount = g.Members.Length;
                     info.groupMembersIDs = g.Members.ToArray();
                 }

@@ -15,6 +15,19 @@ namespace PMCLIB
     {
         internal const int MaxFlyways = 200, MaxMovers = 150, MaxProvinces = 50, MaxProvinceFlyways = 64, MaxMoverTypes = 27;
 
+        /// <summary>Mover sizes (mm, on 240 mm flyways) by mover type; unused types are 0.</summary>
+        private static readonly double[][] MoverSizesMM = Enumerable.Range(0, MaxMoverTypes).Select(t =>
+        {
+            var known = new Dictionary<int, double[]>
+            {
+                [0] = new double[] { 120, 120 }, [2] = new double[] { 180, 120 }, [3] = new double[] { 120, 180 }, [4] = new double[] { 240, 120 },
+                [5] = new double[] { 120, 240 }, [6] = new double[] { 180, 180 }, [8] = new double[] { 210, 180 }, [9] = new double[] { 180, 210 },
+                [12] = new double[] { 210, 210 }, [14] = new double[] { 240, 240 }, [16] = new double[] { 330, 210 }, [17] = new double[] { 210, 330 },
+                [18] = new double[] { 300, 300 }, [20] = new double[] { 330, 330 }, [22] = new double[] { 450, 450 },
+            };
+            return known.TryGetValue(t, out var v) ? v : new double[] { 0, 0 };
+        }).ToArray();
+
         private static readonly string FactoryDes = string.Join("\n", new[]
         {
             "# factory configuration",
@@ -86,8 +99,9 @@ namespace PMCLIB
             c.WriteVariable(b, "flw-flwSize", s, "0");
             c.WriteArray(b, "flw-flwSizeX", new[] { s, 2 * s, s / 2 }, "0");
             c.WriteArray(b, "flw-flwSizeY", new[] { s, s / 2, 2 * s }, "0");
-            c.WriteArray(b, "xbot-mSize-x", Enumerable.Repeat(s / 2, MaxMoverTypes).ToArray(), "0");
-            c.WriteArray(b, "xbot-mSize-y", Enumerable.Repeat(s / 2, MaxMoverTypes).ToArray(), "0");
+            double k = s / 240.0;
+            c.WriteArray(b, "xbot-mSize-x", MoverSizesMM.Select(v => v[0] * k).ToArray(), "0");
+            c.WriteArray(b, "xbot-mSize-y", MoverSizesMM.Select(v => v[1] * k).ToArray(), "0");
             return b;
         }
 

@@ -133,6 +133,7 @@ namespace PMCLIB
             Homes.Clear();
             foreach (var m in Movers.Values) Homes[m.ID] = new[] { m.Rest[0], m.Rest[1] };
             ResetTraces();
+            StartDiscovery();
         }
 
         /// <summary>An IPv4 address as the PMC's int[4], last quad first.</summary>

@@ -126,7 +126,8 @@ namespace PMCLIB
             {
                 int moving = SimulatedPMC.Movers.Values.Count(m => m.IsMoving);
                 temp = 40f + 0.5f * SimulatedPMC.Movers.Values.Count(m => m.Levitated);
-                cpu = new[] { Math.Min(100f, 5f + 2f * moving), Math.Min(100f, 3f + SimulatedPMC.FlywayCount * 0.1f) };
+                float load = Math.Min(100f, 5f + 2f * moving + SimulatedPMC.FlywayCount * 0.1f);
+                cpu = new[] { load, load, load };
             }
             return OK;
         }

@@ -109,8 +109,8 @@ namespace PMCLIB
     public struct TM4AXbotCompTable
     {
         public uint xIDH, xIDL;
-        public double[] offsets;
-        public double[] xSin, xCos, ySin, yCos, rzSin, rzCos;
+        public float[] offsets;
+        public float[,] xSin, xCos, ySin, yCos, rzSin, rzCos;
     }
 
     [Serializable]

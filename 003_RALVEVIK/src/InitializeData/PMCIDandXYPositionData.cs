@@ -95,7 +95,7 @@ namespace RALVEVIK
         {
             get 
             {
-                if (_xbotType >= 0 && _xbotType <= ConfigurationLimits.PMCXIMaxMoverShape)
+                if (_xbotType >= 0 && _xbotType < ConfigurationLimits.PMCXIMaxMoverShape)
                 {
                     return Convert.ToInt32(PMCConstants.GetXbotSizeX(_xbotType) * 1000.0);
                 }
@@ -109,7 +109,7 @@ namespace RALVEVIK
         {
             get 
             {
-                if (_xbotType >= 0 && _xbotType <= ConfigurationLimits.PMCXIMaxMoverShape)
+                if (_xbotType >= 0 && _xbotType < ConfigurationLimits.PMCXIMaxMoverShape)
                 {
                     return Convert.ToInt32(PMCConstants.GetXbotSizeY(_xbotType) * 1000.0);
                 }
@@ -167,7 +167,7 @@ namespace RALVEVIK
         {
             get
             {
-                if (xbotType >= 0 && xbotType <= ConfigurationLimits.PMCXIMaxMoverShape)
+                if (xbotType >= 0 && xbotType < ConfigurationLimits.PMCXIMaxMoverShape)
                 {
                     return Convert.ToInt32(PMCConstants.GetXbotSizeX(XbotType) * 1000.0);
                 }
@@ -182,7 +182,7 @@ namespace RALVEVIK
         {
             get 
             {
-                if (xbotType >= 0 && xbotType <= ConfigurationLimits.PMCXIMaxMoverShape)
+                if (xbotType >= 0 && xbotType < ConfigurationLimits.PMCXIMaxMoverShape)
                 {
                     return Convert.ToInt32(PMCConstants.GetXbotSizeY(XbotType) * 1000.0);
                 }

@@ -28,7 +28,7 @@ namespace RALVEVIK
         public EDGESYNC borderSyncType;
         public bool isBorder
         {
-            get { return (borderSyncType != EDGESYNC.NO_SYNC); }
+            get { return (borderSyncType != EDGESYNC.NONSYNC); }
         }
 
 

@@ -8,7 +8,7 @@ namespace RALVEVIK
     {
         public FlywayGridPosition()
         {
-            FlywayType = PMCLIB.Flyway.S3A;
+            FlywayType = Flyway.S3A;
         }
         public Flyway FlywayType { get; set; }
         public int FlywayXGridPosition { get; set; }

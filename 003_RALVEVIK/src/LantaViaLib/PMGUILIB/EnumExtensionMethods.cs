@@ -1,4 +1,3 @@
-using RALVEVIK.Links;
 using System;
 
 namespace RALVEVIK

@@ -1,4 +1,3 @@
-using PMTLIB;
 using System;
 
 namespace RALVEVIK

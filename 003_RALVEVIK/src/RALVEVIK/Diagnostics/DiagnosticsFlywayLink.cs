@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using GARMEREL;
-using RALVEVIK.Diagnostics.Utilities;
 
 namespace RALVEVIK.Diagnostics
 {

@@ -722,7 +722,7 @@ namespace RALVEVIK
                 rtnVal.ParamsValid = true;
                 byte[] buffer;
                 rtnVal.PmcRtnVal = (PMCRTN)APIHelper.Tm4a.ReadGCode(checkGCodeID, out buffer);
-                rtnVal.AdditionalReturnValues = Encoding.ASCII.GetString(buffer);
+                rtnVal.AdditionalReturnValues = buffer == null ? "" : Encoding.ASCII.GetString(buffer);
             }
             return rtnVal;
         }

@@ -2,6 +2,7 @@ using System;
 
 namespace RALVEVIK
 {
+#if PMTOOLBOX_ENUMS // repeats of PMCStructs.cs VALIDSTATUS/VALIDATIONCMDS
     internal enum VALIDSTATUS
     {
         UNDEFINED = -1,
@@ -23,6 +24,7 @@ namespace RALVEVIK
         SIXDOF_MOTION_CMD,
         MOTION_BUFFER_CMD
     }
+#endif
 
     internal interface IGeneralValidator
     {

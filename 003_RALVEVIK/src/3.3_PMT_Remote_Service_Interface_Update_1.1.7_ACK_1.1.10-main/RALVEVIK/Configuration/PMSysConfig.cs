@@ -1,6 +1,6 @@
 namespace RALVEVIK.Configuration
 {
-    class PMSysConfig
+    partial class PMSysConfig
     {
         public int OperationMode = 0;
         public int ControlMode = 0;

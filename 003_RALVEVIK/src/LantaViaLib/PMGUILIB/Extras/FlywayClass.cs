@@ -4,7 +4,7 @@ using System.Linq;
 namespace RALVEVIK
 {
     [System.Serializable]
-    public class Flyway
+    public partial class Flyway
     {
         public const string Name_S3A = "S3-A";
         public const string Name_S3AN_X = "S3-ANX";

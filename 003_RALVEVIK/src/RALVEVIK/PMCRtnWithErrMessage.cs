@@ -1,0 +1,10 @@
+using PMCLIB;
+
+namespace RALVEVIK
+{
+    class PMCRtnWithErrMessage
+    {
+        public PMCRTN PMCReturn;
+        public string ErrorMessage = "";
+    }
+}

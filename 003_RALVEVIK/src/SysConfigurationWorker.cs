@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
-using System.Text.Json;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
 
@@ -1331,7 +1330,7 @@ namespace RALVEVIK {
                 if (PMCompatibility.IsReadWriteXMLConfigurationAvailable)
                 {
 
-                    LantaViaXMLConfig xmlObjectToBeSend = ConfigurationXMLWorker.GetXMLConfigObject(systemConfig, xbotConfig, flywayConfig, feedbackConfig, xbotHomePos.ToList(), out List<Type> typesSet, out List<String> overridesSet);
+                    LantaViaXMLConfig xmlObjectToBeSend = ConfigurationXMLWorker.GetXMLConfigObject(systemConfig, xbotConfig, flywayConfig, feedbackConfig, xbotHomePos?.ToList(), out List<Type> typesSet, out List<String> overridesSet);
 
                     XmlSerializer serializer2 = ConfigurationXMLWorker.CreateSerializerWithOverride(typeof(LantaViaXMLConfig), typesSet, overridesSet);
 

@@ -1,8 +1,6 @@
 using PMCLIB;
-using PMG4;
 using PMLibCpp.Cpp.CLI;
 using RALVEVIK.Configuration;
-using RALVEVIK.Links.LinkTester;
 using System;
 using System.CodeDom;
 using System.Collections.Generic;

@@ -5,9 +5,6 @@ namespace RALVEVIK.Configuration
     using System.Linq;
     using PMCLIB;
     using PMLibCpp.Cpp.CLI;
-    using RALVEVIK.Calibration;
-    using RALVEVIK.MTDecoder;
-    using RALVEVIK.Visualization;
 
     internal class ConfigInterpreter
     {

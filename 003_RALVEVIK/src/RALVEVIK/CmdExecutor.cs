@@ -58,6 +58,52 @@ namespace RALVEVIK
                     return _systemCmds.GetBorderStatus(inputData);
                 case COMMANDTYPE.GETBORDERXBOTS:
                     return _systemCmds.GetXbotsFromBorder();
+                case COMMANDTYPE.DEACTIVATEXBOTS:
+                    return _xbotCmds.DeactivateXBOTs(inputData);
+                case COMMANDTYPE.ZONECONTROL:
+                    return _systemCmds.ZoneControl(inputData);
+                case COMMANDTYPE.GETZONESTATUS:
+                    return _systemCmds.GetZoneStatus(inputData);
+                case COMMANDTYPE.DISCOVERZONE:
+                    return _systemCmds.DiscoverZone((IDiscoverZoneInfo)inputData);
+                case COMMANDTYPE.LEVITATION:
+                    return _xbotCmds.Levitate((ILevitationCmdInfo)inputData);
+                case COMMANDTYPE.MOBILITYCONTROL:
+                    return _xbotCmds.MobilityControl((IMobilityCtrlInfo)inputData);
+                case COMMANDTYPE.SHORTAXESMOTION:
+                    return _xbotCmds.ShortAxesMotion((IShortAxesCmdInfo)inputData);
+                case COMMANDTYPE.SIXDOFMOTION:
+                    return _xbotCmds.SixDofMotion((ISixDofCmdInfo)inputData);
+                case COMMANDTYPE.STOPMOTION:
+                    return _xbotCmds.StopMotion((IStopMotionInfo)inputData);
+                case COMMANDTYPE.TRAJECTORYMOTION:
+                    if (inputData is IMultiTrajectoryCmdInfo)
+                        return _xbotCmds.MultiTrajMotion((IMultiTrajectoryCmdInfo)inputData);
+                    return _xbotCmds.TrajMotion((ISingleTrajectoryCmdInfo)inputData);
+                case COMMANDTYPE.SYNCMOTION:
+                    return _xbotCmds.SyncMotion((ISyncCmdInfo)inputData);
+                case COMMANDTYPE.MOTIONBUFFER:
+                    return _xbotCmds.MotionBuffer((IMotionBufferCmdInfo)inputData);
+                case COMMANDTYPE.EDITMOTIONMACRO:
+                    return _xbotCmds.EditMotionMacro((IEditMacroCmdInfo)inputData);
+                case COMMANDTYPE.RUNMOTIONMACRO:
+                    return _xbotCmds.RunMotionMacro((IRunMacroCmdInfo)inputData);
+                case COMMANDTYPE.GROUPCONTROL:
+                    return _xbotCmds.GroupControl((IGroupCtrlInfo)inputData);
+                case COMMANDTYPE.MOTIONINTERRUPT:
+                    return _xbotCmds.MotionInterrupt((IMotionInterruptInfo)inputData);
+                case COMMANDTYPE.CONFIGDIGITALINPUT:
+                    return _xbotCmds.ConfigureDigitalInput((IConfigDigitalInputInfo)inputData);
+                case COMMANDTYPE.CONFIGFEEDBACKSTREAM:
+                    return _xbotCmds.ConfigureFeedbackStream((IConfigFeedbackStreamCmdInfo)inputData);
+                case COMMANDTYPE.CONFIGREFERENCESTREAM:
+                    return _xbotCmds.ConfigureReferenceStream((IConfigReferenceStreamCmdInfo)inputData);
+                case COMMANDTYPE.EDITPLANETXBOTS:
+                    return _xbotCmds.EditPlanetXbots((IEditPlanetsCmdInfo)inputData);
+                case COMMANDTYPE.CAMCONTROL:
+                    return _xbotCmds.CamControl((ICamControlInfo)inputData);
+                case COMMANDTYPE.CAMCONTROLADVANCED:
+                    return _xbotCmds.CamControlAdvanced((ICamControlInfo)inputData);
                 default:
                     return null;
             }

@@ -11,7 +11,7 @@ namespace RALVEVIK
     /// Validator class for Configure Feedback Stream command in GUI
     /// </summary>
     [Serializable()]
-    class ConfigureFeedbackStreamValidator : ParamValidator, IConfigFeedbackStreamCmdInfo
+    partial class ConfigureFeedbackStreamValidator : ParamValidator, IConfigFeedbackStreamCmdInfo
     {
         List<SingleFeedbackStreamData> _fbStreamDataList;
         NoStorageValidator _noStoreValidator;

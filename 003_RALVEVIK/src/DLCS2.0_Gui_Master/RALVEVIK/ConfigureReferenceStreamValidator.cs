@@ -11,7 +11,7 @@ namespace RALVEVIK
     /// Validator class for Configure Reference Stream command in GUI
     /// </summary>
     [Serializable()]
-    class ConfigureReferenceStreamValidator : ParamValidator, IConfigReferenceStreamCmdInfo
+    partial class ConfigureReferenceStreamValidator : ParamValidator, IConfigReferenceStreamCmdInfo
     {
         List<SingleReferenceStreamData> _refStreamDataList;
         IDParamsValidator _cmdLabelValidator;

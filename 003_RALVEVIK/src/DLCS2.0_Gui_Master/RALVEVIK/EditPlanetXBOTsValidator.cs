@@ -11,7 +11,7 @@ namespace RALVEVIK
     /// Validator class for Edit Planet XBOTS command in GUI
     /// </summary>
     [Serializable()]
-    class EditPlanetXBOTsValidator : ParamValidator, IEditPlanetsCmdInfo
+    partial class EditPlanetXBOTsValidator : ParamValidator, IEditPlanetsCmdInfo
     {
         IDParamsValidator _idValidator;
         SingleParamValidator _actionValidator;

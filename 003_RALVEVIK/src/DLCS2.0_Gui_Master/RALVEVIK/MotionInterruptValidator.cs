@@ -6,7 +6,7 @@ using PMCLIB;
 namespace RALVEVIK
 {
     [Serializable()]
-    class MotionInterruptValidator : ParamValidator, IMotionInterruptInfo
+    partial class MotionInterruptValidator : ParamValidator, IMotionInterruptInfo
     {
         IDParamsValidator _idValidator;
         SingleParamValidator _motionInterruptOptionValidator;

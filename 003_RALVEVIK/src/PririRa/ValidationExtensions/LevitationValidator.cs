@@ -4,7 +4,7 @@ using PMCLIB;
 namespace RALVEVIK
 {
     [Serializable]
-    class LevitationValidator : ParamValidator, IXbotIDLabelInfo, ILevitationCmdInfo, IValidatorMultiplexer, IGeneralValidator
+    partial class LevitationValidator : ParamValidator, IXbotIDLabelInfo, ILevitationCmdInfo, IValidatorMultiplexer, IGeneralValidator
     {
         IDParamsValidator _idValidator;
         SingleParamValidator _levitationValidator;

@@ -5,7 +5,7 @@ using System.Linq;
 namespace RALVEVIK
 {
     [Serializable]
-    class MobilityCtrlValidator : ParamValidator, IXbotIDLabelInfo, IMobilityCtrlInfo, IValidatorMultiplexer, IGeneralValidator
+    partial class MobilityCtrlValidator : ParamValidator, IXbotIDLabelInfo, IMobilityCtrlInfo, IValidatorMultiplexer, IGeneralValidator
     {
         IDParamsValidator _idValidator;
         SingleParamValidator _mobilityModeValidator;

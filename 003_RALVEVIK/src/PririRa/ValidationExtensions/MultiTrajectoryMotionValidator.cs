@@ -5,7 +5,7 @@ using System.Linq;
 namespace RALVEVIK
 {
 [Serializable]
-    class MultiTrajectoryMotionValidator : ParamValidator, IMultiTrajectoryCmdInfo, IValidatorMultiplexer, IGeneralValidator
+    partial class MultiTrajectoryMotionValidator : ParamValidator, IMultiTrajectoryCmdInfo, IValidatorMultiplexer, IGeneralValidator
     {
         List<SingleTrajCmdData> _trajDataList;
         IDParamsValidator _cmdLabelValidator;

@@ -5,7 +5,7 @@ using System.Linq;
 namespace RALVEVIK
 {
 [Serializable]
-    class ShortAxesMotionValidator : ParamValidator, IXbotIDLabelInfo, IShortAxesTargetInfo, IShortAxesSpeedInfo, IShortAxesCmdInfo, IValidatorMultiplexer, IGeneralValidator
+    partial class ShortAxesMotionValidator : ParamValidator, IXbotIDLabelInfo, IShortAxesTargetInfo, IShortAxesSpeedInfo, IShortAxesCmdInfo, IValidatorMultiplexer, IGeneralValidator
     {
         IDParamsValidator _idValidator;
         ShortAxesTargetParamsValidator _shortaxesValidator;

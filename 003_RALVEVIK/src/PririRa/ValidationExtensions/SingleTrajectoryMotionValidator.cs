@@ -4,7 +4,7 @@ using PMCLIB;
 namespace RALVEVIK
 {
 [Serializable]
-    class SingleTrajectoryMotionValidator : ParamValidator, IXbotIDLabelInfo, ISingleTrajectoryCmdInfo, IValidatorMultiplexer, IGeneralValidator
+    partial class SingleTrajectoryMotionValidator : ParamValidator, IXbotIDLabelInfo, ISingleTrajectoryCmdInfo, IValidatorMultiplexer, IGeneralValidator
     {
         IDParamsValidator _idValidator;
         SingleParamValidator _trajIDValidator;

@@ -2,7 +2,7 @@ using System;
 namespace RALVEVIK
 {
 [Serializable]
-    class SixDofMotionValidator : ParamValidator, IXbotIDLabelInfo, IShortAxesTargetInfo, IXYTargetInfo, ISixDofCmdInfo, IValidatorMultiplexer, IGeneralValidator
+    partial class SixDofMotionValidator : ParamValidator, IXbotIDLabelInfo, IShortAxesTargetInfo, IXYTargetInfo, ISixDofCmdInfo, IValidatorMultiplexer, IGeneralValidator
     {
         IDParamsValidator _idValidator;
         LongAxesParamsValidator _longAxesValidator;

@@ -11,7 +11,7 @@ namespace RALVEVIK
     /// Validator class for handling cam control command inputs that need to be validated
     /// </summary>
     [Serializable]
-    class CamControlValidator : ParamValidator, ICamControlInfo
+    partial class CamControlValidator : ParamValidator, ICamControlInfo
     {
         /// <summary>
         /// List of CamAxisDataClass created after validation

@@ -8,7 +8,7 @@ namespace RALVEVIK
     /// Validates the Motion Buffer command data
     /// </summary>
     [Serializable()]
-    class MotionBufferValidator:ParamValidator,IXbotIDLabelInfo,IMotionBufferCmdInfo,IValidatorMultiplexer,IGeneralValidator
+    partial class MotionBufferValidator:ParamValidator,IXbotIDLabelInfo,IMotionBufferCmdInfo,IValidatorMultiplexer,IGeneralValidator
     {
         private IDParamsValidator _idValidator;
         private SingleParamValidator _motionBufferValidator;
@@ -96,7 +96,7 @@ namespace RALVEVIK
     /// Validates motion macro parameters
     /// </summary>
     [Serializable()]
-    class EditMotionMacroValidator:ParamValidator,IEditMacroCmdInfo,IValidatorMultiplexer,IGeneralValidator
+    partial class EditMotionMacroValidator:ParamValidator,IEditMacroCmdInfo,IValidatorMultiplexer,IGeneralValidator
     {
         private SingleParamValidator _macroOptionValidator;
         private SingleParamValidator _macroIDValidator;
@@ -165,7 +165,7 @@ namespace RALVEVIK
     /// Validates the Run Motion Macro parameters
     /// </summary>
     [Serializable()]
-    class RunMotionMacroValidator:ParamValidator,IValidatorMultiplexer,IGeneralValidator,IRunMacroCmdInfo,IXbotIDLabelInfo
+    partial class RunMotionMacroValidator:ParamValidator,IValidatorMultiplexer,IGeneralValidator,IRunMacroCmdInfo,IXbotIDLabelInfo
     {
         private IDParamsValidator _idValidator;
         private SingleParamValidator _macroIDValidator;

@@ -8,7 +8,7 @@ namespace RALVEVIK
     /// Validates config digital input parameters
     /// </summary>
     [Serializable()]
-    class ConfigDigitalInputValidator:ParamValidator,IValidatorMultiplexer,IGeneralValidator,IConfigDigitalInputInfo
+    partial class ConfigDigitalInputValidator:ParamValidator,IValidatorMultiplexer,IGeneralValidator,IConfigDigitalInputInfo
     {
         enum ValidatorIndex:int{DIGI_INPUT_ID=0,ACTION,DIGI_OUTPUT_ID,MACRO_ID};
         private SingleParamValidator[] _configDInputValidators;

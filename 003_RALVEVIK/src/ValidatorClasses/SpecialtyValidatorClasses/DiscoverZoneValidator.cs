@@ -6,7 +6,7 @@ namespace RALVEVIK
     /// Validates Discover Zone parameters
     /// </summary>
     [Serializable()]
-    class DiscoverZoneValidator:ParamValidator,IValidatorMultiplexer,IGeneralValidator,IDiscoverZoneInfo
+    partial class DiscoverZoneValidator:ParamValidator,IValidatorMultiplexer,IGeneralValidator,IDiscoverZoneInfo
     {
         private SingleParamValidator _discoverZoneValidator;
 

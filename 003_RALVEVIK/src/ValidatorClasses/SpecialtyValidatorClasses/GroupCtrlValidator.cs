@@ -9,7 +9,7 @@ namespace RALVEVIK
     /// Validates Group control Params
     /// </summary>
     [Serializable()]
-    class GroupCtrlValidator:ParamValidator,IGroupCtrlInfo,IValidatorMultiplexer,IGeneralValidator
+    partial class GroupCtrlValidator:ParamValidator,IGroupCtrlInfo,IValidatorMultiplexer,IGeneralValidator
     {
         private SingleParamValidator _groupOptionValidator;
         private SingleParamValidator _bondOptionValidator;

@@ -7,7 +7,7 @@ namespace RALVEVIK
     /// Validates Stop Motion parameters
     /// </summary>
     [Serializable()]
-    class StopMotionValidator:ParamValidator,IStopMotionInfo,IXbotIDLabelInfo,IValidatorMultiplexer,IGeneralValidator
+    partial class StopMotionValidator:ParamValidator,IStopMotionInfo,IXbotIDLabelInfo,IValidatorMultiplexer,IGeneralValidator
     {
         private IDParamsValidator _idValidator;
 

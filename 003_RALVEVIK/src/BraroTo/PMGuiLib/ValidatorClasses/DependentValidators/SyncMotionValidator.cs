@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace RALVEVIK
 {
     [Serializable()]
-    class SyncMotionValidator : ParamValidator, ISyncCmdInfo
+    partial class SyncMotionValidator : ParamValidator, ISyncCmdInfo
     {
         private List<SingleSyncMotionData> _syncDataList;
         private NoStorageValidator _noStoreValidator;

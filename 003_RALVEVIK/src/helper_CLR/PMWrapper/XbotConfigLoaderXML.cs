@@ -4,7 +4,7 @@ using RALVEVIK.Configuration;
 
 namespace RALVEVIK
 {
-	class XbotConfigLoaderXML : IXbotSettingsInfo
+	class XbotConfigLoaderXML : IXbotSettingsInfo, IUserXbotHomeInfo
 	{
         private readonly XmlMM MM;
         private readonly XmlMC MC;

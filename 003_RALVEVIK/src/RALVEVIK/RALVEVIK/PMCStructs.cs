@@ -36,7 +36,9 @@ namespace RALVEVIK
         /// <summary>
         /// PMNet status is unknown.
         /// </summary>
-        UNKNOWN = 2
+        UNKNOWN = 2,
+        // the names the GUI uses for the same values
+        PMNET_CONNECTED = READY, PMNET_DISCONNECTED = DISCONNECTED, PMNET_CONNECT_ERROR = UNKNOWN,
     }
 
     /// <summary>
@@ -181,7 +183,18 @@ namespace RALVEVIK
         /// Absolute xID with orientation enforcement.
         /// </summary>
         [Description("Absolute ID with Orientation Enforcement")]
-        ABSOLUTE_ID_WITH_ORIENTATION = 2
+        ABSOLUTE_ID_WITH_ORIENTATION = 2,
+        // the names the GUI uses for the same values (in the order of the GUI's list)
+        [Description("Real time ID")]
+        NORMAL = REAL_TIME_DEFAULT,
+        [Description("Absolute ID without Orientation Enforcement")]
+        QUICK_XID = ABSOLUTE_ID_WO_ORIENTATION,
+        [Description("Absolute ID with Orientation Enforcement")]
+        TEMPORARY_XID = ABSOLUTE_ID_WITH_ORIENTATION,
+        [Description("Real time ID with home position bias")]
+        ENHANCED_XID_SUPPORT = REAL_TIME_USER,
+        [Description("Real time ID with ID recovery")]
+        ALWAYS_ON_XID_SUPPORT = REAL_TIME_LOGGING,
     }
 
     internal enum XID_STATION_CONTROL
@@ -301,9 +314,40 @@ namespace RALVEVIK
         [Description("Pre-Assigned XID Error")]
         PREASSIGNED_XID_ERROR,
         [Description("Event Overflow")]
-        EVENT_OVERFLOW
+        EVENT_OVERFLOW,
 
         #endregion
+        // the names the GUI uses for the same values
+        [Description("PMNET Disconnected")]
+        PMC_SUB_ERROR_SYSTEM_PMNET = PMNET_DISCONNECTED,
+        [Description("Flyway Version Number Doesn't Match")]
+        PMC_SUB_ERROR_SYSTEM_MISMATCH_FLYWAY_VERSION = FLW_VERSION_NUMBER,
+        [Description("Flyway Bootup Failure")]
+        PMC_SUB_ERROR_SYSTEM_FLYWAY_INIT = FLW_BOOTUP_FAIL,
+        [Description("More XBots Identified Than Configuration")]
+        PMC_SUB_ERROR_SYSTEM_TOO_MANY_XBOTS = XBOT_NUMBER_ERROR,
+        [Description("No XBot Being Found")]
+        PMC_SUB_ERROR_SYSTEM_NO_XBOTS = NO_XBOT,
+        [Description("Invalid XBot Position")]
+        PMC_SUB_ERROR_SYSTEM_POSITION_INVALID = XBOT_POSITION_ERROR,
+        [Description("XID Scan Failure")]
+        PMC_SUB_ERROR_SYSTEM_XID_SCAN = XID_SCAN_FAIL,
+        [Description("Flyway Enable Failure")]
+        PMC_SUB_ERROR_SYSTEM_FLYWAY_ACTIVATION = FLW_ENABLE_FAIL,
+        [Description("PMC Bootup Failure")]
+        PMC_SUB_ERROR_SYSTEM_PMC_INIT = PMC_BOOTUP_FAIL,
+        [Description("Flyway Configuration Failure")]
+        PMC_SUB_ERROR_SYSTEM_FLYWAY_CONFIG = FLW_CONFIG_FAIL,
+        [Description("XBot Cannot be Identified")]
+        PMC_SUB_ERROR_SYSTEM_NOT_INIT_XBOT = XBOT_IDENTIFY_FAIL,
+        [Description("XBot Rotation is Beyond the Limit")]
+        PMC_SUB_ERROR_SYSTEM_ROTATION_LIMIT = XBOT_ROTATION_LIMIT_ERROR,
+        [Description("XBot Enable Failure")]
+        PMC_SUB_ERROR_SYSTEM_XBOT_ACTIVATION = XBOT_ENABLE_FAILURE,
+        [Description("Pre-Assigned XID Error")]
+        PMC_SUB_ERROR_SYSTEM_XID_PRE_ASSIGNED = PREASSIGNED_XID_ERROR,
+        [Description("Event Overflow")]
+        PMC_SUB_ERROR_SYSTEM_EVENT_OVERFLOW = EVENT_OVERFLOW,
     }
 
     /// <summary>
@@ -363,7 +407,60 @@ namespace RALVEVIK
         [Description("Analog -15 under voltage error")]
         ANALOG_NEG_15_UNDER_VOLTAGE_ERROR,
         [Description("Analog -15 over voltage error")]
-        ANALOG_NEG_15_OVER_VOLTAGE_ERROR
+        ANALOG_NEG_15_OVER_VOLTAGE_ERROR,
+        // the names the GUI uses for the same values
+        [Description("Turn on flyway failed")]
+        PMC_SUB_ERROR_FLYWAY_COM = TURN_ON_FAILURE,
+        [Description("Power supply error")]
+        PMC_SUB_ERROR_FLYWAY_POWER = POWER_SUPPLY_ERROR,
+        [Description("PMNet Error")]
+        PMC_SUB_ERROR_FLYWAY_PMNET = PMNET_ERROR,
+        [Description("Motor coil current over limit")]
+        PMC_SUB_ERROR_FLYWAY_CURR_MOTOR = MOTOR_COIL_CURRENT_OVER_LIMIT,
+        [Description("Power supply 12V current over limit")]
+        PMC_SUB_ERROR_FLYWAY_CURR_12V = POWER_SUPPLY_12V_CURRENT_OVER_LIMIT,
+        [Description("Power supply 24V current over limit")]
+        PMC_SUB_ERROR_FLYWAY_CURR_24V = POWER_SUPPLY_24V_CURRENT_OVER_LIMIT,
+        [Description("CPU voltage 3 error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_CPU_3 = CPU_VOLTAGE_3_ERROR,
+        [Description("CPU voltage 2 error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_CPU_2 = CPU_VOLTAGE_2_ERROR,
+        [Description("CPU voltage 1 error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_CPU_1 = CPU_VOLTAGE_1_ERROR,
+        [Description("24V under voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_UNDER_24V = UNDER_VOLTAGE_24V_ERROR,
+        [Description("24V over voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_OVER_24V = OVER_VOLTAGE_24V_ERROR,
+        [Description("12V under voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_UNDER_12V = UNDER_VOLTAGE_12V_ERROR,
+        [Description("12V over voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_OVER_12V = OVER_VOLTAGE_12V_ERROR,
+        [Description("CPU temperature error")]
+        PMC_SUB_ERROR_FLYWAY_TEMP_UNDER_CPU = CPU_TEMPERATURE_ERROR,
+        [Description("Amplifier temperature error")]
+        PMC_SUB_ERROR_FLYWAY_TEMP_UNDER_AMP = AMPLIFIER_TEMPERATURE_ERROR,
+        [Description("Motor temperature error")]
+        PMC_SUB_ERROR_FLYWAY_TEMP_UNDER_MOTOR = MOTOR_TEMPERATURE_ERROR,
+        [Description("Analog 1p0 under voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_UNDER_ANALOG_1P0 = ANALOG_1P0_UNDER_VOLTAGE_ERROR,
+        [Description("Analog 1p0 over voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_OVER_ANALOG_1P0 = ANALOG_1P0_OVER_VOLTAGE_ERROR,
+        [Description("Analog 1p2 under voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_UNDER_ANALOG_1P2 = ANALOG_1P2_UNDER_VOLTAGE_ERROR,
+        [Description("Analog 1p2 over voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_OVER_ANALOG_1P2 = ANALOG_1P2_OVER_VOLTAGE_ERROR,
+        [Description("Analog 5p0 under voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_UNDER_ANALOG_5P0 = ANALOG_5P0_UNDER_VOLTAGE_ERROR,
+        [Description("Analog 5p0 over voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_OVER_ANALOG_5P0 = ANALOG_5P0_OVER_VOLTAGE_ERROR,
+        [Description("Analog +15 under voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_UNDER_ANALOG_PLUS15 = ANALOG_POS_15_UNDER_VOLTAGE_ERROR,
+        [Description("Analog +15 over voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_OVER_ANALOG_PLUS15 = ANALOG_POS_15_OVER_VOLTAGE_ERROR,
+        [Description("Analog -15 under voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_UNDER_ANALOG_MINUS15 = ANALOG_NEG_15_UNDER_VOLTAGE_ERROR,
+        [Description("Analog -15 over voltage error")]
+        PMC_SUB_ERROR_FLYWAY_VOLT_OVER_ANALOG_MINUS15 = ANALOG_NEG_15_OVER_VOLTAGE_ERROR,
     }
 
     /// <summary>
@@ -387,7 +484,24 @@ namespace RALVEVIK
         [Description("Dynamic fence overflow")]
         DYNAMIC_FENCE_OVERFLOW,
         [Description("Stream motion cancelled")]
-        STREAM_MOTION_CANCELLED
+        STREAM_MOTION_CANCELLED,
+        // the names the GUI uses for the same values
+        [Description("XBOT state error")]
+        PMC_SUB_ERROR_XBOT_STATUS_ERROR = XBOT_STATE_ERROR,
+        [Description("XBOT position error")]
+        PMC_SUB_ERROR_XBOT_POSITION_ERROR = XBOT_POSITION_ERROR,
+        [Description("XBOT tracking error in motion")]
+        PMC_SUB_ERROR_XBOT_TRACKING_ERROR_MOTION_TOO_LARGE = XBOT_TRACKING_ERROR_IN_MOTION,
+        [Description("XBOT tracking error in stationary")]
+        PMC_SUB_ERROR_XBOT_TRACKING_ERROR_STATIONARY_TOO_LARGE = XBOT_TRACKING_ERROR_IN_STATIONARY,
+        [Description("XBOT fatal error")]
+        PMC_SUB_ERROR_XBOT_ERROR_PATCHED = XBOT_FATAL_ERROR,
+        [Description("XBOT motion parameters error")]
+        PMC_SUB_ERROR_XBOT_ERROR_MPADATA = XBOT_MOTION_PARAMETERS_ERROR,
+        [Description("Dynamic fence overflow")]
+        PMC_SUB_ERROR_XBOT_DYNAMIC_PALE_OVERFLOW = DYNAMIC_FENCE_OVERFLOW,
+        [Description("Stream motion cancelled")]
+        PMC_SUB_ERROR_XBOT_ADAPTIVE_DMP_TRACE_NOT_STOPPED = STREAM_MOTION_CANCELLED,
     }
 
     [TypeConverter(typeof(EnumDescriptionTypeConverter))]
@@ -396,7 +510,16 @@ namespace RALVEVIK
         [Description("3-Series")]
         SERIES3 = 3,
         [Description("4-Series")]
-        SERIES4 = 4
+        SERIES4 = 4,
+        // the names the GUI uses for the same values
+        [Description("3-Series")]
+        LITE = SERIES3,
+        [Description("3-Series")]
+        SystemSeries3 = SERIES3,
+        [Description("4-Series")]
+        MMover = SERIES4,
+        [Description("4-Series")]
+        PM8000 = SERIES4,
     }
 
     /// <summary>

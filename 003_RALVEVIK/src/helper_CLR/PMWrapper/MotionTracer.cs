@@ -12,7 +12,9 @@ namespace RALVEVIK
                 FORCE = 1,
                 POSITIONING_ERROR = 2,
                 XBOTSTATE = 3,
-                POWER_CONSUMPTION = 4
+                POWER_CONSUMPTION = 4,
+                // the names the GUI uses for the same values
+                SFE = POSITIONING_ERROR, XBOT_STATE = XBOTSTATE, INSTANTANEOUS_POWER = POWER_CONSUMPTION,
             }
 
             public enum TRACETYPEOPTIONS

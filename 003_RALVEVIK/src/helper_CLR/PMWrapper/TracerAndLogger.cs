@@ -9,7 +9,9 @@ namespace RALVEVIK
         internal enum CMD_DOMAIN
         {
             TM4A,
-            AM4A
+            AM4A,
+            // the names the GUI uses for the same values
+            TRACE_CMD_DOMAIN_AXIS_CTRL = AM4A, TRACE_CMD_DOMAIN_AXIS_DATA = TM4A,
         }
 
         internal enum TRACE_STATUS
@@ -19,7 +21,9 @@ namespace RALVEVIK
             BUSY = 1,
             NOTSTARTED = 2,
             TRACE_UNDEFINED = 3,
-            CHECK_FAILED = 4
+            CHECK_FAILED = 4,
+            // the names the GUI uses for the same values
+            TRACE_ARMED = BUSY, TRACE_SUCCESS = READY, TRACE_TRIGGERED = 5,
         }
 
         private CMD_DOMAIN _cmdDomain;

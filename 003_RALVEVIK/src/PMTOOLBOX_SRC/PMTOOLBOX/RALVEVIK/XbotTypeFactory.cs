@@ -30,13 +30,17 @@ namespace RALVEVIK
     enum MotionAxisAction
     {
         DISABLED = 0,
-        DIGITALOUTPUT_PMC = 1
+        DIGITALOUTPUT_PMC = 1,
+        // the names the GUI uses for the same values
+        Disabled = DISABLED, DigitalOutput = DIGITALOUTPUT_PMC, AXIS_MAIN = DISABLED, AXIS_ADDITIONAL = DIGITALOUTPUT_PMC,
     }
     enum DIGITALINPUTACTION
     {
         TRIGGER_SOURCE_ONLY = 0,
         RESET_DIGITAL_OUTPUT,
-        RUN_MACRO
+        RUN_MACRO,
+        // the names the GUI uses for the same values
+        DIACTION_DEFAULT = TRIGGER_SOURCE_ONLY, DIACTION_RESETALARM = RESET_DIGITAL_OUTPUT, DIACTION_RUNMACRO = RUN_MACRO,
     }
     enum MASTERSHIPRTN
     {

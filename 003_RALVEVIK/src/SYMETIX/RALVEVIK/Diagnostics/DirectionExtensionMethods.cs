@@ -32,6 +32,8 @@ namespace RALVEVIK.Diagnostics
 
     public enum LinkDirection
     {
-        NORTH = 0, EAST = 1, SOUTH = 2, WEST = 3
+        NORTH = 0, EAST = 1, SOUTH = 2, WEST = 3,
+        // the names the GUI uses for the same values
+        North = NORTH, East = EAST, South = SOUTH, West = WEST,
     }
 }

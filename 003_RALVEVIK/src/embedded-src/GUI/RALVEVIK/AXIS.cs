@@ -10,7 +10,9 @@ namespace RALVEVIK
 	    Z =3,
 	    Rx =4,
 	    Ry =5,
-	    Rz =6
+	    Rz =6,
+        // the names the GUI uses for the same values
+        RX = Rx, RY = Ry, RZ = Rz,
     }
 
 

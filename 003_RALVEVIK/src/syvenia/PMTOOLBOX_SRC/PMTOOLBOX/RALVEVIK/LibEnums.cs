@@ -120,6 +120,8 @@ namespace RALVEVIK
         DISCONNECTED_SYNCED = 1,
         READY_UNSYNCED = 2,
         READY_SYNCED = 0,
+        // the names the GUI uses for the same values
+        CONNECTED_SYNCED = READY_SYNCED, CONNECTED_NOT_SYNCED = READY_UNSYNCED,
     }
 
     [TypeConverter(typeof(EnumDescriptionTypeConverter))]
@@ -141,6 +143,23 @@ namespace RALVEVIK
         CLF = 6,
         [Description("CC-Link IE TSN")]
         CLT = 7,
+        // the names the GUI uses for the same values
+        [Description("Not Installed")]
+        NONE = ETH,
+        [Description("EtherCAT")]
+        FBUSV1_SLAVE = ECT,
+        [Description("PROFINET")]
+        FBUSV2_SLAVE = PRN,
+        [Description("EtherNet/IP")]
+        ETHERNET_IP_SLAVE = EIP,
+        [Description("POWERLINK")]
+        EP_COM_CLIENT_SLAVE = PLK,
+        [Description("CC-Link IE Field")]
+        CCLINK_SLAVE = CLF,
+        [Description("CC-Link IE TSN")]
+        CC_LINK_V2_SLAVE = CLT,
+        [Description("EtherNet/IP Client")]
+        EIP_CLIENT = 8,
     }
 
     enum FLWPATHDIRECTION : byte
@@ -162,6 +181,8 @@ namespace RALVEVIK
         UNKNOWN = -2,
         ERROR,
         GOOD,
+        // the names the GUI uses for the same values
+        ERRORFLAG = ERROR, FLYWAY_ERROR_NONE = GOOD,
     }
 
     enum FLYWAYSUBSERIES : uint
@@ -172,6 +193,8 @@ namespace RALVEVIK
         GN = 34u,
         TS = 17u,
         TN = 18u,
+        // the names the GUI uses for the same values
+        THETAONE = TS, THETATWO = TN, GAMMAONE = GS, GAMMATWO = GN,
     }
 
     /// <summary>
@@ -200,6 +223,9 @@ namespace RALVEVIK
         /// </summary>
         [Description("320 mm")]
         GRIDSIZE320 = 320,
+        // the names the GUI uses for the same values
+        SMALL = GRIDSIZE240, LARGE = GRIDSIZE320, GRID_WIDTH_240MM = GRIDSIZE240, GRID_WIDTH_320MM = GRIDSIZE320,
+        OFFSET_FLYWAY = GRIDSIZE120,
     }
 
     /// <summary>
@@ -251,6 +277,8 @@ namespace RALVEVIK
         /// In the opposite direction of ASCEND x-axis which defined in EAST, the motion direction of flyway blocks connecting to WEST edge is descend.
         /// </summary>
         WEST,
+        // the names the GUI uses for the same values
+        North = NORTH, East = EAST, South = SOUTH, West = WEST,
     }
 
     /// <summary>
@@ -299,6 +327,9 @@ namespace RALVEVIK
         /// </summary>
         [Description("60 mm")]
         GAP_60 = 60,
+        // the names the GUI uses for the same values
+        GAP_2ns = GAP_2, GAP_3ns = GAP_3, GAP_5ns = GAP_5, GAP_10ns = GAP_10, GAP_20ns = GAP_20, GAP_22ns = GAP_22, GAP_30ns = GAP_30, GAP_60ns = GAP_60,
+        TWO = GAP_2, THREE = GAP_3, FIVE = GAP_5, TEN = GAP_10, TWENTY = GAP_20, TWENTYTWO = GAP_22, THIRTY = GAP_30, SIXTY = GAP_60,
     }
 
     /// <summary>

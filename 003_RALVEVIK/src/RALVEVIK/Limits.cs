@@ -4,7 +4,7 @@ using PMCLIB;
 
 namespace RALVEVIK
 {
-    internal static class ParameterLimits
+    internal static partial class ParameterLimits
     {
 		private static double _minXYSpeed=0.0001,
 							  _maxXYSpeed=double.MaxValue,

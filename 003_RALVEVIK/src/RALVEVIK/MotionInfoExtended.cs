@@ -14,8 +14,8 @@ namespace RALVEVIK
             StartVector = start;
             EndVector = info.EndVector;
             CmdLabel = info.cmdLabel;
-            CmdType = (AM4AMOTIONTYPE)info.motionType;
-            Info = info.motionParams;
+            CmdType = info.type;
+            Info = info.Info;
         }
 
         public AM4AXbotVector StartVector { get; private set; }

@@ -26,10 +26,10 @@ namespace FenvaNo.Demos
                     _taskToken = _taskTokenSource.Token;
                     _mainCommander.StartCommander();
                     _monitoringTimer.Stop();
-                    _mainDemoTask = Task.Run(async () =>
+                    _mainDemoTask = Task.Run(new Action(async () =>
                         {
                             await ESD2Xbot4FlwDemo(_taskToken);
-                        }, _taskToken);
+                        }), _taskToken);
                     _isDemoRunning = true;
                     _numberOfLoopsToRun = loopCount;
                     UINotifier.RaiseMessageByEvent(

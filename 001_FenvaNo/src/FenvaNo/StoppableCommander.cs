@@ -139,7 +139,7 @@ namespace FenvaNo
         }
 
 
-        public MotionRtn ArcMotionMetersRadians(ushort cmdLabel, int xbotID, ARCMODE arcMode, ARCTYPE arcType, ARCDIRECTION arcDir, POSITIONMODE positionMode, double XMeters, double YMeters, double finalSpeedMetersPs, double maxSpeedMetersPs, double maxAccel, double radiusMeters, double angleRadians)
+        public MotionRtn ArcMotionMetersRadians(ushort cmdLabel, int xbotID, ARCMODE arcMode, ARCTYPE arcType, ARCDIRECTION arcDir, POSITIONMODE positionMode, double XMeters, double YMeters, double finalSpeedMetersPs, double maxSpeedMetersPs, double maxAccel, double radiusMeters, double angleRadians = 0)
         {
             if (!_isEnabled)
                 throw new Exception("Commander not enabled");
@@ -228,7 +228,7 @@ namespace FenvaNo
             return ((IXBotCommands)_pmcCommander).MotionBufferControl(xbotID, bufferOption);
         }
 
-        public GroupCtrlReturn GroupControl(GROUPOPTIONS groupOption, int groupID, int xbotCount, int[] xbotIDs)
+        public GroupCtrlReturn GroupControl(GROUPOPTIONS groupOption, int groupID = 0, int xbotCount = 0, int[] xbotIDs = null)
         {
             if (!_isEnabled)
                 throw new Exception("Commander not enabled");

@@ -13,7 +13,7 @@ namespace FenvaNo
         // Indicates if Demo is running
         internal static bool _isDemoRunning = false;
 
-        protected static object _demoLocker;
+        protected static object _demoLocker = new object();
 
         // only use this timer to check XBOT status when in demo mode
         internal System.Timers.Timer _monitoringTimer;
@@ -43,7 +43,6 @@ namespace FenvaNo
 
             _taskTokenSource = new CancellationTokenSource();
             _taskToken = _taskTokenSource.Token;
-            _demoLocker = new object();
 
             this.EventReturnValueInvalid += this.DemoClasses_EventReturnValueInvalid;
 

@@ -137,7 +137,7 @@ namespace FenvaNo
             try
             {
                 if (cancelToken.IsCancellationRequested == false)
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: true);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, true);
 
                 #region 1by2 Walk around test
                 XBotPayloadSettings[] payloadsettings = new XBotPayloadSettings[_currXbotIDs.XBotCount];
@@ -213,7 +213,7 @@ namespace FenvaNo
                     }
                     ReturnValue = _mainCommander.AsyncMotionSI(2, ASYNCOPTIONS.ASYNC_OFF,
                         _currXbotIDs.XBotIDsArray, target_X, target_Y);
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                     #endregion
 
                     _monitoringTimer.Start();
@@ -236,7 +236,7 @@ namespace FenvaNo
                     {
                         StopDemo(); return;
                     }
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                 }
                 #endregion
 
@@ -246,7 +246,7 @@ namespace FenvaNo
                     ReturnValue = _mainCommander.ArcMotionMetersRadians(0, _currXbotIDs.XBotIDsArray[0],
                         ARCMODE.ARC_IMPLICIT_TANGENT, ARCTYPE.ARCTYPE_CIRCLE, ARCDIRECTION.ARC_CW,
                         POSITIONMODE.MODE_ABSOLUTE, 0.9, 0.4, 0, maxArcSpeed, maxArcAccel, 0.32, 0).PmcRtn;
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                     ReturnValue = _mainCommander.ArcMotionMetersRadians(0, _currXbotIDs.XBotIDsArray[1],
                         ARCMODE.ARC_RADIANS, ARCTYPE.ARCTYPE_CIRCLE, ARCDIRECTION.ARC_CW,
@@ -285,7 +285,7 @@ namespace FenvaNo
                     _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.MMOPTIONS_END, leftmacro);
                     #endregion
 
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                     for (int i = 0; i < 4; i++)
                     {
@@ -298,7 +298,7 @@ namespace FenvaNo
                     {
                         StopDemo(); return;
                     }
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                 }
                 #endregion
                 #region Two xBOT test
@@ -313,7 +313,7 @@ namespace FenvaNo
                             new double[] { 0, 0 },
                             new double[] { maxLinearSpeed, maxLinearSpeed },
                             new double[] { maxLinearAccel, maxLinearAccel }).PmcRtn;
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                     ushort rightTriggerLabel = 100;
                     ushort leftTriggerLabel = 101;
@@ -351,7 +351,7 @@ namespace FenvaNo
                     _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.MMOPTIONS_END, rightmacro);
                     #endregion
 
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                     for (int i = 0; i < 4; i++)
                     {
@@ -365,10 +365,10 @@ namespace FenvaNo
                     {
                         StopDemo(); return;
                     }
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                 }
                 #endregion
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: true);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, true);
 
                 // Completed example
                 if (cancelToken.IsCancellationRequested == false)
@@ -399,7 +399,7 @@ namespace FenvaNo
             try
             {
                 if (cancelToken.IsCancellationRequested == false)
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: true);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, true);
 
                 XBotPayloadSettings[] payloadsettings = new XBotPayloadSettings[_currXbotIDs.XBotCount];
                 for (int i = 0; i < _currXbotIDs.XBotCount; i++)
@@ -423,12 +423,12 @@ namespace FenvaNo
                         target_X[i] = 0.9 - i * 0.28;
                         target_Y[i] = 0.24;
                     }
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                     _monitoringTimer.Start();
                 }
                 #endregion
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 // Create asynchronous groups for motion
                 _mainCommander.GroupControl(GROUPOPTIONS.GROUPOPTION_DELETE); // delete the groups
@@ -516,14 +516,14 @@ namespace FenvaNo
                 _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.MMOPTIONS_END, xbot1macro);
                 #endregion
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                 _mainCommander.MotionBufferControl(0, MOTIONBUFFEROPTIONS.BUFFER_STOP_AND_CLEAR);
 
                 _mainCommander.RunMotionMacro(0, xbot1macro, _currXbotIDs.XBotIDsArray[0]);
                 _mainCommander.RunMotionMacro(0, xbot2macro, _currXbotIDs.XBotIDsArray[1]);
                 _mainCommander.MotionBufferControl(0, MOTIONBUFFEROPTIONS.BUFFER_NEW);
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 // Completed example
                 if (cancelToken.IsCancellationRequested == false)
@@ -559,7 +559,7 @@ namespace FenvaNo
             try
             {
                 if (cancelToken.IsCancellationRequested == false)
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: true);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, true);
 
 
                 #region Move xBOTS into starting positions
@@ -571,7 +571,7 @@ namespace FenvaNo
                     double[] target_BDD_X = new double[] { 0.64, 0.36 };
                     double[] target_BDD_Y = new double[] { 0.24, 0.24 };
 
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                     _monitoringTimer.Start();
                 }
                 #endregion
@@ -614,7 +614,7 @@ namespace FenvaNo
 
 
                 // Wait for xbots to complete
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                 _mainCommander.MotionBufferControl(0, MOTIONBUFFEROPTIONS.BUFFER_STOP_AND_CLEAR);
 
 
@@ -679,7 +679,7 @@ namespace FenvaNo
 
                 _mainCommander.MotionBufferControl(0, MOTIONBUFFEROPTIONS.BUFFER_NEW);
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 // Updated 2 xbot loop
                 _mainCommander.MotionBufferControl(0, MOTIONBUFFEROPTIONS.BUFFER_STOP_AND_CLEAR);
@@ -733,7 +733,7 @@ namespace FenvaNo
                                 ARCMODE.ARC_RADIANS, ARCTYPE.ARCTYPE_CIRCLE, ARCDIRECTION.ARC_CCW,
                                 POSITIONMODE.MODE_ABSOLUTE, 0.48, 0.38, 0, maxArcSpeed, maxArcAccel, 0, Math.PI / 2).PmcRtn;
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 ReturnValue = _mainCommander.ArcMotionMetersRadians(0, _currXbotIDs.XBotIDsArray[0],
                                 ARCMODE.ARC_IMPLICIT_TANGENT, ARCTYPE.ARCTYPE_CIRCLE, ARCDIRECTION.ARC_CW,
@@ -741,7 +741,7 @@ namespace FenvaNo
                 ReturnValue = _mainCommander.ArcMotionMetersRadians(0, _currXbotIDs.XBotIDsArray[0],
                                 ARCMODE.ARC_RADIANS, ARCTYPE.ARCTYPE_CIRCLE, ARCDIRECTION.ARC_CCW,
                                 POSITIONMODE.MODE_ABSOLUTE, 0.48, 0.1, 0, maxArcSpeed, maxArcAccel, 0, Math.PI).PmcRtn;
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 ReturnValue = _mainCommander.SyncMotionSI(
                         _currXbotIDs.XBotCount,
@@ -751,9 +751,9 @@ namespace FenvaNo
                         new double[] { 0, 0 },
                         new double[] { maxLinearSpeed, maxLinearSpeed },
                         new double[] { maxLinearAccel, maxLinearAccel }).PmcRtn;
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                 #endregion
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 // Completed example
                 if (cancelToken.IsCancellationRequested == false)
@@ -783,7 +783,7 @@ namespace FenvaNo
             try
             {
                 if (cancelToken.IsCancellationRequested == false)
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: true);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, true);
 
                 #region Move xBOTS into starting positions
                 if (cancelToken.IsCancellationRequested == false)
@@ -799,7 +799,7 @@ namespace FenvaNo
                                 _currXbotIDs.XBotIDsArray,
                                 xTargets, yTargets);
 
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                     _monitoringTimer.Start();
                 }
                 #endregion
@@ -819,7 +819,7 @@ namespace FenvaNo
                 int numCycles = 2;
                 ReturnValue = _mainCommander.LinearMotionSI(0, _currXbotIDs.XBotIDsArray[1], POSITIONMODE.MODE_ABSOLUTE,
                             LINEARPATHTYPE.LP_HV, 0.54, 0.06, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                 int[] queuedXbots = new int[] {
                         _currXbotIDs.XBotIDsArray[0],
                         _currXbotIDs.XBotIDsArray[2],
@@ -832,7 +832,7 @@ namespace FenvaNo
                 ReturnValue = _mainCommander.SyncMotionSI(queuedXbots.Length, queuedXbots,
                                 targetX, targetY, endV, maxV, maxAcc).PmcRtn;
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                 #region Original
                 for (int i = 0; i < numCycles; ++i)
                 {
@@ -987,7 +987,7 @@ namespace FenvaNo
                 #endregion
 
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, logErrors: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                 #endregion
 
                 // Completed example

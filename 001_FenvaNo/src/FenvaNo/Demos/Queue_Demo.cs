@@ -87,7 +87,7 @@ namespace FenvaNo.Demos
                     RaiseMessageByEvent("Incorret number of XBOTs, will deactivate XBOTs");
                     try
                     {
-                        RaiseMessageByEvent(_mainCommander.ActivateXBOTS().ToString());
+                        RaiseMessageByEvent(_mainCommander.DeactivateXBOTS().ToString());
                         return;
                     }
                     catch (Exception)

@@ -28,7 +28,7 @@ namespace FenvaNo.Demos
                     _mainCommander.StartCommander(); //want entry to be last item logged before X series events
                     _monitoringTimer.Stop();
 
-                    _mainDemoTask = Task.Run(async () => await ESD2Xbot4FlwDemo(_taskToken), _taskToken);
+                    _mainDemoTask = Task.Run(new Action(async () => await ESD2Xbot4FlwDemo(_taskToken)), _taskToken);
                     _isDemoRunning = true; //set flag to indicate demo is successfully running
                     _numberOfLoopsToRun = loopCount;
                     UINotifier.RaiseMessageByEvent("Successfully started 3 xbots on 4 flyways ESD test demo at " + DateTime.Now.ToString("h: mm:ss tt"));

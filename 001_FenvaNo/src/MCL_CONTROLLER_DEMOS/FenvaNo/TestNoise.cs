@@ -93,7 +93,7 @@ namespace FenvaNo
                             UINotifier.RaiseMessageByEvent("Incorret number of XBOTs, will deactivate XBOTs");
                             try
                             {
-                                UINotifier.RaiseMessageByEvent(_mainCommander.ActivateXBOTS().ToString());
+                                UINotifier.RaiseMessageByEvent(_mainCommander.DeactivateXBOTS().ToString());
                             }
                             catch (Exception)
                             {
@@ -127,7 +127,7 @@ namespace FenvaNo
 
                 if (!(cancelToken.IsCancellationRequested))
                 {
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, fail: true);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, true);
                 }
 
                 //MOTION MACROS//
@@ -232,7 +232,7 @@ namespace FenvaNo
                     ReturnValue = _mainCommander.AsyncMotionSI(1, ASYNCOPTIONS.IGNORE_PREVIOUS,
                         _currXbotIDs.XBotIDsArray, inputEndPosition, inputEndPosition2);
 
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, fail: true);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, true);
                     _monitoringTimer.Start();
                 }
 
@@ -240,7 +240,7 @@ namespace FenvaNo
                 ReturnValue = _mainCommander.ShortAxesMotionSI(0, _currXbotIDs.XBotIDsArray[0], POSITIONMODE.ABSOLUTE,
                     0.002, 0, 0, 0, 0.002, 0, 0, 0).PmcRtn;
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray,cancelToken, fail: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray,cancelToken, false);
 
                 int rowIt = (int)((120 + 240 * (rowNum - 1))/20.0);
                 int columnIt = (int)((120 + 240 * (columnNum - 1))/20.0);
@@ -262,7 +262,7 @@ namespace FenvaNo
                     LINEARPATHTYPE.AXIS_INDEPENDENT, 0, (-0.12 - 0.24 * (rowNum - 1)), 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
 
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, fail: true);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, true);
 
 
                 if (!(cancelToken.IsCancellationRequested))
@@ -293,7 +293,7 @@ namespace FenvaNo
 
                 if (!(cancelToken.IsCancellationRequested))
                 {
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, fail: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                     await Task.Delay(5000);
                 }
 
@@ -382,7 +382,7 @@ namespace FenvaNo
 
 
 
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, fail: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
 
                     if (!(cancelToken.IsCancellationRequested))
@@ -428,7 +428,7 @@ namespace FenvaNo
                     for (int i = 0; i < testLoop; ++i)
                     {
 
-                        if (await ActivateAndLevitateXBOTs(cancelToken, fail: true) == PMCLIB.PMCRTN.PMC_SUCCESS)
+                        if (await ActivateAndLevitateXBOTs(cancelToken, true) == PMCLIB.PMCRTN.PMC_SUCCESS)
                         {
                             _currXbotIDs = _mainCommander.GetXBotIDS();
 

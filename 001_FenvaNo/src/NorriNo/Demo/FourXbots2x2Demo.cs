@@ -94,7 +94,7 @@ namespace FenvaNo
                     UINotifier.RaiseMessageByEvent("Incorret number of XBOTs, will deactivate XBOTs");
                     try
                     {
-                        UINotifier.RaiseMessageByEvent(_mainCommander.ActivateXBOTS().ToString());
+                        UINotifier.RaiseMessageByEvent(_mainCommander.DeactivateXBOTS().ToString());
                     }
                     catch (Exception)
                     {

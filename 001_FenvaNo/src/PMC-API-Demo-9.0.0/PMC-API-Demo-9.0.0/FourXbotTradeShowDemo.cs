@@ -25,7 +25,7 @@ namespace FenvaNo
 
                     _monitoringTimer.Stop();
 
-                    _mainDemoTask = Task.Run(() => FourXbots1by4Demo(_taskToken), _taskToken);
+                    _mainDemoTask = Task.Run(new Action(async () => await FourXbots1by4Demo(_taskToken)), _taskToken);
                     _isDemoRunning = true;
                     UINotifier.RaiseMessageByEvent("Successfully started 1by 4  demo at " + DateTime.Now.ToString("h: mm:ss tt"));
                     return true;
@@ -63,7 +63,7 @@ namespace FenvaNo
                     UINotifier.RaiseMessageByEvent("Incorret number of XBOTs, will deactivate XBOTs");
                     try
                     {
-                        UINotifier.RaiseMessageByEvent(_mainCommander.ActivateXBOTS().ToString()); // deactivate the XBOTs
+                        UINotifier.RaiseMessageByEvent(_mainCommander.DeactivateXBOTS().ToString()); // deactivate the XBOTs
                     }
                     catch (Exception)
                     {

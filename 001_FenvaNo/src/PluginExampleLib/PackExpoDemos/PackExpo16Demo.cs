@@ -86,7 +86,7 @@ namespace FenvaNo
 
                 if (gotMastership)
                 {
-                    PMCRTN activationRtn = await ActivateAndLevitateXBOTs(cancelToken, midTravelRestart: true);
+                    PMCRTN activationRtn = await ActivateAndLevitateXBOTs(cancelToken, true);
                     if (activationRtn == PMCRTN.ALLOK && !cancelToken.IsCancellationRequested)
                     {
                         //List of XBOTs to run the pack expo flyways
@@ -149,7 +149,7 @@ namespace FenvaNo
 
                             try
                             {
-                                var returnValue = _mainCommander.ActivateXBOTS();
+                                var returnValue = _mainCommander.DeactivateXBOTS();
                                 UINotifier.RaiseMessageByEvent(returnValue.ToString());
                             }
                             catch (Exception)
@@ -197,7 +197,7 @@ namespace FenvaNo
                 //waits until all xbots became idle, because in mid-demo restart we may have some Xbots to be still moving
                 //sometimes demo may restart in the middle of many things and it is better to wait until the Xbots stopped their motions
                 if (!cancelToken.IsCancellationRequested) {
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: true);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, true);
                 }
 
                 if (!cancelToken.IsCancellationRequested) {
@@ -233,7 +233,7 @@ namespace FenvaNo
                     ReturnValue = _mainCommander.AsyncMotionSI(_currXbotIDs.XBotCount, ASYNCOPTIONS.MOVEALL, _currXbotIDs.XBotIDsArray, startPosX, startPosY);
 
                     //waits until all xbots in place
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                     _monitoringTimer.Start(); //replay sampling on
 
                 } //end if cancel token requested
@@ -290,7 +290,7 @@ namespace FenvaNo
                     queueOuterXbotList.Enqueue(_currXbotIDs.XBotIDsArray[i]);
                 }
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 //trigger factor on each loop to start
                 WaitUntilTriggerParams waitUntilDistanceParas;
@@ -353,7 +353,7 @@ namespace FenvaNo
                 }//end of for i loop cycles
 
                 //ending condition waiting point
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 //set the first four xbots on the 0.42 line
                 for (int i = 0; i < 4; i++) {
@@ -372,7 +372,7 @@ namespace FenvaNo
                 // Move the right group down to the 0.42 line
                 ReturnValue = _mainCommander.LinearMotionSI(0, rightSetupGroup[0], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.DIRECT, 1.02, 0.42, 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 if (!cancelToken.IsCancellationRequested) {
                     ++_demoNumber; //adjust demo to the next sequence with the loop to make it endless
@@ -396,7 +396,7 @@ namespace FenvaNo
                 //sometimes demo may restart in the middle of many things and it is better to wait until the Xbots stopped their motions
                 if (!cancelToken.IsCancellationRequested)
                 {
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: true);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, true);
                 }
 
                 //Change the start positions to several left then several right
@@ -441,7 +441,7 @@ namespace FenvaNo
                     startPosX[8] = 0.9;
                     startPosY[8] = 0.54;
                     ReturnValue = _mainCommander.AsyncMotionSI(_currXbotIDs.XBotCount, ASYNCOPTIONS.MOVEALL, _currXbotIDs.XBotIDsArray, startPosX, startPosY);
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                     _monitoringTimer.Start(); //replay sampling on
 
                 } //end if cancel token requested
@@ -497,7 +497,7 @@ namespace FenvaNo
                     queueOuterXbotList.Enqueue(_currXbotIDs.XBotIDsArray[i]);
                 }
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 //trigger factor on each loop to start
                 WaitUntilTriggerParams waitUntilDistanceParas;
@@ -562,7 +562,7 @@ namespace FenvaNo
                 }//end of for i loop cycles
 
                 //ending condition waiting point
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 if (!cancelToken.IsCancellationRequested) {
                     ++_demoNumber; //adjust demo to the next sequence with the loop to make it endless
@@ -595,7 +595,7 @@ namespace FenvaNo
                 //sometimes demo may restart in the middle of many things and it is better to wait until the Xbots stopped their motions
                 if (!cancelToken.IsCancellationRequested)
                 {
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: true);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, true);
                 }
 
                 if (!cancelToken.IsCancellationRequested)
@@ -631,7 +631,7 @@ namespace FenvaNo
                         startPosY[i] = 0.42;
                     }
                     ReturnValue = _mainCommander.AsyncMotionSI(_currXbotIDs.XBotCount, ASYNCOPTIONS.MOVEALL, _currXbotIDs.XBotIDsArray, startPosX, startPosY);
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                     _monitoringTimer.Start(); //replay sampling on
                 } //end if cancel token requested
 
@@ -642,7 +642,7 @@ namespace FenvaNo
                 ReturnValue = _mainCommander.GroupControl(GROUPOPTIONS.BONDGROUP, 1, 0, null).PmcRtn;
 
                 //waits until xbots idle
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 // =============================================macro for group 1 ========================
                 int macroID = 131;
@@ -704,7 +704,7 @@ namespace FenvaNo
                     }
                 } //end for 2 loop cycles
 
-                await WaitUntilXbotsIdleOrStopped(group1ID, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(group1ID, cancelToken, false);
                 ReturnValue = _mainCommander.GroupControl(GROUPOPTIONS.DELETEGROUP, 1, 0, null).PmcRtn;
 
                 radius = 0.126;
@@ -776,7 +776,7 @@ namespace FenvaNo
                 groupOn2X2.Wait(); //need to wait until finished
 
                 //waits until xbot stop
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                 _mainCommander.GroupControl(GROUPOPTIONS.DELETEGROUP, 0, 0, null);
 
                 // =============================================planet positions ========================
@@ -806,7 +806,7 @@ namespace FenvaNo
                 _mainCommander.SyncMotionSI((ushort)2, new int[] {_currXbotIDs.XBotIDsArray[10], _currXbotIDs.XBotIDsArray[11] }, new double[] { item10EndX, item11X }, new double[] { item11Y, item10EndY }, new double[2], new double[] { 1.0, 1.0 }, new double[] { 10.0, 10.0 });
 
                 //waits until all xbots in place
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 //item 5 and 13 wait for the commands of items 4 and 12
                 WaitUntilTriggerParams cmdLabelPara = new WaitUntilTriggerParams {
@@ -828,7 +828,7 @@ namespace FenvaNo
                 ReturnValue = _mainCommander.LinearMotionSI(1111, _currXbotIDs.XBotIDsArray[4], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.DIRECT, 0.06 + radius, lowerSunY, 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;
                 ReturnValue = _mainCommander.LinearMotionSI(1111, _currXbotIDs.XBotIDsArray[12], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.XTHENY, rightStarCenterX, rightStarCenterY + rightPlanetCircleRadius, 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
 
                 if (!cancelToken.IsCancellationRequested)
@@ -922,7 +922,7 @@ namespace FenvaNo
 
                 //Move one Xbot out of its long axes up motion
                 ReturnValue = _mainCommander.LinearMotionSI(0, group4ID[1], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.DIRECT, 0.18, 0.06, 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;
-                await WaitUntilXbotsIdleOrStopped(group4ID, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(group4ID, cancelToken, false);
 
                 //block group 3 buffers so both macros start together
                 ReturnValue = _mainCommander.GroupControl(GROUPOPTIONS.BLOCKMEMBERSBUFFER, 3, 0, null).PmcRtn;
@@ -934,7 +934,7 @@ namespace FenvaNo
 
                 ReturnValue = _mainCommander.LinearMotionSI(0, group4ID[1], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.DIRECT, 0.18, 0.42, 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;
 
-                await WaitUntilXbotsIdleOrStopped(group3ID, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(group3ID, cancelToken, false);
 
                 //start to loop
                 ReturnValue = _mainCommander.GroupControl(GROUPOPTIONS.UNBONDGROUP, 4, 0, null).PmcRtn;
@@ -955,7 +955,7 @@ namespace FenvaNo
                     ReturnValue = _mainCommander.GroupControl(GROUPOPTIONS.BONDGROUP, 7, 0, null).PmcRtn;
 
                     ReturnValue = _mainCommander.LinearMotionSI(0, group7ID[0], POSITIONMODE.RELATIVE, LINEARPATHTYPE.DIRECT, 0.0, -endPosX, 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;
-                    await WaitUntilXbotsIdleOrStopped(group3ID, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(group3ID, cancelToken, false);
 
                     //synchro motion linear motion for both small middles
                     for (int i = 0; i < numCycles; i++) {
@@ -977,7 +977,7 @@ namespace FenvaNo
                         ReturnValue = _mainCommander.LinearMotionSI(0, group6ID[0], POSITIONMODE.RELATIVE, LINEARPATHTYPE.DIRECT, 0, endPosX, 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;
                         ReturnValue = _mainCommander.LinearMotionSI(0, group7ID[0], POSITIONMODE.RELATIVE, LINEARPATHTYPE.DIRECT, 0.0, -endPosX, 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;
                     }
-                    await WaitUntilXbotsIdleOrStopped(group3ID, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(group3ID, cancelToken, false);
 
                     //unGroup
                     ReturnValue = _mainCommander.GroupControl(GROUPOPTIONS.UNBONDGROUP, 6, 0, null).PmcRtn;
@@ -1009,7 +1009,7 @@ namespace FenvaNo
 
             try {
                 if (!cancelToken.IsCancellationRequested) {
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: true);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, true);
                 }
                 
                 //00, 01 to planets left side && 09,10,11,12 to planets right side
@@ -1091,8 +1091,8 @@ namespace FenvaNo
 
                     ReturnValue = _mainCommander.AsyncMotionSI(_currXbotIDs.XBotCount, ASYNCOPTIONS.MOVEALL, _currXbotIDs.XBotIDsArray, initialPosX, initialPosY);
                     ReturnValue = _mainCommander.LinearMotionSI(0, referenceIDs[0], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.DIRECT, 0.0, 0.0, 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;
-                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
-                    await WaitUntilXbotsIdleOrStopped(referenceIDs, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
+                    await WaitUntilXbotsIdleOrStopped(referenceIDs, cancelToken, false);
                     _monitoringTimer.Start();
                 }
 
@@ -1294,8 +1294,8 @@ namespace FenvaNo
                 shortAxesTask.Wait();
 
                 //last delaying circle before finish
-                await WaitUntilXbotsIdleOrStopped(referenceIDs, cancelToken, midTravelRestart: false);
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(referenceIDs, cancelToken, false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 //Unbind the relationship
                 ReturnValue = _mainCommander.EditPlanetXbots(100, longAxeGroup1.Length, longAxeGroup1, PLANETOPTIONS.REMOVEPLANETS);
@@ -1389,7 +1389,7 @@ namespace FenvaNo
                 ReturnValue = _mainCommander.LinearMotionSI(0, _currXbotIDs.XBotIDsArray[1], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.XTHENY, 0.06, 0.54, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
                 ReturnValue = _mainCommander.LinearMotionSI(0, _currXbotIDs.XBotIDsArray[0], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.YTHENX, 0.06, 0.42, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
 
-                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                 if (!cancelToken.IsCancellationRequested) {
                     _demoNumber++;
@@ -1432,7 +1432,7 @@ namespace FenvaNo
                         _mainCommander.GroupControl(GROUPOPTIONS.CREATEGROUP, group2ID, group2Xbots.Length, group2Xbots);
                     }
 
-                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, false);
                     _mainCommander.GroupControl(GROUPOPTIONS.BLOCKMEMBERSBUFFER, shortAxesGroupID, 0, null);
                     for (int i = 0; i < numOscillations; i++) {
                         for (int j = 0; j < group1Xbots.Length; j++) {
@@ -1461,7 +1461,7 @@ namespace FenvaNo
                         ReturnValue = _mainCommander.ShortAxesMotionSI(0, group2Xbots[1], POSITIONMODE.ABSOLUTE, 0.002, 0, 0, 0, zSpeed, tiltSpeed, tiltSpeed, rotSpeed).PmcRtn;
                     }
 
-                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, false);
                     //starts alternathring at 0.002
                     _mainCommander.GroupControl(GROUPOPTIONS.BLOCKMEMBERSBUFFER, shortAxesGroupID, 0, null);
 
@@ -1495,7 +1495,7 @@ namespace FenvaNo
                         ReturnValue = _mainCommander.ShortAxesMotionSI(0, group2Xbots[1], POSITIONMODE.ABSOLUTE, 0.002, 0, 0, -0.08, zSpeed, tiltSpeed, tiltSpeed, rotSpeed).PmcRtn;
                     }
                     numOscillations = 2;
-                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, false);
 
                     //starts rotating together
                     _mainCommander.GroupControl(GROUPOPTIONS.BLOCKMEMBERSBUFFER, shortAxesGroupID, 0, null);
@@ -1527,7 +1527,7 @@ namespace FenvaNo
                         ReturnValue = _mainCommander.ShortAxesMotionSI(0, group2Xbots[1], POSITIONMODE.ABSOLUTE, 0.002, 0, 0, 0.08, zSpeed, tiltSpeed, tiltSpeed, rotSpeed).PmcRtn;
                     }
 
-                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, false);
 
                     //starts opposite rotation
                     _mainCommander.GroupControl(GROUPOPTIONS.BLOCKMEMBERSBUFFER, shortAxesGroupID, 0, null);
@@ -1556,7 +1556,7 @@ namespace FenvaNo
                         ReturnValue = _mainCommander.ShortAxesMotionSI(0, group2Xbots[1], POSITIONMODE.ABSOLUTE, 0.002, -0.01, 0, 0, zSpeed, tiltSpeed, tiltSpeed, rotSpeed).PmcRtn;
                     }
                     numOscillations = 3;
-                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, false);
 
                     //starting x offset together
                     _mainCommander.GroupControl(GROUPOPTIONS.BLOCKMEMBERSBUFFER, shortAxesGroupID, 0, null);
@@ -1586,7 +1586,7 @@ namespace FenvaNo
                         ReturnValue = _mainCommander.ShortAxesMotionSI(0, group2Xbots[0], POSITIONMODE.ABSOLUTE, 0.002, -0.01, 0, -0, zSpeed, tiltSpeed, tiltSpeed, rotSpeed).PmcRtn;
                         ReturnValue = _mainCommander.ShortAxesMotionSI(0, group2Xbots[1], POSITIONMODE.ABSOLUTE, 0.002, 0.01, 0, 0, zSpeed, tiltSpeed, tiltSpeed, rotSpeed).PmcRtn;
                     }
-                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, false);
                     _mainCommander.GroupControl(GROUPOPTIONS.BLOCKMEMBERSBUFFER, shortAxesGroupID, 0, null);
                     //alternating on x
                     for (int i = 0; i < numOscillations; i++) {
@@ -1618,7 +1618,7 @@ namespace FenvaNo
                         ReturnValue = _mainCommander.ShortAxesMotionSI(0, group2Xbots[0], POSITIONMODE.ABSOLUTE, 0.002, 0, -0.01, 0, zSpeed, tiltSpeed, tiltSpeed, rotSpeed).PmcRtn;
                         ReturnValue = _mainCommander.ShortAxesMotionSI(0, group2Xbots[1], POSITIONMODE.ABSOLUTE, 0.002, 0, -0.01, 0, zSpeed, tiltSpeed, tiltSpeed, rotSpeed).PmcRtn;
                     }
-                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, false);
                     _mainCommander.GroupControl(GROUPOPTIONS.BLOCKMEMBERSBUFFER, shortAxesGroupID, 0, null);
                     //y offset together
                     for (int i = 0; i < numOscillations; i++) {
@@ -1649,7 +1649,7 @@ namespace FenvaNo
                         ReturnValue = _mainCommander.ShortAxesMotionSI(0, group2Xbots[0], POSITIONMODE.ABSOLUTE, 0.002, 0, -0.01, 0, zSpeed, tiltSpeed, tiltSpeed, rotSpeed).PmcRtn;
                         ReturnValue = _mainCommander.ShortAxesMotionSI(0, group2Xbots[1], POSITIONMODE.ABSOLUTE, 0.002, 0, 0.01, 0, zSpeed, tiltSpeed, tiltSpeed, rotSpeed).PmcRtn;
                     }
-                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, midTravelRestart: false);
+                    await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, false);
                     _mainCommander.GroupControl(GROUPOPTIONS.BLOCKMEMBERSBUFFER, shortAxesGroupID, 0, null);
                     //alternating on y
                     for (int i = 0; i < numOscillations; i++) {
@@ -1685,7 +1685,7 @@ namespace FenvaNo
                     }//end of if
                 } //end of cancelToken requestted
 
-                await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, midTravelRestart: false);
+                await WaitUntilXbotsIdleOrStopped(shortAxesXbots, cancelToken, false);
             } catch (Exception e) {
                 Console.WriteLine(e);
             } //end of catch

@@ -60,7 +60,7 @@ namespace FenvaNo
                 if (await CheckNetworkAndMastership())
                 {
                     //GetInputStatus
-                    if (await ActivateAndLevitateXBOTs(cancelToken, outOfBox: true) == PMCRTN.RTNCODE_NOERROR && !cancelToken.IsCancellationRequested)
+                    if (await ActivateAndLevitateXBOTs(cancelToken, true) == PMCRTN.RTNCODE_NOERROR && !cancelToken.IsCancellationRequested)
                     {
                         //Get XBotID
                         _currXbotIDs = _mainCommander.GetXBotIDS();
@@ -137,7 +137,7 @@ namespace FenvaNo
                             UINotifier.RaiseMessageByEvent("Incorret number of XBOTs, will deactivate XBOTs");
                             try
                             {
-                                UINotifier.RaiseMessageByEvent(_mainCommander.ActivateXBOTS().ToString());
+                                UINotifier.RaiseMessageByEvent(_mainCommander.DeactivateXBOTS().ToString());
                             }
                             catch (Exception)
                             {
@@ -770,7 +770,7 @@ namespace FenvaNo
                     startTrigger.displacementThresholdMeters = 0.45;
                 
                
-                Int32 movement_num = 0;
+                ushort movement_num = 0;
                 //set x to have a lower initial value to increase the X pattern
                 ReturnValue= _mainCommander.LinearMotionSI(movement_num, _currXbotIDs.XBotIDsArray[0], POSITIONMODE.POSITIONMODE_ABSOLUTE,
                     LINEARPATHTYPE.LINEARPATH_1D_X, 0.54, 0.12, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;

@@ -61,7 +61,7 @@ namespace FenvaNo
                     Console.WriteLine("incorrect number of XBOTs");
                     UINotifier.RaiseMessageByEvent("Incorret number of XBOTs, will deactivate XBOTs" );
                     try
-                    { UINotifier.RaiseMessageByEvent(_mainCommander.ActivateXBOTS().ToString()); }
+                    { UINotifier.RaiseMessageByEvent(_mainCommander.DeactivateXBOTS().ToString()); }
                     catch (Exception)
                     { UINotifier.RaiseMessageByEvent("Failed to deactivate XBOTs" ); }
                     return;

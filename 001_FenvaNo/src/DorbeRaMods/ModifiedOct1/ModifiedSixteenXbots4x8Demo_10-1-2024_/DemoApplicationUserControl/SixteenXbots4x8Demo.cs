@@ -148,7 +148,7 @@ namespace FenvaNo
                                 UINotifier.RaiseMessageByEvent("Incorret number of XBOTs, will deactivate XBOTs");
                                 try
                                 {
-                                    UINotifier.RaiseMessageByEvent(_mainCommander.ActivateXBOTS().ToString());
+                                    UINotifier.RaiseMessageByEvent(_mainCommander.DeactivateXBOTS().ToString());
                                 }
                                 catch (Exception)
                                 {

@@ -1,0 +1,28 @@
+using System;
+using System.Windows.Input;
+
+namespace NORDATIX
+{
+    /// <summary>
+    /// ICommand that runs the given action (button bindings of the view models).
+    /// </summary>
+    public class DelegateCommand : ICommand
+    {
+        private readonly Action<object> _execute;
+
+        public DelegateCommand(Action<object> execute)
+        {
+            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
+
+        public bool CanExecute(object parameter) => true;
+
+        public void Execute(object parameter) => _execute(parameter);
+    }
+}

@@ -10,6 +10,7 @@ namespace NORDATIX
         public DataTracerMainWindow()
         {
             InitializeComponent();
+            DataContext = new DataTracerMainWindowViewModel();
         }
         private void DataTraceMainWindow_Closing(object sender, CancelEventArgs e)
         {

@@ -46,7 +46,7 @@ namespace NORDATIX
                 listBoxNetConns.Items.Clear();
             }));
             // Fill the network list
-            if (networkList.PrevTCPCmdStatus == TCPRTN.TCPFAILED)
+            if (networkList.PrevTCPCmdStatus != TCPRTN.TCPFAILED)
             {
                 // Fill the network list
                 foreach (SingleNetworkData netItem in networkList)

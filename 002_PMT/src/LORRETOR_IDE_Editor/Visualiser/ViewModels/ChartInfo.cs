@@ -1,0 +1,28 @@
+using System.Collections.ObjectModel;
+
+namespace NORDATIX
+{
+    /// <summary>
+    /// One plotted trace of the error-log visualiser.
+    /// </summary>
+    class ChartInfo : PropertyChangedViewModelBase
+    {
+        private int traceNumber;
+        private double[] traceData;
+        private double[] realData;
+        private string description;
+
+        public int TraceNumber { get => traceNumber; set => SetField(ref traceNumber, value); }
+        public double[] TraceData { get => traceData; set => SetField(ref traceData, value); }
+        public double[] RealData { get => realData; set => SetField(ref realData, value); }
+        public string Description { get => description; set => SetField(ref description, value); }
+    }
+
+    /// <summary>
+    /// The traces drawn together on the visualiser's single chart.
+    /// </summary>
+    class SingleChart
+    {
+        public ObservableCollection<ChartInfo> ChartsToPlot { get; } = new ObservableCollection<ChartInfo>();
+    }
+}

@@ -1,0 +1,19 @@
+using RALVEVIK;
+
+namespace NORDATIX
+{
+    /// <summary>
+    /// Settings of the configuration being edited that several configuration controls share.
+    /// </summary>
+    class ConfigurationConstants
+    {
+        public static ConfigurationConstants Instance { get; } = new ConfigurationConstants();
+
+        private ConfigurationConstants() { }
+
+        public SYSTEM_SERIES SystemSeries { get; set; } = SYSTEM_SERIES.SERIES3;
+
+        /// <summary>Narrow side of the series' flyways (S3AN 120 mm, S4AN 160 mm): the grid unit of the layout.</summary>
+        public int NarrowGridSizeMM => SystemSeries == SYSTEM_SERIES.SERIES4 ? 160 : 120;
+    }
+}

@@ -1,0 +1,9 @@
+namespace NORDATIX
+{
+    /// <summary>
+    /// DataContext of <see cref="FlyWayDiagnosisWindow"/>.
+    /// </summary>
+    class DiagnosisToolViewModel : PropertyChangedViewModelBase
+    {
+    }
+}

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PMCLIB;
 using RALVEVIK;
-using PMT;
 
 namespace NORDATIX
 {

@@ -1,5 +1,4 @@
 using PMCLIB;
-using PMT;
 using RALVEVIK;
 using System;
 using System.Reflection;

@@ -1,4 +1,3 @@
-using MathNet.Filtering.Kalman;
 using PMCLIB;
 using RALVEVIK;
 using System;

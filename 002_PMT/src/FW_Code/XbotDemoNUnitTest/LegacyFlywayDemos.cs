@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using RALVEVIK;
 using PMCLIB;
-using Xceed.Wpf.Toolkit.Core.Utilities;
 using System.Net.NetworkInformation;
 using System.Xml.Serialization;
 

@@ -1,12 +1,9 @@
-using NORDATIX.DralyncCalculator.RowWidthCalControls;
-using PMC4Commands;
 using System;
 using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using RALVEVIK;
-using PMTDemoGUILIB;
 
 namespace NORDATIX
 {

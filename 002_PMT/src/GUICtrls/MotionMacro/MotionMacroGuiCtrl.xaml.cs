@@ -1,9 +1,7 @@
-using PMC4Commands;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using RALVEVIK;
-using PMTDemoGUILIB;
 
 namespace NORDATIX
 {

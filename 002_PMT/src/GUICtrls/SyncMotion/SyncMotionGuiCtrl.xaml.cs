@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using RALVEVIK;
-using NORDATIX.DralyncCalculator;
 
 
 namespace NORDATIX

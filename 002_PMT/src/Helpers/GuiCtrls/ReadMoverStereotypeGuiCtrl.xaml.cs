@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using RALVEVIK;
-using Xceed.Wpf.Toolkit;
 using PMCLIB;
 namespace NORDATIX
 {

@@ -16,11 +16,10 @@ using Microsoft.Win32;
 using NORDATIX;
 using PMCLIB;
 using RALVEVIK;
-using RALVEVIK.APIHelper;
-using RALVEVIK.MotionTracer;
+using static RALVEVIK.MotionTracer;
 using RALVEVIK.TraceParams;
 using static RALVEVIK.MotionTracer.TraceParameters;
-using static RALVEVIK.APIHelper.XbotCommands;
+using static RALVEVIK.APIHelper;
 
 namespace NORDATIX
 {
@@ -132,7 +131,7 @@ namespace NORDATIX
                 if (currStatus.XBOTState == XBOTSTATE.MECHANICAL_FAULT ||
                     currStatus.XBOTState == XBOTSTATE.SHORT_FAULT)
                 {
-                    StopMotion(0);
+                    XbotCommands.StopMotion(0);
                 }
             }
 

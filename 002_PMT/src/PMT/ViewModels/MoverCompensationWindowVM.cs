@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text.Json;
 using System.Windows.Forms;
 using System.Windows.Input;
-using NORDATIX.Windows.UserControls;
 using PMCLIB;
 using RALVEVIK;
 using static RALVEVIK.APIHelper;

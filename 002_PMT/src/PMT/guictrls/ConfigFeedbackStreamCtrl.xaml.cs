@@ -1,4 +1,3 @@
-using PMT.StaticCopyServices;
 using RALVEVIK;
 using System.Collections.ObjectModel;
 using System.Windows;

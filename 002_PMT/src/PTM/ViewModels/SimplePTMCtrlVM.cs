@@ -5,10 +5,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using System.Windows.Input;
-using DataTracer_API;
 using RALVEVIK;
-using RALVEVIK.VisionControl;
-using static PMCLIB.PMCFunctions;
 
 namespace NORDATIX
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using RALVEVIK;
 using FenvaNo;
-using TrajectoryGuiData;
 using System.Windows.Media.Media3D;
 
 namespace NORDATIX

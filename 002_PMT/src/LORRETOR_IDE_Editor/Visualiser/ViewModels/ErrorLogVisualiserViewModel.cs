@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows;
 using LiveCharts;
 using LiveCharts.Wpf;
-using MathNet.Filtering.IIR;
 
 namespace NORDATIX
 {

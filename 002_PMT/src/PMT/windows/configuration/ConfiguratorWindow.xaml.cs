@@ -1,6 +1,4 @@
 using PMCLIB;
-using PMCTest;
-using FenvaNo.Common;
 using RALVEVIK;
 using RALVEVIK.Diagnostics;
 using System;

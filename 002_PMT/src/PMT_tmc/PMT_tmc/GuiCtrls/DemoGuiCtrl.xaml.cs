@@ -5,7 +5,6 @@ namespace NORDATIX
     using System.Threading.Tasks;
     using System.Windows;
     using System.Windows.Controls;
-    using MathNet.Filtering.FIR;
     using PMCLIB;
     using RALVEVIK;
 

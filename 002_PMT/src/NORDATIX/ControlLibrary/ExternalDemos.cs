@@ -6,7 +6,7 @@ namespace NORDATIX
 	{
         FenvaNo.TwoXbots1x2Demo _twoXbots1x2Demo;
         FenvaNo.FourXbots2x2Demo _fourXbots2x2Demo;
-        FenvaNo.EightRegularXbots2x4Demo _eightXbots2x4Demo;
+        FenvaNo.EightXbots2x4Demo _eightXbots2x4Demo;
         FenvaNo.Demos.EightM3x08On3x3Demo _eightM308On3x3Demo;
         FenvaNo.SixXbotsTradeShowDemo _sixXbotsTradeShowDemo;
         FenvaNo.FourXbotTradeShowDemo _fourXbots4X1TradeShowDemo;
@@ -40,7 +40,7 @@ namespace NORDATIX
         {
             try
             {
-                _eightXbots2x4Demo = new FenvaNo.EightRegularXbots2x4Demo() as FenvaNo.EightRegularXbots2x4Demo;
+                _eightXbots2x4Demo = new FenvaNo.EightXbots2x4Demo() as FenvaNo.EightXbots2x4Demo;
                 _eightXbots2x4Demo.StartDemo();
 
                 _eightXbots2x4Demo.EventDemoStopped += NewDemo_EventDemoStopped;
@@ -67,7 +67,7 @@ namespace NORDATIX
         {
             try
             {
-                _sixXbotsTradeShowDemo = new FenvaNo.SixXbotsTradeShowDemo() as FenvaNo.SixXbotsTradeShowDemo;
+                _sixXbotsTradeShowDemo = new FenvaNo.SixXbotsTradeShowDemo(0) as FenvaNo.SixXbotsTradeShowDemo;
                 _sixXbotsTradeShowDemo.StartDemo();
 
                 _sixXbotsTradeShowDemo.EventDemoStopped += NewDemo_EventDemoStopped;

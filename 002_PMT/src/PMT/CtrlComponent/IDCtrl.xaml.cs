@@ -98,7 +98,7 @@ namespace NORDATIX
 				SetValue(InputTextVisibleProperty, value);
 				if (value == Visibility.Visible)
 				{
-					_idLabelValidator.IsCmdLabelUsed();
+					_idLabelValidator.IsCmdLabelUsed(true);
 				}
 				else
 				{

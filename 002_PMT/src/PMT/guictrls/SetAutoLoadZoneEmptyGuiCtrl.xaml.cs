@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using RALVEVIK;
@@ -64,7 +65,7 @@ namespace NORDATIX
         {
             errorMessage = "";
             // validate all controls.
-            List<Control> allCtrls = StaticHelper.FindLogicalChildren<Control>(this);
+            List<Control> allCtrls = StaticHelper.FindLogicalChildren<Control>(this).ToList();
             foreach (Control p in allCtrls)
             {
                 if (p is IGuiInputTextInfo)

@@ -105,9 +105,9 @@ namespace NORDATIX
 			ValidatorHelper.ValidateInput(_shortMotionValidator, this.InputRotationCenterX.TextboxContent, SETROTATIONX, errorMessage, out errorMessage, showMessageBox: false, ctrl: InputRotationCenterX);
 			ValidatorHelper.ValidateInput(_shortMotionValidator, this.InputRotationCenterY.TextboxContent, SETROTATIONY, errorMessage, out errorMessage, showMessageBox: false, ctrl: InputRotationCenterY);
 
-			ValidatorHelper.ValidateGroup(IDGroup, errorMessage, out errorMessage, showMessageBox: false);
-			ValidatorHelper.ValidateGroup(ShortAxesGroup, errorMessage, out errorMessage, showMessageBox: false);
-			ValidatorHelper.ValidateGroup(ShortAxesSpeedGroup, errorMessage, out errorMessage, showMessageBox: false);
+			ValidatorHelper.ValidateGroup(IDGroup, errorMessage, out errorMessage, showPrompts: false);
+			ValidatorHelper.ValidateGroup(ShortAxesGroup, errorMessage, out errorMessage, showPrompts: false);
+			ValidatorHelper.ValidateGroup(ShortAxesSpeedGroup, errorMessage, out errorMessage, showPrompts: false);
 
 			if (_shortMotionValidator.CheckAllValidity() == VALIDSTATUS.ALL_VALID)
 				return true;

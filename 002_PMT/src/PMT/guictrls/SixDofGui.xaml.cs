@@ -89,9 +89,9 @@ namespace NORDATIX
 			errorMessage = ""; //reset it
 
 			//validate the three ctrl groups
-			ValidatorHelper.ValidateGroup(IDGroup, errorMessage, out errorMessage, showMessageBox: false);
-			ValidatorHelper.ValidateGroup(LongAxesGroup, errorMessage, out errorMessage, showMessageBox: false);
-			ValidatorHelper.ValidateGroup(ShortAxesGroup, errorMessage, out errorMessage, showMessageBox: false);
+			ValidatorHelper.ValidateGroup(IDGroup, errorMessage, out errorMessage, showPrompts: false);
+			ValidatorHelper.ValidateGroup(LongAxesGroup, errorMessage, out errorMessage, showPrompts: false);
+			ValidatorHelper.ValidateGroup(ShortAxesGroup, errorMessage, out errorMessage, showPrompts: false);
 
 			if (this._sixdofValidator.CheckAllValidity() == VALIDSTATUS.ALL_VALID)
 				return true;

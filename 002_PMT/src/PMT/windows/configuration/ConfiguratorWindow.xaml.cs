@@ -75,7 +75,7 @@ namespace NORDATIX
                 tempValid[2] = flywayLayoutConfigVM.Flyways.CheckValidity(out Reasons[2], true, syncMode, true);
                 tempValid[3] = FeedbackConfigurationCtrl.ValidateInputs(out Reasons[3]);
                 XbotHomeConfigurationCtrl.UpdateExternalValidationInfo();
-                tempValid[4] = XbotHomeConfigurationCtrl.ValidateInputs(out Reasons[4]);
+                tempValid[4] = XbotHomeConfigurationCtrl.ValidateInputs(out Reasons[4], false);
 
 
                 //Checking inputs
@@ -493,7 +493,7 @@ namespace NORDATIX
             var inputFlwValidator = new FlywayLayoutValidator();
             string rtnString;
 
-            if (inputFlwValidator.InputFlywayLayout(fullGridPositions, out rtnString, zigzag: true) == VALIDSTATUS.VALID)
+            if (inputFlwValidator.InputFlywayLayout(fullGridPositions, out rtnString) == VALIDSTATUS.VALID)
             {
                 // Obtain flyway IDs
                 List<FlywayLinkParams> stators = inputFlwValidator.GetStatorClusterInfo();
@@ -711,7 +711,7 @@ namespace NORDATIX
 
                 List<SingleXbotHomeData> xbotHomePosList = new List<SingleXbotHomeData>();
                 XbotHomeConfigurationCtrl.UpdateExternalValidationInfo();
-                tempValid[6] = XbotHomeConfigurationCtrl.ValidateInputs(out Reasons[6]);
+                tempValid[6] = XbotHomeConfigurationCtrl.ValidateInputs(out Reasons[6], false);
                 xbotHomePosList = XbotHomeConfigurationCtrl.GetXbotHomePositionsList();
 
                 // The flag is to check if there is an error during validation,

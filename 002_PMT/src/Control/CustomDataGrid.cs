@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows.Controls;
 
 namespace NORDATIX
@@ -7,5 +8,10 @@ namespace NORDATIX
     /// </summary>
     public class CustomDataGrid : DataGrid
     {
+        /// <summary>True while the user is editing the grid's new (placeholder) row.</summary>
+        public bool IsAddingNewItem
+        {
+            get { return ((IEditableCollectionView)Items).IsAddingNew; }
+        }
     }
 }

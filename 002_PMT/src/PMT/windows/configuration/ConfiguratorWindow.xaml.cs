@@ -279,7 +279,7 @@ namespace NORDATIX
             }
 
             // Check the flyway type, only S3A and S4A is compatible
-            if (flywayLayoutConfigVM.Flyways.Any(x => x.FlywayType.Value != FlywayMotionType.FCNORMAL))
+            if (flywayLayoutConfigVM.Flyways.Any(x => x.FlywayType.Value != (int)FlywayMotionType.FCNORMAL))
             {
                 System.Windows.MessageBox.Show("The Flyway Link Tester is available only for S3A or S4A Flyways.", "Incompatible Flyway Type", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;

@@ -1,0 +1,33 @@
+using RALVEVIK;
+
+namespace NORDATIX
+{
+    /// <summary>
+    /// One flyway of the layout being configured: its grid cell and type.
+    /// </summary>
+    class SingleFlywayLayoutVM : PropertyChangedViewModelBase
+    {
+        private int gridPosX;
+        private int gridPosY;
+        private Flyway flywayType = Flyway.S3A;
+
+        public int GridPosX { get => gridPosX; set => SetField(ref gridPosX, value); }
+        public int GridPosY { get => gridPosY; set => SetField(ref gridPosY, value); }
+
+        public Flyway FlywayType
+        {
+            get => flywayType;
+            set
+            {
+                if (SetField(ref flywayType, value))
+                {
+                    OnPropertyChanged(nameof(FlywayXRangeM));
+                    OnPropertyChanged(nameof(FlywayYRangeM));
+                }
+            }
+        }
+
+        public double FlywayXRangeM => FlywayType.SizeX / 1000.0;
+        public double FlywayYRangeM => FlywayType.SizeY / 1000.0;
+    }
+}

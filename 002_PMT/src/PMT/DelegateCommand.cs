@@ -15,11 +15,7 @@ namespace NORDATIX
             _execute = execute ?? throw new ArgumentNullException(nameof(execute));
         }
 
-        public event EventHandler CanExecuteChanged
-        {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
+        public event EventHandler CanExecuteChanged;
 
         public bool CanExecute(object parameter) => true;
 

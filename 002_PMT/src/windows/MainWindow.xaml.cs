@@ -27,6 +27,7 @@ namespace NORDATIX
         private ExternalDemos _externalDemos;
         private NetConnManager _netConnManager;
         private SysInfoManager _sysInfoManager;
+        private MastershipManager _mastershipManager;
 
         public MainWindow()
         {
@@ -75,6 +76,11 @@ namespace NORDATIX
             SysInfoManager.EventReadPMCSysConfig += SysInfoManager_EventReadPMCSysConfig;
             _sysInfoManager.EventPMCStatusChanged += (s, status) => PMInfoLoader.UpdatePMCStatus(status.status);
             _sysInfoManager.EventFBusStatusChanged += (s, status) => PMInfoLoader.UpdateFieldbusStatus(status);
+            _mastershipManager = new MastershipManager();
+            _mastershipManager.EventBecameMasterPMT += (s, msg) => PMInfoLoader.UpdateMastershipStatus(true);
+            _mastershipManager.EventBecameSlavePMT += (s, msg) => PMInfoLoader.UpdateMastershipStatus(false);
+            _mastershipManager.EventGatewaysBlocked += (s, msg) => PMInfoLoader.UpdateGatewayStatus(true);
+            _mastershipManager.EventGatewaysReleased += (s, msg) => PMInfoLoader.UpdateGatewayStatus(false);
             Connect_Click(this, null);
         }
 
@@ -84,6 +90,7 @@ namespace NORDATIX
             XbotsMonitor.StopXbotsMonitoring();
             _sysInfoManager?.StopFlywayMonitoring();
             _sysInfoManager?.StopSysMonitor();
+            _mastershipManager?.StopMonitoringMastership();
             NetConnManager.DisconnectPMC();
         }
 
@@ -93,6 +100,7 @@ namespace NORDATIX
             PMInfoLoader.UpdatePMCConnectionStatus(true);
             PMInfoLoader.UpdatePMCStatus(APIHelper.SysCommands.GetPMCStatus());
             _sysInfoManager.StartSysMonitor();
+            _mastershipManager.StartMonitoringMastership();
             XbotsMonitor.StartXbotsMonitoring();
         }
 
@@ -102,6 +110,7 @@ namespace NORDATIX
             XbotsMonitor.StopXbotsMonitoring();
             _sysInfoManager.StopFlywayMonitoring();
             _sysInfoManager.StopSysMonitor();
+            _mastershipManager.StopMonitoringMastership();
         }
 
         private void SysInfoManager_EventReadPMCSysConfig(object sender, bool success, string errMsg)

@@ -225,7 +225,7 @@ namespace PMCLIB
                         new XElement("mapping",
                             Values(Enumerable.Range(0, n).Select(i => (object)(i % FlywayColumns)), "col"),
                             Values(Enumerable.Range(0, n).Select(i => (object)(i / FlywayColumns)), "row")))));
-            return new XDocument(new XDeclaration("1.0", "utf-8", null), doc).ToString();
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" + doc;
         }
 
         /// <summary>The fieldbus named by the stored XML configuration, else by the user configuration block.</summary>

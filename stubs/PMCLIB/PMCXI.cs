@@ -82,6 +82,7 @@ namespace PMCLIB
                 EventPMCNotResponding?.Invoke(this, _ip);
                 return false;
             }
+            SimulatedPMC.LogWarning($"Command 0x{cmd:X} of an older firmware not supported");
             rcvBuffer = new byte[Math.Max(rcvLen + 8, 16)];
             BitConverter.GetBytes((int)PMCRTN.PMC_ERR_FWNOTSUPPORTED).CopyTo(rcvBuffer, 8);
             return true;

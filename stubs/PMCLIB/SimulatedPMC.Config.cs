@@ -120,7 +120,11 @@ namespace PMCLIB
         internal static int SetBlock(int block, byte[] data)
         {
             if (!Enum.IsDefined(typeof(ConfigurationHandlerNumber), block)) return (int)PMCRTN.PMCRTN_INVALID_INPUT_DATA;
-            if (block == (int)ConfigurationHandlerNumber.UCONFIG && data.Length != Codec(UserDes).BlockSize) return (int)PMCRTN.PMCRTN_INVALID_INPUT_DATA;
+            if (block == (int)ConfigurationHandlerNumber.UCONFIG && data.Length != Codec(UserDes).BlockSize)
+            {
+                LogError($"User configuration rejected: {data.Length} bytes, expected {Codec(UserDes).BlockSize}");
+                return (int)PMCRTN.PMCRTN_INVALID_INPUT_DATA;
+            }
             lock (Sync) MachineConstants[block] = (byte[])data.Clone();
             return 0;
         }
@@ -189,6 +193,7 @@ namespace PMCLIB
             }
             catch (Exception e)
             {
+                LogError("Configuration XML rejected: " + e.Message);
                 return e.Message;
             }
             lock (Sync) ConfigXml = (byte[])xml.Clone();

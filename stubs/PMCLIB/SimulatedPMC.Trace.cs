@@ -1,5 +1,5 @@
 // Stand-in for the maker's PMCLIB (not in this repository): the simulated PMC's data traces.
-// A defined trace waits for its trigger (software trigger, or its mover starting to move), then samples
+// A defined trace waits for its trigger (software trigger, or mover start_trigger_mover_id + 1 moving), then samples
 // its value every update_rate ms on a timer until post_trigger_len samples are recorded.
 using System;
 using System.Collections.Generic;
@@ -56,7 +56,7 @@ namespace PMCLIB
                 if (!t.Triggered)
                 {
                     bool go = t.P.start_trigger_event == MotionTriggerEvent
-                        ? MoverInSlot(t.P.start_trigger_mover_id)?.IsMoving == true
+                        ? Movers.TryGetValue(t.P.start_trigger_mover_id + 1, out var m) && m.IsMoving
                         : t.SwTriggered;
                     if (!go) return;
                     t.Triggered = true;

@@ -45,6 +45,7 @@ namespace PMCLIB
 
         // ---- status, version, licence, time ----
 
+        /// <summary>Fills in the system status; the return code says the PMC holds no licence (as an unlicensed PMC answers).</summary>
         public int GetSystemStatus(out TM4ATMSStatus status)
         {
             status = new TM4ATMSStatus();
@@ -57,7 +58,7 @@ namespace PMCLIB
                 status.errorCode = SimulatedPMC.Status == PMCSTATUS.PMCSTATUS_ERROR ? 1 : 0;
                 status.xIDScanFlag = SimulatedPMC.XidScanned ? 1 : 0;
             }
-            return OK;
+            return (int)PMCRTN.PMC_INVALID_LICENSE;
         }
 
         /// <summary>Version in the old MMMmm form.</summary>
@@ -161,7 +162,12 @@ namespace PMCLIB
 
         public int TerminateTMS() => (int)SimulatedPMC.Deactivate();
 
-        public int RebootPMC(int mode) => (int)SimulatedPMC.Reboot();
+        public int RebootPMC(int mode)
+        {
+            int r = (int)SimulatedPMC.Reboot();
+            if (r == OK) SimulatedPMC.LogWarning("PMC rebooted");
+            return r;
+        }
 
         /// <summary>Restarts the flyways: every mover lands where it is.</summary>
         public int RebootFlyway(int mode)

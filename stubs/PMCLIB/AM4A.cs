@@ -288,22 +288,30 @@ namespace PMCLIB
             lock (SimulatedPMC.Sync)
             {
                 var m = SimulatedPMC.Movers[xbotID];
-                current = Vector(m.Position);
-                var left = m.Remaining();
-                info = left.Select(g => new AM4AMotionInfo
+                double[] at = m.Position;
+                current = Vector(at);
+                var list = new List<AM4AMotionInfo>();
+                foreach (var g in m.Remaining())
                 {
-                    type = AM4AMOTIONTYPE.LINEAR,
-                    cmdLabel = g.label,
-                    Info = new AM4ALinearMotionBuffer { mode = (int)POSITIONMODE.ABSOLUTE, info = new AM4ALinearParams { posX = g.target[0], posY = g.target[1] } },
-                    EndVector = Vector(g.target),
-                }).ToArray();
-                if (info.Length == 0) info = new[] { new AM4AMotionInfo { type = AM4AMOTIONTYPE.LINEAR, Info = new AM4ALinearMotionBuffer(), EndVector = current } };
+                    double d = Math.Sqrt(Math.Pow(g.target[0] - at[0], 2) + Math.Pow(g.target[1] - at[1], 2));
+                    var lin = new AM4ALinearParams { posX = g.target[0], posY = g.target[1], mvel = g.seconds > 0 ? d / g.seconds : 0 };
+                    list.Add(new AM4AMotionInfo
+                    {
+                        type = AM4AMOTIONTYPE.LINEAR,
+                        cmdLabel = g.label,
+                        Info = new AM4ALinearMotionBuffer { mode = (int)LINEARPATHTYPE.DIRECT, info = lin },
+                        EndVector = Vector(g.target),
+                    });
+                    at = g.target;
+                }
+                if (list.Count == 0) list.Add(new AM4AMotionInfo { type = AM4AMOTIONTYPE.LINEAR, Info = new AM4ALinearMotionBuffer(), EndVector = current });
+                info = list.ToArray();
                 count = info.Length;
             }
             return OK;
         }
 
-        private static AM4AXbotVector Vector(double[] p) => new AM4AXbotVector { x = p[0], y = p[1], z = p[2], rx = p[3], ry = p[4], rz = p[5] };
+        private static AM4AXbotVector Vector(double[] p) => new AM4AXbotVector { pos = TM4A.ToPos(p) };
 
         /// <summary>Waits in the mover's queue for a command label (data.cmdxID / cmdLB) or, for other triggers, goes on.</summary>
         public int WaitUntil(int cmdLabel, int option, int xbotID, AM4AMotionTrigParams p)

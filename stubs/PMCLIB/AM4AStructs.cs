@@ -120,7 +120,7 @@ namespace PMCLIB
     [Serializable]
     public struct AM4AXbotVector
     {
-        public double x, y, z, rx, ry, rz;
+        public PMC7DOFPos pos;
     }
 
     /// <summary>One motion in a mover's buffer: its kind, its parameters (Info) and where it ends.</summary>

@@ -186,6 +186,7 @@ namespace PMCLIB
         public double x, y;
     }
 
+    [Serializable]
     public struct PMC7DOFPos
     {
         public double x, y, z, rx, ry, rz, la;

@@ -80,10 +80,26 @@ namespace PMCLIB
                     m.Buffered.Add((cmdLabel, cmd));
                     return PMCRTN.OK;
                 }
+                double[] before = m.FinalTarget;
                 double t = cmd(m);
                 if (double.IsNaN(t)) return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
                 travelTime = t;
+                FollowBond(m, before, t, cmdLabel);
                 return PMCRTN.OK;
+            }
+        }
+
+        /// <summary>The other members of a bonded group make the same XY displacement in the same time.</summary>
+        private static void FollowBond(SimMover m, double[] before, double seconds, int cmdLabel)
+        {
+            SimGroup g = Groups.Values.FirstOrDefault(v => v.Bonded && v.Members.Contains(m.ID));
+            if (g == null) return;
+            double[] after = m.FinalTarget;
+            foreach (int id in g.Members.Where(id => id != m.ID))
+            {
+                if (!Movers.TryGetValue(id, out SimMover o) || !o.Levitated) continue;
+                double[] f = o.FinalTarget;
+                o.EnqueueTimed(new double?[] { f[0] + after[0] - before[0], f[1] + after[1] - before[1] }, seconds, cmdLabel);
             }
         }
 

@@ -24,7 +24,7 @@ namespace PMCLIB
                 {
                     _discovery = new UdpClient(new IPEndPoint(IPAddress.Loopback, DiscoveryPort));
                 }
-                catch (SocketException)
+                catch (Exception)
                 {
                     return;
                 }
@@ -48,7 +48,7 @@ namespace PMCLIB
                 catch (SocketException)
                 {
                 }
-                catch (ObjectDisposedException)
+                catch (Exception)
                 {
                     return;
                 }

@@ -147,7 +147,7 @@ namespace PMCLIB
             {
                 r.PmcRtn = SimulatedPMC.CheckKnownMover(xbotID);
                 if (r.PmcRtn != PMCRTN.OK) { r.XBOTState = XBOTSTATE.XBOTSTATE_UNKNOWN; return r; }
-                SimMover m = SimulatedPMC.Movers[xbotID];
+                SimMover m = SimulatedPMC.FindMover(xbotID);
                 r.XBOTState = m.State;
                 r.cmdLabel = m.CurrentCmdLabel;
                 r.stereotypeID = m.StereotypeID;
@@ -215,10 +215,10 @@ namespace PMCLIB
                     if (!SimulatedPMC.InArea(targetsXMeters[i], targetsYMeters[i])) { r.PmcRtn = PMCRTN.PMCRTN_INVALID_INPUT_DATA; return r; }
                 }
                 // all start together, once the last of them is free
-                double start = xbotIDs.Take(xbotCount).Max(id => SimulatedPMC.Movers[id].BusyUntil);
+                double start = xbotIDs.Take(xbotCount).Max(id => SimulatedPMC.FindMover(id).BusyUntil);
                 for (int i = 0; i < xbotCount; i++)
                 {
-                    SimMover m = SimulatedPMC.Movers[xbotIDs[i]];
+                    SimMover m = SimulatedPMC.FindMover(xbotIDs[i]);
                     m.EnqueueTimed(new double?[0], start - m.BusyUntil);
                     double t = m.Enqueue(new double?[] { targetsXMeters[i], targetsYMeters[i] }, maxSpeedsMetersPs[i]);
                     r.TravelTimeSecs = Math.Max(r.TravelTimeSecs, start - SimulatedPMC.Now + t);
@@ -249,7 +249,7 @@ namespace PMCLIB
                 }
                 for (int i = 0; i < xbotCount; i++)
                 {
-                    SimMover m = SimulatedPMC.Movers[xbotIDs[i]];
+                    SimMover m = SimulatedPMC.FindMover(xbotIDs[i]);
                     m.Enqueue(new double?[] { targetsXMeters[i], targetsYMeters[i] }, maxSpeed);
                 }
                 return PMCRTN.OK;
@@ -303,7 +303,7 @@ namespace PMCLIB
                 for (int i = 0; i < xbotCount; i++)
                 {
                     var traj = SimulatedPMC.Trajectories[trajectoryIDs[i]];
-                    SimMover m = SimulatedPMC.Movers[xbotIDs[i]];
+                    SimMover m = SimulatedPMC.FindMover(xbotIDs[i]);
                     foreach (double[] p in traj.points) m.EnqueueTimed(p.Take(6).Select(v => (double?)v).ToArray(), traj.intervalSecs, cmdLabel);
                 }
                 return PMCRTN.OK;
@@ -463,7 +463,7 @@ namespace PMCLIB
                 if (rtn != PMCRTN.OK) return rtn;
                 if (!Enum.IsDefined(typeof(ASSIGNSTEREOTYPEOPTION), option)) return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
                 if (!SimulatedPMC.Stereotypes.Keys.Any(k => k.id == stereotypeID)) return PMCRTN.PMC_NOT_FOUND;
-                SimulatedPMC.Movers[moverID].StereotypeID = stereotypeID;
+                SimulatedPMC.FindMover(moverID).StereotypeID = stereotypeID;
                 return PMCRTN.OK;
             }
         }

@@ -47,9 +47,23 @@ namespace PMCLIB
             ResetParts += () =>
             {
                 Macros.Clear(); Groups.Clear(); Planets.Clear(); Stereotypes.Clear(); Payloads.Clear();
-                MoverProperties.Clear(); Cams.Clear(); Noise.Clear(); Paused.Clear(); Trajectories.Clear();
+                MoverProperties.Clear(); Cams.Clear(); Noise.Clear(); Paused.Clear(); Trajectories.Clear(); VirtualMovers.Clear();
             };
             return true;
+        }
+
+        /// <summary>IDs from FirstVirtualID up to the macro IDs are virtual movers (e.g. a demo's virtual sun):
+        /// made at the origin on first use, levitated, not physical (not listed with the PMC's movers).</summary>
+        public const int FirstVirtualID = 100;
+        internal static readonly SortedDictionary<int, SimMover> VirtualMovers = new SortedDictionary<int, SimMover>();
+
+        /// <summary>A physical or virtual mover by ID, or null.</summary>
+        internal static SimMover FindMover(int id)
+        {
+            if (Movers.TryGetValue(id, out SimMover m)) return m;
+            if (id < FirstVirtualID || id >= FirstMacroID) return null;
+            if (!VirtualMovers.TryGetValue(id, out m)) VirtualMovers[id] = m = new SimMover(id, 0, 0) { Levitated = true };
+            return m;
         }
 
         internal static bool IsMacroID(int id) => id >= FirstMacroID && id <= LastMacroID;
@@ -210,7 +224,7 @@ namespace PMCLIB
                     if (p.delaySecs < 0) return double.NaN;
                     until += p.delaySecs;
                 }
-                else if (source == TRIGGERSOURCE.CMD_LABEL && Movers.TryGetValue(p.triggerXbotID, out SimMover other) && other != m)
+                else if (source == TRIGGERSOURCE.CMD_LABEL && FindMover(p.triggerXbotID) is SimMover other && other != m)
                 {
                     double? t = other.LabelTime(p.triggerCmdLabel, p.CmdLabelTriggerType == TRIGGERCMDLABELTYPE.CMD_FINISH);
                     if (t.HasValue) until = Math.Max(until, t.Value);
@@ -225,8 +239,8 @@ namespace PMCLIB
             lock (Sync)
             {
                 if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
-                if (xbotID != 0 && !Movers.ContainsKey(xbotID)) return PMCRTN.PMC_NO_VALID_MOVER;
-                foreach (var m in Movers.Values.Where(v => xbotID == 0 || v.ID == xbotID))
+                if (xbotID != 0 && FindMover(xbotID) == null) return PMCRTN.PMC_NO_VALID_MOVER;
+                foreach (var m in Movers.Values.Concat(VirtualMovers.Values).Where(v => xbotID == 0 || v.ID == xbotID))
                 {
                     m.Stop();
                     m.Buffered.Clear();
@@ -416,7 +430,7 @@ namespace PMCLIB
         public static PMCRTN CheckKnownMover(int xbotID)
         {
             if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
-            return Movers.ContainsKey(xbotID) ? PMCRTN.OK : PMCRTN.PMC_NO_VALID_MOVER;
+            return FindMover(xbotID) != null ? PMCRTN.OK : PMCRTN.PMC_NO_VALID_MOVER;
         }
     }
 }

@@ -305,7 +305,7 @@ namespace PMCLIB
         {
             mover = null;
             if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
-            if (!Movers.TryGetValue(xbotID, out mover)) return PMCRTN.PMC_NO_VALID_MOVER;
+            if ((mover = FindMover(xbotID)) == null) return PMCRTN.PMC_NO_VALID_MOVER;
             if (Status != PMCSTATUS.PMCSTATUS_OPERATIONAL || !mover.Levitated || mover.Disabled) return PMCRTN.PMC_INVALID_STATE;
             return PMCRTN.OK;
         }

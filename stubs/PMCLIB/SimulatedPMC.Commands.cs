@@ -103,15 +103,17 @@ namespace PMCLIB
             }
         }
 
-        /// <summary>The other members of a bonded group make the same XY displacement in the same time.</summary>
+        /// <summary>The other members of a bonded group, and a sun's planets, make the same XY displacement in the same time.</summary>
         private static void FollowBond(SimMover m, double[] before, double seconds, int cmdLabel)
         {
-            SimGroup g = Groups.Values.FirstOrDefault(v => v.Bonded && v.Members.Contains(m.ID));
-            if (g == null) return;
+            var followers = Groups.Values.Where(v => v.Bonded && v.Members.Contains(m.ID)).SelectMany(v => v.Members)
+                .Concat(Planets.TryGetValue(m.ID, out var planets) ? planets : new List<int>()).Where(id => id != m.ID).Distinct().ToList();
+            if (followers.Count == 0) return;
             double[] after = m.FinalTarget;
-            foreach (int id in g.Members.Where(id => id != m.ID))
+            foreach (int id in followers)
             {
-                if (!Movers.TryGetValue(id, out SimMover o) || !o.Levitated) continue;
+                SimMover o = FindMover(id);
+                if (o == null || !o.Levitated) continue;
                 double[] f = o.FinalTarget;
                 o.EnqueueTimed(new double?[] { f[0] + after[0] - before[0], f[1] + after[1] - before[1] }, seconds, cmdLabel);
             }

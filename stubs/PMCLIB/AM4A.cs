@@ -16,6 +16,22 @@ namespace PMCLIB
         private static int NotFound => (int)PMCRTN.PMC_NOT_FOUND;
         private static int Conn() => SimulatedPMC.CheckConnected();
 
+        /// <summary>Sends a motion to the mover, or records it into the function being defined.</summary>
+        private static PMCRTN Send(int xbotID, int cmdLabel, Func<SimMover, double> cmd, out double travelTime)
+        {
+            lock (SimulatedPMC.Sync)
+            {
+                if (SimulatedPMC.Connected && SimulatedPMC.OpenFunction != 0)
+                {
+                    travelTime = 0;
+                    if (!SimulatedPMC.Movers.ContainsKey(xbotID)) return PMCRTN.PMC_NO_VALID_MOVER;
+                    SimulatedPMC.Functions[SimulatedPMC.OpenFunction].Commands.Add((xbotID, cmdLabel, cmd));
+                    return PMCRTN.OK;
+                }
+                return SimulatedPMC.Submit(xbotID, cmdLabel, cmd, out travelTime);
+            }
+        }
+
         // ---- levitation and mobility ----
 
         /// <summary>Levitates (want = 1) or lands (0) one mover, or all with xbotID 0.</summary>
@@ -51,7 +67,7 @@ namespace PMCLIB
         {
             travelTime = 0;
             if (!Enum.IsDefined(typeof(POSITIONMODE), mode) || !Enum.IsDefined(typeof(LINEARPATHTYPE), path) || cornerRadius < 0) return Invalid;
-            return (int)SimulatedPMC.Submit(xbotID, cmdLabel,
+            return (int)Send(xbotID, cmdLabel,
                 SimulatedPMC.Linear(cmdLabel, mode == (int)POSITIONMODE.RELATIVE, (LINEARPATHTYPE)path, p.posX, p.posY, p.mvel), out travelTime);
         }
 
@@ -61,7 +77,7 @@ namespace PMCLIB
             travelTime = 0;
             if (p.aDef != 0 && p.aDef != 1) return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
             bool centre = p.aDef == 1;
-            return SimulatedPMC.Submit(xbotID, cmdLabel,
+            return Send(xbotID, cmdLabel,
                 SimulatedPMC.Arc(cmdLabel, centre ? ARCMODE.CENTERANGLE : ARCMODE.TARGETRADIUS, (ARCTYPE)p.arcType, (ARCDIRECTION)p.dir,
                     p.mMode == (int)POSITIONMODE.RELATIVE, p.ExorCx, p.EyorCy, p.mvel, centre ? 0 : p.RorA, centre ? p.RorA : 0), out travelTime);
         }
@@ -71,7 +87,7 @@ namespace PMCLIB
         {
             travelTime = 0;
             if (pos == null || pos.Length < 6) return Invalid;
-            return (int)SimulatedPMC.Submit(xbotID, cmdLabel, SimulatedPMC.SixDof(cmdLabel, pos.Take(6).ToArray()), out travelTime);
+            return (int)Send(xbotID, cmdLabel, SimulatedPMC.SixDof(cmdLabel, pos.Take(6).ToArray()), out travelTime);
         }
 
         /// <summary>6-DOF move with speeds; mode 1 absolute, 0 relative. The slowest axis sets the time.</summary>
@@ -80,7 +96,7 @@ namespace PMCLIB
             travelTime = 0;
             if (p.pos == null || p.pos.Length < 6 || (mode != 0 && mode != 1) || !(p.mvel > 0)) return Invalid;
             double[] target = p.pos;
-            return (int)SimulatedPMC.Submit(xbotID, cmdLabel, m =>
+            return (int)Send(xbotID, cmdLabel, m =>
             {
                 double[] s = m.FinalTarget;
                 double[] t = Enumerable.Range(0, 6).Select(i => mode == 1 ? target[i] : s[i] + target[i]).ToArray();
@@ -101,7 +117,7 @@ namespace PMCLIB
         public int LinearSingleAxesMotion(int cmdLabel, int regionID, int xbotID, int posMode, AM4AAxisP2PParams p, double timeout, int priority)
         {
             if (p.axisID < 0 || p.axisID > 5 || !(p.mvel > 0) || !Enum.IsDefined(typeof(POSITIONMODE), posMode)) return Invalid;
-            return (int)SimulatedPMC.Submit(xbotID, cmdLabel, m =>
+            return (int)Send(xbotID, cmdLabel, m =>
             {
                 double[] s = m.FinalTarget;
                 double t = posMode == (int)POSITIONMODE.RELATIVE ? s[p.axisID] + p.tPos : p.tPos;
@@ -119,7 +135,7 @@ namespace PMCLIB
             if (!(rotTime > 0) || !(alpha > 0)) return Invalid;
             double end = startAngle + omega * rotTime;
             phase = end % (2 * Math.PI);
-            return (int)SimulatedPMC.Submit(xbotID, cmdLabel, SimulatedPMC.TimedSpin(cmdLabel, end, rotTime), out _);
+            return (int)Send(xbotID, cmdLabel, SimulatedPMC.TimedSpin(cmdLabel, end, rotTime), out _);
         }
 
         /// <summary>Rotates about z to rz (wrap 0 none, 1 cw, 2 ccw) at mvel rad/s.</summary>
@@ -127,7 +143,7 @@ namespace PMCLIB
         {
             travelTime = 0;
             if (!(mvel > 0) || !(macc > 0) || wrap < 0 || wrap > 2) return Invalid;
-            return (int)SimulatedPMC.Submit(xbotID, cmdLabel, m =>
+            return (int)Send(xbotID, cmdLabel, m =>
             {
                 double s = m.FinalTarget[5], t = rz;
                 if (wrap == 1) while (t > s) t -= 2 * Math.PI;
@@ -181,7 +197,7 @@ namespace PMCLIB
                 for (int i = 0; i < count; i++)
                 {
                     if (!SimulatedPMC.Trajectories.TryGetValue(trajIDs[i], out var traj)) return NotFound;
-                    int r = (int)SimulatedPMC.Submit(xbotIDs[i], cmdLabel,
+                    int r = (int)Send(xbotIDs[i], cmdLabel,
                         m => traj.points.Sum(pt => m.EnqueueTimed(pt.Select(v => (double?)v).ToArray(), traj.intervalSecs, cmdLabel)), out _);
                     if (r != OK) return r;
                 }
@@ -211,7 +227,7 @@ namespace PMCLIB
                 if (trajIDs[i] < 1 || trajIDs[i] > n) return Invalid;
                 var p0 = start[trajIDs[i] - 1];
                 var lap = new[] { new[] { p0.x, p0.y }, new[] { p0.x + h, p0.y }, new[] { p0.x + h, p0.y + h }, new[] { p0.x, p0.y + h }, new[] { p0.x, p0.y } };
-                int r = (int)SimulatedPMC.Submit(xbotIDs[i], cmdLabel,
+                int r = (int)Send(xbotIDs[i], cmdLabel,
                     m => lap.Sum(pt => m.Enqueue(new double?[] { pt[0], pt[1] }, SimulatedPMC.DefaultSpeed / 2, cmdLabel)), out _);
                 if (r != OK) return r;
             }
@@ -264,7 +280,7 @@ namespace PMCLIB
                 moves.Add(new[] { x, y });
                 speeds.Add(speed);
             }
-            return (int)SimulatedPMC.Submit(xbotID, cmdLabel, m =>
+            return (int)Send(xbotID, cmdLabel, m =>
             {
                 double t = 0;
                 for (int i = 0; i < moves.Count; i++)
@@ -327,7 +343,7 @@ namespace PMCLIB
                 w.CmdLabelTriggerType = (TRIGGERCMDLABELTYPE)d.lType;
             }
             else if (d.dispxID > 0) source = TRIGGERSOURCE.DISPLACEMENT;
-            return (int)SimulatedPMC.Submit(xbotID, cmdLabel, SimulatedPMC.Wait(cmdLabel, source, w), out _);
+            return (int)Send(xbotID, cmdLabel, SimulatedPMC.Wait(cmdLabel, source, w), out _);
         }
 
         // ---- digital inputs, streams, jogging ----
@@ -376,7 +392,7 @@ namespace PMCLIB
         {
             if (ctrl == 0) return (int)SimulatedPMC.StopMovers(xbotID);
             if (!(jogSpeed > 0)) return Invalid;
-            return (int)SimulatedPMC.Submit(xbotID, 0, m =>
+            return (int)Send(xbotID, 0, m =>
             {
                 double[] s = m.FinalTarget;
                 double dx = Math.Cos(jogAngle), dy = Math.Sin(jogAngle);
@@ -392,7 +408,7 @@ namespace PMCLIB
         {
             if (ctrl == 0) return (int)SimulatedPMC.StopMovers(xbotID);
             if (axisID < 2 || axisID > 5 || speed == 0) return Invalid;
-            return (int)SimulatedPMC.Submit(xbotID, 0, m =>
+            return (int)Send(xbotID, 0, m =>
             {
                 var t = new double?[6];
                 t[axisID] = m.FinalTarget[axisID] + speed;
@@ -637,7 +653,7 @@ namespace PMCLIB
             return r != OK ? r : NotFound;
         }
 
-        // ---- functions: named command lists ----
+        // ---- functions: motions recorded once, run on chosen movers ----
 
         public int StartFunction(int functionID, int option)
         {
@@ -645,7 +661,7 @@ namespace PMCLIB
             lock (SimulatedPMC.Sync)
             {
                 if (functionID < 1 || SimulatedPMC.OpenFunction != 0) return Invalid;
-                SimulatedPMC.Functions[functionID] = new AM4AFunctionInfo();
+                SimulatedPMC.Functions[functionID] = new SimulatedPMC.SimFunction();
                 SimulatedPMC.OpenFunction = functionID;
             }
             return OK;
@@ -657,21 +673,22 @@ namespace PMCLIB
             lock (SimulatedPMC.Sync)
             {
                 if (SimulatedPMC.OpenFunction == 0) return (int)PMCRTN.PMC_INVALID_STATE;
-                SimulatedPMC.Functions[SimulatedPMC.OpenFunction].isEnabled = true;
+                SimulatedPMC.Functions[SimulatedPMC.OpenFunction].Enabled = true;
                 SimulatedPMC.OpenFunction = 0;
             }
             return OK;
         }
 
+        /// <summary>Drops the last recorded motions of the function being defined.</summary>
         public int UndoFunctionCmds(int count)
         {
             if (Conn() != OK) return Conn();
             lock (SimulatedPMC.Sync)
             {
                 if (SimulatedPMC.OpenFunction == 0) return (int)PMCRTN.PMC_INVALID_STATE;
-                var f = SimulatedPMC.Functions[SimulatedPMC.OpenFunction];
-                if (count < 0 || count > f.numCmds) return Invalid;
-                f.numCmds -= count;
+                var cmds = SimulatedPMC.Functions[SimulatedPMC.OpenFunction].Commands;
+                if (count < 0 || count > cmds.Count) return Invalid;
+                cmds.RemoveRange(cmds.Count - count, count);
             }
             return OK;
         }
@@ -683,7 +700,7 @@ namespace PMCLIB
             lock (SimulatedPMC.Sync)
             {
                 if (!SimulatedPMC.Functions.TryGetValue(functionID, out var f)) return NotFound;
-                info = new AM4AFunctionInfo { numCmds = f.numCmds, numXbots = f.numXbots, isEnabled = f.isEnabled };
+                info = new AM4AFunctionInfo { numCmds = f.Commands.Count, numXbots = f.Commands.Select(c => c.xbot).Distinct().Count(), isEnabled = f.Enabled };
             }
             return OK;
         }
@@ -698,18 +715,25 @@ namespace PMCLIB
             }
         }
 
+        /// <summary>Runs a function: the motions recorded for its k-th mover go to xbotIDs[k].</summary>
         public int RunFunction(int mode, int functionID, int[] xbotIDs)
         {
             if (Conn() != OK) return Conn();
             lock (SimulatedPMC.Sync)
             {
-                if (!SimulatedPMC.Functions.TryGetValue(functionID, out var f) || !f.isEnabled) return NotFound;
-                foreach (int id in xbotIDs ?? new int[0])
+                if (!SimulatedPMC.Functions.TryGetValue(functionID, out var f) || !f.Enabled) return NotFound;
+                var recorded = f.Commands.Select(c => c.xbot).Distinct().ToList();
+                if (xbotIDs == null || xbotIDs.Length < recorded.Count) return Invalid;
+                for (int k = 0; k < recorded.Count; k++)
                 {
-                    var r = SimulatedPMC.CheckMover(id, out _);
+                    var r = SimulatedPMC.CheckMover(xbotIDs[k], out _);
                     if (r != PMCRTN.OK) return (int)r;
                 }
-                f.numXbots = (xbotIDs ?? new int[0]).Length;
+                foreach (var c in f.Commands)
+                {
+                    var r = SimulatedPMC.Submit(xbotIDs[recorded.IndexOf(c.xbot)], c.label, c.cmd, out _);
+                    if (r != PMCRTN.OK) return (int)r;
+                }
             }
             return OK;
         }
@@ -795,7 +819,7 @@ namespace PMCLIB
                 if (!SimulatedPMC.Roads.TryGetValue(exitRoadID, out var exit) || !exit.Spaces.TryGetValue(exitIndex, out int u) || u != 1) return NotFound;
                 SimulatedPMC.SpaceBox(road, entranceIndex, out bl, out tr);
             }
-            return (int)SimulatedPMC.Submit(xbotID, 0, SimulatedPMC.Linear(0, false, LINEARPATHTYPE.DIRECT, (bl.x + tr.x) / 2, (bl.y + tr.y) / 2, maxSpeed), out _);
+            return (int)Send(xbotID, 0, SimulatedPMC.Linear(0, false, LINEARPATHTYPE.DIRECT, (bl.x + tr.x) / 2, (bl.y + tr.y) / 2, maxSpeed), out _);
         }
 
         public int ReleaseRoadExit(int roadID, int exitIndex)

@@ -50,7 +50,14 @@ namespace PMCLIB
         internal static readonly Dictionary<int, AM4ADIConfigParams> DigitalInputs = new Dictionary<int, AM4ADIConfigParams>();
         internal static readonly Dictionary<int, int> FeedbackStreams = new Dictionary<int, int>();
         internal static readonly Dictionary<int, AM4AStreamParams> ReferenceStreams = new Dictionary<int, AM4AStreamParams>();
-        internal static readonly Dictionary<int, AM4AFunctionInfo> Functions = new Dictionary<int, AM4AFunctionInfo>();
+        internal static readonly Dictionary<int, SimFunction> Functions = new Dictionary<int, SimFunction>();
+
+        /// <summary>A function: motions recorded between StartFunction and EndFunction, run later on other movers.</summary>
+        internal sealed class SimFunction
+        {
+            public bool Enabled;
+            public readonly List<(int xbot, int label, Func<SimMover, double> cmd)> Commands = new List<(int, int, Func<SimMover, double>)>();
+        }
         internal static int OpenFunction;
         internal static readonly SortedDictionary<int, SimRoad> Roads = new SortedDictionary<int, SimRoad>();
 

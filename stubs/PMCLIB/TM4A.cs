@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 
 namespace PMCLIB
 {
@@ -28,7 +27,7 @@ namespace PMCLIB
         WORK_STA = PMCSTATUS.PMCSTATUS_SERVICE,
     }
 
-    public partial class TM4A
+    public class TM4A
     {
         public static TM4A Tm4aStatic { get; } = new TM4A();
 

@@ -40,7 +40,9 @@ namespace PMCLIB
         internal static object MoverCompensation;
         internal static object XbotEDoc;
         internal static bool XidScanned;
-        internal static int SectorState;
+        /// <summary>Set when the sector's power was switched off (SectorControl level 0).</summary>
+        internal static bool SectorOff;
+        internal static int SectorState => (int)(Status == PMCSTATUS.PMCSTATUS_OPERATIONAL && !SectorOff ? SECTORSTATE.SECTORSTATE_ACTIVE : SECTORSTATE.SECTORSTATE_INACTIVE);
         internal static uint DigitalOutput;
         internal static readonly SortedDictionary<int, int> XidStations = new SortedDictionary<int, int>();
         internal static readonly Dictionary<ulong, int> XidKeys = new Dictionary<ulong, int>();
@@ -124,7 +126,7 @@ namespace PMCLIB
             MoverCompensation = null;
             XbotEDoc = null;
             XidScanned = false;
-            SectorState = Movers.Count > 0 ? 1 : 0;
+            SectorOff = false;
             DigitalOutput = 0;
             XidStations.Clear();
             XidKeys.Clear();

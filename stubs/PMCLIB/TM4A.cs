@@ -498,18 +498,18 @@ namespace PMCLIB
         {
             if (Conn() != OK) return Conn();
             if (sectorID < 0 || sectorID > 1) return Invalid;
-            lock (SimulatedPMC.Sync) SimulatedPMC.SectorState = 0;
+            lock (SimulatedPMC.Sync) SimulatedPMC.SectorOff = false;
             return OK;
         }
 
-        /// <summary>Sets the sector's power level (0 = off: every mover lands).</summary>
+        /// <summary>Switches the sector's power off (level 0: every mover lands) or on.</summary>
         public int SectorControl(int sectorID, int level)
         {
             if (Conn() != OK) return Conn();
             if (sectorID < 0 || sectorID > 1 || level < 0) return Invalid;
             lock (SimulatedPMC.Sync)
             {
-                SimulatedPMC.SectorState = level;
+                SimulatedPMC.SectorOff = level == 0;
                 if (level == 0) foreach (var m in SimulatedPMC.Movers.Values) { m.Stop(); m.Levitated = false; }
             }
             return OK;

@@ -425,7 +425,8 @@ namespace PMCLIB
 
         // ---- flyways ----
 
-        /// <summary>Per flyway: communication status (1 = running) and power in W (more with levitated movers on it).</summary>
+        /// <summary>Per flyway: status bits (1 amplifier enabled, 2 powered up, 4 bus link good; no error bits)
+        /// and power-up state (0 on, 1 sensors only): amplifiers run while the PMC is active and the sector powered.</summary>
         public int GetTCStatusData(out int[] tcStatus, out int[] power)
         {
             tcStatus = new int[0];
@@ -433,9 +434,10 @@ namespace PMCLIB
             if (Conn() != OK) return Conn();
             lock (SimulatedPMC.Sync)
             {
+                bool on = SimulatedPMC.SectorState == (int)SECTORSTATE.SECTORSTATE_ACTIVE;
                 int n = SimulatedPMC.FlywayCount;
-                tcStatus = Enumerable.Repeat(1, n).ToArray();
-                power = Enumerable.Range(1, n).Select(f => (int)Math.Round(SimulatedPMC.FlywayPower(f))).ToArray();
+                tcStatus = Enumerable.Repeat((on ? 1 : 0) | 2 | 4, n).ToArray();
+                power = Enumerable.Repeat(on ? 0 : 1, n).ToArray();
             }
             return OK;
         }

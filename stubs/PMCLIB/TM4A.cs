@@ -442,6 +442,7 @@ namespace PMCLIB
             return OK;
         }
 
+        /// <summary>One entry per flyway: serial number, firmware/data versions, series (byte 0) and sub-series A-S (byte 1).</summary>
         public int GetFlwConfig(out int count, out TM4AFlywayConfig[] config)
         {
             count = 0;
@@ -452,10 +453,10 @@ namespace PMCLIB
             {
                 serialNum = (uint)(0x10000 + f),
                 serialNumH = 0x4A00,
-                FwverNum = 11726,
-                DataverNum = 3,
-                FwGenNum = 4,
-                FlwSeries = 4,
+                FwverNum = 0x2120,
+                DataverNum = 0x0103,
+                FwGenNum = 0x0004,
+                FlwSeries = (SimulatedPMC.FlywaySize >= 0.3 ? 4u : 3u) | (1u << 8),
                 FlwGNum = 1,
             }).ToArray();
             return OK;

@@ -153,14 +153,15 @@ namespace PMCLIB
             return q.Select(int.Parse).Reverse().ToArray();
         }
 
+        /// <summary>Log entries read "E001:yyyy/MM/dd HH:mm:ss.f:text" (kind and number, PMC time, text).</summary>
         internal static void LogError(string text)
         {
-            lock (Sync) ErrorLog.Add(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + text);
+            lock (Sync) ErrorLog.Add($"E{ErrorLog.Count + 1:D3}:{DateTime.Now:yyyy/MM/dd HH:mm:ss.f}:{text}");
         }
 
         internal static void LogWarning(string text)
         {
-            lock (Sync) WarningLog.Add(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + text);
+            lock (Sync) WarningLog.Add($"W{WarningLog.Count + 1:D3}:{DateTime.Now:yyyy/MM/dd HH:mm:ss.f}:{text}");
         }
 
         internal static int FlywayCount => FlywayColumns * FlywayRows;

@@ -156,12 +156,14 @@ namespace PMCLIB
         /// <summary>Log entries read "E001:yyyy/MM/dd HH:mm:ss.f:text" (kind and number, PMC time, text).</summary>
         internal static void LogError(string text)
         {
-            lock (Sync) ErrorLog.Add($"E{ErrorLog.Count + 1:D3}:{DateTime.Now:yyyy/MM/dd HH:mm:ss.f}:{text}");
+            lock (Sync) ErrorLog.Add($"E{ErrorLog.Count + 1:D3}:{LogTime()}:{text}");
         }
+
+        private static string LogTime() => DateTime.Now.ToString("yyyy'/'MM'/'dd HH':'mm':'ss'.'f", System.Globalization.CultureInfo.InvariantCulture);
 
         internal static void LogWarning(string text)
         {
-            lock (Sync) WarningLog.Add($"W{WarningLog.Count + 1:D3}:{DateTime.Now:yyyy/MM/dd HH:mm:ss.f}:{text}");
+            lock (Sync) WarningLog.Add($"W{WarningLog.Count + 1:D3}:{LogTime()}:{text}");
         }
 
         internal static int FlywayCount => FlywayColumns * FlywayRows;

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 
 namespace PMCLIB
 {
@@ -28,7 +27,7 @@ namespace PMCLIB
         WORK_STA = PMCSTATUS.PMCSTATUS_SERVICE,
     }
 
-    public partial class TM4A
+    public class TM4A
     {
         public static TM4A Tm4aStatic { get; } = new TM4A();
 
@@ -45,6 +44,7 @@ namespace PMCLIB
 
         // ---- status, version, licence, time ----
 
+        /// <summary>Fills in the system status; the return code says the PMC holds no licence (as an unlicensed PMC answers).</summary>
         public int GetSystemStatus(out TM4ATMSStatus status)
         {
             status = new TM4ATMSStatus();
@@ -57,7 +57,7 @@ namespace PMCLIB
                 status.errorCode = SimulatedPMC.Status == PMCSTATUS.PMCSTATUS_ERROR ? 1 : 0;
                 status.xIDScanFlag = SimulatedPMC.XidScanned ? 1 : 0;
             }
-            return OK;
+            return (int)PMCRTN.PMC_INVALID_LICENSE;
         }
 
         /// <summary>Version in the old MMMmm form.</summary>
@@ -161,7 +161,12 @@ namespace PMCLIB
 
         public int TerminateTMS() => (int)SimulatedPMC.Deactivate();
 
-        public int RebootPMC(int mode) => (int)SimulatedPMC.Reboot();
+        public int RebootPMC(int mode)
+        {
+            int r = (int)SimulatedPMC.Reboot();
+            if (r == OK) SimulatedPMC.LogWarning("PMC rebooted");
+            return r;
+        }
 
         /// <summary>Restarts the flyways: every mover lands where it is.</summary>
         public int RebootFlyway(int mode)
@@ -420,7 +425,8 @@ namespace PMCLIB
 
         // ---- flyways ----
 
-        /// <summary>Per flyway: communication status (1 = running) and power in W (more with levitated movers on it).</summary>
+        /// <summary>Per flyway: status bits (1 amplifier enabled, 2 powered up, 4 bus link good; no error bits)
+        /// and power-up state (0 on, 1 sensors only): amplifiers run while the PMC is active and the sector powered.</summary>
         public int GetTCStatusData(out int[] tcStatus, out int[] power)
         {
             tcStatus = new int[0];
@@ -428,13 +434,15 @@ namespace PMCLIB
             if (Conn() != OK) return Conn();
             lock (SimulatedPMC.Sync)
             {
+                bool on = SimulatedPMC.SectorState == (int)SECTORSTATE.SECTORSTATE_ACTIVE;
                 int n = SimulatedPMC.FlywayCount;
-                tcStatus = Enumerable.Repeat(1, n).ToArray();
-                power = Enumerable.Range(1, n).Select(f => (int)Math.Round(SimulatedPMC.FlywayPower(f))).ToArray();
+                tcStatus = Enumerable.Repeat((on ? 1 : 0) | 2 | 4, n).ToArray();
+                power = Enumerable.Repeat(on ? 0 : 1, n).ToArray();
             }
             return OK;
         }
 
+        /// <summary>One entry per flyway: serial number, firmware/data versions, series (byte 0) and sub-series A-S (byte 1).</summary>
         public int GetFlwConfig(out int count, out TM4AFlywayConfig[] config)
         {
             count = 0;
@@ -445,10 +453,10 @@ namespace PMCLIB
             {
                 serialNum = (uint)(0x10000 + f),
                 serialNumH = 0x4A00,
-                FwverNum = 11726,
-                DataverNum = 3,
-                FwGenNum = 4,
-                FlwSeries = 4,
+                FwverNum = 0x2120,
+                DataverNum = 0x0103,
+                FwGenNum = 0x0004,
+                FlwSeries = (SimulatedPMC.FlywaySize >= 0.3 ? 4u : 3u) | (1u << 8),
                 FlwGNum = 1,
             }).ToArray();
             return OK;
@@ -493,18 +501,18 @@ namespace PMCLIB
         {
             if (Conn() != OK) return Conn();
             if (sectorID < 0 || sectorID > 1) return Invalid;
-            lock (SimulatedPMC.Sync) SimulatedPMC.SectorState = 0;
+            lock (SimulatedPMC.Sync) SimulatedPMC.SectorOff = false;
             return OK;
         }
 
-        /// <summary>Sets the sector's power level (0 = off: every mover lands).</summary>
+        /// <summary>Switches the sector's power off (level 0: every mover lands) or on.</summary>
         public int SectorControl(int sectorID, int level)
         {
             if (Conn() != OK) return Conn();
             if (sectorID < 0 || sectorID > 1 || level < 0) return Invalid;
             lock (SimulatedPMC.Sync)
             {
-                SimulatedPMC.SectorState = level;
+                SimulatedPMC.SectorOff = level == 0;
                 if (level == 0) foreach (var m in SimulatedPMC.Movers.Values) { m.Stop(); m.Levitated = false; }
             }
             return OK;

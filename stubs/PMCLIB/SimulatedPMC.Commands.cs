@@ -98,24 +98,23 @@ namespace PMCLIB
                 double t = cmd(m);
                 if (double.IsNaN(t)) return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
                 travelTime = t;
-                FollowBond(m, before, t, cmdLabel);
+                FollowSun(m, before, t, cmdLabel);
                 return PMCRTN.OK;
             }
         }
 
-        /// <summary>The other members of a bonded group, and a sun's planets, make the same XY displacement in the same time.</summary>
-        private static void FollowBond(SimMover m, double[] before, double seconds, int cmdLabel)
+        /// <summary>A sun's planets make the same XY displacement in the same time (where it keeps them on the flyways).</summary>
+        private static void FollowSun(SimMover m, double[] before, double seconds, int cmdLabel)
         {
-            var followers = Groups.Values.Where(v => v.Bonded && v.Members.Contains(m.ID)).SelectMany(v => v.Members)
-                .Concat(Planets.TryGetValue(m.ID, out var planets) ? planets : new List<int>()).Where(id => id != m.ID).Distinct().ToList();
-            if (followers.Count == 0) return;
+            if (!Planets.TryGetValue(m.ID, out var planets)) return;
             double[] after = m.FinalTarget;
-            foreach (int id in followers)
+            foreach (int id in planets.Where(id => id != m.ID))
             {
                 SimMover o = FindMover(id);
                 if (o == null || !o.Levitated) continue;
                 double[] f = o.FinalTarget;
-                o.EnqueueTimed(new double?[] { f[0] + after[0] - before[0], f[1] + after[1] - before[1] }, seconds, cmdLabel);
+                double x = f[0] + after[0] - before[0], y = f[1] + after[1] - before[1];
+                if (InArea(x, y)) o.EnqueueTimed(new double?[] { x, y }, seconds, cmdLabel);
             }
         }
 

@@ -212,7 +212,7 @@ namespace PMCLIB
                 {
                     r.PmcRtn = SimulatedPMC.CheckMover(xbotIDs[i], out SimMover m);
                     if (r.PmcRtn != PMCRTN.OK) return r;
-                    if (!SimulatedPMC.InArea(targetsXMeters[i], targetsYMeters[i])) { r.PmcRtn = PMCRTN.PMCRTN_INVALID_INPUT_DATA; return r; }
+                    if (!SimulatedPMC.Fits(m, targetsXMeters[i], targetsYMeters[i])) { r.PmcRtn = PMCRTN.PMCRTN_INVALID_INPUT_DATA; return r; }
                 }
                 // all start together, once the last of them is free
                 double start = xbotIDs.Take(xbotCount).Max(id => SimulatedPMC.FindMover(id).BusyUntil);
@@ -243,9 +243,9 @@ namespace PMCLIB
                     return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
                 for (int i = 0; i < xbotCount; i++)
                 {
-                    PMCRTN rtn = SimulatedPMC.CheckMover(xbotIDs[i], out _);
+                    PMCRTN rtn = SimulatedPMC.CheckMover(xbotIDs[i], out SimMover m);
                     if (rtn != PMCRTN.OK) return rtn;
-                    if (!SimulatedPMC.InArea(targetsXMeters[i], targetsYMeters[i])) return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
+                    if (!SimulatedPMC.Fits(m, targetsXMeters[i], targetsYMeters[i])) return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
                 }
                 for (int i = 0; i < xbotCount; i++)
                 {

@@ -62,7 +62,7 @@ namespace PMCLIB
         {
             if (Movers.TryGetValue(id, out SimMover m)) return m;
             if (id < FirstVirtualID || id >= FirstMacroID) return null;
-            if (!VirtualMovers.TryGetValue(id, out m)) VirtualMovers[id] = m = new SimMover(id, 0, 0) { Levitated = true };
+            if (!VirtualMovers.TryGetValue(id, out m)) VirtualMovers[id] = m = new SimMover(id, 0, 0) { Levitated = true, IsVirtual = true };
             return m;
         }
 
@@ -72,6 +72,7 @@ namespace PMCLIB
         internal static double AreaX => FlywayColumns * FlywaySize;
         internal static double AreaY => FlywayRows * FlywaySize;
         internal static bool InArea(double x, double y) => x >= 0 && y >= 0 && x <= AreaX + 1e-9 && y <= AreaY + 1e-9;
+        internal static bool Fits(SimMover m, double x, double y) => m.IsVirtual || InArea(x, y);
 
         /// <summary>Sends one motion to a mover or an open macro. The command returns its travel time,
         /// or NaN when its parameters are invalid for the mover's position.</summary>
@@ -114,7 +115,7 @@ namespace PMCLIB
                 if (o == null || !o.Levitated) continue;
                 double[] f = o.FinalTarget;
                 double x = f[0] + after[0] - before[0], y = f[1] + after[1] - before[1];
-                if (InArea(x, y)) o.EnqueueTimed(new double?[] { x, y }, seconds, cmdLabel);
+                if (Fits(o, x, y)) o.EnqueueTimed(new double?[] { x, y }, seconds, cmdLabel);
             }
         }
 
@@ -125,7 +126,7 @@ namespace PMCLIB
             {
                 double[] s = m.FinalTarget;
                 double tx = relative ? s[0] + x : x, ty = relative ? s[1] + y : y;
-                if (!InArea(tx, ty) || !(maxSpeed > 0)) return double.NaN;
+                if (!Fits(m, tx, ty) || !(maxSpeed > 0)) return double.NaN;
                 if (path == LINEARPATHTYPE.XTHENY)
                     return m.Enqueue(new double?[] { tx }, maxSpeed, cmdLabel) + m.Enqueue(new double?[] { null, ty }, maxSpeed, cmdLabel);
                 if (path == LINEARPATHTYPE.YTHENX)
@@ -168,7 +169,7 @@ namespace PMCLIB
                 double a0 = Math.Atan2(s[1] - cy, s[0] - cx);
                 int n = Math.Max(1, (int)Math.Ceiling(Math.Abs(sweep) / (Math.PI / 8)));
                 var pts = Enumerable.Range(1, n).Select(i => new[] { cx + r * Math.Cos(a0 + sweep * i / n), cy + r * Math.Sin(a0 + sweep * i / n) }).ToList();
-                if (pts.Any(p => !InArea(p[0], p[1]))) return double.NaN;
+                if (pts.Any(p => !Fits(m, p[0], p[1]))) return double.NaN;
                 double step = r * Math.Abs(sweep) / n / maxSpeed;
                 return pts.Sum(p => m.EnqueueTimed(new double?[] { p[0], p[1] }, step, cmdLabel));
             };
@@ -199,7 +200,7 @@ namespace PMCLIB
         {
             return m =>
             {
-                if (target.Length < 6 || !InArea(target[0], target[1])) return double.NaN;
+                if (target.Length < 6 || !Fits(m, target[0], target[1])) return double.NaN;
                 double[] s = m.FinalTarget;
                 double lin = Math.Sqrt(Enumerable.Range(0, 3).Sum(i => (target[i] - s[i]) * (target[i] - s[i])));
                 double rot = Enumerable.Range(3, 3).Max(i => Math.Abs(target[i] - s[i]));

@@ -28,6 +28,8 @@ namespace PMCLIB
         public bool Levitated { get; internal set; }
         public int StereotypeID { get; internal set; }
         public int LastCmdLabel { get; internal set; }
+        /// <summary>A virtual mover: not physical, not bound to the flyways.</summary>
+        public bool IsVirtual { get; internal set; }
         /// <summary>Set by MobilityControl: a disabled mover takes no motion.</summary>
         public bool Disabled { get; internal set; }
         /// <summary>Set by a stop command; cleared by the next motion.</summary>

@@ -19,6 +19,7 @@ namespace PMT.Tests
         private int _stoppedEvents;
         private readonly Stopwatch _sinceLastMessage = Stopwatch.StartNew();
         private readonly ExternalDemos _demos = new ExternalDemos();
+        private Dictionary<int, double[]> _setupPositions;
 
         public FenvaNoDemoTests()
         {
@@ -70,19 +71,19 @@ namespace PMT.Tests
         }
 
         // A connected PMC, this program master, with the flyway grid and the movers given
-        private static void SetupPMC(int columns, int rows, params (int id, double x, double y)[] movers)
+        private void SetupPMC(int columns, int rows, params (int id, double x, double y)[] movers)
         {
             SimulatedPMC.Setup(columns, rows, movers);
+            _setupPositions = movers.ToDictionary(m => m.id, m => new[] { m.x, m.y });
             Assert.Equal(TCPRTN.Success, PMCXI.PmcxiStatic.ConnectPMC("127.0.0.1", SimulatedPMC.Port));
             var commands = new PMCCommands(PMCXI.PmcxiStatic, TM4A.Tm4aStatic, AM4A.Am4aStatic);
             Assert.Equal(PMCRTN.OK, ((ISystemCommands)commands).GainMastership());
         }
 
-        // Runs until every mover has moved away from where it stood; all stay levitated on the flyways
+        // Runs until every mover has moved away from where it was set up; all stay levitated on the flyways
         private void AssertAllMoversMove(double seconds = 8)
         {
-            var start = SimulatedPMC.Movers.ToDictionary(m => m.Key, m => m.Value.Position);
-            Assert.True(WaitFor(() => SimulatedPMC.Movers.All(m => Distance(m.Value.Position, start[m.Key]) > 0.01), seconds),
+            Assert.True(WaitFor(() => SimulatedPMC.Movers.All(m => Distance(m.Value.Position, _setupPositions[m.Key]) > 0.01), seconds),
                 "not every mover moved");
             Assert.Equal(0, Messages("Stopping Demo"));
             double width = SimulatedPMC.FlywayColumns * SimulatedPMC.FlywaySize, height = SimulatedPMC.FlywayRows * SimulatedPMC.FlywaySize;
@@ -92,6 +93,18 @@ namespace PMT.Tests
                 Assert.InRange(mover.Position[0], 0.0, width);
                 Assert.InRange(mover.Position[1], 0.0, height);
             }
+        }
+
+        // Each mover reaches its (x, y), where the demo sends it first
+        private static void AssertReaches(params (int id, double x, double y)[] targets)
+        {
+            var reached = new HashSet<int>();
+            Assert.True(WaitFor(() =>
+            {
+                foreach (var t in targets.Where(t => Distance(SimulatedPMC.Movers[t.id].Position, new[] { t.x, t.y }) < 0.001))
+                    reached.Add(t.id);
+                return reached.Count == targets.Length;
+            }, 5), "not every mover reached its first target");
         }
 
         private static double Distance(double[] a, double[] b)
@@ -119,6 +132,7 @@ namespace PMT.Tests
             SetupPMC(2, 1, (1, 0.12, 0.12), (2, 0.36, 0.12));
             _demos.TwoXbotsTwoFlywayDemo();
             Assert.True(DemoClasses._isDemoRunning);
+            AssertReaches((1, 0.12, 0.18), (2, 0.24, 0.18));
             AssertAllMoversMove();
             StopAndCheckStopped();
         }
@@ -140,6 +154,7 @@ namespace PMT.Tests
             SetupPMC(4, 2, (1, 0.54, 0.18), (2, 0.78, 0.18));
             _demos.EightXbotsEightFlywaysDemo();
             Assert.True(DemoClasses._isDemoRunning);
+            AssertReaches((1, 0.9, 0.4195), (2, 0.775, 0.4195));
             AssertAllMoversMove();
             Assert.Equal(1, Messages("Basic conditions OK, starting rotary XBOT, 1x2 demo"));
             StopAndCheckStopped();

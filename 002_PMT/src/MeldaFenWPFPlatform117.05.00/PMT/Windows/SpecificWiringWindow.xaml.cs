@@ -1,4 +1,5 @@
 using RALVEVIK;
+using RALVEVIK.Diagnostics;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -452,7 +452,7 @@ namespace NORDATIX
                     
                     TRAJSTATUS loadstatus = ConfigurationHelper.ReadCompleteTrajectoryFiles(dlg.FileName, out prevErrorMsg, out tempTraj);
 
-                    if (loadstatus != TRAJSTATUS.SUCCESS)
+                    if (loadstatus != TRAJSTATUS.ALLOK)
                     {
                         if (loadstatus == TRAJSTATUS.EMPTYFILE)
                         {

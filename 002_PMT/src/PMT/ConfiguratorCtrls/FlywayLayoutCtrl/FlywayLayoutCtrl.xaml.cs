@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace NORDATIX
@@ -10,6 +11,13 @@ namespace NORDATIX
         public FlywayLayoutCtrl()
         {
             InitializeComponent();
+        }
+
+        private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            // the layout may have been read from the PMC or a file while the tab was hidden
+            if (IsVisible)
+                FlywayLayoutGrid.Items.Refresh();
         }
     }
 }

@@ -91,6 +91,22 @@ namespace NORDATIX
 
         public string cmdName => _cmdName;
 
+        public CommandHistoryDisplayEntry ProcessReturn(PMCRTN rtnCode, object[] args)
+        {
+            string displayText = string.Format(">>[{0}] for XBot ID {1}", "Linear Motion", args[2]);
+            if (args[5] is AM4ALinearParams motParams)
+            {
+                displayText += string.Format((POSITIONMODE)(int)args[3] == POSITIONMODE.ABSOLUTE ? " to [{0:F0}mm, {1:F0}mm]" : " incremented by [{0:F0}mm, {1:F0}mm]",
+                    motParams.posX * 1000, motParams.posY * 1000);
+            }
+            string returnText = string.Format(@"Reply: {0}", rtnCode);
+            if (rtnCode == PMCRTN.SUCCESS)
+            {
+                returnText += string.Format(" | Travel Time: {0:F3}s", args[6]);
+            }
+            return new CommandHistoryDisplayEntry(displayText, returnText, rtnCode != PMCRTN.SUCCESS);
+        }
+
         private void SendCommand_Click(object sender, RoutedEventArgs e)
         {
             try

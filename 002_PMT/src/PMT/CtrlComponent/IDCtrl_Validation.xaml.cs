@@ -37,9 +37,9 @@ namespace NORDATIX
       }
     }
 
-    public object GetXBotID() => this.InputXBotMacroID.GetValue();
+    public dynamic GetXBotID() => this.InputXBotMacroID.GetValue();
 
-    public object GetCommandLabel() => this.InputCommandLanbel.GetValue();
+    public dynamic GetCommandLabel() => this.InputCommandLanbel.GetValue();
 
     public event RoutedEventHandler UserInputChanged
     {

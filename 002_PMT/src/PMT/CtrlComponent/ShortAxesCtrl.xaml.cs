@@ -29,10 +29,10 @@ namespace NORDATIX
 		{
 			errorMessage = "";
 
-			ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetZ.TextboxContent,  SETTARGETZ, errorMessage, out errorMessage, showMessageBox: false, (Control)InputTargetZ);
-			ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetRx.TextboxContent, SETTARGETRX, errorMessage, out errorMessage, showMessageBox: false, (Control)InputTargetRx);
-			ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetRy.TextboxContent, SETTARGETRY, errorMessage, out errorMessage, showMessageBox: false, (Control)InputTargetRy);
-			ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetRz.TextboxContent, SETTARGETRZ, errorMessage, out errorMessage, showMessageBox: false, (Control)InputTargetRz);
+			ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetZ.TextboxContent,  SETTARGETZ, errorMessage, out errorMessage, showPrompts: false, (Control)InputTargetZ);
+			ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetRx.TextboxContent, SETTARGETRX, errorMessage, out errorMessage, showPrompts: false, (Control)InputTargetRx);
+			ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetRy.TextboxContent, SETTARGETRY, errorMessage, out errorMessage, showPrompts: false, (Control)InputTargetRy);
+			ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetRz.TextboxContent, SETTARGETRZ, errorMessage, out errorMessage, showPrompts: false, (Control)InputTargetRz);
 
 			if (_shortAxesValidator.CheckAllValidity() == VALIDSTATUS.ALL_VALID)
 				return true;
@@ -55,7 +55,7 @@ namespace NORDATIX
 		private void InputTargetZ_UserInputChanged(object sender, RoutedEventArgs e)
 		{
 			VALIDSTATUS status = ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetZ.TextboxContent, SETTARGETZ, 
-				                  showMessageBox: false, (Control)InputTargetZ);
+				                  showPrompts: false, (Control)InputTargetZ);
 
 			if (status == ALL_VALID || status == ERROR_MESSAGE_PROVIDED)
 			{
@@ -70,7 +70,7 @@ namespace NORDATIX
 
 		private void InputTargetRx_UserInputChanged(object sender, RoutedEventArgs e)
 		{
-			VALIDSTATUS status = ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetRx.TextboxContent, SETTARGETRX, showMessageBox: false, (Control)InputTargetRx);
+			VALIDSTATUS status = ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetRx.TextboxContent, SETTARGETRX, showPrompts: false, (Control)InputTargetRx);
 
 			if (status == ALL_VALID || status == ERROR_MESSAGE_PROVIDED)
 			{
@@ -86,7 +86,7 @@ namespace NORDATIX
 		private void InputTargetRy_UserInputChanged(object sender, RoutedEventArgs e)
 		{
 
-			VALIDSTATUS status = ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetRy.TextboxContent, SETTARGETRY, showMessageBox: false, (Control)InputTargetRy);
+			VALIDSTATUS status = ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetRy.TextboxContent, SETTARGETRY, showPrompts: false, (Control)InputTargetRy);
 
 			if (status == ALL_VALID || status == ERROR_MESSAGE_PROVIDED)
 			{
@@ -100,7 +100,7 @@ namespace NORDATIX
 
 		private void InputTargetRz_UserInputChanged(object sender, RoutedEventArgs e)
 		{
-			VALIDSTATUS status = ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetRz.TextboxContent, SETTARGETRZ, showMessageBox: false, (Control)InputTargetRz);
+			VALIDSTATUS status = ValidatorHelper.ValidateInput(_shortAxesValidator, InputTargetRz.TextboxContent, SETTARGETRZ, showPrompts: false, (Control)InputTargetRz);
 
 			if (status == ALL_VALID || status == ERROR_MESSAGE_PROVIDED)
 			{

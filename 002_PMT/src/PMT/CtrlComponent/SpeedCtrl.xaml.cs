@@ -24,9 +24,9 @@ namespace NORDATIX
 		{
 			errorMessage = "";
 
-			ValidatorHelper.ValidateInput(_speedValidator, InputEndSpeed.TextboxContent, VALIDATIONCMDS.SLOWSPEEDCMD, errorMessage, out errorMessage, showMessageBox: false, (Control)InputEndSpeed);
-			ValidatorHelper.ValidateInput(_speedValidator, InputMaxSpeed.TextboxContent, VALIDATIONCMDS.FASTSPEEDCMD, errorMessage, out errorMessage, showMessageBox: false, (Control)InputMaxSpeed);
-			ValidatorHelper.ValidateInput(_speedValidator, InputAccel.TextboxContent,    VALIDATIONCMDS.ACCELMETERCMD, errorMessage, out errorMessage, showMessageBox: false, (Control)InputAccel);
+			ValidatorHelper.ValidateInput(_speedValidator, InputEndSpeed.TextboxContent, VALIDATIONCMDS.SLOWSPEEDCMD, errorMessage, out errorMessage, showPrompts: false, (Control)InputEndSpeed);
+			ValidatorHelper.ValidateInput(_speedValidator, InputMaxSpeed.TextboxContent, VALIDATIONCMDS.FASTSPEEDCMD, errorMessage, out errorMessage, showPrompts: false, (Control)InputMaxSpeed);
+			ValidatorHelper.ValidateInput(_speedValidator, InputAccel.TextboxContent,    VALIDATIONCMDS.ACCELMETERCMD, errorMessage, out errorMessage, showPrompts: false, (Control)InputAccel);
 
 			if (_speedValidator.CheckAllValidity() == VALIDSTATUS.ALL_VALID)
 				return true;
@@ -39,17 +39,17 @@ namespace NORDATIX
 
 		private void InputEndSpeed_LostFocus(object sender, RoutedEventArgs e)
 		{
-			ValidatorHelper.ValidateInput(_speedValidator, InputEndSpeed.TextboxContent, VALIDATIONCMDS.SLOWSPEEDCMD, showMessageBox:false, (Control)InputEndSpeed);
+			ValidatorHelper.ValidateInput(_speedValidator, InputEndSpeed.TextboxContent, VALIDATIONCMDS.SLOWSPEEDCMD, showPrompts:false, (Control)InputEndSpeed);
 		}
 
 		private void InputMaxSpeed_LostFocus(object sender, RoutedEventArgs e)
 		{
-			ValidatorHelper.ValidateInput(_speedValidator, InputMaxSpeed.TextboxContent, VALIDATIONCMDS.FASTSPEEDCMD, showMessageBox:false, (Control)InputMaxSpeed);
+			ValidatorHelper.ValidateInput(_speedValidator, InputMaxSpeed.TextboxContent, VALIDATIONCMDS.FASTSPEEDCMD, showPrompts:false, (Control)InputMaxSpeed);
 		}
 
 		private void InputAccel_LostFocus(object sender, RoutedEventArgs e)
 		{
-			ValidatorHelper.ValidateInput(_speedValidator, InputAccel.TextboxContent, VALIDATIONCMDS.ACCELMETERCMD, showMessageBox:false, (Control)InputAccel);
+			ValidatorHelper.ValidateInput(_speedValidator, InputAccel.TextboxContent, VALIDATIONCMDS.ACCELMETERCMD, showPrompts:false, (Control)InputAccel);
 		}
 		#endregion
 	}

@@ -100,10 +100,10 @@ namespace NORDATIX
 			errorMessage = "";
 
 			//VALIDATE COMBOBOX INPUTS
-			ValidatorHelper.ValidateInput(_shortMotionValidator, InputMotionMode.SelectedIndex.ToString(), SETMOTIONMODE, errorMessage, out errorMessage, showMessageBox: false, ctrl: null, false);
-			ValidatorHelper.ValidateInput(_shortMotionValidator, InputRotationCenter.SelectedIndex.ToString(), SETROTATIONCENTER, errorMessage, out errorMessage, showMessageBox: false, ctrl: null, false);
-			ValidatorHelper.ValidateInput(_shortMotionValidator, this.InputRotationCenterX.TextboxContent, SETROTATIONX, errorMessage, out errorMessage, showMessageBox: false, ctrl: InputRotationCenterX);
-			ValidatorHelper.ValidateInput(_shortMotionValidator, this.InputRotationCenterY.TextboxContent, SETROTATIONY, errorMessage, out errorMessage, showMessageBox: false, ctrl: InputRotationCenterY);
+			ValidatorHelper.ValidateInput(_shortMotionValidator, InputMotionMode.SelectedIndex.ToString(), SETMOTIONMODE, errorMessage, out errorMessage, showPrompts: false, guiControl: null, false);
+			ValidatorHelper.ValidateInput(_shortMotionValidator, InputRotationCenter.SelectedIndex.ToString(), SETROTATIONCENTER, errorMessage, out errorMessage, showPrompts: false, guiControl: null, false);
+			ValidatorHelper.ValidateInput(_shortMotionValidator, this.InputRotationCenterX.TextboxContent, SETROTATIONX, errorMessage, out errorMessage, showPrompts: false, guiControl: InputRotationCenterX);
+			ValidatorHelper.ValidateInput(_shortMotionValidator, this.InputRotationCenterY.TextboxContent, SETROTATIONY, errorMessage, out errorMessage, showPrompts: false, guiControl: InputRotationCenterY);
 
 			ValidatorHelper.ValidateGroup(IDGroup, errorMessage, out errorMessage, showPrompts: false);
 			ValidatorHelper.ValidateGroup(ShortAxesGroup, errorMessage, out errorMessage, showPrompts: false);

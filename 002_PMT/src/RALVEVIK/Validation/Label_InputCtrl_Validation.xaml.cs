@@ -102,7 +102,7 @@ namespace NORDATIX
         }
         #endregion
 
-        public object GetValue()
+        public dynamic GetValue()
         {
             ReadOnlyObservableCollection<ValidationError> errors = Validation.GetErrors(childTextBox);
             if (errors.Count > 0)

@@ -67,7 +67,7 @@ namespace NORDATIX
             {
                 if (c is IGuiInputTextInfo temp)
                 {
-                    ValidatorHelper.ValidateInput(_validator, temp.UInputText, temp.PMValidationType, errorMessage, out errorMessage, false, ctrl: c, keepTooltip: true);
+                    ValidatorHelper.ValidateInput(_validator, temp.UInputText, temp.PMValidationType, errorMessage, out errorMessage, false, guiControl: c, showTooltip: true);
                 }
             }
             

@@ -1,5 +1,6 @@
 using RALVEVIK;
-using RALVEVIK.Diagnostics;
+using LinkDiagnosisInfo = RALVEVIK.Diagnostics.LinkDiagnosisInfo;
+using LinkDirection = RALVEVIK.Diagnostics.LinkDirection;
 using System;
 using System.Collections.Generic;
 using System.Linq;

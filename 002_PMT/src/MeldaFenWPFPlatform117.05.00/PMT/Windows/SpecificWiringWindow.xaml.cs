@@ -1,5 +1,5 @@
 using RALVEVIK;
-using LinkDiagnosisInfo = RALVEVIK.Diagnostics.LinkDiagnosisInfo;
+using RALVEVIK.Diagnostics;
 using LinkDirection = RALVEVIK.Diagnostics.LinkDirection;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,6 @@
 using RALVEVIK;
+using RALVEVIK.Diagnostics;
+using LinkDirection = RALVEVIK.Diagnostics.LinkDirection;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -61,6 +61,8 @@ namespace NORDATIX
             EditPlanetsCtrlBottom.EditPlanetXBOTsClick += runCommand;
             DiscoverZoneCtrlBottom.DiscoverZoneClick += runCommand;
 
+            // No demo runs at the start (CommandProcessor asks to stop a running demo before most commands).
+            FlywayDemos.DemoStopped = true;
             DemoCtrlBottom.StartDemoClick += DemoCtrlBottom_StartDemoClick;
             DemoCtrlBottom.StopDemoClick += (s, e) => FlywayDemos.DemoStopped = true;
             FlywayDemos.EventDemoStopped += (s, e) => DemoCtrlBottom.StopDemo();

@@ -40,7 +40,9 @@ namespace PMCLIB
         internal static object MoverCompensation;
         internal static object XbotEDoc;
         internal static bool XidScanned;
-        internal static int SectorState;
+        /// <summary>Set when the sector's power was switched off (SectorControl level 0).</summary>
+        internal static bool SectorOff;
+        internal static int SectorState => (int)(Status == PMCSTATUS.PMCSTATUS_OPERATIONAL && !SectorOff ? SECTORSTATE.SECTORSTATE_ACTIVE : SECTORSTATE.SECTORSTATE_INACTIVE);
         internal static uint DigitalOutput;
         internal static readonly SortedDictionary<int, int> XidStations = new SortedDictionary<int, int>();
         internal static readonly Dictionary<ulong, int> XidKeys = new Dictionary<ulong, int>();
@@ -50,7 +52,14 @@ namespace PMCLIB
         internal static readonly Dictionary<int, AM4ADIConfigParams> DigitalInputs = new Dictionary<int, AM4ADIConfigParams>();
         internal static readonly Dictionary<int, int> FeedbackStreams = new Dictionary<int, int>();
         internal static readonly Dictionary<int, AM4AStreamParams> ReferenceStreams = new Dictionary<int, AM4AStreamParams>();
-        internal static readonly Dictionary<int, AM4AFunctionInfo> Functions = new Dictionary<int, AM4AFunctionInfo>();
+        internal static readonly Dictionary<int, SimFunction> Functions = new Dictionary<int, SimFunction>();
+
+        /// <summary>A function: motions recorded between StartFunction and EndFunction, run later on other movers.</summary>
+        internal sealed class SimFunction
+        {
+            public bool Enabled;
+            public readonly List<(int xbot, int label, Func<SimMover, double> cmd)> Commands = new List<(int, int, Func<SimMover, double>)>();
+        }
         internal static int OpenFunction;
         internal static readonly SortedDictionary<int, SimRoad> Roads = new SortedDictionary<int, SimRoad>();
 
@@ -117,7 +126,7 @@ namespace PMCLIB
             MoverCompensation = null;
             XbotEDoc = null;
             XidScanned = false;
-            SectorState = Movers.Count > 0 ? 1 : 0;
+            SectorOff = false;
             DigitalOutput = 0;
             XidStations.Clear();
             XidKeys.Clear();
@@ -144,14 +153,17 @@ namespace PMCLIB
             return q.Select(int.Parse).Reverse().ToArray();
         }
 
+        /// <summary>Log entries read "E001:yyyy/MM/dd HH:mm:ss.f:text" (kind and number, PMC time, text).</summary>
         internal static void LogError(string text)
         {
-            lock (Sync) ErrorLog.Add(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + text);
+            lock (Sync) ErrorLog.Add($"E{ErrorLog.Count + 1:D3}:{LogTime()}:{text}");
         }
+
+        private static string LogTime() => DateTime.Now.ToString("yyyy'/'MM'/'dd HH':'mm':'ss'.'f", System.Globalization.CultureInfo.InvariantCulture);
 
         internal static void LogWarning(string text)
         {
-            lock (Sync) WarningLog.Add(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + text);
+            lock (Sync) WarningLog.Add($"W{WarningLog.Count + 1:D3}:{LogTime()}:{text}");
         }
 
         internal static int FlywayCount => FlywayColumns * FlywayRows;

@@ -147,7 +147,7 @@ namespace NORDATIX
                         case COMMANDTYPE.GROUP_CONTROL:
                             tempCmdHistEntry.DispName = ">>[Group Control]";
                             tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " Group " + ((IGroupCtrlInfo)cmdInputs).GetGroupID().ToString() + ": ";
-                            switch (((IGroupCtrlInfo)cmdInputs).GetGroupOption())
+                            switch ((GROUPOPTIONS)((IGroupCtrlInfo)cmdInputs).GetGroupOption())
                             {
                                 case GROUPOPTIONS.CREATE:
                                     tempCmdHistEntry.DispName += "created";
@@ -216,7 +216,7 @@ namespace NORDATIX
                         case COMMANDTYPE.MOTION_BUFFER_CTRL:
                             tempCmdHistEntry.DispName = ">>[Motion Buffer]";
                             tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + _NamingMoverStr + ((IXbotIDLabelInfo)(IMotionBufferCmdInfo)cmdInputs).GetXbotID().ToString();
-                            switch (((IMotionBufferCmdInfo)cmdInputs).GetMotionBufferOption())
+                            switch ((MOTIONBUFFEROPTIONS)((IMotionBufferCmdInfo)cmdInputs).GetMotionBufferOption())
                             {
                                 case MOTIONBUFFEROPTIONS.MOTION_BUFFER_BLOCK:
                                     tempCmdHistEntry.DispName += " buffer blocked";
@@ -241,7 +241,7 @@ namespace NORDATIX
                         case COMMANDTYPE.EDIT_MOTION_MACRO:
                             tempCmdHistEntry.DispName = ">>[Edit Motion Macro]";
                             tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " Macro " + ((IEditMacroCmdInfo)cmdInputs).GetMotionMacroID().ToString() + ": ";
-                            switch (((IEditMacroCmdInfo)cmdInputs).GetMotionMacroOption())
+                            switch ((MOTIONMACROOPTIONS)((IEditMacroCmdInfo)cmdInputs).GetMotionMacroOption())
                             {
                                 case MOTIONMACROOPTIONS.MOTION_MACRO_CLEAR:
                                     tempCmdHistEntry.DispName += "cleared";

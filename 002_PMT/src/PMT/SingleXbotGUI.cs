@@ -288,7 +288,7 @@ namespace NORDATIX
             sharedXbotGuiCtrl.YPosStereo = XbotsMonitor.XbotsDataList[sharedXbotIndex].AssignedStereotypeData.py * 1000;
             sharedXbotGuiCtrl.StereoID = XbotsMonitor.XbotsDataList[sharedXbotIndex].AssignedStereotypeID;
             sharedXbotGuiCtrl.StereoPL = XbotsMonitor.XbotsDataList[sharedXbotIndex].AssignedStereotypeData.pLevel;
-            sharedXbotGuiCtrl.StereoMass = XbotsMonitor.XbotsDataList[sharedXbotIndex].AssignedStereotypeData.mass;
+            sharedXbotGuiCtrl.StereoMass = (float)XbotsMonitor.XbotsDataList[sharedXbotIndex].AssignedStereotypeData.mass;
             sharedXbotGuiCtrl.StereoCgX = XbotsMonitor.XbotsDataList[sharedXbotIndex].AssignedStereotypeData.cgx * 1000;
             sharedXbotGuiCtrl.StereoCgY = XbotsMonitor.XbotsDataList[sharedXbotIndex].AssignedStereotypeData.cgy * 1000;
             sharedXbotGuiCtrl.StereoCgZ = XbotsMonitor.XbotsDataList[sharedXbotIndex].AssignedStereotypeData.cgz * 1000;

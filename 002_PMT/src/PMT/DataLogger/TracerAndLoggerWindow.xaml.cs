@@ -2010,7 +2010,7 @@ namespace NORDATIX
                                 case TraceParameters.TRACETYPES.FORCE:
                                     newYAxis.Title = "Force [N/N.m]";
                                     break;
-                                case TraceParameters.TRACETYPES.POSITION_ERROR:
+                                case TraceParameters.TRACETYPES.POSITIONING_ERROR:
                                     newYAxis.Title = "Position Error [m/rad]";
                                     break;
                                 case TraceParameters.TRACETYPES.XBOT_STATE:

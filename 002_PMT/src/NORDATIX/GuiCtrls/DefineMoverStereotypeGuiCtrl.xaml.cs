@@ -29,7 +29,7 @@ namespace NORDATIX
 		}
 		public VALIDSTATUS CheckAllValidity()
 		{
-			return this.GuiValidateAll();
+			return ValidatorHelper.GuiValidateAll(this);
 		}
 		public object GetFullValidator()
 		{

@@ -548,7 +548,7 @@ namespace NORDATIX
             {
                 if (APIHelper.Tm4a.GetLicenseInfo(out TM4APmcLicInfo licInfo) == (uint)PMCRTN.PMCRTN_SUCCESS)
                 {
-                    var temp = BitConverter.ToString(BitConverter.GetBytes(licInfo.sn).Reverse().ToArray());
+                    var temp = BitConverter.ToString(BitConverter.GetBytes(licInfo.sn).AsEnumerable().Reverse().ToArray());
                     string typeID = temp.Replace("-", "").Substring(0, 3);
                     string boardSubtype = temp.Replace("-", "").Substring(3, 1);
                     string pmcModel = null;

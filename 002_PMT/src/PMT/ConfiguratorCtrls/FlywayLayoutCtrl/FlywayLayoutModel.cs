@@ -24,6 +24,13 @@ namespace NORDATIX
 
         public FLYWAYGRIDSIZE GridSize => (FLYWAYGRIDSIZE)GridSizemm;
 
+        /// <summary>The flyways as an editable list (the layout tab adds, removes and edits them).</summary>
+        public ObservableCollection<SingleFlywayLayoutVM> Items => _flyways;
+
+        /// <summary>Gaps between flyway columns/rows, edited in FlywayGapConfigCtrl.</summary>
+        public List<FlywayGapInfo> ColumnGaps { get; set; } = new List<FlywayGapInfo>();
+        public List<FlywayGapInfo> RowGaps { get; set; } = new List<FlywayGapInfo>();
+
         /// <summary>
         /// Validates the flyways as a layout; syncMode &lt; 0 keeps the stored sync mode.
         /// </summary>
@@ -44,7 +51,7 @@ namespace NORDATIX
                 errorMessage = "The layout has no flyways.";
                 return false;
             }
-            VALIDSTATUS status = InputFlywayLayout(positions, out errorMessage, doNotCheckESID);
+            VALIDSTATUS status = InputFlywayLayout(positions, out errorMessage, doNotCheckESID, ColumnGaps.ToList(), RowGaps.ToList());
             if (status == VALIDSTATUS.VALID && checkBorders)
             {
                 status = ValidateAllStoredBorders(out errorMessage);
@@ -58,6 +65,9 @@ namespace NORDATIX
         public void UpdateLayoutSettings(IFlywayFullSettings flywaySettings, IUserSystemSettingsInfo systemSettings)
         {
             _flyways.Clear();
+            FlywayLayoutValidator readLayout = flywaySettings as FlywayLayoutValidator;
+            ColumnGaps = readLayout?.GetColumnGaps().ToList() ?? new List<FlywayGapInfo>();
+            RowGaps = readLayout?.GetRowGaps().ToList() ?? new List<FlywayGapInfo>();
             GridSizemm = ((IFlywaysLayoutInfo)flywaySettings).GridSizemm;
             foreach (FlywayGridPosition position in flywaySettings.GetFlywaysGridPositions())
             {

@@ -40,11 +40,17 @@ namespace NORDATIX
             {
                 InputSyncMode(syncMode);
             }
-            List<FlywayGridPosition> positions = _flyways.Select(x => new FlywayGridPosition
+            // logic IDs follow the list order (1-based), as the link tester expects
+            List<FlywayGridPosition> positions = _flyways.Select((x, i) => new FlywayGridPosition
             {
                 FlywayType = x.FlywayType,
                 FlywayXGridPosition = x.GridPosX,
-                FlywayYGridPosition = x.GridPosY
+                FlywayYGridPosition = x.GridPosY,
+                IsMasterNode = x.IsMasterNode,
+                Logic_ID = i + 1,
+                ZoneXID = x.ZoneXID,
+                ProvinceID = x.ProvinceID,
+                ProvinceType = x.ProvinceType
             }).ToList();
             if (positions.Count == 0)
             {
@@ -69,13 +75,17 @@ namespace NORDATIX
             ColumnGaps = readLayout?.GetColumnGaps().ToList() ?? new List<FlywayGapInfo>();
             RowGaps = readLayout?.GetRowGaps().ToList() ?? new List<FlywayGapInfo>();
             GridSizemm = ((IFlywaysLayoutInfo)flywaySettings).GridSizemm;
-            foreach (FlywayGridPosition position in flywaySettings.GetFlywaysGridPositions())
+            foreach (FlywayGridPosition position in flywaySettings.GetFlywaysGridPositions().OrderBy(x => x.Logic_ID))
             {
                 _flyways.Add(new SingleFlywayLayoutVM
                 {
                     GridPosX = position.FlywayXGridPosition,
                     GridPosY = position.FlywayYGridPosition,
-                    FlywayType = position.FlywayType
+                    FlywayType = position.FlywayType,
+                    IsMasterNode = position.IsMasterNode,
+                    ZoneXID = position.ZoneXID,
+                    ProvinceID = position.ProvinceID,
+                    ProvinceType = position.ProvinceType
                 });
             }
             InputData(flywaySettings.GetXOriginOffsetM().ToString(), VALIDATIONCMDS.CHECKXORIGIN, out _);

@@ -14,6 +14,15 @@ namespace NORDATIX
         public int GridPosX { get => gridPosX; set => SetField(ref gridPosX, value); }
         public int GridPosY { get => gridPosY; set => SetField(ref gridPosY, value); }
 
+        private bool isMasterNode;
+        /// <summary>The flyway the PMC is connected to (exactly one per layout).</summary>
+        public bool IsMasterNode { get => isMasterNode; set => SetField(ref isMasterNode, value); }
+
+        // kept from the configuration read, written back unchanged
+        public int ZoneXID { get; set; }
+        public int ProvinceID { get; set; }
+        public SECTORTYPE ProvinceType { get; set; }
+
         public Flyway FlywayType
         {
             get => flywayType;

@@ -1,0 +1,101 @@
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using NORDATIX;
+using PMCLIB;
+using RALVEVIK;
+using RALVEVIK.Diagnostics;
+using Xunit;
+
+namespace PMT.Tests
+{
+    // The configurator window's jobs through the code its handlers run (the window itself is WPF).
+    public class PmtConfiguratorTests
+    {
+        // LoadFromPMCButton_Click: connect, read the configuration
+        private static async Task<SysConfigurationWorker> ReadFromPmc(int columns, int rows)
+        {
+            SimulatedPMC.Setup(columns, rows, (1, 0.12, 0.12));
+            Assert.Equal(TCPRTN.Success, new NetConnManager().ConnectToPMC("127.0.0.1", SimulatedPMC.Port));
+            PMCConstants.PMCVersion = new SysStatusWorker().GetPMCVersion();
+            var worker = new SysConfigurationWorker();
+            Assert.Equal(PMCRTN.OK, await worker.ReadConfigurationFromPMCAsync(false));
+            return worker;
+        }
+
+        // Window_Loaded: the layout tab's model filled from a configuration
+        private static FlywayLayoutModel LayoutTab(IFlywayFullSettings layout, IUserSystemSettingsInfo sys)
+        {
+            var model = new FlywayLayoutModel();
+            model.UpdateLayoutSettings(layout, sys);
+            return model;
+        }
+
+        // The write back to the PMC (WriteToPMCAsyncNew) is not run: the simulated PMC holds no licence, its status
+        // query answers PMC_INVALID_LICENSE and the write gives up waiting for an inactive system.
+        [Fact]
+        public async Task PmtConfiguratorLayoutReadFromThePmcEditedSavedToXmlAndLoadedBack()
+        {
+            var worker = await ReadFromPmc(3, 1);
+            ISystemSettingsInfo sys = worker.GetCurrentSystemSettings();
+            var layout = LayoutTab(worker.GetCurrentLayoutSettings(), sys);
+            Assert.Equal(new[] { 0, 1, 2 }, layout.Items.Select(f => f.GridPosX).OrderBy(x => x));
+            Assert.Single(layout.Items, f => f.IsMasterNode);
+
+            // "Remove Selected" in the layout tab, then SaveConfigToXMLFile's check and save
+            layout.Items.Remove(layout.Items.Single(f => f.GridPosX == 2));
+            Assert.True(layout.CheckValidity(out string err, true, sys.GetSystemSyncMode(), true), err);
+            string path = Path.GetTempFileName();
+            try
+            {
+                ConfigurationXMLWorker.SaveConfigurationToXML(path, sys, worker.GetCurrentXbotSettings(), layout,
+                    (IUserFeedbackSettingsInfo)worker.GetCurrentFeedbackSettings());
+
+                // LoadConfigFromXMLFile, then WriteToPMCButton_Click's check of the layout it would write
+                ConfigurationXMLWorker.LoadConfigurationFromXML(path, out var fileSys, out var fileXbots, out var fileLayout,
+                    out var fileFeedback, out var fileHomes, out string warning);
+                var loaded = LayoutTab(fileLayout, fileSys);
+                Assert.Equal(new[] { 0, 1 }, loaded.Items.Select(f => f.GridPosX).OrderBy(x => x));
+                Assert.True(loaded.CheckValidity(out err, true, sys.GetSystemSyncMode(), true), err);
+                Assert.Equal(layout.GetStatorClusterInfo().Select(c => (c.flwID, c.nodeID, c.stepNum)),
+                    loaded.GetStatorClusterInfo().Select(c => (c.flwID, c.nodeID, c.stepNum)));
+                Assert.Equal(worker.GetCurrentXbotSettings().GetXbotCount(), fileXbots.GetXbotCount());
+            }
+            finally { File.Delete(path); }
+        }
+
+        // A layout without its master flyway is refused before anything is saved or written.
+        [Fact]
+        public async Task PmtConfiguratorLayoutWithoutMasterFlywayIsRefused()
+        {
+            var worker = await ReadFromPmc(2, 1);
+            var layout = LayoutTab(worker.GetCurrentLayoutSettings(), worker.GetCurrentSystemSettings());
+            layout.Items.Remove(layout.Items.Single(f => f.IsMasterNode));
+            Assert.False(layout.CheckValidity(out string err, true, -1, true));
+            Assert.Contains("master", err);
+        }
+
+        [Fact]
+        public async Task PmtConfiguratorLinkTesterChecksTheLayoutLinkByLink()
+        {
+            var worker = await ReadFromPmc(2, 2);
+            ISystemSettingsInfo sys = worker.GetCurrentSystemSettings();
+            var layout = LayoutTab(worker.GetCurrentLayoutSettings(), sys);
+            Assert.True(layout.CheckValidity(out string err, true, sys.GetSystemSyncMode(), true), err);
+
+            // FlywayLinkSearch: one layout per link, the chain growing by one flyway each step
+            var links = DiagnosticsFlywayLink.GenerateFlywayLinkChecklist(layout);
+            Assert.Equal(new[] { 1, 2, 3, 4 }, links.Take(4).Select(l => l.GetFlywaysGridPositions().Count));
+            Assert.True(links.Count > 4);
+
+            // the first step is written to the PMC; a failing step names the last flyway of its chain
+            await LinkTesterConfigurationChanger.LoadConfigFromPMCAsync();
+            Assert.Equal(PMCRTN.OK, await LinkTesterConfigurationChanger.WriteLayoutChangeAsync(links.First(), sys));
+            links[1].GetLastFlywayEdge(out FlywayGridPosition last, out int node, out RALVEVIK.Diagnostics.LinkDirection dir);
+            Assert.Contains(links[1].GetFlywaysGridPositions(), p => p.FlywayXGridPosition == last.FlywayXGridPosition
+                && p.FlywayYGridPosition == last.FlywayYGridPosition);
+            Assert.DoesNotContain(links[0].GetFlywaysGridPositions(), p => p.FlywayXGridPosition == last.FlywayXGridPosition
+                && p.FlywayYGridPosition == last.FlywayYGridPosition);
+        }
+    }
+}

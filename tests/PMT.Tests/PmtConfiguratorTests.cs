@@ -97,5 +97,29 @@ namespace PMT.Tests
             Assert.DoesNotContain(links[0].GetFlywaysGridPositions(), p => p.FlywayXGridPosition == last.FlywayXGridPosition
                 && p.FlywayYGridPosition == last.FlywayYGridPosition);
         }
+
+        // XbotHomeConfigCtrl.GenerateHomePositions on the layout tab's layout: every mover gets a home on the flyways
+        [Fact]
+        public async Task PmtConfiguratorHomePositionsGeneratedOnTheLayoutTabsLayout()
+        {
+            var worker = await ReadFromPmc(2, 2);
+            var layout = LayoutTab(worker.GetCurrentLayoutSettings(), worker.GetCurrentSystemSettings());
+            Assert.True(((IFlywayLayoutSizeValidator)layout).CheckValidity(out string err, false, -1, true), err);
+            var origin = new FlywayOriginInfo
+            {
+                rotationType = layout.GetOriginRotationType(),
+                xOffsetM = (float)layout.GetXOriginOffsetM(),
+                yOffsetM = (float)layout.GetYOriginOffsetM()
+            };
+            var grid = layout.GetFlywaysGridPositions();
+            var gridSize = (FLYWAYGRIDSIZE)layout.GridSizemm;
+            var homes = XbotHomeConfigValidator.IsSymmetricPlacementFeasible(grid, XBot.M306, 4, gridSize)
+                ? await XbotHomeConfigValidator.GenerateSymmetricHomePositions(grid, XBot.M306, 4, origin, gridSize)
+                : await XbotHomeConfigValidator.GenerateCompactXBotHomePositions(grid, XBot.M306, 4, origin, SYSTEM_SERIES.SERIES3);
+            Assert.Equal(4, homes.Count);
+            Assert.All(homes, h => Assert.InRange(h.HomeXmm, 60, 420));
+            Assert.All(homes, h => Assert.InRange(h.HomeYmm, 60, 420));
+            Assert.Equal(4, homes.Select(h => (h.HomeXmm, h.HomeYmm)).Distinct().Count());
+        }
     }
 }

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using RALVEVIK.Diagnostics.Utilities;
-using GARMEREL;
-
 namespace RALVEVIK.Diagnostics
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Collections;
 using RALVEVIK;
 
 namespace NORDATIX
@@ -15,5 +16,8 @@ namespace NORDATIX
 
         /// <summary>Narrow side of the series' flyways (S3AN 120 mm, S4AN 160 mm): the grid unit of the layout.</summary>
         public int NarrowGridSizeMM => SystemSeries == SYSTEM_SERIES.SERIES4 ? 160 : 120;
+
+        /// <summary>The mover types of the series (home-position generation and detection lists).</summary>
+        public IEnumerable XBotTypes => XBot.GetXBotsForSeriesConsideringXYRemovedComp(SystemSeries);
     }
 }

@@ -13,9 +13,9 @@ namespace PMT.Tests
     public class PmtConfiguratorTests
     {
         // LoadFromPMCButton_Click: connect, read the configuration
-        private static async Task<SysConfigurationWorker> ReadFromPmc(int columns, int rows)
+        private static async Task<SysConfigurationWorker> ReadFromPmc(int columns, int rows, int movers = 1)
         {
-            SimulatedPMC.Setup(columns, rows, (1, 0.12, 0.12));
+            SimulatedPMC.Setup(columns, rows, Enumerable.Range(1, movers).Select(id => (id, 0.12 + 0.24 * ((id - 1) % columns), 0.12 + 0.24 * ((id - 1) / columns))).ToArray());
             Assert.Equal(TCPRTN.Success, new NetConnManager().ConnectToPMC("127.0.0.1", SimulatedPMC.Port));
             PMCConstants.PMCVersion = new SysStatusWorker().GetPMCVersion();
             var worker = new SysConfigurationWorker();
@@ -102,7 +102,8 @@ namespace PMT.Tests
         [Fact]
         public async Task PmtConfiguratorHomePositionsGeneratedOnTheLayoutTabsLayout()
         {
-            var worker = await ReadFromPmc(2, 2);
+            var worker = await ReadFromPmc(2, 2, 4);
+            Assert.Equal(4, worker.GetCurrentXbotSettings().GetXbotCount());
             var layout = LayoutTab(worker.GetCurrentLayoutSettings(), worker.GetCurrentSystemSettings());
             Assert.True(((IFlywayLayoutSizeValidator)layout).CheckValidity(out string err, false, -1, true), err);
             var origin = new FlywayOriginInfo
@@ -120,6 +121,18 @@ namespace PMT.Tests
             Assert.All(homes, h => Assert.InRange(h.HomeXmm, 60, 420));
             Assert.All(homes, h => Assert.InRange(h.HomeYmm, 60, 420));
             Assert.Equal(4, homes.Select(h => (h.HomeXmm, h.HomeYmm)).Distinct().Count());
+
+            // SaveConfigToXMLFile writes the home table; LoadConfigFromXMLFile gives it back to the home tab
+            string path = Path.GetTempFileName();
+            try
+            {
+                ConfigurationXMLWorker.SaveConfigurationToXML(path, worker.GetCurrentSystemSettings(), worker.GetCurrentXbotSettings(), layout,
+                    (IUserFeedbackSettingsInfo)worker.GetCurrentFeedbackSettings(), homes);
+                ConfigurationXMLWorker.LoadConfigurationFromXML(path, out _, out _, out _, out _, out var fileHomes, out _);
+                Assert.Equal(homes.Select(h => (h.XbotID, h.HomeXmm, h.HomeYmm)),
+                    fileHomes.GetXbotHomeInfos().Select(h => (h.XbotID, h.HomeXmm, h.HomeYmm)));
+            }
+            finally { File.Delete(path); }
         }
     }
 }

@@ -1,6 +1,9 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows;
 using System.Windows.Controls;
 using RALVEVIK;
 
@@ -32,13 +35,7 @@ namespace NORDATIX
                         throw new Exception("Couldn't load the cams");
 
                     _camValidator = (CamSettingsValidator)camSettings;
-                    CamDataGrid.ItemsSource = _camValidator.GetAllCams().Select(cam => new
-                    {
-                        CamID = cam.CamID,
-                        PosIntervalmm = cam.PosIntervalmm,
-                        MaxVRatio = cam.MaxVRatio,
-                        Description = cam.UserDescription
-                    }).ToList();
+                    ShowCams();
                     IsCamLoaded = true;
                 }
             }
@@ -47,6 +44,61 @@ namespace NORDATIX
                 IsCamLoaded = false;
                 Console.WriteLine(e);
             }
+        }
+
+        private void ShowCams()
+        {
+            CamDataGrid.ItemsSource = _camValidator.GetAllCams().Select(cam => new
+            {
+                CamID = cam.CamID,
+                PosIntervalmm = cam.PosIntervalmm,
+                MaxVRatio = cam.MaxVRatio,
+                Description = cam.UserDescription
+            }).ToList();
+        }
+
+        /// <summary>
+        /// Adds a cam from a file of positions in mm, one per line (as the cam generator saves them),
+        /// its ID, position interval and description set in CamInterval.
+        /// </summary>
+        private void AddCamButton_Click(object sender, RoutedEventArgs e)
+        {
+            var dlg = new Microsoft.Win32.OpenFileDialog { Filter = "Cam Files (*.txt)|*.txt|All Files (*.*)|*.*" };
+            if (dlg.ShowDialog() != true)
+                return;
+            var cam = new SingleCamData();
+            try
+            {
+                foreach (string line in File.ReadAllLines(dlg.FileName).Where(x => x.Trim().Length > 0))
+                {
+                    if (!double.TryParse(line.Trim(), NumberStyles.Float, CultureInfo.CurrentCulture, out double mm)
+                        && !double.TryParse(line.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out mm))
+                        throw new FormatException("Not a number: " + line);
+                    cam.AddPointm(mm / 1000);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Couldn't read the cam file. " + ex.Message, "Error");
+                return;
+            }
+            if (cam.CamPointsm.Count == 0)
+            {
+                MessageBox.Show("The file holds no cam positions.", "Error");
+                return;
+            }
+
+            new CamInterval(ref cam, _camValidator) { Owner = Window.GetWindow(this) }.ShowDialog();
+            if (cam.CamID < 0)
+                return;
+            VALIDSTATUS status = _camValidator.AddCam(cam, out string error);
+            if (status != VALIDSTATUS.VALID && status != VALIDSTATUS.VALIDWITHWARNING)
+            {
+                MessageBox.Show(error, "Cam not added");
+                return;
+            }
+            IsCamLoaded = true;
+            ShowCams();
         }
 
         public bool ValidateInputs(out string errorMessage)

@@ -48,6 +48,12 @@ namespace NORDATIX
             FlywayLayoutModel layout = Layout;
             if (layout == null || !layout.Any())
                 return;
+            // the gap window works on the layout's current size
+            if (!layout.CheckValidity(out string error, false, -1, true))
+            {
+                MessageBox.Show(error, "Invalid Layout");
+                return;
+            }
             List<FlywayGapInfo> columnGaps = layout.ColumnGaps, rowGaps = layout.RowGaps;
             new FlywayGapConfigCtrl(layout, ref columnGaps, ref rowGaps) { Owner = Window.GetWindow(this) }.ShowDialog();
         }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -131,6 +133,32 @@ namespace PMT.Tests
                 ConfigurationXMLWorker.LoadConfigurationFromXML(path, out _, out _, out _, out _, out var fileHomes, out _);
                 Assert.Equal(homes.Select(h => (h.XbotID, h.HomeXmm, h.HomeYmm)),
                     fileHomes.GetXbotHomeInfos().Select(h => (h.XbotID, h.HomeXmm, h.HomeYmm)));
+            }
+            finally { File.Delete(path); }
+        }
+
+        // FlywayGapConfigCtrl's gaps: used when the layout is checked, kept through the XML file
+        [Fact]
+        public async Task PmtConfiguratorFlywayGapsShiftTheLayoutAndSurviveTheXmlFile()
+        {
+            var worker = await ReadFromPmc(3, 1);
+            ISystemSettingsInfo sys = worker.GetCurrentSystemSettings();
+            var layout = LayoutTab(worker.GetCurrentLayoutSettings(), sys);
+            layout.ColumnGaps = new List<FlywayGapInfo> { new FlywayGapInfo { index = 2, gapSize = 0.01 } };
+            Assert.True(layout.CheckValidity(out string err, true, sys.GetSystemSyncMode(), true), err);
+            var x = layout.GetFlywaysGridPositions().OrderBy(p => p.FlywayXGridPosition).Select(p => p.FlywayXPositionM).ToList();
+            Assert.Equal(new[] { 0.0, 0.24, 0.49 }, x.Select(v => Math.Round(v, 4)));
+
+            string path = Path.GetTempFileName();
+            try
+            {
+                ConfigurationXMLWorker.SaveConfigurationToXML(path, sys, worker.GetCurrentXbotSettings(), layout,
+                    (IUserFeedbackSettingsInfo)worker.GetCurrentFeedbackSettings());
+                ConfigurationXMLWorker.LoadConfigurationFromXML(path, out var fileSys, out _, out var fileLayout, out _, out _, out _);
+                var loaded = LayoutTab(fileLayout, fileSys);
+                Assert.True(loaded.CheckValidity(out err, true, sys.GetSystemSyncMode(), true), err);
+                Assert.Equal(x.Select(v => Math.Round(v, 4)),
+                    loaded.GetFlywaysGridPositions().OrderBy(p => p.FlywayXGridPosition).Select(p => Math.Round(p.FlywayXPositionM, 4)));
             }
             finally { File.Delete(path); }
         }

@@ -71,9 +71,15 @@ namespace NORDATIX
         public void UpdateLayoutSettings(IFlywayFullSettings flywaySettings, IUserSystemSettingsInfo systemSettings)
         {
             _flyways.Clear();
+            // the gaps: kept by a layout validator (PMC), else told by the flyways' positions (XML file)
             FlywayLayoutValidator readLayout = flywaySettings as FlywayLayoutValidator;
-            ColumnGaps = readLayout?.GetColumnGaps().ToList() ?? new List<FlywayGapInfo>();
-            RowGaps = readLayout?.GetRowGaps().ToList() ?? new List<FlywayGapInfo>();
+            if (readLayout == null)
+            {
+                readLayout = new FlywayLayoutValidator();
+                readLayout.InputFlywayLayout(flywaySettings.GetFlywaysGridPositions().Select(x => x.CloneObjectSerializable()).ToList(), out _);
+            }
+            ColumnGaps = readLayout.GetColumnGaps().ToList();
+            RowGaps = readLayout.GetRowGaps().ToList();
             GridSizemm = ((IFlywaysLayoutInfo)flywaySettings).GridSizemm;
             foreach (FlywayGridPosition position in flywaySettings.GetFlywaysGridPositions().OrderBy(x => x.Logic_ID))
             {

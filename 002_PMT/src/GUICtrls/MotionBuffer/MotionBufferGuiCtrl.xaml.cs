@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
+using PMCLIB;
 using RALVEVIK;
 
 namespace NORDATIX

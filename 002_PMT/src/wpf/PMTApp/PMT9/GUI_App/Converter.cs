@@ -1,3 +1,4 @@
+using PMCLIB;
 using RALVEVIK;
 using System;
 using System.ComponentModel;

@@ -1,4 +1,5 @@
 using RALVEVIK;
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -33,12 +34,7 @@ namespace NORDATIX
             {
                 InputSyncMode(syncMode);
             }
-            List<FlywayGridPosition> positions = _flyways.Select(x => new FlywayGridPosition
-            {
-                FlywayType = x.FlywayType,
-                FlywayXGridPosition = x.GridPosX,
-                FlywayYGridPosition = x.GridPosY
-            }).ToList();
+            List<FlywayGridPosition> positions = _flyways.Select(x => DataClassExtensionMethods.CloneObjectSerializable(x.GridPosition)).ToList();
             if (positions.Count == 0)
             {
                 errorMessage = "The layout has no flyways.";
@@ -61,16 +57,18 @@ namespace NORDATIX
             GridSizemm = ((IFlywaysLayoutInfo)flywaySettings).GridSizemm;
             foreach (FlywayGridPosition position in flywaySettings.GetFlywaysGridPositions())
             {
-                _flyways.Add(new SingleFlywayLayoutVM
-                {
-                    GridPosX = position.FlywayXGridPosition,
-                    GridPosY = position.FlywayYGridPosition,
-                    FlywayType = position.FlywayType
-                });
+                _flyways.Add(new SingleFlywayLayoutVM(DataClassExtensionMethods.CloneObjectSerializable(position)));
             }
-            InputData(flywaySettings.GetXOriginOffsetM().ToString(), VALIDATIONCMDS.CHECKXORIGIN, out _);
-            InputData(flywaySettings.GetYOriginOffsetM().ToString(), VALIDATIONCMDS.CHECKYORIGIN, out _);
-            InputData(flywaySettings.GetOriginRotationType().ToString(), VALIDATIONCMDS.CHECKORIGINROTATION, out _);
+            try
+            {
+                InputData(flywaySettings.GetXOriginOffsetM().ToString(), VALIDATIONCMDS.CHECKXORIGIN, out _);
+                InputData(flywaySettings.GetYOriginOffsetM().ToString(), VALIDATIONCMDS.CHECKYORIGIN, out _);
+                InputData(flywaySettings.GetOriginRotationType().ToString(), VALIDATIONCMDS.CHECKORIGINROTATION, out _);
+            }
+            catch (Exception)
+            {
+                // the source has no origin configured: keep this layout's
+            }
             if (CheckValidity(out _, false, systemSettings?.GetSystemSyncMode() ?? -1, true))
             {
                 InputEdgeInfo(flywaySettings.GetFlywayEdgeInfos(), out _);

@@ -51,7 +51,7 @@ namespace NORDATIX
         /// <summary>
         /// Takes over the layout, origin and borders of <paramref name="flywaySettings"/> (e.g. read from the PMC).
         /// </summary>
-        public void UpdateLayoutSettings(IFlywayFullSettings flywaySettings, ISystemSettingsInfo systemSettings)
+        public void UpdateLayoutSettings(IFlywayFullSettings flywaySettings, IUserSystemSettingsInfo systemSettings)
         {
             _flyways.Clear();
             GridSizemm = ((IFlywaysLayoutInfo)flywaySettings).GridSizemm;

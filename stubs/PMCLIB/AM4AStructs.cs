@@ -43,6 +43,7 @@ namespace PMCLIB
         public int cmdxID, cmdType, lType, cmdLB;
         public int dispxID, dispMode, dispType;
         public double threshold;
+        public double a, b;
     }
 
     public struct AM4ATrigEventParams

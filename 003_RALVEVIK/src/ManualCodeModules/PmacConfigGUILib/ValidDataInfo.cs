@@ -342,7 +342,7 @@ namespace RALVEVIK
     /// Class for Checking input for the target and current short axes position including Z and the 3 rotation ones.
     /// </summary>
     [Serializable]
-    class ShortAxesTargetParamsValidator : ParamValidator, IShortAxesTargetInfo
+    class ShortAxesTargetParamsValidator : ParamValidator, IShortAxesTargetInfo, IValidatorMultiplexer
     {
         SingleParamValidator _zValidator;
         SingleParamValidator _rxValidator;
@@ -485,7 +485,7 @@ namespace RALVEVIK
     /// Class for the constant velocities of the short axes
     /// </summary>
     [Serializable]
-    class ShortAxesSpeedParamsValidator : ParamValidator, IShortAxesSpeedInfo
+    class ShortAxesSpeedParamsValidator : ParamValidator, IShortAxesSpeedInfo, IValidatorMultiplexer
     {
         SingleParamValidator _zVelValidator;
         SingleParamValidator _rxVelValidator;

@@ -9,7 +9,7 @@ namespace RALVEVIK
     #region Specific Param Interface
 
     [Serializable]
-    internal class SystemSettingsValidator : ParamValidator, ISystemSettingsInfo
+    internal class SystemSettingsValidator : ParamValidator, ISystemSettingsInfo, IValidatorMultiplexer
     {
         #region enum
 

@@ -7,7 +7,7 @@ namespace RALVEVIK
     #region Specific Param Interface
 
     [Serializable]
-    internal class XbotSettingsValidator : ParamValidator, IXbotSettingsInfo
+    internal class XbotSettingsValidator : ParamValidator, IXbotSettingsInfo, IValidatorMultiplexer
     {
         #region enum
 

@@ -123,6 +123,7 @@ namespace PMCLIB
             GatewaysBlocked = false;
             FBSnapshotRunning = false;
             SnapshotCount = 0;
+            Snapshots.Clear();
             MoverCompensation = null;
             XbotEDoc = null;
             XidScanned = false;
@@ -156,7 +157,11 @@ namespace PMCLIB
         /// <summary>Log entries read "E001:yyyy/MM/dd HH:mm:ss.f:text" (kind and number, PMC time, text).</summary>
         internal static void LogError(string text)
         {
-            lock (Sync) ErrorLog.Add($"E{ErrorLog.Count + 1:D3}:{LogTime()}:{text}");
+            lock (Sync)
+            {
+                ErrorLog.Add($"E{ErrorLog.Count + 1:D3}:{LogTime()}:{text}");
+                KeepSnapshot(false, text);
+            }
         }
 
         private static string LogTime() => DateTime.Now.ToString("yyyy'/'MM'/'dd HH':'mm':'ss'.'f", System.Globalization.CultureInfo.InvariantCulture);

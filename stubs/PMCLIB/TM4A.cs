@@ -606,7 +606,7 @@ namespace PMCLIB
             lock (SimulatedPMC.Sync)
             {
                 if (start && !SimulatedPMC.FBSnapshotRunning) SimulatedPMC.FBSnapshotStart = SimulatedPMC.Now;
-                if (!start && SimulatedPMC.FBSnapshotRunning) SimulatedPMC.SnapshotCount++;
+                if (!start && SimulatedPMC.FBSnapshotRunning) SimulatedPMC.KeepSnapshot(true, "Fieldbus recorder stopped");
                 SimulatedPMC.FBSnapshotRunning = start;
             }
             return OK;
@@ -626,9 +626,18 @@ namespace PMCLIB
         public int DeleteAllSnapshots()
         {
             if (Conn() != OK) return Conn();
-            lock (SimulatedPMC.Sync) SimulatedPMC.SnapshotCount = 0;
+            lock (SimulatedPMC.Sync)
+            {
+                SimulatedPMC.Snapshots.Clear();
+                SimulatedPMC.SnapshotCount = 0;
+            }
             return OK;
         }
+
+        /// <summary>The snapshot files the PMC keeps, with the time each was taken.</summary>
+        public int GetSnapshotList(out string[] names, out DateTime[] taken) => SimulatedPMC.SnapshotList(out names, out taken);
+
+        public int ReadSnapshotFile(string name, out byte[] content) => SimulatedPMC.ReadSnapshot(name, out content);
 
         // ---- mover ID (XID) scanning ----
 

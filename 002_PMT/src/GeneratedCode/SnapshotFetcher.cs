@@ -26,20 +26,41 @@ namespace NORDATIX
                 {
                     if (files.ErrorLog)
                     {
-                        if (APIHelper.Tm4a.GetErrLogInfo(out string[] errors, false) == 0)
+                        if (APIHelper.Tm4a.GetErrLogInfo(out string[] log, true) == 0)
                         {
-                            List<string> lines = new List<string>(errors ?? new string[0]);
-                            if (APIHelper.Tm4a.GetErrLogInfo(out string[] warnings, true) == 0 && warnings != null)
-                            {
-                                lines.Add("");
-                                lines.AddRange(warnings);
-                            }
-                            AddEntry(zip, "ErrorLog.txt", Encoding.UTF8.GetBytes(string.Join(Environment.NewLine, lines)));
+                            AddEntry(zip, "ErrorLog.txt", Encoding.UTF8.GetBytes(string.Join(Environment.NewLine, log ?? new string[0])));
                             entries++;
                         }
                         else
                         {
                             unavailable.Add("Error Log (PMC did not return it)");
+                        }
+                    }
+                    if (files.Snapshot || files.FieldbusSnapshot)
+                    {
+                        if (APIHelper.Tm4a.GetSnapshotList(out string[] names, out DateTime[] taken) != 0)
+                        {
+                            unavailable.Add("Snapshots (PMC did not list them)");
+                        }
+                        else
+                        {
+                            int fetched = 0;
+                            for (int i = 0; i < names.Length; i++)
+                            {
+                                bool fieldbus = names[i].StartsWith("FB");
+                                if (!(fieldbus ? files.FieldbusSnapshot : files.Snapshot && IsInChosenDays(files, taken[i]))) continue;
+                                if (APIHelper.Tm4a.ReadSnapshotFile(names[i], out byte[] content) == 0)
+                                {
+                                    AddEntry(zip, "Snapshots/" + names[i], content);
+                                    entries++;
+                                    fetched++;
+                                }
+                                else
+                                {
+                                    unavailable.Add(names[i] + " (PMC did not return it)");
+                                }
+                            }
+                            if (fetched == 0) unavailable.Add("Snapshots (none on the PMC for the chosen options)");
                         }
                     }
                     if (files.ConfigXML)
@@ -59,11 +80,9 @@ namespace NORDATIX
                         AddEntry(zip, "HDMIConnectionSnapshot.png", linkSnapshot.PngImage);
                         entries++;
                     }
-                    AddIfChosen(unavailable, files.Snapshot, "Snapshot");
                     AddIfChosen(unavailable, files.FlywayInfoLog, "Flyway Info Log");
                     AddIfChosen(unavailable, files.CommandTraceLog, "Command Trace Log");
                     AddIfChosen(unavailable, files.IsCommandBuffer, "Command Buffer");
-                    AddIfChosen(unavailable, files.FieldbusSnapshot, "Fieldbus Snapshot");
                     AddIfChosen(unavailable, files.IsFlywayBasicDiagnosis, "Flyway Basic Diagnosis");
                     AddIfChosen(unavailable, files.IsApplicationDesigner, "Application Designer");
                     AddIfChosen(unavailable, files.DebugLogs, "Debug Logs");
@@ -88,6 +107,13 @@ namespace NORDATIX
             return true;
         }
 
+        // all snapshots, those since the chosen date, or those of that date
+        private static bool IsInChosenDays(DiagnosticsFileInfo files, DateTime taken)
+        {
+            if (files.IsDownloadAllSnapshots || files.SpecifiedDate == null) return true;
+            return files.IsNumberOfDays ? taken.Date >= files.SpecifiedDate.Value.Date : taken.Date == files.SpecifiedDate.Value.Date;
+        }
+
         private static void AddEntry(ZipArchive zip, string name, byte[] content)
         {
             using (Stream entry = zip.CreateEntry(name).Open())
@@ -100,7 +126,7 @@ namespace NORDATIX
         {
             if (chosen)
             {
-                unavailable.Add(name + " (no file transfer from the PMC in this build)");
+                unavailable.Add(name + " (not kept by this PMC)");
             }
         }
     }

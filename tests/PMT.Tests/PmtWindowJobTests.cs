@@ -20,6 +20,7 @@ namespace PMT.Tests
     public class PmtWindowJobTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "PmtWindowJob" + Guid.NewGuid().ToString("N"));
+        private readonly Version _version = PMCConstants.PMCVersion;
 
         public PmtWindowJobTests()
         {
@@ -30,6 +31,7 @@ namespace PMT.Tests
         {
             XbotsMonitor.StopXbotsMonitoring();
             PMCXI.PmcxiStatic.DisconnectPMC();
+            PMCConstants.PMCVersion = _version;
             Directory.Delete(_dir, true);
         }
 

@@ -188,48 +188,55 @@ namespace PMCLIB
             return OK;
         }
 
-        /// <summary>Runs the trajectories with the given IDs on the movers.</summary>
+        /// <summary>Runs the trajectories with the given IDs (from the CONFIG_TRAJ block) on the movers.</summary>
         public int ActivateTrajectory(int cmdLabel, int regionID, int count, int[] xbotIDs, int[] trajIDs)
         {
             if (xbotIDs == null || trajIDs == null || count < 1 || count > xbotIDs.Length || count > trajIDs.Length) return Invalid;
             lock (SimulatedPMC.Sync)
             {
+                if (Conn() != OK) return Conn();
+                if (trajIDs.Take(count).Any(id => !SimulatedPMC.Trajectories.ContainsKey(id))) return NotFound;
                 for (int i = 0; i < count; i++)
                 {
-                    if (!SimulatedPMC.Trajectories.TryGetValue(trajIDs[i], out var traj)) return NotFound;
-                    int r = (int)Send(xbotIDs[i], cmdLabel,
-                        m => traj.points.Sum(pt => m.EnqueueTimed(pt.Select(v => (double?)v).ToArray(), traj.intervalSecs, cmdLabel)), out _);
+                    var traj = SimulatedPMC.Trajectories[trajIDs[i]];
+                    int r = (int)Send(xbotIDs[i], cmdLabel, SimulatedPMC.Trajectory(cmdLabel, traj.intervalSecs, traj.points), out _);
                     if (r != OK) return r;
                 }
             }
             return OK;
         }
 
-        /// <summary>The demo trajectories: one square lap around each flyway, starting at its lower left quarter point.</summary>
+        /// <summary>The PMC's built-in demo trajectories (one per flyway) and where each starts.</summary>
         public int GetDemoInfo(out int count, out PMC7DOFPos[] start)
         {
             count = 0;
             start = new PMC7DOFPos[0];
             if (Conn() != OK) return Conn();
-            double s = SimulatedPMC.FlywaySize;
-            count = SimulatedPMC.FlywayCount;
-            start = Enumerable.Range(0, count).Select(i => new PMC7DOFPos { x = (i % SimulatedPMC.FlywayColumns + 0.25) * s, y = (i / SimulatedPMC.FlywayColumns + 0.25) * s }).ToArray();
+            lock (SimulatedPMC.Sync)
+            {
+                count = SimulatedPMC.FlywayCount;
+                start = Enumerable.Range(1, count).Select(id =>
+                {
+                    SimulatedPMC.DemoTrajectory(id, out double x, out double y, out _, out _);
+                    return new PMC7DOFPos { x = x, y = y };
+                }).ToArray();
+            }
             return OK;
         }
 
+        /// <summary>Runs built-in demo trajectories; each runs from where its mover is.</summary>
         public int ActivateDemoTrajectory(int cmdLabel, int count, int[] xbotIDs, int[] trajIDs)
         {
             if (xbotIDs == null || trajIDs == null || count < 1 || count > xbotIDs.Length || count > trajIDs.Length) return Invalid;
-            GetDemoInfo(out int n, out var start);
-            double h = SimulatedPMC.FlywaySize / 2;
-            for (int i = 0; i < count; i++)
+            lock (SimulatedPMC.Sync)
             {
-                if (trajIDs[i] < 1 || trajIDs[i] > n) return Invalid;
-                var p0 = start[trajIDs[i] - 1];
-                var lap = new[] { new[] { p0.x, p0.y }, new[] { p0.x + h, p0.y }, new[] { p0.x + h, p0.y + h }, new[] { p0.x, p0.y + h }, new[] { p0.x, p0.y } };
-                int r = (int)Send(xbotIDs[i], cmdLabel,
-                    m => lap.Sum(pt => m.Enqueue(new double?[] { pt[0], pt[1] }, SimulatedPMC.DefaultSpeed / 2, cmdLabel)), out _);
-                if (r != OK) return r;
+                if (Conn() != OK) return Conn();
+                for (int i = 0; i < count; i++)
+                {
+                    if (!SimulatedPMC.DemoTrajectory(trajIDs[i], out _, out _, out double interval, out var points)) return NotFound;
+                    int r = (int)Send(xbotIDs[i], cmdLabel, SimulatedPMC.Trajectory(cmdLabel, interval, points, true), out _);
+                    if (r != OK) return r;
+                }
             }
             return OK;
         }

@@ -294,17 +294,12 @@ namespace PMCLIB
                 if (!SimulatedPMC.Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
                 if (xbotCount <= 0 || xbotIDs == null || trajectoryIDs == null || xbotIDs.Length < xbotCount || trajectoryIDs.Length < xbotCount)
                     return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
-                for (int i = 0; i < xbotCount; i++)
-                {
-                    PMCRTN rtn = SimulatedPMC.CheckMover(xbotIDs[i], out _);
-                    if (rtn != PMCRTN.OK) return rtn;
-                    if (!SimulatedPMC.Trajectories.ContainsKey(trajectoryIDs[i])) return PMCRTN.PMC_NOT_FOUND;
-                }
+                if (trajectoryIDs.Take(xbotCount).Any(id => !SimulatedPMC.Trajectories.ContainsKey(id))) return PMCRTN.PMC_NOT_FOUND;
                 for (int i = 0; i < xbotCount; i++)
                 {
                     var traj = SimulatedPMC.Trajectories[trajectoryIDs[i]];
-                    SimMover m = SimulatedPMC.FindMover(xbotIDs[i]);
-                    foreach (double[] p in traj.points) m.EnqueueTimed(p.Take(6).Select(v => (double?)v).ToArray(), traj.intervalSecs, cmdLabel);
+                    PMCRTN rtn = SimulatedPMC.Submit(xbotIDs[i], cmdLabel, SimulatedPMC.Trajectory(cmdLabel, traj.intervalSecs, traj.points), out _);
+                    if (rtn != PMCRTN.OK) return rtn;
                 }
                 return PMCRTN.OK;
             }

@@ -21,11 +21,13 @@ namespace PMCLIB
             public readonly List<(int label, Func<SimMover, double> cmd)> Commands = new List<(int, Func<SimMover, double>)>();
         }
 
+        /// <summary>A group of movers; bonded, the first member leads and the others follow it at their offsets.</summary>
         internal sealed class SimGroup
         {
             public int[] Members = new int[0];
             public bool Bonded;
             public GROUPBONDOPTIONS BondOption;
+            public int Leader => Members[0];
         }
 
         internal static readonly Dictionary<int, SimMacro> Macros = new Dictionary<int, SimMacro>();
@@ -37,8 +39,9 @@ namespace PMCLIB
         internal static readonly Dictionary<int, CamAxisDataClass[]> Cams = new Dictionary<int, CamAxisDataClass[]>();
         internal static readonly Dictionary<int, NoiseDefinition[]> Noise = new Dictionary<int, NoiseDefinition[]>();
         internal static readonly Dictionary<int, List<(double[] target, double seconds, int label)>> Paused = new Dictionary<int, List<(double[], double, int)>>();
-        /// <summary>Trajectories by ID: points (x, y, z, rx, ry, rz) at a fixed time interval.</summary>
-        internal static readonly Dictionary<int, (double intervalSecs, List<double[]> points)> Trajectories = new Dictionary<int, (double, List<double[]>)>();
+        /// <summary>Trajectories by ID (from the CONFIG_TRAJ block): points (x, y, z, rx, ry, rz; null on an inactive axis)
+        /// at a fixed time interval.</summary>
+        internal static readonly Dictionary<int, (double intervalSecs, List<double?[]> points)> Trajectories = new Dictionary<int, (double, List<double?[]>)>();
 
         private static readonly bool CommandsResetRegistered = RegisterCommandsReset();
 
@@ -84,7 +87,8 @@ namespace PMCLIB
                 if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
                 if (IsMacroID(xbotID))
                 {
-                    if (!Macros.TryGetValue(xbotID, out SimMacro macro) || macro.State != 1) return PMCRTN.PMC_INVALID_STATE;
+                    if (!Macros.TryGetValue(xbotID, out SimMacro macro)) Macros[xbotID] = macro = new SimMacro();
+                    if (macro.State != MacroOpen) return PMCRTN.PMC_INVALID_STATE;
                     macro.Commands.Add((cmdLabel, cmd));
                     return PMCRTN.OK;
                 }
@@ -95,13 +99,53 @@ namespace PMCLIB
                     m.Buffered.Add((cmdLabel, cmd));
                     return PMCRTN.OK;
                 }
-                double[] before = m.FinalTarget;
-                double t = cmd(m);
+                double t = Execute(m, cmdLabel, cmd);
                 if (double.IsNaN(t)) return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
                 travelTime = t;
-                FollowSun(m, before, t, cmdLabel);
                 return PMCRTN.OK;
             }
+        }
+
+        /// <summary>Runs one motion on a mover: a bonded group's leader takes its followers along (refused if one
+        /// would leave the flyways), a sun its planets. Returns the travel time or NaN.</summary>
+        internal static double Execute(SimMover m, int cmdLabel, Func<SimMover, double> cmd)
+        {
+            double[] before = m.FinalTarget;
+            var old = m.Segments.ToList();
+            int label = m.LastCmdLabel;
+            bool stopped = m.Stopped;
+            double t = cmd(m);
+            if (double.IsNaN(t)) return t;
+            var added = m.Segments.Where(g => !old.Contains(g)).ToList();
+            var bonds = Groups.Values.Where(g => g.Bonded && g.Leader == m.ID).ToList();
+            var followers = bonds.SelectMany(g => g.Members.Skip(1).Select(id => (mover: FindMover(id), g.BondOption)))
+                .Where(f => f.mover != null && f.mover != m && f.mover.Levitated && !f.mover.Disabled).ToList();
+            if (added.Count > 0 && followers.Count > 0)
+            {
+                double[] origin = added[0].Start;
+                if (followers.Any(f => { double[] at = f.mover.FinalTarget; return added.Any(g => !Fits(f.mover, at[0] + g.End[0] - origin[0], at[1] + g.End[1] - origin[1])); }))
+                {
+                    m.Segments.RemoveAll(added.Contains);
+                    m.LastCmdLabel = label;
+                    m.Stopped = stopped;
+                    return double.NaN;
+                }
+                foreach (var f in followers) Follow(f.mover, f.BondOption, added);
+            }
+            FollowSun(m, before, t, cmdLabel);
+            return t;
+        }
+
+        /// <summary>A follower makes the leader's displacements in the same time windows (short axes and rotation
+        /// too unless the bond decouples them).</summary>
+        private static void Follow(SimMover f, GROUPBONDOPTIONS bond, List<SimMover.Segment> leader)
+        {
+            double[] origin = leader[0].Start, at = f.FinalTarget;
+            double wait = leader[0].T0 - f.BusyUntil;
+            if (wait > 0) f.EnqueueTimed(new double?[0], wait, leader[0].CmdLabel);
+            bool Coupled(int axis) => axis < 2 || (bond == GROUPBONDOPTIONS.FIXED_OFFSET) || (bond == GROUPBONDOPTIONS.DECOUPLED_ROTATION && axis < 5);
+            foreach (var g in leader)
+                f.EnqueueTimed(Enumerable.Range(0, 6).Select(i => Coupled(i) ? at[i] + g.End[i] - origin[i] : (double?)null).ToArray(), g.T1 - g.T0, g.CmdLabel);
         }
 
         /// <summary>A sun's planets make the same XY displacement in the same time (where it keeps them on the flyways).</summary>
@@ -215,6 +259,37 @@ namespace PMCLIB
             return m => seconds > 0 ? m.EnqueueTimed(new double?[] { null, null, null, null, null, finalRz }, seconds, cmdLabel) : double.NaN;
         }
 
+        /// <summary>A trajectory: each point (null axes keep their value; relative: offsets from where the mover starts)
+        /// is reached in one time interval, so the travel time is points x interval.</summary>
+        public static Func<SimMover, double> Trajectory(int cmdLabel, double intervalSecs, List<double?[]> points, bool relative = false)
+        {
+            return m =>
+            {
+                double[] s = m.FinalTarget, at = (double[])s.Clone();
+                var targets = points.Select(p => Enumerable.Range(0, 6).Select(i => i < p.Length && p[i].HasValue ? (relative ? s[i] : 0) + p[i].Value : (double?)null).ToArray()).ToList();
+                foreach (var t in targets)
+                {
+                    at[0] = t[0] ?? at[0];
+                    at[1] = t[1] ?? at[1];
+                    if (!Fits(m, at[0], at[1])) return double.NaN;
+                }
+                return targets.Sum(t => m.EnqueueTimed(t, intervalSecs, cmdLabel));
+            };
+        }
+
+        /// <summary>The PMC's built-in demo trajectories, one per flyway (ID 1 = flyway 1): a square lap of half a flyway's
+        /// side, as offsets from its start (the flyway's lower left quarter point), corner to corner at half the default speed.</summary>
+        internal static bool DemoTrajectory(int trajID, out double x0, out double y0, out double intervalSecs, out List<double?[]> points)
+        {
+            double s = FlywaySize, h = s / 2;
+            int i = trajID - 1;
+            x0 = FlywayColumns > 0 ? (i % FlywayColumns + 0.25) * s : 0;
+            y0 = FlywayColumns > 0 ? (i / FlywayColumns + 0.25) * s : 0;
+            intervalSecs = h / (DefaultSpeed / 2);
+            points = new List<double?[]> { new double?[] { h, 0 }, new double?[] { h, h }, new double?[] { 0, h }, new double?[] { 0, 0 } };
+            return trajID >= 1 && trajID <= FlywayCount;
+        }
+
         /// <summary>A wait in the mover's queue: a delay, or until another mover's labelled command starts or ends.</summary>
         public static Func<SimMover, double> Wait(int cmdLabel, TRIGGERSOURCE source, WaitUntilTriggerParams p)
         {
@@ -285,7 +360,7 @@ namespace PMCLIB
             var held = m.Buffered.ToList();
             m.Buffered.Clear();
             foreach (var c in held)
-                if (CheckMover(m.ID, out _) == PMCRTN.OK) c.cmd(m);
+                if (CheckMover(m.ID, out _) == PMCRTN.OK) Execute(m, c.label, c.cmd);
         }
 
         /// <summary>Pauses a mover where it is (keeping what is left of its travel) or resumes it.</summary>
@@ -309,21 +384,27 @@ namespace PMCLIB
             }
         }
 
-        /// <summary>Motion macro: clear and open for recording, save, or inspect; state 0 empty, 1 recording, 2 saved.</summary>
+        /// <summary>Macro states: open (unsaved, takes new commands, cannot run) and saved (runs, takes no commands).</summary>
+        public const int MacroOpen = 0, MacroSaved = 2;
+
+        /// <summary>Motion macro: clear (and open for recording), save, or inspect; a clear with macro ID 0 clears every macro.</summary>
         public static PMCRTN EditMacro(MOTIONMACROOPTIONS option, int macroID, out MotionMacroStatus status)
         {
             status = new MotionMacroStatus { macroID = macroID };
             lock (Sync)
             {
                 if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
+                if (macroID == 0 && option == MOTIONMACROOPTIONS.MOTION_MACRO_CLEAR) { Macros.Clear(); return PMCRTN.OK; }
                 if (!IsMacroID(macroID)) return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
-                if (!Macros.TryGetValue(macroID, out SimMacro macro)) Macros[macroID] = macro = new SimMacro();
+                if (!Macros.TryGetValue(macroID, out SimMacro macro)) macro = new SimMacro();
                 switch (option)
                 {
-                    case MOTIONMACROOPTIONS.MOTION_MACRO_CLEAR: macro.Commands.Clear(); macro.State = 1; break;
+                    case MOTIONMACROOPTIONS.MOTION_MACRO_CLEAR: macro.Commands.Clear(); macro.State = MacroOpen; Macros[macroID] = macro; break;
                     case MOTIONMACROOPTIONS.MOTION_MACRO_SAVE:
-                        if (macro.State != 1) return PMCRTN.PMC_INVALID_STATE;
-                        macro.State = 2; break;
+                        PMCRTN rtn = SaveMacro(macroID);
+                        if (rtn != PMCRTN.OK) return rtn;
+                        macro = Macros[macroID];
+                        break;
                     case MOTIONMACROOPTIONS.INSPECT:
                     case MOTIONMACROOPTIONS.MOTIONMACRO_OPTION_LAYER_MASK_WRITE_PARAMETER: break;
                     default: return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
@@ -334,25 +415,47 @@ namespace PMCLIB
             }
         }
 
-        /// <summary>Runs a saved macro on a mover: its commands are sent in order.</summary>
+        /// <summary>Closes an open macro that holds commands; it can then run.</summary>
+        private static PMCRTN SaveMacro(int macroID)
+        {
+            if (!Macros.TryGetValue(macroID, out SimMacro macro) || macro.State != MacroOpen || macro.Commands.Count == 0) return PMCRTN.PMC_INVALID_STATE;
+            macro.State = MacroSaved;
+            return PMCRTN.OK;
+        }
+
+        /// <summary>Runs a saved macro on a mover as one motion (its commands in order, labelled with the run's label
+        /// if it has one). Run on itself, an open macro is saved.</summary>
         public static PMCRTN RunMacro(int cmdLabel, int macroID, int xbotID)
         {
             lock (Sync)
             {
                 if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
-                if (!Macros.TryGetValue(macroID, out SimMacro macro) || macro.State != 2) return PMCRTN.PMC_INVALID_STATE;
-                PMCRTN rtn = CheckMover(xbotID, out _);
-                if (rtn != PMCRTN.OK) return rtn;
-                foreach (var c in macro.Commands)
+                if (!IsMacroID(macroID)) return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
+                if (xbotID == macroID) return SaveMacro(macroID);
+                if (!Macros.TryGetValue(macroID, out SimMacro macro) || macro.State != MacroSaved) return PMCRTN.PMC_INVALID_STATE;
+                var cmds = macro.Commands.ToList();
+                return Submit(xbotID, cmdLabel, m =>
                 {
-                    rtn = Submit(xbotID, c.label, c.cmd, out _);
-                    if (rtn != PMCRTN.OK) return rtn;
-                }
-                return PMCRTN.OK;
+                    var old = m.Segments.ToList();
+                    double t = 0;
+                    foreach (var c in cmds)
+                    {
+                        t += c.cmd(m);
+                        if (double.IsNaN(t)) { m.Segments.RemoveAll(g => !old.Contains(g)); return t; }
+                    }
+                    if (cmdLabel != 0)
+                    {
+                        foreach (var g in m.Segments.Where(g => !old.Contains(g))) g.CmdLabel = cmdLabel;
+                        m.LastCmdLabel = cmdLabel;
+                    }
+                    return t;
+                }, out _);
             }
         }
 
-        /// <summary>Group control; a group ID of 0 with delete removes every group.</summary>
+        /// <summary>Group control: create (or redefine) a group of movers, delete it (ID 0: every group), bond it
+        /// (the first member leads, the others follow at their offsets; a mover follows one leader at a time),
+        /// unbond it, block or release its members' motion buffers, levitate them, or report it.</summary>
         public static PMCRTN GroupControl(GROUPOPTIONS option, int groupID, GROUPBONDOPTIONS bond, int[] xbotIDs, out GroupInfo info)
         {
             info = new GroupInfo { groupID = groupID, groupMembersIDs = new int[0] };
@@ -361,35 +464,34 @@ namespace PMCLIB
                 if (!Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
                 if (groupID < 0) return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
                 Groups.TryGetValue(groupID, out SimGroup g);
+                if (g == null && option != GROUPOPTIONS.CREATE && !(option == GROUPOPTIONS.DELETE && groupID == 0)) return PMCRTN.PMC_NOT_FOUND;
                 switch (option)
                 {
                     case GROUPOPTIONS.CREATE:
                         if (groupID == 0 || xbotIDs == null || xbotIDs.Length == 0) return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
                         if (xbotIDs.Any(id => !Movers.ContainsKey(id))) return PMCRTN.PMC_NO_VALID_MOVER;
-                        if (xbotIDs.Any(id => Groups.Any(o => o.Key != groupID && o.Value.Members.Contains(id)))) return PMCRTN.PMC_INVALID_STATE;
                         Groups[groupID] = g = new SimGroup { Members = xbotIDs.Distinct().ToArray() };
                         break;
                     case GROUPOPTIONS.DELETE:
                         if (groupID == 0) Groups.Clear();
-                        else if (g == null) return PMCRTN.PMC_NOT_FOUND;
                         else Groups.Remove(groupID);
                         g = null;
                         break;
                     case GROUPOPTIONS.BOND_GROUP_MEMBERS:
                     case GROUPOPTIONS.BONDDECOUPLE:
+                        if (Groups.Any(o => o.Key != groupID && o.Value.Bonded && o.Value.Members.Intersect(g.Members).Any())) return PMCRTN.PMC_INVALID_STATE;
+                        g.Bonded = true;
+                        g.BondOption = option == GROUPOPTIONS.BONDDECOUPLE ? bond : GROUPBONDOPTIONS.FIXED_OFFSET;
+                        break;
                     case GROUPOPTIONS.UNBOND_GROUP_MEMBERS:
-                        if (g == null) return PMCRTN.PMC_NOT_FOUND;
-                        g.Bonded = option != GROUPOPTIONS.UNBOND_GROUP_MEMBERS;
-                        g.BondOption = bond;
+                        g.Bonded = false;
                         break;
                     case GROUPOPTIONS.MOTION_BUFFERS_BLOCK:
                     case GROUPOPTIONS.MOTION_BUFFERS_RELEASE:
-                        if (g == null) return PMCRTN.PMC_NOT_FOUND;
                         foreach (int id in g.Members)
                             MotionBuffer(id, option == GROUPOPTIONS.MOTION_BUFFERS_BLOCK ? MOTIONBUFFEROPTIONS.MOTION_BUFFER_BLOCK : MOTIONBUFFEROPTIONS.MOTION_BUFFER_RELEASE, out _);
                         break;
                     case GROUPOPTIONS.GROUP_LEVITATE_ALL:
-                        if (g == null) return PMCRTN.PMC_NOT_FOUND;
                         foreach (int id in g.Members) Levitate(id, true);
                         break;
                     case GROUPOPTIONS.CHECK_STATUS: break;
@@ -397,7 +499,7 @@ namespace PMCLIB
                 }
                 if (g != null)
                 {
-                    info.groupStatus = 1;
+                    info.groupStatus = g.Bonded ? 1 : 0;
                     info.groupMembersCount = g.Members.Length;
                     info.groupMembersIDs = g.Members.ToArray();
                 }

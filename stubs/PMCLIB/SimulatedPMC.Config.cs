@@ -1,7 +1,8 @@
 // Stand-in for the maker's PMCLIB (not in this repository): the simulated PMC's configuration.
 // The factory and user configuration blocks are described by PMCMCS description files of this stand-in's
 // own format; the XML configuration is kept as written. With nothing written, each block is a plain
-// default built from the setup (flyway grid, movers).
+// default built from the setup (flyway grid, movers). A trajectory block written is decoded into the
+// PMC's trajectories.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -125,8 +126,61 @@ namespace PMCLIB
                 LogError($"User configuration rejected: {data.Length} bytes, expected {Codec(UserDes).BlockSize}");
                 return (int)PMCRTN.PMCRTN_INVALID_INPUT_DATA;
             }
-            lock (Sync) MachineConstants[block] = (byte[])data.Clone();
+            var trajectories = new Dictionary<int, (double, List<double?[]>)>();
+            if (block == (int)ConfigurationHandlerNumber.CONFIG_TRAJ && !DecodeTrajectories(data, trajectories))
+            {
+                LogError($"Trajectory configuration rejected: {data.Length} bytes, not a trajectory block");
+                return (int)PMCRTN.PMCRTN_INVALID_INPUT_DATA;
+            }
+            lock (Sync)
+            {
+                MachineConstants[block] = (byte[])data.Clone();
+                if (block != (int)ConfigurationHandlerNumber.CONFIG_TRAJ) return 0;
+                Trajectories.Clear();
+                foreach (var t in trajectories) Trajectories[t.Key] = t.Value;
+            }
             return 0;
+        }
+
+        /// <summary>Reads the trajectory block as the program writes it (little endian): int count, then per trajectory
+        /// int ID, double interval (s), int axis mode, int length + description bytes, 7 active-axis bools
+        /// (x, y, z, rx, ry, rz, action), int point count and 7 doubles per point. False if the block is malformed.</summary>
+        private static bool DecodeTrajectories(byte[] data, Dictionary<int, (double, List<double?[]>)> trajectories)
+        {
+            if (data.Length == 0) return true;
+            try
+            {
+                using (var r = new System.IO.BinaryReader(new System.IO.MemoryStream(data)))
+                {
+                    int Count(int size)
+                    {
+                        int n = r.ReadInt32();
+                        if (n < 0 || (long)n * size > r.BaseStream.Length - r.BaseStream.Position) throw new System.IO.InvalidDataException();
+                        return n;
+                    }
+                    for (int count = Count(1), k = 0; k < count; k++)
+                    {
+                        int id = r.ReadInt32();
+                        double interval = r.ReadDouble();
+                        r.ReadInt32();
+                        r.ReadBytes(Count(1));
+                        bool[] active = Enumerable.Range(0, 7).Select(_ => r.ReadBoolean()).ToArray();
+                        var points = new List<double?[]>();
+                        for (int n = Count(7 * sizeof(double)), p = 0; p < n; p++)
+                            {
+                            double[] pos = Enumerable.Range(0, 7).Select(_ => r.ReadDouble()).ToArray();
+                            points.Add(pos.Take(6).Select((v, i) => active[i] ? v : (double?)null).ToArray());
+                        }
+                        if (!(interval > 0)) return false;
+                        trajectories[id] = (interval, points);
+                    }
+                    return r.BaseStream.Position == data.Length;
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         /// <summary>The user configuration of the set-up grid and movers: flyway 1 (bottom left) is the master,

@@ -194,6 +194,13 @@ namespace PMT.Tests
             Assert.True(DemoClasses._isDemoRunning);
             AssertAllMoversMove();
             Assert.Equal(1, Messages("Successfully started 1by 4  demo"));
+            // through the whole pattern (circulation, groups, dual arcs, arcs and short axes): the last part ends with a
+            // group move labelled 998, then the demo starts over with the circulation, whose first macro run is labelled 1001
+            var commands = (IXBotCommands)new PMCCommands(PMCXI.PmcxiStatic, TM4A.Tm4aStatic, AM4A.Am4aStatic);
+            bool Labelled(int label) => SimulatedPMC.Movers.Keys.Any(id => commands.GetXbotStatus(id).cmdLabel == label);
+            Assert.True(WaitFor(() => Labelled(998) || !DemoClasses._isDemoRunning, 75) && DemoClasses._isDemoRunning, "the pattern did not reach its end");
+            Assert.True(WaitFor(() => Labelled(1001) || !DemoClasses._isDemoRunning, 10) && DemoClasses._isDemoRunning, "the demo did not start over");
+            Assert.Equal(0, Messages("Stopping Demo"));
             StopAndCheckStopped();
         }
 

@@ -556,16 +556,7 @@ namespace PMCLIB
 
         public int DefineZone(int zoneID, double xbl, double ybl, double xtr, double ytr, int maxXbots)
         {
-            return DefineZoneZLimited(zoneID, xbl, ybl, xtr, ytr, 0, maxXbots);
-        }
-
-        public int DefineZoneZLimited(int zoneID, double xbl, double ybl, double xtr, double ytr, double zLimit, int maxXbots)
-        {
-            if (Conn() != OK) return Conn();
-            if (zoneID < 1 || xtr <= xbl || ytr <= ybl || maxXbots < 0 || zLimit < 0) return Invalid;
-            lock (SimulatedPMC.Sync)
-                SimulatedPMC.Zones[zoneID] = new SimulatedPMC.SimZone { Xbl = xbl, Ybl = ybl, Xtr = xtr, Ytr = ytr, ZLimit = zLimit, MaxXbots = maxXbots, State = (int)ZONESTATE.DEACTIVATED };
-            return OK;
+            return TM4A.Tm4aStatic.DefineZoneZLimited(zoneID, xbl, ybl, xtr, ytr, 0, maxXbots);
         }
 
         /// <summary>Places new movers (next free IDs) in a zone, landed.</summary>
@@ -696,18 +687,6 @@ namespace PMCLIB
                 var cmds = SimulatedPMC.Functions[SimulatedPMC.OpenFunction].Commands;
                 if (count < 0 || count > cmds.Count) return Invalid;
                 cmds.RemoveRange(cmds.Count - count, count);
-            }
-            return OK;
-        }
-
-        public int QueryFunction(int functionID, out AM4AFunctionInfo info)
-        {
-            info = new AM4AFunctionInfo();
-            if (Conn() != OK) return Conn();
-            lock (SimulatedPMC.Sync)
-            {
-                if (!SimulatedPMC.Functions.TryGetValue(functionID, out var f)) return NotFound;
-                info = new AM4AFunctionInfo { numCmds = f.Commands.Count, numXbots = f.Commands.Select(c => c.xbot).Distinct().Count(), isEnabled = f.Enabled };
             }
             return OK;
         }
@@ -848,10 +827,11 @@ namespace PMCLIB
             return Conn();
         }
 
-        public int RecoverAccidentXbot(int xbotID, int mode, bool restore)
+        public int GetAllAccidentFlyways(out int count, out int[] ids)
         {
-            if (Conn() != OK) return Conn();
-            lock (SimulatedPMC.Sync) return SimulatedPMC.AccidentXbots.Remove(xbotID) ? OK : NotFound;
+            lock (SimulatedPMC.Sync) ids = SimulatedPMC.AccidentFlyways.ToArray();
+            count = ids.Length;
+            return Conn();
         }
 
         // ---- traces ----

@@ -559,6 +559,29 @@ namespace PMCLIB
             return Conn();
         }
 
+        public int DefineZoneZLimited(int zoneID, double xbl, double ybl, double xtr, double ytr, double zLimit, int maxXbots)
+        {
+            if (Conn() != OK) return Conn();
+            if (zoneID < 1 || xtr <= xbl || ytr <= ybl || maxXbots < 0 || zLimit < 0) return Invalid;
+            lock (SimulatedPMC.Sync)
+                SimulatedPMC.Zones[zoneID] = new SimulatedPMC.SimZone { Xbl = xbl, Ybl = ybl, Xtr = xtr, Ytr = ytr, ZLimit = zLimit, MaxXbots = maxXbots, State = (int)ZONESTATE.DEACTIVATED };
+            return OK;
+        }
+
+        // ---- functions (defined and run through AM4A) ----
+
+        public int QueryFunction(int functionID, out AM4AFunctionInfo info)
+        {
+            info = new AM4AFunctionInfo();
+            if (Conn() != OK) return Conn();
+            lock (SimulatedPMC.Sync)
+            {
+                if (!SimulatedPMC.Functions.TryGetValue(functionID, out var f)) return NotFound;
+                info = new AM4AFunctionInfo { numCmds = f.Commands.Count, numXbots = f.Commands.Select(c => c.xbot).Distinct().Count(), isEnabled = f.Enabled };
+            }
+            return OK;
+        }
+
         // ---- G-code ----
 
         public int GetGCodeInfo(out int count, out int[] ids)
@@ -725,11 +748,10 @@ namespace PMCLIB
 
         // ---- accidents ----
 
-        public int GetAllAccidentFlyways(out int count, out int[] ids)
+        public int RecoverAccidentXbot(int xbotID, int mode, bool restore)
         {
-            lock (SimulatedPMC.Sync) ids = SimulatedPMC.AccidentFlyways.ToArray();
-            count = ids.Length;
-            return Conn();
+            if (Conn() != OK) return Conn();
+            lock (SimulatedPMC.Sync) return SimulatedPMC.AccidentXbots.Remove(xbotID) ? OK : NotFound;
         }
 
         public int RecoverAccidentFlyway(int flywayID)

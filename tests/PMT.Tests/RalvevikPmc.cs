@@ -38,7 +38,7 @@ namespace PMT.Tests
         /// <summary>Fills a validator field as the GUI's ValidatorHelper does; asserts it was taken.</summary>
         public static void In(IValidatorMultiplexer v, VALIDATIONCMDS cmd, string text)
         {
-            Assert.True(v.InputData(text, cmd, out string err) != VALIDSTATUS.INVALID, cmd + ": " + err);
+            Assert.True(v.InputData(text, cmd, out string err) >= VALIDSTATUS.VALIDWITHWARNING, cmd + ": " + err);
         }
 
         public static FullPMCRtn Run(object v)
@@ -46,5 +46,14 @@ namespace PMT.Tests
             Assert.Equal(VALIDSTATUS.VALID, ((IGeneralValidator)v).CheckAllValidity());
             return ((IValidatorAndExecutor)v).RunCommand((IValidatorV2)v);
         }
+    }
+}
+
+namespace PMT.Tests
+{
+    internal class Tol : System.Collections.Generic.IEqualityComparer<double>
+    {
+        public bool Equals(double a, double b) => System.Math.Abs(a - b) < 1e-6;
+        public int GetHashCode(double d) => 0;
     }
 }

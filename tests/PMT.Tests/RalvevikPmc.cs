@@ -17,6 +17,15 @@ namespace PMT.Tests
         {
             SimulatedPMC.Setup(cols, rows, movers);
             Assert.Equal(TCPRTN.Success, new NetConnManager().ConnectToPMC("127.0.0.1", SimulatedPMC.Port));
+            PMCConstants.PMCVersion = new SysStatusWorker().GetPMCVersion();
+        }
+
+        /// <summary>Polls until the condition holds or the timeout passes.</summary>
+        public static bool Until(Func<bool> cond, double seconds = 3)
+        {
+            var sw = Stopwatch.StartNew();
+            while (!cond() && sw.Elapsed.TotalSeconds < seconds) Thread.Sleep(5);
+            return cond();
         }
 
         /// <summary>Connected, activated, all movers levitated.</summary>
@@ -29,8 +38,7 @@ namespace PMT.Tests
 
         public static void WaitIdle(int id, double seconds = 3)
         {
-            var sw = Stopwatch.StartNew();
-            while (SimulatedPMC.Movers[id].IsMoving && sw.Elapsed.TotalSeconds < seconds) Thread.Sleep(5);
+            Until(() => !SimulatedPMC.Movers[id].IsMoving, seconds);
         }
 
         public static double[] Pos(int id) => SimulatedPMC.Movers[id].Position;

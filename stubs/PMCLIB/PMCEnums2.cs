@@ -308,8 +308,8 @@ namespace PMCLIB
     public enum ALZONEOPERATION
     {
         AUTOLOAD_DELETE = 0,
-        AUTOLOAD_CREATE = 1,
-        Enable = 2, AUTOLOAD_ACTIVATE = 2,
+        AUTOLOAD_CREATE = 1, Enable = 1,
+        AUTOLOAD_ACTIVATE = 2,
         Disable = 3, AUTOLOAD_DEACTIVATE = 3,
     }
 

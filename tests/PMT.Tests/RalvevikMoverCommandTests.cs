@@ -1,3 +1,4 @@
+using System.Linq;
 using PMCLIB;
 using RALVEVIK;
 using Xunit;
@@ -103,6 +104,90 @@ namespace PMT.Tests
             Assert.False(SimulatedPMC.Movers[1].IsMoving);
             Assert.True(Pmc.Pos(1)[0] < 0.84);
             Assert.Equal(XBOTSTATE.XBOTSTATE_STOPPED, SimulatedPMC.Movers[1].State);
+        }
+
+        private static void Linear(int id, double x, double y, double speed = 1)
+        {
+            var p = new AM4ALinearParams { posX = x, posY = y, mvel = speed, macc = 10 };
+            Assert.Equal(PMCRTN.OK, new XbotController().LinearMotion(id, POSITIONMODE.ABSOLUTE, 0, p, out _));
+        }
+
+        [Fact]
+        public void SyncMotionMovesAllRowsTogether()
+        {
+            Pmc.Levitated(3, 2, (1, 0.12, 0.12), (2, 0.12, 0.36));
+            var v = new SyncMotionValidator();
+            var rows = new[]
+            {
+                new SingleSyncMotionData { XbotID = 1, TargetXmm = 600, TargetYmm = 120, MaxSpeed = 1, EndSpeed = 0, MaxAccel = 10 },
+                new SingleSyncMotionData { XbotID = 2, TargetXmm = 360, TargetYmm = 360, MaxSpeed = 1, EndSpeed = 0, MaxAccel = 10 },
+            };
+            Assert.Equal(VALIDSTATUS.VALID, v.InputSyncData(rows, out string err));
+            var r = Pmc.Run(v.SerializedCopy());
+            Assert.Equal(PMCRTN.OK, r.PmcRtnVal);
+            Assert.Equal(0.48, r.TravelTime, 3);
+            Pmc.WaitIdle(1);
+            Assert.Equal(new[] { 0.6, 0.12 }, Pmc.Pos(1).Take(2), new Tol());
+            Assert.Equal(new[] { 0.36, 0.36 }, Pmc.Pos(2).Take(2), new Tol());
+        }
+
+        [Fact]
+        public void AsyncMotionDrivesEachMoverToItsTarget()
+        {
+            Pmc.Levitated(3, 2, (1, 0.12, 0.12), (2, 0.12, 0.36));
+            var v = new AsyncMotionValidatorAndExecutor();
+            var rows = new[] { new SingleAsyncData { XbotID = 1, TargetXmm = 600, TargetYmm = 120 }, new SingleAsyncData { XbotID = 2, TargetXmm = 600, TargetYmm = 360 } };
+            Assert.Equal(VALIDSTATUS.VALID, v.InputAsyncData(rows, out string err));
+            Pmc.In(v, VALIDATIONCMDS.CHECKMAXSPEED, "1");
+            Pmc.In(v, VALIDATIONCMDS.CHECKMAXACCEL, "10");
+            Pmc.In(v, VALIDATIONCMDS.CHECKZONEID, "0");
+            Pmc.In(v, VALIDATIONCMDS.PM_VALID_ASYNCMOT_TYPE, "0");
+            Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+            Pmc.WaitIdle(1);
+            Pmc.WaitIdle(2);
+            Assert.Equal(new[] { 0.6, 0.12 }, Pmc.Pos(1).Take(2), new Tol());
+            Assert.Equal(new[] { 0.6, 0.36 }, Pmc.Pos(2).Take(2), new Tol());
+        }
+
+        [Fact]
+        public void MotionBufferHoldsMotionsUntilReleased()
+        {
+            Pmc.Levitated(2, 1, (1, 0.12, 0.12));
+            var v = new MotionBufferValidator();
+            Pmc.In(v, VALIDATIONCMDS.MXBOTID, "1");
+            Pmc.In(v, VALIDATIONCMDS.CHECKMOTIONBUFFER, ((int)MOTIONBUFFEROPTIONS.BLOCK).ToString());
+            Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+            Linear(1, 0.36, 0.12);
+            Assert.False(SimulatedPMC.Movers[1].IsMoving);
+            Pmc.In(v, VALIDATIONCMDS.CHECKMOTIONBUFFER, ((int)MOTIONBUFFEROPTIONS.RELEASEBUFFER).ToString());
+            var r = Pmc.Run(v.SerializedCopy());
+            Assert.Equal(PMCRTN.OK, r.PmcRtnVal);
+            Assert.False(((MotionBufferReturn)r.AdditionalReturnValues).motionBufferStatus.isBufferBlocked);
+            Pmc.WaitIdle(1);
+            Assert.Equal(0.36, Pmc.Pos(1)[0], 6);
+        }
+
+        [Fact]
+        public void MacroRecordedThenRunOnAMover()
+        {
+            Pmc.Levitated(2, 2, (1, 0.12, 0.12));
+            var edit = new EditMotionMacroValidator();
+            Pmc.In(edit, VALIDATIONCMDS.CHECKMACROID, "128");
+            Pmc.In(edit, VALIDATIONCMDS.CHECKMACROOPTION, ((int)MOTIONMACROOPTIONS.CLEAR).ToString());
+            Assert.Equal(PMCRTN.OK, Pmc.Run(edit.SerializedCopy()).PmcRtnVal);
+            Linear(128, 0.36, 0.12);
+            Linear(128, 0.36, 0.36);
+            Pmc.In(edit, VALIDATIONCMDS.CHECKMACROOPTION, ((int)MOTIONMACROOPTIONS.SAVE).ToString());
+            var saved = Pmc.Run(edit.SerializedCopy());
+            Assert.Equal(PMCRTN.OK, saved.PmcRtnVal);
+            Assert.Equal(2, ((MotionMacroReturn)saved.AdditionalReturnValues).motionMacroStatus.storedCommandsCount);
+            var run = new RunMotionMacroValidator();
+            Pmc.In(run, VALIDATIONCMDS.CHECKMACROID, "128");
+            Pmc.In(run, VALIDATIONCMDS.MXBOTID, "1");
+            Pmc.In(run, VALIDATIONCMDS.CHECKCMDLABEL, "9");
+            Assert.Equal(PMCRTN.OK, Pmc.Run(run.SerializedCopy()).PmcRtnVal);
+            Pmc.WaitIdle(1);
+            Assert.Equal(new[] { 0.36, 0.36 }, Pmc.Pos(1).Take(2), new Tol());
         }
     }
 }

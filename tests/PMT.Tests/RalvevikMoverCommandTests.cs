@@ -189,5 +189,55 @@ namespace PMT.Tests
             Pmc.WaitIdle(1);
             Assert.Equal(new[] { 0.36, 0.36 }, Pmc.Pos(1).Take(2), new Tol());
         }
+
+        [Fact]
+        public void GroupIsCreatedBondedAndDeleted()
+        {
+            Pmc.Levitated(3, 2, (1, 0.12, 0.12), (2, 0.12, 0.36));
+            var v = new GroupCtrlValidator();
+            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPID, "1");
+            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, ((int)GROUPOPTIONS.CREATE).ToString());
+            Assert.True(v.InputData(new[] { new SingleData { InputData = 1 }, new SingleData { InputData = 2 } }, VALIDATIONCMDS.CHECKGROUPXBOTLIST, out _) == VALIDSTATUS.VALID);
+            var r = Pmc.Run(v.SerializedCopy());
+            Assert.Equal(PMCRTN.OK, r.PmcRtnVal);
+            Assert.Equal(new[] { 1, 2 }, ((GroupCtrlReturn)r.AdditionalReturnValues).groupInfo.groupMembersIDs);
+            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, ((int)GROUPOPTIONS.BOND_GROUP_MEMBERS).ToString());
+            Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, ((int)GROUPOPTIONS.DELETE).ToString());
+            Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, ((int)GROUPOPTIONS.BOND_GROUP_MEMBERS).ToString());
+            Assert.Equal(PMCRTN.PMC_NOT_FOUND, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+        }
+
+        [Fact]
+        public void PlanetsFollowTheirSun()
+        {
+            Pmc.Levitated(3, 2, (1, 0.12, 0.12), (2, 0.12, 0.36));
+            var v = new EditPlanetXBOTsValidator();
+            Pmc.In(v, VALIDATIONCMDS.MXBOTID, "1");
+            Pmc.In(v, VALIDATIONCMDS.CHECKEDITPLANETSACTION, ((int)PLANETOPTIONS.ADDPLANETS).ToString());
+            Assert.Equal(VALIDSTATUS.VALID, v.InputPlanetXBOTsData(new[] { new SinglePlanetXBOTData { PlanetXbotID = 2 } }, out _));
+            Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+            Linear(1, 0.36, 0.12);
+            Pmc.WaitIdle(1);
+            Pmc.WaitIdle(2);
+            Assert.Equal(new[] { 0.36, 0.36 }, Pmc.Pos(2).Take(2), new Tol());
+        }
+
+        [Fact]
+        public void InterruptPausesAndResumesAMotion()
+        {
+            Pmc.Levitated(4, 1, (1, 0.12, 0.12));
+            Linear(1, 0.84, 0.12, 0.5);
+            var v = new MotionInterruptValidator();
+            Pmc.In(v, VALIDATIONCMDS.MXBOTID, "1");
+            Pmc.In(v, VALIDATIONCMDS.CHECKMOTIONINTERRUPT, ((int)MOTIONINTERRUPTOPTIONS.PAUSE).ToString());
+            Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+            Assert.False(SimulatedPMC.Movers[1].IsMoving);
+            Pmc.In(v, VALIDATIONCMDS.CHECKMOTIONINTERRUPT, ((int)MOTIONINTERRUPTOPTIONS.RESUME).ToString());
+            Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+            Pmc.WaitIdle(1);
+            Assert.Equal(0.84, Pmc.Pos(1)[0], 6);
+        }
     }
 }

@@ -40,11 +40,11 @@ namespace RALVEVIK
         }
         public double MinDbl
         {
-            get { return (double)MinValue; }
+            get { return Convert.ToDouble(MinValue); }
         }
         public double MaxDbl
         {
-            get { return (double)MaxValue; }
+            get { return Convert.ToDouble(MaxValue); }
         }
         public string ParameterName
         {

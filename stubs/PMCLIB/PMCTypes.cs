@@ -201,6 +201,7 @@ namespace PMCLIB
         public ZoneStatus zoneStatus;
     }
 
+    [System.Serializable]
     public class CamAxisDataClass
     {
         public int MasterXID;
@@ -209,6 +210,7 @@ namespace PMCLIB
         public int CamID;
     }
 
+    [System.Serializable]
     public class CamAxisDataClassExtended : CamAxisDataClass
     {
         public CAMMODE CamMode;

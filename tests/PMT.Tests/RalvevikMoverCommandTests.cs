@@ -239,5 +239,108 @@ namespace PMT.Tests
             Pmc.WaitIdle(1);
             Assert.Equal(0.84, Pmc.Pos(1)[0], 6);
         }
+
+        [Fact]
+        public void CamLinksAFollowerToALeaderAxis()
+        {
+            Pmc.Levitated(2, 1, (1, 0.12, 0.12), (2, 0.36, 0.12));
+            var v = new CamControlValidator();
+            Pmc.In(v, VALIDATIONCMDS.CHECKXBOTIDSTRICT, "2");
+            Pmc.In(v, VALIDATIONCMDS.CHECKCMDLABEL, "1");
+            Pmc.In(v, VALIDATIONCMDS.CHECKCAMACTION, ((int)CAMOPTIONS.CAM_ADD_DELETE).ToString());
+            var cam = new CamAxisDataClass { MasterXID = 1, MasterAxisID = AXISNAMES.X, SlaveAxisID = AXISNAMES.Y, CamID = 128 };
+            Assert.Equal(VALIDSTATUS.VALID, v.InputCamAxisData(new[] { cam }, out string err));
+            Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+            cam.MasterXID = 3;
+            Assert.Equal(VALIDSTATUS.VALID, v.InputCamAxisData(new[] { cam }, out err));
+            Assert.Equal(PMCRTN.PMCRTN_INVALID_INPUT_DATA, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+        }
+
+        [Fact]
+        public void DigitalInputRunsAMacroOnAMover()
+        {
+            Pmc.Start(1, 1, (1, 0.12, 0.12));
+            var v = new ConfigDigitalInputValidator();
+            Pmc.In(v, VALIDATIONCMDS.CHECKDIGITALINPUTID, "3");
+            Pmc.In(v, VALIDATIONCMDS.CHECKDINPUTACTIONID, ((int)DIGITALINPUTACTION.RUN_MACRO).ToString());
+            Pmc.In(v, VALIDATIONCMDS.CHECKMACROID, "128");
+            Pmc.In(v, VALIDATIONCMDS.CHECKTRIGGERXID, "1");
+            Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+            NetConnManager.DisconnectPMC();
+            Assert.Equal(PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+        }
+
+        [Fact]
+        public void FeedbackAndReferenceStreamsAreConfigured()
+        {
+            Pmc.Levitated(1, 1, (1, 0.12, 0.12));
+            var fb = new ConfigureFeedbackStreamValidator();
+            var fbRows = new[] { new SingleFeedbackStreamData { XbotID = 1, FeedbackChannelID = 1, FeedbackFamily = 0 } };
+            Assert.Equal(VALIDSTATUS.VALID, fb.InputFeedbackStreamConfigData(fbRows, out string err));
+            Assert.Equal(PMCRTN.OK, Pmc.Run(fb.SerializedCopy()).PmcRtnVal);
+            var rs = new ConfigureReferenceStreamValidator();
+            Pmc.In(rs, VALIDATIONCMDS.CHECKCMDLABEL, "2");
+            Pmc.In(rs, VALIDATIONCMDS.CHECKONOFF, "1");
+            var rsRows = new[] { new SingleReferenceStreamData { XbotID = 1, ReferenceChannelID = 1 } };
+            Assert.Equal(VALIDSTATUS.VALID, rs.InputReferenceStreamConfigData(rsRows, out err));
+            Assert.Equal(PMCRTN.OK, Pmc.Run(rs.SerializedCopy()).PmcRtnVal);
+        }
+
+        [Fact]
+        public void StereotypeDefinedReadBackAndAssigned()
+        {
+            Pmc.Levitated(1, 1, (1, 0.12, 0.12));
+            var def = new DefineMoverStereotypeValidatorAndExecutor();
+            foreach (var (c, t) in new[] { (VALIDATIONCMDS.CHECKMOVERTYPE, "0"), (VALIDATIONCMDS.CHECKSTEREOTYPEID, "5"), (VALIDATIONCMDS.CHECKPERFORMANCELEVEL, "1"),
+                (VALIDATIONCMDS.CHECKSTEREOTYPEMASSKG, "1.5"), (VALIDATIONCMDS.CHECKEMERGENCYDECELERATION, "10"), (VALIDATIONCMDS.CHECKSTEREOTYPEPAYLOADEXTPOSXMM, "10"),
+                (VALIDATIONCMDS.CHECKSTEREOTYPEPAYLOADEXTPOSYMM, "10"), (VALIDATIONCMDS.CHECKSTEREOTYPEPAYLOADEXTNEGXMM, "-10"), (VALIDATIONCMDS.CHECKSTEREOTYPEPAYLOADEXTNEGYMM, "-10"),
+                (VALIDATIONCMDS.CHECKSTEREOTYPECGXMM, "0"), (VALIDATIONCMDS.CHECKSTEREOTYPECGYMM, "0"), (VALIDATIONCMDS.CHECKSTEREOTYPECGZMM, "20") })
+                Pmc.In(def, c, t);
+            Assert.Equal(PMCRTN.OK, Pmc.Run(def).PmcRtnVal);
+            var read = new ReadMoverStereotypeValidatorAndExecutor();
+            Pmc.In(read, VALIDATIONCMDS.CHECKMOVERTYPE, "0");
+            Pmc.In(read, VALIDATIONCMDS.CHECKSTEREOTYPEID, "5");
+            var r = Pmc.Run(read);
+            Assert.Equal(PMCRTN.OK, r.PmcRtnVal);
+            var data = ((MoverStereotypeDefinitionReturn)r.AdditionalReturnValues).StereotypeData;
+            Assert.Equal(1.5, data.payloadkg);
+            Assert.Equal(0.02, data.payloadCGZm, 9);
+            var assign = new AssignStereotypeToMoverValidatorAndExecutor();
+            Pmc.In(assign, VALIDATIONCMDS.CHECKXBOTID, "1");
+            Pmc.In(assign, VALIDATIONCMDS.CHECKSTEREOTYPEID, "5");
+            Pmc.In(assign, VALIDATIONCMDS.CHECKASSIGNSTEREOTYPEOPTION, "0");
+            Assert.Equal(PMCRTN.OK, Pmc.Run(assign).PmcRtnVal);
+            Assert.Equal(5, SimulatedPMC.Movers[1].StereotypeID);
+            var st = new GetXbotStatusValidatorAndExecutor();
+            Pmc.In(st, VALIDATIONCMDS.CHECKXBOTID, "1");
+            Pmc.In(st, VALIDATIONCMDS.CHECKSTATUSFEEDBACKOPTION, ((int)FEEDBACKOPTION.PLANNED_POS).ToString());
+            var status = (XBotStatus)Pmc.Run(st).AdditionalReturnValues;
+            Assert.Equal(XBOTSTATE.XBOTSTATE_IDLE, status.XBOTState);
+            Assert.Equal(5, status.stereotypeID);
+            Assert.Equal(new[] { 0.12, 0.12 }, status.FeedbackPositionSI.Take(2), new Tol());
+        }
+
+        [Fact]
+        public void PayloadWeighingByNameReadsTheMoverLoad()
+        {
+            Pmc.Levitated(1, 1, (1, 0.12, 0.12));
+            Assert.Equal(PMCRTN.OK, APIHelper.XbotCommands.WriteXBotPayloadSettings(1, new XBotPayloadSettings { payloadkg = 1.25 }));
+            string name = PMCompatibility.IsNewWeighingCommandAvailable ? "GetMoverPayloadEx" : "GetMoverPayload";
+            object[] args = name == "GetMoverPayloadEx" ? new object[] { 1, 0.5f, 0f } : new object[] { 1, 0f };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.XBOT, name, args));
+            Assert.Equal(1.25f, (float)args[args.Length - 1], 3);
+        }
+
+        [Fact]
+        public void JoggingRunsToTheFlywayEdgeAndStops()
+        {
+            Pmc.Levitated(3, 1, (1, 0.12, 0.12));
+            Assert.Equal(PMCRTN.OK, XbotController.JoggingControl(1, 0, 1));
+            Pmc.WaitIdle(1);
+            Assert.Equal(0.72, Pmc.Pos(1)[0], 6);
+            Assert.Equal(PMCRTN.OK, XbotController.ShortAxisJoggingControl(1, 2, 0.001));
+            Assert.Equal(PMCRTN.OK, XbotController.StopXbotMotion(1));
+            Assert.False(SimulatedPMC.Movers[1].IsMoving);
+        }
     }
 }

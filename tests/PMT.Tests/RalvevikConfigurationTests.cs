@@ -1,0 +1,80 @@
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using PMCLIB;
+using RALVEVIK;
+using Xunit;
+
+namespace PMT.Tests
+{
+    [Collection("PMC")]
+    public class RalvevikConfigurationTests
+    {
+        private static async Task<SysConfigurationWorker> ReadFromPmc(int cols, int rows)
+        {
+            Pmc.Start(cols, rows, (1, 0.12, 0.12));
+            var w = new SysConfigurationWorker();
+            Assert.Equal(PMCRTN.OK, await w.ReadConfigurationFromPMCAsync(false));
+            return w;
+        }
+
+        [Fact]
+        public async Task ConfigurationReadFromThePMCGivesItsLayout()
+        {
+            var w = await ReadFromPmc(3, 2);
+            var layout = w.GetCurrentLayoutSettings();
+            Assert.Equal(3, layout.GetXDirectionFlywayCount());
+            Assert.Equal(2, layout.GetYDirectionFlywayCount());
+            Assert.Equal(6, layout.GetFlywaysGridPositions().Count);
+            Assert.True(w.GetFlywayLayoutNew(out FlywaysLayoutData data));
+            Assert.Equal(720, data.OverallFlywaysXmm);
+            Assert.Equal(480, data.OverallFlywaysYmm);
+            NetConnManager.DisconnectPMC();
+            Assert.NotEqual(PMCRTN.OK, await new SysConfigurationWorker().ReadConfigurationFromPMCAsync(false));
+        }
+
+        [Fact]
+        public async Task ConfigurationWriteStopsAtTheUnlicensedFlywayCount()
+        {
+            var w = await ReadFromPmc(3, 2);
+            int real = ConfigurationLimits.LicensedFlywayCountForRealMode, emu = ConfigurationLimits.LicensedFlywayCountForEmulationMode;
+            int realX = ConfigurationLimits.LicensedXbotCountForRealMode, emuX = ConfigurationLimits.LicensedXbotCountForEmulationMode;
+            try
+            {
+                Assert.True(w.UpdateParameterLimitsNew());
+                Assert.Equal(1, ConfigurationLimits.LicensedFlywayCountForRealMode);
+                var r = await w.WriteToPMCAsyncNew(w.GetCurrentSystemSettings(), w.GetCurrentLayoutSettings(), w.GetCurrentXbotSettings(),
+                    w.GetCurrentFeedbackSettings(), null, null);
+                Assert.NotEqual(PMCRTN.OK, r.PMCReturn);
+                Assert.Contains("licensed to support up to 1 Flyways", r.ErrorMessage);
+            }
+            finally
+            {
+                ConfigurationLimits.LicensedFlywayCountForRealMode = real;
+                ConfigurationLimits.LicensedFlywayCountForEmulationMode = emu;
+                ConfigurationLimits.LicensedXbotCountForRealMode = realX;
+                ConfigurationLimits.LicensedXbotCountForEmulationMode = emuX;
+            }
+        }
+
+        [Fact]
+        public async Task ConfigurationSavedToXmlLoadsBackTheSameLayout()
+        {
+            var w = await ReadFromPmc(3, 2);
+            string path = Path.GetTempFileName();
+            try
+            {
+                ConfigurationXMLWorker.SaveConfigurationToXML(path, w.GetCurrentSystemSettings(), w.GetCurrentXbotSettings(), w.GetCurrentLayoutSettings(),
+                    (IUserFeedbackSettingsInfo)w.GetCurrentFeedbackSettings());
+                Assert.Contains("<flw", File.ReadAllText(path));
+                ConfigurationXMLWorker.LoadConfigurationFromXML(path, out var sys, out var xbot, out var layout, out var fb, out var homes, out string warning);
+                Assert.Equal(3, layout.GetXDirectionFlywayCount());
+                Assert.Equal(2, layout.GetYDirectionFlywayCount());
+                Assert.Equal(w.GetCurrentXbotSettings().GetXbotCount(), xbot.GetXbotCount());
+                Assert.Equal(w.GetCurrentSystemSettings().GetOperationMode(), sys.GetOperationMode());
+                Assert.Equal("", warning);
+            }
+            finally { File.Delete(path); }
+        }
+    }
+}

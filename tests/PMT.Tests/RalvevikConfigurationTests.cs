@@ -76,5 +76,21 @@ namespace PMT.Tests
             }
             finally { File.Delete(path); }
         }
+
+        [Fact]
+        public async Task LinkTesterWritesAOneFlywayLayoutToThePMC()
+        {
+            var w = await ReadFromPmc(2, 1);
+            var one = new FlywayLayoutValidator();
+            var grid = new System.Collections.Generic.List<FlywayGridPosition> { new FlywayGridPosition { Logic_ID = 1, IsMasterNode = true } };
+            Assert.Equal(VALIDSTATUS.VALID, one.InputFlywayLayout(grid, out string err));
+            foreach (var c in new[] { VALIDATIONCMDS.CHECKXORIGIN, VALIDATIONCMDS.CHECKYORIGIN, VALIDATIONCMDS.CHECKORIGINROTATION })
+                Assert.Equal(VALIDSTATUS.VALID, one.InputData("0", c, out _));
+            await LinkTesterConfigurationChanger.LoadConfigFromPMCAsync();
+            Assert.Equal(PMCRTN.OK, await LinkTesterConfigurationChanger.WriteLayoutChangeAsync(one, w.GetCurrentSystemSettings()));
+            var after = new SysConfigurationWorker();
+            Assert.Equal(PMCRTN.OK, await after.ReadConfigurationFromPMCAsync(false));
+            Assert.Single(after.GetCurrentLayoutSettings().GetFlywaysGridPositions());
+        }
     }
 }

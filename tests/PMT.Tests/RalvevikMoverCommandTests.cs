@@ -342,5 +342,59 @@ namespace PMT.Tests
             Assert.Equal(PMCRTN.OK, XbotController.StopXbotMotion(1));
             Assert.False(SimulatedPMC.Movers[1].IsMoving);
         }
+
+        public static TheoryData<string, VALIDATIONCMDS, string, VALIDSTATUS> FieldRules => new TheoryData<string, VALIDATIONCMDS, string, VALIDSTATUS>
+        {
+            { "shortaxes", VALIDATIONCMDS.CHECKZSPEED, "0.05", VALIDSTATUS.OUTOFRANGE },
+            { "shortaxes", VALIDATIONCMDS.CHECKZSPEED, "fast", VALIDSTATUS.INVALID },
+            { "shortaxes", VALIDATIONCMDS.CHECKMOTIONMODE, "", VALIDSTATUS.INVALID },
+            { "levitation", VALIDATIONCMDS.MLEVITCMD, "2", VALIDSTATUS.OUTOFRANGE },
+            { "levitation", VALIDATIONCMDS.MOVERRIDEANCHORFORCE, "60", VALIDSTATUS.OUTOFRANGE },
+            { "macro", VALIDATIONCMDS.CHECKMACROID, "10", VALIDSTATUS.OUTOFRANGE },
+            { "buffer", VALIDATIONCMDS.CHECKMOTIONBUFFER, "3", VALIDSTATUS.OUTOFRANGE },
+            { "digitalinput", VALIDATIONCMDS.CHECKDIGITALINPUTID, "23", VALIDSTATUS.OUTOFRANGE },
+            { "interrupt", VALIDATIONCMDS.CHECKMOTIONINTERRUPT, "2", VALIDSTATUS.OUTOFRANGE },
+        };
+
+        [Theory]
+        [MemberData(nameof(FieldRules))]
+        public void FieldOutOfRangeOrMalformedIsRefusedWithAMessage(string validator, VALIDATIONCMDS field, string text, VALIDSTATUS expected)
+        {
+            IValidatorMultiplexer v = validator == "shortaxes" ? new ShortAxesMotionValidator() : validator == "levitation" ? new LevitationValidator()
+                : validator == "macro" ? new EditMotionMacroValidator() : validator == "buffer" ? new MotionBufferValidator()
+                : validator == "digitalinput" ? new ConfigDigitalInputValidator() : (IValidatorMultiplexer)new MotionInterruptValidator();
+            Assert.Equal(expected, v.InputData(text, field, out string err));
+            Assert.NotEmpty(err);
+            Assert.NotEqual(VALIDSTATUS.VALID, v.CheckAllValidity());
+        }
+
+        [Fact]
+        public void MotionIsRefusedWithoutConnectionLevitationOrMover()
+        {
+            Pmc.Start(2, 1, (1, 0.12, 0.12));
+            var v = new LevitationValidator();
+            Pmc.In(v, VALIDATIONCMDS.MXBOTID, "1");
+            Pmc.In(v, VALIDATIONCMDS.MLEVITCMD, "1");
+            Pmc.In(v, VALIDATIONCMDS.MSPEEDOVERRIDECMD, "0");
+            Pmc.In(v, VALIDATIONCMDS.MOVERRIDEANCHORFORCE, "0");
+            Assert.Equal(PMCRTN.PMC_INVALID_STATE, Pmc.Run(v).PmcRtnVal);
+            new XbotController().ActivateXbots();
+            var p = new AM4ALinearParams { posX = 0.36, posY = 0.12, mvel = 1, macc = 10 };
+            Assert.Equal(PMCRTN.PMC_INVALID_STATE, new XbotController().LinearMotion(1, POSITIONMODE.ABSOLUTE, 0, p, out _));
+            Assert.Equal(PMCRTN.PMC_NO_VALID_MOVER, new XbotController().LinearMotion(7, POSITIONMODE.ABSOLUTE, 0, p, out _));
+            NetConnManager.DisconnectPMC();
+            Assert.Equal(PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER, Pmc.Run(v).PmcRtnVal);
+        }
+
+        [Theory]
+        [InlineData(COMMANDSOURCE.AM4A, "NoSuchCommand")]
+        [InlineData((COMMANDSOURCE)99, "Move2PositionLinear")]
+        [InlineData(COMMANDSOURCE.GUICTRL, "Move2PositionLinear", 1)]
+        public void RunByNameAnswersMinusTwoForAnUnknownCommandOrBadArguments(COMMANDSOURCE source, string name, params object[] args)
+        {
+            Pmc.Levitated(1, 1, (1, 0.12, 0.12));
+            Assert.Equal((PMCRTN)(-2), CmdExecutor.RunCommandV2(source, name, args));
+            Assert.False(SimulatedPMC.Movers[1].IsMoving);
+        }
     }
 }

@@ -396,5 +396,24 @@ namespace PMT.Tests
             Assert.Equal((PMCRTN)(-2), CmdExecutor.RunCommandV2(source, name, args));
             Assert.False(SimulatedPMC.Movers[1].IsMoving);
         }
+
+        [Fact]
+        public void DemoTrajectoryLapsItsFlywayAndUnknownTrajectoryIsNotFound()
+        {
+            Pmc.Levitated(2, 1, (1, 0.06, 0.06));
+            var xc = new XbotController();
+            Assert.Equal(PMCRTN.OK, xc.GetDemoInfo(out int count, out var starts));
+            Assert.Equal(2, count);
+            Assert.Equal(0.3, starts[1].XPos, 6);
+            var v = new SingleTrajectoryMotionValidator();
+            Pmc.In(v, VALIDATIONCMDS.MXBOTID, "1");
+            Pmc.In(v, VALIDATIONCMDS.CHECKCMDLABEL, "1");
+            Pmc.In(v, VALIDATIONCMDS.CHECKSINGLETRAJECTORYID, "1");
+            Assert.Equal(PMCRTN.OK, xc.DemoTrajMotion(v));
+            Assert.True(Pmc.Until(() => Pmc.Pos(1)[0] > 0.1));
+            Pmc.WaitIdle(1);
+            Assert.Equal(new[] { 0.06, 0.06 }, Pmc.Pos(1).Take(2), new Tol());
+            Assert.Equal(PMCRTN.PMC_NOT_FOUND, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+        }
     }
 }

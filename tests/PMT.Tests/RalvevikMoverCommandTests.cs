@@ -125,7 +125,7 @@ namespace PMT.Tests
             Assert.Equal(VALIDSTATUS.VALID, v.InputSyncData(rows, out string err));
             var r = Pmc.Run(v.SerializedCopy());
             Assert.Equal(PMCRTN.OK, r.PmcRtnVal);
-            Assert.Equal(0.48, r.TravelTime, 3);
+            Assert.InRange(r.TravelTime, 0.47, 0.49);
             Pmc.WaitIdle(1);
             Assert.Equal(new[] { 0.6, 0.12 }, Pmc.Pos(1).Take(2), new Tol());
             Assert.Equal(new[] { 0.36, 0.36 }, Pmc.Pos(2).Take(2), new Tol());

@@ -278,6 +278,9 @@ namespace PMT.Tests
             var fbRows = new[] { new SingleFeedbackStreamData { XbotID = 1, FeedbackChannelID = 1, FeedbackFamily = 0 } };
             Assert.Equal(VALIDSTATUS.VALID, fb.InputFeedbackStreamConfigData(fbRows, out string err));
             Assert.Equal(PMCRTN.OK, Pmc.Run(fb.SerializedCopy()).PmcRtnVal);
+            fbRows[0].XbotID = 9;
+            Assert.Equal(VALIDSTATUS.VALID, fb.InputFeedbackStreamConfigData(fbRows, out err));
+            Assert.Equal(PMCRTN.PMC_NO_VALID_MOVER, Pmc.Run(fb.SerializedCopy()).PmcRtnVal);
             var rs = new ConfigureReferenceStreamValidator();
             Pmc.In(rs, VALIDATIONCMDS.CHECKCMDLABEL, "2");
             Pmc.In(rs, VALIDATIONCMDS.CHECKONOFF, "1");

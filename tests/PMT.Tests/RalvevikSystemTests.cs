@@ -107,15 +107,20 @@ namespace PMT.Tests
         }
 
         [Fact]
-        public void ConfigurationReadStopsBehindTheLicenceCheck()
+        public async System.Threading.Tasks.Task ConfigurationReadStopsBehindTheLicenceCheck()
         {
             Pmc.Start(2, 2, (1, 0.12, 0.12));
             int events = 0;
             SysInfoManager.ReadPMCSysConfigHandler h = (s, ok, msg) => events++;
             SysInfoManager.EventReadPMCSysConfig += h;
-            try { new SysInfoManager().ReadPMCConfiguration(); }
+            try
+            {
+                // the same read without the check (also readies the XML serializers, so the gated read would report quickly)
+                Assert.Equal(PMCRTN.OK, await new SysConfigurationWorker().ReadConfigurationFromPMCAsync(false));
+                new SysInfoManager().ReadPMCConfiguration();
+                Assert.False(Pmc.Until(() => events > 0, 1));
+            }
             finally { SysInfoManager.EventReadPMCSysConfig -= h; }
-            Assert.Equal(0, events);
         }
 
         [Fact]

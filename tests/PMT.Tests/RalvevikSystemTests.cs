@@ -135,6 +135,8 @@ namespace PMT.Tests
             new XbotController().Levitate(1, 1);
             Assert.Equal(PMCSTATUS.PMCSTATUS_OPERATIONAL, sys.GetPMCStatus());
             Assert.Equal(PMCRTN.PMC_INVALID_STATE, sys.EnterPMCServiceMode());
+            Assert.Equal(PMCRTN.PMC_INVALID_STATE, sys.RebootFlyways());
+            Assert.Equal(PMNETSTATUS.UNKNOWN, sys.GetPMNetStatus());
             Assert.Equal(PMCRTN.OK, sys.RebootPMC());
             Assert.Equal(PMCSTATUS.PMCSTATUS_INACTIVE, sys.GetPMCStatus());
             Assert.Equal(XBOTSTATE.XBOTSTATE_LANDED, SimulatedPMC.Movers[1].State);

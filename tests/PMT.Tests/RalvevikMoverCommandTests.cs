@@ -257,7 +257,7 @@ namespace PMT.Tests
         }
 
         [Fact]
-        public void DigitalInputRunsAMacroOnAMover()
+        public void DigitalInputIsConfiguredToRunAMacro()
         {
             Pmc.Start(1, 1, (1, 0.12, 0.12));
             var v = new ConfigDigitalInputValidator();

@@ -133,18 +133,21 @@ namespace PMT.Tests
         }
 
         [Theory]
-        [InlineData(VALIDATIONCMDS.CHECKBORDERID, "13")]
-        [InlineData(VALIDATIONCMDS.CHECKGCODEID, "0")]
-        [InlineData(VALIDATIONCMDS.CHECKZONEID, "236")]
-        [InlineData(VALIDATIONCMDS.CHECKZONEID, "")]
-        [InlineData(VALIDATIONCMDS.CHECKXBOTSIZEXMM, "-1")]
-        public void OutOfRangeOrEmptyFieldKeepsTheCommandFromRunning(VALIDATIONCMDS field, string text)
+        [InlineData(VALIDATIONCMDS.CHECKBORDERID, "13", COMMANDTYPE.GETBORDERSTATUS)]
+        [InlineData(VALIDATIONCMDS.CHECKGCODEID, "0", COMMANDTYPE.GETGCODE)]
+        [InlineData(VALIDATIONCMDS.CHECKZONEID, "236", COMMANDTYPE.GETZONESTATUS)]
+        [InlineData(VALIDATIONCMDS.CHECKZONEID, "", COMMANDTYPE.GETZONESTATUS)]
+        [InlineData(VALIDATIONCMDS.CHECKQUEUEID, "-1", COMMANDTYPE.GETQUEUESTATUS)]
+        public void OutOfRangeOrEmptyFieldKeepsTheCommandFromRunning(VALIDATIONCMDS field, string text, COMMANDTYPE type)
         {
-            var v = new ValidatorV3 { CmdType = COMMANDTYPE.GETZONESTATUS };
+            Pmc.Start(1, 1);
+            var v = new ValidatorV3 { CmdType = type };
             Assert.True(v.InputData(text, field, out string err) < VALIDSTATUS.VALIDWITHWARNING);
             Assert.NotEmpty(err);
             Assert.Equal(VALIDSTATUS.INVALID, v.CheckAllValidity());
-            Assert.False(v.RunCommand(v).ParamsValid);
+            var r = v.RunCommand(v);
+            Assert.False(r.ParamsValid);
+            Assert.Equal(PMCRTN.PMC_RTN_INVALID, r.PmcRtnVal);
         }
     }
 }

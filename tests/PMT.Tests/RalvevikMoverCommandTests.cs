@@ -309,12 +309,18 @@ namespace PMT.Tests
             Assert.Equal(1.5, data.payloadkg);
             Assert.Equal(0.02, data.payloadCGZm, 9);
             var assign = new AssignStereotypeToMoverValidatorAndExecutor();
+            var assignId = new IDParamsValidator();
+            assignId.IsCmdLabelUsed(false);
+            assign.AssignIDValidator(ref assignId);
             Pmc.In(assign, VALIDATIONCMDS.CHECKXBOTID, "1");
             Pmc.In(assign, VALIDATIONCMDS.CHECKSTEREOTYPEID, "5");
             Pmc.In(assign, VALIDATIONCMDS.CHECKASSIGNSTEREOTYPEOPTION, "0");
             Assert.Equal(PMCRTN.OK, Pmc.Run(assign).PmcRtnVal);
             Assert.Equal(5, SimulatedPMC.Movers[1].StereotypeID);
             var st = new GetXbotStatusValidatorAndExecutor();
+            var statusId = new IDParamsValidator();
+            statusId.IsCmdLabelUsed(false);
+            st.AssignIDValidator(ref statusId);
             Pmc.In(st, VALIDATIONCMDS.CHECKXBOTID, "1");
             Pmc.In(st, VALIDATIONCMDS.CHECKSTATUSFEEDBACKOPTION, ((int)FEEDBACKOPTION.PLANNED_POS).ToString());
             var status = (XBotStatus)Pmc.Run(st).AdditionalReturnValues;

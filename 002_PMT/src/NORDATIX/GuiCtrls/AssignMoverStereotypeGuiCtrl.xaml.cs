@@ -26,6 +26,9 @@ namespace NORDATIX
             InputAssignOption.ItemsSource = Enum.GetValues(typeof(ASSIGNSTEREOTYPEOPTION)).Cast<int>().Distinct().ToDictionary(v => Enum.GetName(typeof(ASSIGNSTEREOTYPEOPTION), v));
             InputAssignOption.SelectedIndex = 0;
             _validator = new AssignStereotypeToMoverValidatorAndExecutor();
+            IDParamsValidator idValidator = new IDParamsValidator();
+            idValidator.IsCmdLabelUsed(false);
+            _validator.AssignIDValidator(ref idValidator);
             PMCommandType = COMMANDTYPE.ASSIGNSTEREOTYPETOMOVER;
         }
 

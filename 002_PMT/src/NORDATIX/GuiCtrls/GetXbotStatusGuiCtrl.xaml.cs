@@ -25,6 +25,9 @@ namespace NORDATIX
             InputFeedbackOption.ItemsSource = Enum.GetValues(typeof(FEEDBACKOPTION)).Cast<int>().Distinct().ToDictionary(v => Enum.GetName(typeof(FEEDBACKOPTION), v));
             InputFeedbackOption.SelectedIndex = 0;
             _validator = new GetXbotStatusValidatorAndExecutor();
+            IDParamsValidator idValidator = new IDParamsValidator();
+            idValidator.IsCmdLabelUsed(false);
+            _validator.AssignIDValidator(ref idValidator);
             PMCommandType = COMMANDTYPE.GETXBOTSTATUS;
         }
 

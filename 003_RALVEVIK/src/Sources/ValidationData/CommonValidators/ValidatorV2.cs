@@ -154,7 +154,6 @@ namespace RALVEVIK
 		public ValidatorV2WithXID() : base()
 		{
 			_idValidator = new IDParamsValidator();
-			_idValidator.IsCmdLabelUsed(false);
 			_validatorV2 = new ValidatorV2();
 
 			_validityCheckers.Add(_idValidator);

@@ -520,7 +520,7 @@ namespace PMCLIB
                     AID = new int[0], xIDH = new uint[0], xIDL = new uint[0], mType = new int[0],
                     Hcg = new float[0], xWeight = new float[0], mAcc = new float[0], xSize = new float[0], ySize = new float[0],
                 };
-                edoc = new AM4AXBOTEDocRead { edoc = d, isActive = SimulatedPMC.XbotEDoc != null };
+                edoc = new AM4AXBOTEDocRead { edoc = d, isActive = d.AID.Select(id => SimulatedPMC.Movers.ContainsKey(id) ? 1 : 0).ToArray() };
             }
             return Conn();
         }

@@ -153,7 +153,7 @@ namespace PMCLIB
     public struct AM4AXBOTEDocRead
     {
         public AM4AXBOTEDoc edoc;
-        public bool isActive;
+        public int[] isActive;
     }
 
     [Serializable]

@@ -168,7 +168,7 @@ namespace NORDATIX
                     var rdlt = MessageBox.Show("Resetting Absolute ID Registrations will reboot the PMC. Would you like to proceed?", "PMC Reboot Required", MessageBoxButton.YesNo);
                     if (rdlt == MessageBoxResult.Yes)
                     {
-                        var am4ax = new APICompatibility.AM4AXBOTEDoc_116
+                        var am4ax = new RALVEVIK.APICompatibility.AM4AXBOTEDoc_116
                         {
                             AID = new int[150],
                             xIDH = new uint[150],
@@ -374,7 +374,7 @@ namespace NORDATIX
                 }
                 else
                 {
-                    var am4ax = new APICompatibility.AM4AXBOTEDoc_116
+                    var am4ax = new RALVEVIK.APICompatibility.AM4AXBOTEDoc_116
                     {
                         AID = Enumerable.Repeat(0, 150).ToArray(),
                         xIDH = Enumerable.Repeat((uint)0, 150).ToArray(),

@@ -188,48 +188,55 @@ namespace PMCLIB
             return OK;
         }
 
-        /// <summary>Runs the trajectories with the given IDs on the movers.</summary>
+        /// <summary>Runs the trajectories with the given IDs (from the CONFIG_TRAJ block) on the movers.</summary>
         public int ActivateTrajectory(int cmdLabel, int regionID, int count, int[] xbotIDs, int[] trajIDs)
         {
             if (xbotIDs == null || trajIDs == null || count < 1 || count > xbotIDs.Length || count > trajIDs.Length) return Invalid;
             lock (SimulatedPMC.Sync)
             {
+                if (Conn() != OK) return Conn();
+                if (trajIDs.Take(count).Any(id => !SimulatedPMC.Trajectories.ContainsKey(id))) return NotFound;
                 for (int i = 0; i < count; i++)
                 {
-                    if (!SimulatedPMC.Trajectories.TryGetValue(trajIDs[i], out var traj)) return NotFound;
-                    int r = (int)Send(xbotIDs[i], cmdLabel,
-                        m => traj.points.Sum(pt => m.EnqueueTimed(pt.Select(v => (double?)v).ToArray(), traj.intervalSecs, cmdLabel)), out _);
+                    var traj = SimulatedPMC.Trajectories[trajIDs[i]];
+                    int r = (int)Send(xbotIDs[i], cmdLabel, SimulatedPMC.Trajectory(cmdLabel, traj.intervalSecs, traj.points), out _);
                     if (r != OK) return r;
                 }
             }
             return OK;
         }
 
-        /// <summary>The demo trajectories: one square lap around each flyway, starting at its lower left quarter point.</summary>
+        /// <summary>The PMC's built-in demo trajectories (one per flyway) and where each starts.</summary>
         public int GetDemoInfo(out int count, out PMC7DOFPos[] start)
         {
             count = 0;
             start = new PMC7DOFPos[0];
             if (Conn() != OK) return Conn();
-            double s = SimulatedPMC.FlywaySize;
-            count = SimulatedPMC.FlywayCount;
-            start = Enumerable.Range(0, count).Select(i => new PMC7DOFPos { x = (i % SimulatedPMC.FlywayColumns + 0.25) * s, y = (i / SimulatedPMC.FlywayColumns + 0.25) * s }).ToArray();
+            lock (SimulatedPMC.Sync)
+            {
+                count = SimulatedPMC.FlywayCount;
+                start = Enumerable.Range(1, count).Select(id =>
+                {
+                    SimulatedPMC.DemoTrajectory(id, out double x, out double y, out _, out _);
+                    return new PMC7DOFPos { x = x, y = y };
+                }).ToArray();
+            }
             return OK;
         }
 
+        /// <summary>Runs built-in demo trajectories; each runs from where its mover is.</summary>
         public int ActivateDemoTrajectory(int cmdLabel, int count, int[] xbotIDs, int[] trajIDs)
         {
             if (xbotIDs == null || trajIDs == null || count < 1 || count > xbotIDs.Length || count > trajIDs.Length) return Invalid;
-            GetDemoInfo(out int n, out var start);
-            double h = SimulatedPMC.FlywaySize / 2;
-            for (int i = 0; i < count; i++)
+            lock (SimulatedPMC.Sync)
             {
-                if (trajIDs[i] < 1 || trajIDs[i] > n) return Invalid;
-                var p0 = start[trajIDs[i] - 1];
-                var lap = new[] { new[] { p0.x, p0.y }, new[] { p0.x + h, p0.y }, new[] { p0.x + h, p0.y + h }, new[] { p0.x, p0.y + h }, new[] { p0.x, p0.y } };
-                int r = (int)Send(xbotIDs[i], cmdLabel,
-                    m => lap.Sum(pt => m.Enqueue(new double?[] { pt[0], pt[1] }, SimulatedPMC.DefaultSpeed / 2, cmdLabel)), out _);
-                if (r != OK) return r;
+                if (Conn() != OK) return Conn();
+                for (int i = 0; i < count; i++)
+                {
+                    if (!SimulatedPMC.DemoTrajectory(trajIDs[i], out _, out _, out double interval, out var points)) return NotFound;
+                    int r = (int)Send(xbotIDs[i], cmdLabel, SimulatedPMC.Trajectory(cmdLabel, interval, points, true), out _);
+                    if (r != OK) return r;
+                }
             }
             return OK;
         }
@@ -520,7 +527,7 @@ namespace PMCLIB
                     AID = new int[0], xIDH = new uint[0], xIDL = new uint[0], mType = new int[0],
                     Hcg = new float[0], xWeight = new float[0], mAcc = new float[0], xSize = new float[0], ySize = new float[0],
                 };
-                edoc = new AM4AXBOTEDocRead { edoc = d, isActive = SimulatedPMC.XbotEDoc != null };
+                edoc = new AM4AXBOTEDocRead { edoc = d, isActive = d.AID.Select(id => SimulatedPMC.Movers.ContainsKey(id) ? 1 : 0).ToArray() };
             }
             return Conn();
         }
@@ -549,16 +556,7 @@ namespace PMCLIB
 
         public int DefineZone(int zoneID, double xbl, double ybl, double xtr, double ytr, int maxXbots)
         {
-            return DefineZoneZLimited(zoneID, xbl, ybl, xtr, ytr, 0, maxXbots);
-        }
-
-        public int DefineZoneZLimited(int zoneID, double xbl, double ybl, double xtr, double ytr, double zLimit, int maxXbots)
-        {
-            if (Conn() != OK) return Conn();
-            if (zoneID < 1 || xtr <= xbl || ytr <= ybl || maxXbots < 0 || zLimit < 0) return Invalid;
-            lock (SimulatedPMC.Sync)
-                SimulatedPMC.Zones[zoneID] = new SimulatedPMC.SimZone { Xbl = xbl, Ybl = ybl, Xtr = xtr, Ytr = ytr, ZLimit = zLimit, MaxXbots = maxXbots, State = (int)ZONESTATE.DEACTIVATED };
-            return OK;
+            return TM4A.Tm4aStatic.DefineZoneZLimited(zoneID, xbl, ybl, xtr, ytr, 0, maxXbots);
         }
 
         /// <summary>Places new movers (next free IDs) in a zone, landed.</summary>
@@ -689,18 +687,6 @@ namespace PMCLIB
                 var cmds = SimulatedPMC.Functions[SimulatedPMC.OpenFunction].Commands;
                 if (count < 0 || count > cmds.Count) return Invalid;
                 cmds.RemoveRange(cmds.Count - count, count);
-            }
-            return OK;
-        }
-
-        public int QueryFunction(int functionID, out AM4AFunctionInfo info)
-        {
-            info = new AM4AFunctionInfo();
-            if (Conn() != OK) return Conn();
-            lock (SimulatedPMC.Sync)
-            {
-                if (!SimulatedPMC.Functions.TryGetValue(functionID, out var f)) return NotFound;
-                info = new AM4AFunctionInfo { numCmds = f.Commands.Count, numXbots = f.Commands.Select(c => c.xbot).Distinct().Count(), isEnabled = f.Enabled };
             }
             return OK;
         }
@@ -841,10 +827,11 @@ namespace PMCLIB
             return Conn();
         }
 
-        public int RecoverAccidentXbot(int xbotID, int mode, bool restore)
+        public int GetAllAccidentFlyways(out int count, out int[] ids)
         {
-            if (Conn() != OK) return Conn();
-            lock (SimulatedPMC.Sync) return SimulatedPMC.AccidentXbots.Remove(xbotID) ? OK : NotFound;
+            lock (SimulatedPMC.Sync) ids = SimulatedPMC.AccidentFlyways.ToArray();
+            count = ids.Length;
+            return Conn();
         }
 
         // ---- traces ----

@@ -43,6 +43,7 @@ namespace PMCLIB
         public int cmdxID, cmdType, lType, cmdLB;
         public int dispxID, dispMode, dispType;
         public double threshold;
+        public double a, b;
     }
 
     public struct AM4ATrigEventParams
@@ -152,7 +153,7 @@ namespace PMCLIB
     public struct AM4AXBOTEDocRead
     {
         public AM4AXBOTEDoc edoc;
-        public bool isActive;
+        public int[] isActive;
     }
 
     [Serializable]

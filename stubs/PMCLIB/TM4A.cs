@@ -559,6 +559,29 @@ namespace PMCLIB
             return Conn();
         }
 
+        public int DefineZoneZLimited(int zoneID, double xbl, double ybl, double xtr, double ytr, double zLimit, int maxXbots)
+        {
+            if (Conn() != OK) return Conn();
+            if (zoneID < 1 || xtr <= xbl || ytr <= ybl || maxXbots < 0 || zLimit < 0) return Invalid;
+            lock (SimulatedPMC.Sync)
+                SimulatedPMC.Zones[zoneID] = new SimulatedPMC.SimZone { Xbl = xbl, Ybl = ybl, Xtr = xtr, Ytr = ytr, ZLimit = zLimit, MaxXbots = maxXbots, State = (int)ZONESTATE.DEACTIVATED };
+            return OK;
+        }
+
+        // ---- functions (defined and run through AM4A) ----
+
+        public int QueryFunction(int functionID, out AM4AFunctionInfo info)
+        {
+            info = new AM4AFunctionInfo();
+            if (Conn() != OK) return Conn();
+            lock (SimulatedPMC.Sync)
+            {
+                if (!SimulatedPMC.Functions.TryGetValue(functionID, out var f)) return NotFound;
+                info = new AM4AFunctionInfo { numCmds = f.Commands.Count, numXbots = f.Commands.Select(c => c.xbot).Distinct().Count(), isEnabled = f.Enabled };
+            }
+            return OK;
+        }
+
         // ---- G-code ----
 
         public int GetGCodeInfo(out int count, out int[] ids)
@@ -606,7 +629,7 @@ namespace PMCLIB
             lock (SimulatedPMC.Sync)
             {
                 if (start && !SimulatedPMC.FBSnapshotRunning) SimulatedPMC.FBSnapshotStart = SimulatedPMC.Now;
-                if (!start && SimulatedPMC.FBSnapshotRunning) SimulatedPMC.SnapshotCount++;
+                if (!start && SimulatedPMC.FBSnapshotRunning) SimulatedPMC.KeepSnapshot(true, "Fieldbus recorder stopped");
                 SimulatedPMC.FBSnapshotRunning = start;
             }
             return OK;
@@ -626,9 +649,18 @@ namespace PMCLIB
         public int DeleteAllSnapshots()
         {
             if (Conn() != OK) return Conn();
-            lock (SimulatedPMC.Sync) SimulatedPMC.SnapshotCount = 0;
+            lock (SimulatedPMC.Sync)
+            {
+                SimulatedPMC.Snapshots.Clear();
+                SimulatedPMC.SnapshotCount = 0;
+            }
             return OK;
         }
+
+        /// <summary>The snapshot files the PMC keeps, with the time each was taken.</summary>
+        public int GetSnapshotList(out string[] names, out DateTime[] taken) => SimulatedPMC.SnapshotList(out names, out taken);
+
+        public int ReadSnapshotFile(string name, out byte[] content) => SimulatedPMC.ReadSnapshot(name, out content);
 
         // ---- mover ID (XID) scanning ----
 
@@ -725,11 +757,10 @@ namespace PMCLIB
 
         // ---- accidents ----
 
-        public int GetAllAccidentFlyways(out int count, out int[] ids)
+        public int RecoverAccidentXbot(int xbotID, int mode, bool restore)
         {
-            lock (SimulatedPMC.Sync) ids = SimulatedPMC.AccidentFlyways.ToArray();
-            count = ids.Length;
-            return Conn();
+            if (Conn() != OK) return Conn();
+            lock (SimulatedPMC.Sync) return SimulatedPMC.AccidentXbots.Remove(xbotID) ? OK : NotFound;
         }
 
         public int RecoverAccidentFlyway(int flywayID)

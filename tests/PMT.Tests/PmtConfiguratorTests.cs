@@ -42,7 +42,7 @@ namespace PMT.Tests
             ISystemSettingsInfo sys = worker.GetCurrentSystemSettings();
             var layout = LayoutTab(worker.GetCurrentLayoutSettings(), sys);
             Assert.Equal(new[] { 0, 1, 2 }, layout.Items.Select(f => f.GridPosX).OrderBy(x => x));
-            Assert.Single(layout.Items, f => f.IsMasterNode);
+            Assert.Single(layout.Items, f => f.IsMaster);
 
             // "Remove Selected" in the layout tab, then SaveConfigToXMLFile's check and save
             layout.Items.Remove(layout.Items.Single(f => f.GridPosX == 2));
@@ -72,7 +72,7 @@ namespace PMT.Tests
         {
             var worker = await ReadFromPmc(2, 1);
             var layout = LayoutTab(worker.GetCurrentLayoutSettings(), worker.GetCurrentSystemSettings());
-            layout.Items.Remove(layout.Items.Single(f => f.IsMasterNode));
+            layout.Items.Remove(layout.Items.Single(f => f.IsMaster));
             Assert.False(layout.CheckValidity(out string err, true, -1, true));
             Assert.Contains("master", err);
         }

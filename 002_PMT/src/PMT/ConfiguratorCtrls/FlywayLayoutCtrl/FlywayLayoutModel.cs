@@ -1,4 +1,5 @@
 using RALVEVIK;
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -40,17 +41,12 @@ namespace NORDATIX
             {
                 InputSyncMode(syncMode);
             }
-            // logic IDs follow the list order (1-based), as the link tester expects
-            List<FlywayGridPosition> positions = _flyways.Select((x, i) => new FlywayGridPosition
+            // clones of the flyways; logic IDs follow the list order (1-based), as the link tester expects
+            List<FlywayGridPosition> positions = _flyways.Select((x, i) =>
             {
-                FlywayType = x.FlywayType,
-                FlywayXGridPosition = x.GridPosX,
-                FlywayYGridPosition = x.GridPosY,
-                IsMasterNode = x.IsMasterNode,
-                Logic_ID = i + 1,
-                ZoneXID = x.ZoneXID,
-                ProvinceID = x.ProvinceID,
-                ProvinceType = x.ProvinceType
+                FlywayGridPosition position = DataClassExtensionMethods.CloneObjectSerializable(x.GridPosition);
+                position.Logic_ID = i + 1;
+                return position;
             }).ToList();
             if (positions.Count == 0)
             {
@@ -83,20 +79,18 @@ namespace NORDATIX
             GridSizemm = ((IFlywaysLayoutInfo)flywaySettings).GridSizemm;
             foreach (FlywayGridPosition position in flywaySettings.GetFlywaysGridPositions().OrderBy(x => x.Logic_ID))
             {
-                _flyways.Add(new SingleFlywayLayoutVM
-                {
-                    GridPosX = position.FlywayXGridPosition,
-                    GridPosY = position.FlywayYGridPosition,
-                    FlywayType = position.FlywayType,
-                    IsMasterNode = position.IsMasterNode,
-                    ZoneXID = position.ZoneXID,
-                    ProvinceID = position.ProvinceID,
-                    ProvinceType = position.ProvinceType
-                });
+                _flyways.Add(new SingleFlywayLayoutVM(DataClassExtensionMethods.CloneObjectSerializable(position)));
             }
-            InputData(flywaySettings.GetXOriginOffsetM().ToString(), VALIDATIONCMDS.CHECKXORIGIN, out _);
-            InputData(flywaySettings.GetYOriginOffsetM().ToString(), VALIDATIONCMDS.CHECKYORIGIN, out _);
-            InputData(flywaySettings.GetOriginRotationType().ToString(), VALIDATIONCMDS.CHECKORIGINROTATION, out _);
+            try
+            {
+                InputData(flywaySettings.GetXOriginOffsetM().ToString(), VALIDATIONCMDS.CHECKXORIGIN, out _);
+                InputData(flywaySettings.GetYOriginOffsetM().ToString(), VALIDATIONCMDS.CHECKYORIGIN, out _);
+                InputData(flywaySettings.GetOriginRotationType().ToString(), VALIDATIONCMDS.CHECKORIGINROTATION, out _);
+            }
+            catch (Exception)
+            {
+                // the source has no origin configured: keep this layout's
+            }
             if (CheckValidity(out _, false, systemSettings?.GetSystemSyncMode() ?? -1, true))
             {
                 InputEdgeInfo(flywaySettings.GetFlywayEdgeInfos(), out _);

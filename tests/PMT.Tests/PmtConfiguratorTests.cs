@@ -162,5 +162,35 @@ namespace PMT.Tests
             }
             finally { File.Delete(path); }
         }
+
+        // The cam generator's path (two lines with a corner) smoothed and sampled as SaveTrajectoryWindow saves it,
+        // then read back as TrajectoryConfigCtrl's "Add Trajectory" reads a trajectory file
+        [Fact]
+        public void PmtConfiguratorGeneratedPathSampledAndReadAsTrajectory()
+        {
+            var path = new List<IGeometries>
+            {
+                new LinePath(new Coordinates(0, 0), new Coordinates(0.24, 0), 1, 0.5, 10),
+                new LinePath(new Coordinates(0.24, 0), new Coordinates(0.24, 0.24), 1, 0, 10),
+            };
+            var trajectory = new SaveTrajectoryWindowViewModel(path) { TimeIntervalms = 1 }.GetSampledTrajectory(out string message);
+            Assert.Equal("", message);
+            Assert.Equal(new[] { 0.0, 0.0 }, trajectory.First().Take(2));
+            Assert.Equal(240, trajectory.Last()[0], 3);
+            Assert.InRange(trajectory.Last()[1], 239, 240);
+            // 1 ms samples at no more than 1 m/s, the corner rounded off
+            for (int i = 1; i < trajectory.Count; i++)
+                Assert.True(Math.Sqrt(Math.Pow(trajectory[i][0] - trajectory[i - 1][0], 2) + Math.Pow(trajectory[i][1] - trajectory[i - 1][1], 2)) <= 1.0 + 1e-6);
+            Assert.DoesNotContain(trajectory, p => p[0] > 230 && p[0] < 239.9 && p[1] < 0.01);
+
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllLines(file, trajectory.Select(p => string.Join("\t", p.Take(6))));
+                Assert.Equal(TRAJSTATUS.ALLOK, ConfigurationHelper.ReadCompleteTrajectoryFiles(file, out string error, out var data));
+                Assert.Equal(trajectory.Count, data.PointCount);
+            }
+            finally { File.Delete(file); }
+        }
     }
 }

@@ -192,5 +192,23 @@ namespace PMT.Tests
             }
             finally { File.Delete(file); }
         }
+
+        // The home tab's table: each row's XBot ID checked against the others and the configured count
+        [Fact]
+        public void PmtConfiguratorHomeTableChecksXbotIds()
+        {
+            var table = new XbotHomeDataTable<SingleXbotHomeDataGUI>
+            {
+                new SingleXbotHomeDataGUI(1, 120, 120, XBot.M306, FLYWAYGRIDSIZE.SMALL),
+                new SingleXbotHomeDataGUI(2, 360, 120, XBot.M306, FLYWAYGRIDSIZE.SMALL),
+            };
+            Assert.Equal("", table[1]["XbotID"]);
+            table[1].XbotID = 1;
+            Assert.Equal("Xbot ID must be unique.", table[1]["XbotID"]);
+            table[1].XbotID = 3;
+            Assert.Contains("less than or equals to the number of configured Xbots", table[1]["XbotID"]);
+            table[1].XbotID = 2;
+            Assert.Equal((2, 360.0, 120.0), (table[1].GetHomeData().XbotID, table[1].GetHomeData().HomeXmm, table[1].GetHomeData().HomeYmm));
+        }
     }
 }

@@ -210,5 +210,31 @@ namespace PMT.Tests
             table[1].XbotID = 2;
             Assert.Equal((2, 360.0, 120.0), (table[1].GetHomeData().XbotID, table[1].GetHomeData().HomeXmm, table[1].GetHomeData().HomeYmm));
         }
+
+        // The layout tab's origin inputs: checked when typed, saved to and loaded from the XML file
+        [Fact]
+        public async Task PmtConfiguratorLayoutOriginEditedAndSavedToXml()
+        {
+            var worker = await ReadFromPmc(2, 1);
+            ISystemSettingsInfo sys = worker.GetCurrentSystemSettings();
+            var layout = LayoutTab(worker.GetCurrentLayoutSettings(), sys);
+            layout.OriginXm = 0.5;
+            layout.OriginYm = -0.25;
+            layout.OriginRotation = 2;
+            Assert.Throws<ArgumentException>(() => layout.OriginRotation = 7);
+            Assert.Equal(2, layout.OriginRotation);
+            Assert.True(layout.CheckValidity(out string err, true, sys.GetSystemSyncMode(), true), err);
+
+            string path = Path.GetTempFileName();
+            try
+            {
+                ConfigurationXMLWorker.SaveConfigurationToXML(path, sys, worker.GetCurrentXbotSettings(), layout,
+                    (IUserFeedbackSettingsInfo)worker.GetCurrentFeedbackSettings());
+                ConfigurationXMLWorker.LoadConfigurationFromXML(path, out var fileSys, out _, out var fileLayout, out _, out _, out _);
+                var loaded = LayoutTab(fileLayout, fileSys);
+                Assert.Equal((0.5, -0.25, 2), (loaded.OriginXm, loaded.OriginYm, loaded.OriginRotation));
+            }
+            finally { File.Delete(path); }
+        }
     }
 }

@@ -25,8 +25,11 @@ namespace NORDATIX
         private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // the layout may have been read from the PMC or a file while the tab was hidden
-            if (IsVisible)
-                FlywayLayoutGrid.Items.Refresh();
+            if (!IsVisible)
+                return;
+            FlywayLayoutGrid.Items.Refresh();
+            foreach (TextBox box in new[] { OriginXBox, OriginYBox, OriginRotationBox })
+                box.GetBindingExpression(TextBox.TextProperty)?.UpdateTarget();
         }
 
         private void AddFlywayButton_Click(object sender, RoutedEventArgs e)

@@ -32,6 +32,33 @@ namespace NORDATIX
         public List<FlywayGapInfo> ColumnGaps { get; set; } = new List<FlywayGapInfo>();
         public List<FlywayGapInfo> RowGaps { get; set; } = new List<FlywayGapInfo>();
 
+        /// <summary>Origin of the layout (offsets in m, rotation type 0..3), edited in the layout tab.</summary>
+        public double OriginXm { get => Stored(() => GetXOriginOffsetM()); set => Input(value, OriginXm, VALIDATIONCMDS.CHECKXORIGIN); }
+        public double OriginYm { get => Stored(() => GetYOriginOffsetM()); set => Input(value, OriginYm, VALIDATIONCMDS.CHECKYORIGIN); }
+        public int OriginRotation { get => (int)Stored(() => GetOriginRotationType()); set => Input(value, OriginRotation, VALIDATIONCMDS.CHECKORIGINROTATION); }
+
+        private static double Stored(Func<double> get)
+        {
+            try
+            {
+                return get();
+            }
+            catch (Exception)
+            {
+                return 0; // not configured yet
+            }
+        }
+
+        // a refused value leaves the previous one in place
+        private void Input(object value, object current, VALIDATIONCMDS field)
+        {
+            if (InputData(value.ToString(), field, out string error) < VALIDSTATUS.VALIDWITHWARNING)
+            {
+                InputData(current.ToString(), field, out _);
+                throw new ArgumentException(error);
+            }
+        }
+
         /// <summary>
         /// Validates the flyways as a layout; syncMode &lt; 0 keeps the stored sync mode.
         /// </summary>

@@ -6,13 +6,22 @@ namespace NORDATIX
     /// <summary>
     /// Settings of the configuration being edited that several configuration controls share.
     /// </summary>
-    class ConfigurationConstants
+    class ConfigurationConstants : PropertyChangedViewModelBase
     {
         public static ConfigurationConstants Instance { get; } = new ConfigurationConstants();
 
         private ConfigurationConstants() { }
 
-        public SYSTEM_SERIES SystemSeries { get; set; } = SYSTEM_SERIES.SERIES3;
+        private SYSTEM_SERIES systemSeries = SYSTEM_SERIES.SERIES3;
+        public SYSTEM_SERIES SystemSeries
+        {
+            get => systemSeries;
+            set
+            {
+                if (SetField(ref systemSeries, value))
+                    OnPropertyChanged(nameof(XBotTypes));
+            }
+        }
 
         /// <summary>Narrow side of the series' flyways (S3AN 120 mm, S4AN 160 mm): the grid unit of the layout.</summary>
         public int NarrowGridSizeMM => SystemSeries == SYSTEM_SERIES.SERIES4 ? 160 : 120;

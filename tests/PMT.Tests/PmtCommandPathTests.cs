@@ -1,0 +1,116 @@
+using System;
+using System.Linq;
+using NORDATIX;
+using PMCLIB;
+using RALVEVIK;
+using Xunit;
+
+namespace PMT.Tests
+{
+    // CommandProcessor's paths without the window: a V2 control's click runs CmdExecutor.RunCommandV2 with the
+    // source, name and arguments its code-behind builds; a history entry is re-run from its deep copy.
+    [Collection("PMC")]
+    public class PmtCommandPathTests
+    {
+        // TargetRadiusArcMotionGuiCtrl (PROG): { cmdLabel, 1, xbotID, AM4ACircleParams, travelTime }
+        [Fact]
+        public void ArcControlDrivesTheMoverAlongAnArcToItsTarget()
+        {
+            Pmc.Levitated(2, 2, (1, 0.12, 0.24));
+            var arc = new AM4ACircleParams { dir = 0, mMode = (int)POSITIONMODE.ABSOLUTE, arcType = 0, aDef = 0, ExorCx = 0.36, EyorCy = 0.24, endV = 0, mvel = 1, macc = 10, RorA = 0.12 };
+            object[] args = { 3, 1, 1, arc, 0.0 };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.PROG, "Move2PositionArc", args));
+            Assert.True((double)args[4] > 0);
+            Assert.True(Pmc.Until(() => Math.Abs(Pmc.Pos(1)[1] - 0.24) > 0.05));
+            Pmc.WaitIdle(1);
+            Assert.Equal(new[] { 0.36, 0.24 }, Pmc.Pos(1).Take(2), new Tol());
+        }
+
+        // RotaryMotionSpinGuiCtrl (USERCTRL): { cmdLabel, 0, xbotID, omega, alpha, rotTime, startAngle, 0, phase } with floats
+        [Fact]
+        public void SpinControlTurnsTheMoverAndReturnsItsFinalPhase()
+        {
+            Pmc.Levitated(1, 1, (1, 0.12, 0.12));
+            float omega = 60f / 60 * (2 * (float)Math.PI), alpha = 10f, rotTime = 0.25f, start = 0f;
+            object[] args = { 2, 0, 1, omega, alpha, rotTime, start, 0, 0.0 };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.USERCTRL, "RotaryMotionSpin", args));
+            Assert.Equal(Math.PI / 2, (double)args[8], 5);
+            Pmc.WaitIdle(1);
+            Assert.Equal(Math.PI / 2, Pmc.Pos(1)[5], 5);
+        }
+
+        // CommandTriggerWaitUntilGuiCtrl (ID_CMD): { cmdLabel, 1, xbotID, AM4AMotionTrigParams(finish: type 3, cmdxID, lType, cmdLB) }
+        [Fact]
+        public void WaitUntilControlHoldsTheMoverUntilTheOtherFinishesItsLabel()
+        {
+            Pmc.Levitated(4, 2, (1, 0.12, 0.12), (2, 0.12, 0.36));
+            var far = new AM4ALinearParams { posX = 0.84, posY = 0.36, mvel = 1, macc = 10 };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.GUICTRL, "Move2PositionLinear", new object[] { 7, 1, 2, 0, 0, far, 0.0, 0.0 }));
+            var trig = new AM4AMotionTrigParams { option = 0, finish = new AM4ATrigEventParams { count = 1, type = 3 } };
+            trig.finish.data = new PMXIMacroUnion { cmdxID = 2, cmdType = 0, lType = (int)TRIGGERCMDLABELTYPE.CMD_FINISH, cmdLB = 7 };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.ID_CMD, "WaitUntil", new object[] { 8, 1, 1, trig }));
+            var next = new AM4ALinearParams { posX = 0.36, posY = 0.12, mvel = 1, macc = 10 };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.GUICTRL, "Move2PositionLinear", new object[] { 9, 1, 1, 0, 0, next, 0.0, 0.0 }));
+            Assert.True(Pmc.Until(() => Pmc.Pos(2)[0] > 0.4));
+            Assert.Equal(0.12, Pmc.Pos(1)[0], 6);
+            Pmc.WaitIdle(2);
+            Pmc.WaitIdle(1);
+            Assert.Equal(0.36, Pmc.Pos(1)[0], 6);
+        }
+
+        // GetFlywayPhysicalStatusGuiCtrl (CMD_VIA_PMTAPP): { flywayID, power, cpuTemp, ampTemp, motorTemp } as floats filled by the call
+        [Fact]
+        public void FlywayStatusControlReadsTemperaturesOfALoadedFlyway()
+        {
+            Pmc.Levitated(2, 1, (1, 0.12, 0.12));
+            object[] args = { 1, 0f, 0f, 0f, 0f };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_PMTAPP, "GetFlywayTemp", args));
+            Assert.True((float)args[1] > 0);
+            Assert.True((float)args[2] > 35f && (float)args[4] > 25f);
+            object[] idle = { 2, 0f, 0f, 0f, 0f };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_PMTAPP, "GetFlywayTemp", idle));
+            Assert.True((float)idle[1] < (float)args[1]);
+        }
+
+        // RoadTrafficControl (USERCTRL), ConfigRoadSpace (CMD_VIA_AGVPATH), SendXbotToRoad (TMLID), GetRoadSpaceStatus (UT)
+        [Fact]
+        public void RoadControlsDefineARoadAndSendAMoverToItsEntrance()
+        {
+            Pmc.Levitated(4, 2, (1, 0.6, 0.36));
+            var road = new AM4ARoadTrafficDef
+            {
+                bl = new PMCXYPos { x = 0, y = 0 }, tr = new PMCXYPos { x = 0.96, y = 0.24 }, maxSizeX = 0.24f, maxSizeY = 0.24f,
+                mvel = 1f, macc = 10f, orientation = 0, direction = 0,
+            };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.USERCTRL, "RoadTrafficControl", new object[] { 0, 1, road }));
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_AGVPATH, "ConfigRoadSpace", new object[] { 1, 0, 0 }));
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_AGVPATH, "ConfigRoadSpace", new object[] { 1, 3, 1 }));
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.TMLID, "SendXbotToRoad", new object[] { 1, 1, 0, 1, 3, 1f, 10f }));
+            Pmc.WaitIdle(1);
+            Assert.Equal(new[] { 0.12, 0.12 }, Pmc.Pos(1).Take(2), new Tol());
+            object[] status = { 1, 0, new AM4ARoadSpaceStatus() };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.UT, "GetRoadSpaceStatus", status));
+            Assert.Equal(1, ((AM4ARoadSpaceStatus)status[2]).xbotID);
+        }
+
+        // MainWindow's double click on a history entry runs CmdHistRunSingleCommand(entry.DeepCopy): for a V1 entry,
+        // the copy's validator runs its command (CommandProcessor itself holds the MainWindow, a WPF type).
+        [Fact]
+        public void CopiedHistoryEntryReRunsItsCommandWithTheValuesItWasSentWith()
+        {
+            Pmc.Levitated(1, 1, (1, 0.12, 0.12));
+            var v = new LevitationValidator();
+            Pmc.In(v, VALIDATIONCMDS.MXBOTID, "1");
+            Pmc.In(v, VALIDATIONCMDS.MLEVITCMD, "0");
+            Pmc.In(v, VALIDATIONCMDS.MSPEEDOVERRIDECMD, "0");
+            Pmc.In(v, VALIDATIONCMDS.MOVERRIDEANCHORFORCE, "0");
+            var sent = v.SerializedCopy();
+            var entry = new CommandHistoryEntry { CmdType = COMMANDTYPE.LEVITATION_CONTROL, CmdDataObject = sent };
+            var copy = entry.DeepCopy;
+            Pmc.In((IValidatorMultiplexer)sent, VALIDATIONCMDS.MLEVITCMD, "1");
+            var r = ((IValidatorAndExecutor)copy.CmdDataObject).RunCommand((IValidatorV2)copy.CmdDataObject);
+            Assert.Equal(PMCRTN.OK, r.PmcRtnVal);
+            Assert.False(SimulatedPMC.Movers[1].Levitated);
+        }
+    }
+}

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using NORDATIX;
 using PMCLIB;
 using RALVEVIK;
@@ -91,6 +92,39 @@ namespace PMT.Tests
             object[] status = { 1, 0, new AM4ARoadSpaceStatus() };
             Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.UT, "GetRoadSpaceStatus", status));
             Assert.Equal(1, ((AM4ARoadSpaceStatus)status[2]).xbotID);
+        }
+
+        // On a gained connection MainWindow stores the PMC's version; the loader then sets every feature flag from
+        // PMCompatibility (its updaters dispatch that through WPF's Application, so its body is called here directly).
+        [Fact]
+        public void LoaderSetsFeatureFlagsOfTheConnectedVersionAndKeepsLicensedGapsOff()
+        {
+            Pmc.Start(1, 1);
+            Assert.Equal(new Version(117, 26, 56), PMCConstants.PMCVersion);
+            var info = SystemInfoBindingClass.Instance;
+            var update = typeof(PMInfoLoader).GetMethod("UpdateSystemInfoBasedOnPMCVersion", BindingFlags.NonPublic | BindingFlags.Static);
+            var flags = typeof(SystemInfoBindingClass).GetProperties().Where(p => p.PropertyType == typeof(bool) && p.CanWrite).ToArray();
+            var saved = flags.Select(p => p.GetValue(info)).ToArray();
+            bool[] Load(bool seed)
+            {
+                foreach (var p in flags) p.SetValue(info, seed);
+                info.IsSixtyMMGapLicenseAvailable = info.IsTwoMMGapLicenseAvailable = false;
+                update.Invoke(null, null);
+                return flags.Select(p => (bool)p.GetValue(info)).ToArray();
+            }
+            try
+            {
+                bool[] a = Load(false), b = Load(true);
+                var written = Enumerable.Range(0, flags.Length).Where(i => a[i] == b[i]).ToArray();
+                Assert.True(written.Length > 80);
+                var off = written.Where(i => !a[i]).Select(i => flags[i].Name).Where(n => n != "IsApplicationDesignerInstalled").OrderBy(n => n);
+                Assert.Equal(new[] { "IsSixtyMMGapAvailable", "IsSixtyMMGapLicenseAvailable",
+                    "IsThreeMMGapAvailable", "IsTwoMMGapAvailable", "IsTwoMMGapLicenseAvailable" }, off);
+            }
+            finally
+            {
+                for (int i = 0; i < flags.Length; i++) flags[i].SetValue(info, saved[i]);
+            }
         }
 
         // MainWindow's double click on a history entry runs CmdHistRunSingleCommand(entry.DeepCopy): for a V1 entry,

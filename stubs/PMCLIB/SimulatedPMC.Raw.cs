@@ -154,21 +154,21 @@ namespace PMCLIB
             return q.Select(int.Parse).Reverse().ToArray();
         }
 
-        /// <summary>Log entries read "E001:yyyy/MM/dd HH:mm:ss.f:text" (kind and number, PMC time, text).</summary>
+        /// <summary>Log entries read "[E] yyyy/MM/dd HH:mm:ss.fff text" (kind, PMC time, text), as the error log viewer parses them.</summary>
         internal static void LogError(string text)
         {
             lock (Sync)
             {
-                ErrorLog.Add($"E{ErrorLog.Count + 1:D3}:{LogTime()}:{text}");
+                ErrorLog.Add($"[E] {LogTime()} {text}");
                 KeepSnapshot(false, text);
             }
         }
 
-        private static string LogTime() => DateTime.Now.ToString("yyyy'/'MM'/'dd HH':'mm':'ss'.'f", System.Globalization.CultureInfo.InvariantCulture);
+        private static string LogTime() => DateTime.Now.ToString("yyyy'/'MM'/'dd HH':'mm':'ss'.'fff", System.Globalization.CultureInfo.InvariantCulture);
 
         internal static void LogWarning(string text)
         {
-            lock (Sync) WarningLog.Add($"W{WarningLog.Count + 1:D3}:{LogTime()}:{text}");
+            lock (Sync) WarningLog.Add($"[W] {LogTime()} {text}");
         }
 
         internal static int FlywayCount => FlywayColumns * FlywayRows;

@@ -221,6 +221,11 @@ namespace PMT.Tests
             Assert.Equal(new[] { "ErrorLog.txt", "Snapshots/FBSnapshot_001.txt", "Snapshots/SysSnapshot_001.txt" }, entries.Keys.OrderBy(n => n));
             Assert.Contains("Licence update refused", entries["Snapshots/SysSnapshot_001.txt"]);
             Assert.Contains("Licence update refused", entries["ErrorLog.txt"]);
+            // ErrorLogVisualiser reads the downloaded log into time and message
+            string line = entries["ErrorLog.txt"].Split('\n').Select(l => l.Trim()).First(l => l.EndsWith("Licence update refused"));
+            Assert.True(new ErrorLogVisualiserViewModel().GetMessageFromLine(line, out ErrorLogMessage message));
+            Assert.Equal("Licence update refused", message.ErrorMessage);
+            Assert.True(Math.Abs((DateTime.Now - message.SpecifiedDate).TotalMinutes) < 5);
 
             // a specific date without snapshots: only the fieldbus snapshot and the log come
             Assert.True(SnapshotFetcher.AccessPMC(Chosen(true, true, true, DateTime.Today.AddDays(-3)), default(PMNETDiagnosisSnapshot), out error, out string warning, zip, "127.0.0.1"), error);

@@ -10,6 +10,7 @@ namespace NORDATIX
         public ErrorLogVisualiser()
         {
             InitializeComponent();
+            DataContext = new ErrorLogVisualiserViewModel();
         }
     }
 }

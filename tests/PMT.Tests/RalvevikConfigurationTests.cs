@@ -39,6 +39,8 @@ namespace PMT.Tests
             var w = await ReadFromPmc(3, 2);
             int real = ConfigurationLimits.LicensedFlywayCountForRealMode, emu = ConfigurationLimits.LicensedFlywayCountForEmulationMode;
             int realX = ConfigurationLimits.LicensedXbotCountForRealMode, emuX = ConfigurationLimits.LicensedXbotCountForEmulationMode;
+            var edges = new[] { VALIDATIONCMDS.CHECKLAYOUTXEDGELENGTH, VALIDATIONCMDS.CHECKLAYOUTYEDGELENGTH }.Select(c => ParameterLimitsNew.ParamLimitDictionary[c]).ToArray();
+            var edgeMax = edges.Select(e => e.MaxValue).ToArray();
             try
             {
                 Assert.True(w.UpdateParameterLimitsNew());
@@ -50,6 +52,8 @@ namespace PMT.Tests
             }
             finally
             {
+                edges[0].MaxValue = edgeMax[0];
+                edges[1].MaxValue = edgeMax[1];
                 ConfigurationLimits.LicensedFlywayCountForRealMode = real;
                 ConfigurationLimits.LicensedFlywayCountForEmulationMode = emu;
                 ConfigurationLimits.LicensedXbotCountForRealMode = realX;

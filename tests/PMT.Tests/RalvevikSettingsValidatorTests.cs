@@ -38,10 +38,10 @@ namespace PMT.Tests
         }
 
         [Theory]
-        [InlineData(VALIDATIONCMDS.CHECKPMCIPADDRESS, "10.1.2.3", true)]
+        [InlineData(VALIDATIONCMDS.CHECKPMCIPADDRESS, "198.51.100.3", true)]
         [InlineData(VALIDATIONCMDS.CHECKPMCIPADDRESS, "127.0.0.1", false)]
         [InlineData(VALIDATIONCMDS.CHECKPMCIPADDRESS, "224.1.2.3", false)]
-        [InlineData(VALIDATIONCMDS.CHECKPMCIPADDRESS, "10.1.2.300", false)]
+        [InlineData(VALIDATIONCMDS.CHECKPMCIPADDRESS, "198.51.100.300", false)]
         [InlineData(VALIDATIONCMDS.CHECKPMCIPADDRESS, "", false)]
         [InlineData(VALIDATIONCMDS.CHECKPMCSUBNETADDRESS, "255.255.0.0", true)]
         [InlineData(VALIDATIONCMDS.CHECKPMCSUBNETADDRESS, "255.0.255.0", false)]
@@ -55,15 +55,15 @@ namespace PMT.Tests
         }
 
         [Theory]
-        [InlineData("10.1.0.0", false)]
-        [InlineData("10.1.255.255", false)]
-        [InlineData("10.1.2.3", true)]
+        [InlineData("198.51.100.0", false)]
+        [InlineData("198.51.100.255", false)]
+        [InlineData("198.51.100.3", true)]
         public void PMCAddressNeedsAHostPartUnderItsMask(string ip, bool valid)
         {
             Pmc.Start(1, 1);
             var v = new SystemSettingsValidator();
             v.InputData(ip, VALIDATIONCMDS.CHECKPMCIPADDRESS, out _);
-            v.InputData("255.255.0.0", VALIDATIONCMDS.CHECKPMCSUBNETADDRESS, out _);
+            v.InputData("255.255.255.0", VALIDATIONCMDS.CHECKPMCSUBNETADDRESS, out _);
             Assert.Equal(valid, v.CheckFullPMCNetworkValidity(out _) == VALIDSTATUS.VALID);
         }
 

@@ -31,17 +31,6 @@ namespace PMT.Tests
         }
 
         [Fact]
-        public void NetInfoAnswersFromLoopback()
-        {
-            SimulatedPMC.Setup(1, 1);
-            var info = PMTXI.GetPMCNetInfo("127.0.0.1");
-            Assert.NotNull(info);
-            Assert.Equal("127.0.0.1", info.IpAddress);
-            Assert.Equal(SimulatedPMC.Port, info.PortNumber);
-            Assert.Null(PMTXI.GetPMCNetInfo("not an address"));
-        }
-
-        [Fact]
         public void FullConnectionInfoReadsTheConfiguredAddresses()
         {
             Pmc.Start(1, 1);

@@ -154,12 +154,13 @@ namespace PMCLIB
             return q.Select(int.Parse).Reverse().ToArray();
         }
 
-        /// <summary>Log entries read "[E] yyyy/MM/dd HH:mm:ss.fff text" (kind, PMC time, text), as the error log viewer parses them.</summary>
+        /// <summary>Log entries read "ERR:yyyy/MM/dd HH:mm:ss.fff:text" (kind, PMC time, text): DiagnosticsPopupCtrl splits them at the
+        /// colons, ErrorLogVisualiser reads the time at 4..26 and the text from 28.</summary>
         internal static void LogError(string text)
         {
             lock (Sync)
             {
-                ErrorLog.Add($"[E] {LogTime()} {text}");
+                ErrorLog.Add($"ERR:{LogTime()}:{text}");
                 KeepSnapshot(false, text);
             }
         }
@@ -168,7 +169,7 @@ namespace PMCLIB
 
         internal static void LogWarning(string text)
         {
-            lock (Sync) WarningLog.Add($"[W] {LogTime()} {text}");
+            lock (Sync) WarningLog.Add($"WRN:{LogTime()}:{text}");
         }
 
         internal static int FlywayCount => FlywayColumns * FlywayRows;

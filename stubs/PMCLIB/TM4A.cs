@@ -132,12 +132,12 @@ namespace PMCLIB
             return OK;
         }
 
+        /// <summary>Reads the error log, or the warning log when warnings is set.</summary>
         public int GetErrLogInfo(out string[] log, bool warnings)
         {
             lock (SimulatedPMC.Sync)
             {
-                var all = new List<string>(SimulatedPMC.ErrorLog);
-                if (warnings) all.AddRange(SimulatedPMC.WarningLog);
+                var all = warnings ? SimulatedPMC.WarningLog : SimulatedPMC.ErrorLog;
                 log = all.Count > 0 ? all.ToArray() : new[] { "" };
             }
             return Conn();

@@ -218,7 +218,7 @@ namespace PMT.Tests
             string zip = Path.Combine(_dir, "diag.zip");
             Assert.True(SnapshotFetcher.AccessPMC(Chosen(true, true, true), default(PMNETDiagnosisSnapshot), out string error, out _, zip, "127.0.0.1"), error);
             var entries = ZipEntries(zip);
-            Assert.Equal(new[] { "ErrorLog.txt", "Snapshots/FBSnapshot_001.txt", "Snapshots/SysSnapshot_001.txt" }, entries.Keys.OrderBy(n => n));
+            Assert.Equal(new[] { "ErrorLog.txt", "Snapshots/FBSnapshot_001.txt", "Snapshots/SysSnapshot_001.txt", "WarningLog.txt" }, entries.Keys.OrderBy(n => n));
             Assert.Contains("Licence update refused", entries["Snapshots/SysSnapshot_001.txt"]);
             Assert.Contains("Licence update refused", entries["ErrorLog.txt"]);
             // ErrorLogVisualiser reads the downloaded log into time and message
@@ -229,7 +229,7 @@ namespace PMT.Tests
 
             // a specific date without snapshots: only the fieldbus snapshot and the log come
             Assert.True(SnapshotFetcher.AccessPMC(Chosen(true, true, true, DateTime.Today.AddDays(-3)), default(PMNETDiagnosisSnapshot), out error, out string warning, zip, "127.0.0.1"), error);
-            Assert.Equal(new[] { "ErrorLog.txt", "Snapshots/FBSnapshot_001.txt" }, ZipEntries(zip).Keys.OrderBy(n => n));
+            Assert.Equal(new[] { "ErrorLog.txt", "Snapshots/FBSnapshot_001.txt", "WarningLog.txt" }, ZipEntries(zip).Keys.OrderBy(n => n));
 
             Assert.Equal(0, APIHelper.Tm4a.DeleteAllSnapshots());
             Assert.False(SnapshotFetcher.AccessPMC(Chosen(true, true, false), default(PMNETDiagnosisSnapshot), out error, out warning, zip, "127.0.0.1"));

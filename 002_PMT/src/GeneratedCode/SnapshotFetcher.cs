@@ -26,9 +26,11 @@ namespace NORDATIX
                 {
                     if (files.ErrorLog)
                     {
-                        if (APIHelper.Tm4a.GetErrLogInfo(out string[] log, true) == 0)
+                        if (APIHelper.Tm4a.GetErrLogInfo(out string[] log, false) == 0 && APIHelper.Tm4a.GetErrLogInfo(out string[] warnings, true) == 0)
                         {
+                            // the two files the error log viewer reads
                             AddEntry(zip, "ErrorLog.txt", Encoding.UTF8.GetBytes(string.Join(Environment.NewLine, log ?? new string[0])));
+                            AddEntry(zip, "WarningLog.txt", Encoding.UTF8.GetBytes(string.Join(Environment.NewLine, warnings ?? new string[0])));
                             entries++;
                         }
                         else

@@ -4,7 +4,10 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using LiveCharts;
+using LiveCharts.Geared;
 using NORDATIX;
 using PMCLIB;
 using RALVEVIK;
@@ -175,6 +178,52 @@ namespace PMT.Tests
             var stood = TraceWhileMoving(commands, 0.30, out _).Select(t => t.trace_buf).ToList();
             DynamicTestResults fail = DynamicPerfEval.SixChannelBasedEval(stood, types, path, _dir, DynamicTestType.NON_ISOLATED, DynamicMotionDirection.XDIR);
             Assert.Equal(0, fail.OverallScore);
+        }
+
+        // Evaluate Center of Gravity (CGTestAndAnalysis with DataAnalyzer): each traced run is scored over the window's eight
+        // charts, CG X is swept to its high value, then CG Z; the best scored run's CG is what the calibration window offers
+        [Fact]
+        public void PmtWindowJob_CgCalibrationKeepsTheBestScoredRun()
+        {
+            var commands = Connect(2, 1, (1, 0.06, 0.06));
+            Assert.Equal(PMCRTN.OK, ((IXBotCommands)commands).ActivateXBOTS());
+            Assert.Equal(PMCRTN.OK, ((IXBotCommands)commands).LevitationCommand(1, LEVITATEOPTIONS.LEVITATE));
+            SeriesCollection[] moved = Charts(TraceWhileMoving(commands, 0.30, out _));
+            SeriesCollection[] stood = Charts(TraceWhileMoving(commands, 0.30, out _));
+            var types = new List<LOGGEDMOTIONTYPES> { LOGGEDMOTIONTYPES.XX_Position, LOGGEDMOTIONTYPES.XX_PositionErr, LOGGEDMOTIONTYPES.XBotState,
+                LOGGEDMOTIONTYPES.XX_PositionErr, LOGGEDMOTIONTYPES.XX_PositionErr, LOGGEDMOTIONTYPES.XX_PositionErr };
+            var path = new DynamicMotionSettings { StartingXm = 0.06, StartingYm = 0.06, EndingXm = 0.30, EndingYm = 0.06,
+                StartingXm2 = 0.06, StartingYm2 = 0.06, EndingXm2 = 0.30, EndingYm2 = 0.06 };
+            var cgx = new AutoSweepSetting { SweepParam = DYNAMICSWEEPPARAMETER.CGX, LowValue = 0, HighValue = 0.01, Step = 0.001 };
+            var cgz = new AutoSweepSetting { SweepParam = DYNAMICSWEEPPARAMETER.CGZ, LowValue = 0, HighValue = 0.02, Step = 0.002 };
+            var analyzer = new DataAnalyzer();
+            // its test logs go to the test folder, not to a Windows path under the home folder
+            typeof(DataAnalyzer).GetField("_testLogsPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(analyzer, _dir + "/");
+
+            var setting = analyzer.GetNextCGDynamicSetting(new DynamicXBotSettings(), null, cgx, cgz, types, path);
+            int runs = 0;
+            while (setting.MotionPossible && runs < 40)
+            {
+                // the first three runs fail (the mover does not travel), every later run scores alike
+                setting = analyzer.GetNextCGDynamicSetting(setting, ++runs <= 3 ? stood : moved, cgx, cgz, types, path);
+            }
+            Assert.False(setting.MotionPossible);
+            Assert.True(analyzer.OptimalCGxFound && analyzer.OptimalCGyFound && analyzer.OptimalCGzFound);
+            DynamicXBotSettings optimal = analyzer.GetOptimalXBotSettings();
+            Assert.Equal(0.003, optimal.Payloadcgxm, 9);
+            Assert.Equal(0.002, optimal.Payloadcgzm, 9);
+            Assert.True(optimal.EvaluationResult > 0);
+        }
+
+        // The finished-tracing handler's charts, one series each: the eight of a PMC that traces eight channels (three traced here)
+        private static SeriesCollection[] Charts(List<TMXITraceData> traces)
+        {
+            return Enumerable.Range(0, 8).Select(i =>
+            {
+                var values = new GearedValues<double>();
+                values.AddRange(traces[i < 3 ? i : 1].trace_buf);
+                return new SeriesCollection { new GLineSeries { Values = values } };
+            }).ToArray();
         }
 
         private DiagnosticsFileInfo Chosen(bool snapshot, bool fieldbus, bool errorLog, DateTime? day = null)

@@ -182,6 +182,8 @@ namespace NORDATIX
                 _defaultXbotDynamicSettings.Payloadcgxm = double.Parse(InputDefCgX.TextboxContent);
                 _defaultXbotDynamicSettings.Payloadcgzm = double.Parse(InputDefCgZ.TextboxContent);
                 _defaultXbotDynamicSettings.Payloadeqmasskg = double.Parse(InputDefPayload.TextboxContent);
+                _dynamicMotionSettings = new DynamicMotionSettings { StartingXm = 0.06, StartingYm = 0.12,
+                    EndingXm = double.Parse(InputEndXm.TextboxContent), EndingYm = double.Parse(InputEndYm.TextboxContent) };
                 _sweep1 = new AutoSweepSetting();
                 _sweep2 = new AutoSweepSetting();
                 _sweep1.SweepParam = (DYNAMICSWEEPPARAMETER)InputSweep1.SelectedIndex;
@@ -749,7 +751,30 @@ namespace NORDATIX
             {
                 this.DataCollectionBusyIndicator.IsBusy = false;
                 MessageBox.Show(outputMsg);
+                if (testType != DynamicTestType.AUTOLOGGING && this._dynamicDataAnalyzer.OptimalCGzFound)
+                {
+                    ApplyCalibrationChoice(this._dynamicDataAnalyzer.GetOptimalXBotSettings());
+                }
             }));
+        }
+
+        /// <summary>
+        /// Offers the calibrated CG (mm) to keep, change or reset, then defines XBot 1's stereotype with the choice
+        /// </summary>
+        private void ApplyCalibrationChoice(DynamicXBotSettings optimalSettings)
+        {
+            var calibrationWindow = new CalibrationOptionsWindow(optimalSettings.Payloadcgxm * 1000d,
+                optimalSettings.Payloadcgym * 1000d, optimalSettings.Payloadcgzm * 1000d, 1);
+            calibrationWindow.ShowDialog();
+            var chosenSettings = calibrationWindow.UserRequest == 2 ? _defaultXbotDynamicSettings : optimalSettings;
+            MoverStereotypeData tempMSData = new MoverStereotypeData();
+            tempMSData.performanceLevel = _defaultXbotDynamicSettings.PerfLevel;
+            tempMSData.payloadkg = _defaultXbotDynamicSettings.Payloadeqmasskg;
+            tempMSData.payloadCGXm = calibrationWindow.UserRequest == 1 ? calibrationWindow.CurrentCgx / 1000d : chosenSettings.Payloadcgxm;
+            tempMSData.payloadCGYm = calibrationWindow.UserRequest == 1 ? calibrationWindow.CurrentCgy / 1000d : chosenSettings.Payloadcgym;
+            tempMSData.payloadCGZm = calibrationWindow.UserRequest == 1 ? calibrationWindow.CurrentCgz / 1000d : chosenSettings.Payloadcgzm;
+            XbotCommands.DefineMoverStereotype(0, 1, tempMSData);
+            XbotCommands.AssignStereotypeToMover(1, 1, 0);
         }
 
         private async void EvalCGButton_Click(object sender, RoutedEventArgs e)

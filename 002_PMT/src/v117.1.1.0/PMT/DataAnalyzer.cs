@@ -255,7 +255,7 @@ namespace NORDATIX
         private DynamicXBotSettings EvaluateDynamicPerformance(DynamicXBotSettings currentSetting, SeriesCollection[] loggedData,
             List<LOGGEDMOTIONTYPES> loggedTypes, DynamicMotionSettings userPath, DynamicTestType testType = DynamicTestType.NON_ISOLATED, DynamicMotionDirection motionDirection = DynamicMotionDirection.NONE)
         {
-            if (loggedData.Count() == 6)
+            if (loggedData.Count() >= 6)
             {
                 List<double[]> PMCLoggedValues = new List<double[]>();
                 int numLoggedSamples = loggedData[0].ElementAt(0).Values.Count;

@@ -143,14 +143,14 @@ namespace PMCLIB
             return Conn();
         }
 
-        /// <summary>Clears the error log (0), the warning log (1) or both (other).</summary>
+        /// <summary>Clears the warning log (1) or the error log (2), the numbers the diagnostics panel sends.</summary>
         public int DeleteErrLogInfo(int type)
         {
             if (Conn() != OK) return Conn();
+            if (type != 1 && type != 2) return Invalid;
             lock (SimulatedPMC.Sync)
             {
-                if (type != 1) SimulatedPMC.ErrorLog.Clear();
-                if (type != 0) SimulatedPMC.WarningLog.Clear();
+                (type == 1 ? SimulatedPMC.WarningLog : SimulatedPMC.ErrorLog).Clear();
             }
             return OK;
         }

@@ -66,6 +66,32 @@ namespace PMT.Tests
             finally { File.Delete(path); }
         }
 
+        // With No PMC (Offline Mode, every feature on): Window_Loaded fills the tabs from the default settings,
+        // which SaveConfigToXMLFile saves and LoadConfigFromXMLFile gives back
+        [Fact]
+        public void PmtConfiguratorOfflineDefaultsSavedToXmlAndLoadedBack()
+        {
+            Version version = PMCConstants.PMCVersion;
+            PMCConstants.PMCVersion = new Version(int.MaxValue, int.MaxValue);
+            string path = Path.GetTempFileName();
+            try
+            {
+                ConfigurationXMLWorker.GetDefaultXMLConfigSettings(out var sys, out var xbots, out var layoutSettings, out var feedback, out var homes);
+                var layout = LayoutTab(layoutSettings, sys);
+                Assert.NotEmpty(layout.Items);
+                Assert.Equal(xbots.GetXbotCount(), homes.GetXbotHomeInfos().Count());
+                ConfigurationXMLWorker.SaveConfigurationToXML(path, (ISystemSettingsInfo)sys, xbots, layout, feedback);
+                ConfigurationXMLWorker.LoadConfigurationFromXML(path, out var fileSys, out var fileXbots, out var fileLayout, out _, out _, out string warning);
+                Assert.Equal(xbots.GetXbotCount(), fileXbots.GetXbotCount());
+                Assert.Equal(layout.Items.Select(f => (f.GridPosX, f.GridPosY)), LayoutTab(fileLayout, fileSys).Items.Select(f => (f.GridPosX, f.GridPosY)));
+            }
+            finally
+            {
+                File.Delete(path);
+                PMCConstants.PMCVersion = version;
+            }
+        }
+
         // A layout without its master flyway is refused before anything is saved or written.
         [Fact]
         public async Task PmtConfiguratorLayoutWithoutMasterFlywayIsRefused()

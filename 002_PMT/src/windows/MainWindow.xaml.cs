@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using RALVEVIK;
 
@@ -153,11 +154,24 @@ namespace NORDATIX
 
         private void Connect_Click(object sender, RoutedEventArgs e)
         {
-            new NetManagerWindow(ref _netConnManager) { Owner = this }.ShowDialog();
+            var netManagerWindow = new NetManagerWindow(ref _netConnManager) { Owner = this };
+            netManagerWindow.InputPMCIP.Address = Properties.Settings.Default.PMCIP;
+            netManagerWindow.ShowDialog();
+        }
+
+        private void OfflineMode_Click(object sender, RoutedEventArgs e)
+        {
+            PMInfoLoader.UpdatePMTOfflineMode(((MenuItem)sender).IsChecked, _sysInfoManager.GetSystemConfigurationWorker());
         }
 
         private async void Configuration_Click(object sender, RoutedEventArgs e)
         {
+            // The configurator shows the configuration read from the PMC (not read from a PMC without a valid licence), or offline the defaults.
+            if (!SystemInfoBindingClass.Instance.IsPMTOfflineMode && _sysInfoManager.GetSystemConfigurationWorker().GetCurrentSystemSettings() == null)
+            {
+                MessageBox.Show(this, "The configuration has not been read from the PMC.", "PMC Configuration");
+                return;
+            }
             new ConfiguratorWindow(_sysInfoManager.GetSystemConfigurationWorker()) { Owner = this }.ShowDialog();
             await Task.Run(() => PMCUpdateHelper.StartPMCUpdateIfNeeded(this));
         }

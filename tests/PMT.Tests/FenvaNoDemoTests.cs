@@ -31,7 +31,7 @@ namespace PMT.Tests
         {
             StopAsTheGuiDoes();
             // the demo's task ends with a StopDemo of its own; let it finish before the next test
-            WaitFor(() => Messages("Called StopDemo()") >= 2 && _sinceLastMessage.ElapsedMilliseconds > 500, 3);
+            Pmc.Until(() => Messages("Called StopDemo()") >= 2 && _sinceLastMessage.ElapsedMilliseconds > 500, 3);
             UINotifier.EventMessageRaised -= OnMessage;
             FlywayDemos.EventDemoStopped -= OnDemoStopped;
         }
@@ -59,17 +59,6 @@ namespace PMT.Tests
             lock (_messages) return _messages.Count(m => m.StartsWith(start));
         }
 
-        private static bool WaitFor(Func<bool> condition, double seconds)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.Elapsed.TotalSeconds > seconds) return false;
-                Thread.Sleep(50);
-            }
-            return true;
-        }
-
         // A connected PMC, this program master, with the flyway grid and the movers given
         private void SetupPMC(int columns, int rows, params (int id, double x, double y)[] movers)
         {
@@ -83,7 +72,7 @@ namespace PMT.Tests
         // Runs until every mover has moved away from where it was set up; all stay levitated on the flyways
         private void AssertAllMoversMove(double seconds = 8)
         {
-            Assert.True(WaitFor(() => SimulatedPMC.Movers.All(m => Distance(m.Value.Position, _setupPositions[m.Key]) > 0.01), seconds),
+            Assert.True(Pmc.Until(() => SimulatedPMC.Movers.All(m => Distance(m.Value.Position, _setupPositions[m.Key]) > 0.01), seconds),
                 "not every mover moved");
             Assert.Equal(0, Messages("Stopping Demo"));
             double width = SimulatedPMC.FlywayColumns * SimulatedPMC.FlywaySize, height = SimulatedPMC.FlywayRows * SimulatedPMC.FlywaySize;
@@ -99,7 +88,7 @@ namespace PMT.Tests
         private static void AssertReaches(params (int id, double x, double y)[] targets)
         {
             var reached = new HashSet<int>();
-            Assert.True(WaitFor(() =>
+            Assert.True(Pmc.Until(() =>
             {
                 foreach (var t in targets.Where(t => Distance(SimulatedPMC.Movers[t.id].Position, new[] { t.x, t.y }) < 0.001))
                     reached.Add(t.id);
@@ -119,7 +108,7 @@ namespace PMT.Tests
             Assert.False(DemoClasses._isDemoRunning);
             Assert.True(_stoppedEvents >= 1);
             Assert.True(Messages("Called StopDemo()") >= 1);
-            Assert.True(WaitFor(() => SimulatedPMC.Movers.Values.All(m => m.State == XBOTSTATE.STOPPED || m.State == XBOTSTATE.IDLE), 3),
+            Assert.True(Pmc.Until(() => SimulatedPMC.Movers.Values.All(m => m.State == XBOTSTATE.STOPPED || m.State == XBOTSTATE.IDLE), 3),
                 "movers still moving");
             var still = SimulatedPMC.Movers.ToDictionary(m => m.Key, m => m.Value.Position);
             Thread.Sleep(300);
@@ -198,8 +187,8 @@ namespace PMT.Tests
             // group move labelled 998, then the demo starts over with the circulation, whose first macro run is labelled 1001
             var commands = (IXBotCommands)new PMCCommands(PMCXI.PmcxiStatic, TM4A.Tm4aStatic, AM4A.Am4aStatic);
             bool Labelled(int label) => SimulatedPMC.Movers.Keys.Any(id => commands.GetXbotStatus(id).cmdLabel == label);
-            Assert.True(WaitFor(() => Labelled(998) || !DemoClasses._isDemoRunning, 75) && DemoClasses._isDemoRunning, "the pattern did not reach its end");
-            Assert.True(WaitFor(() => Labelled(1001) || !DemoClasses._isDemoRunning, 10) && DemoClasses._isDemoRunning, "the demo did not start over");
+            Assert.True(Pmc.Until(() => Labelled(998) || !DemoClasses._isDemoRunning, 75) && DemoClasses._isDemoRunning, "the pattern did not reach its end");
+            Assert.True(Pmc.Until(() => Labelled(1001) || !DemoClasses._isDemoRunning, 10) && DemoClasses._isDemoRunning, "the demo did not start over");
             Assert.Equal(0, Messages("Stopping Demo"));
             StopAndCheckStopped();
         }
@@ -210,7 +199,7 @@ namespace PMT.Tests
             SetupPMC(4, 1, (1, 0.12, 0.12), (2, 0.36, 0.12), (3, 0.60, 0.12));
             _demos.FourXbots4X1TradeShowDemo();
             Assert.True(DemoClasses._isDemoRunning);
-            Assert.True(WaitFor(() => !DemoClasses._isDemoRunning, 8), "demo did not stop by itself");
+            Assert.True(Pmc.Until(() => !DemoClasses._isDemoRunning, 8), "demo did not stop by itself");
             Assert.Equal(1, Messages("Incorret number of XBOTs, will deactivate XBOTs"));
             Assert.Equal(0, Messages("Failed to deactivate XBOTs"));
             Assert.True(Messages("Called StopDemo()") >= 1);

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using LiveCharts;
 using LiveCharts.Geared;
 using NORDATIX;
@@ -49,17 +47,6 @@ namespace PMT.Tests
             return commands;
         }
 
-        private static bool WaitFor(Func<bool> condition, double seconds)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.Elapsed.TotalSeconds > seconds) return false;
-                Thread.Sleep(20);
-            }
-            return true;
-        }
-
         // NetManagerWindow.ConnectToSpecifiedPMC_Click: discovery probe to the typed address, then connect to what it answered
         [Fact]
         public void PmtWindowJob_NetManagerConnectsToTypedAddress()
@@ -101,7 +88,7 @@ namespace PMT.Tests
         {
             // the program monitors the movers from the connection on; a trace names a mover by its monitored slot
             Assert.Equal(PMCRTN.OK, XbotsMonitor.StartXbotsMonitoring());
-            Assert.True(WaitFor(() => XbotsMonitor.GetSlotIDZeroBased(1) == 0, 5), "mover 1 not monitored");
+            Assert.True(Pmc.Until(() => XbotsMonitor.GetSlotIDZeroBased(1) == 0, 5), "mover 1 not monitored");
             var tracer = new DataTracerLogger();
             string finished = null;
             tracer.EventSuccessfullyFinishedTracing += (s, e) => finished = "ok";
@@ -114,7 +101,7 @@ namespace PMT.Tests
             Assert.Equal(0, tracer.StartTracing());
             Assert.Equal(PMCRTN.OK, ((IXBotCommands)commands).LinearMotionSI(1, 1, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.DIRECT,
                 targetX, 0.06, 0, 1, 10, 0).PmcRtn);
-            Assert.True(WaitFor(() => finished != null, 10), "tracing did not finish");
+            Assert.True(Pmc.Until(() => finished != null, 10), "tracing did not finish");
             Assert.Equal("ok", finished);
             Assert.True(tracer.IsTracingDataAvailable);
             descriptions = tracer.GetTraceDescriptions();

@@ -113,17 +113,18 @@ namespace PMCLIB
             }, out travelTime);
         }
 
-        /// <summary>Moves one axis (AXISNAMES order x, y, z, rx, ry, rz) to tPos (absolute) or by tPos (relative).</summary>
+        /// <summary>Moves one axis (AXISNAMES: x = 1 ... rz = 6) to tPos (absolute) or by tPos (relative).</summary>
         public int LinearSingleAxesMotion(int cmdLabel, int regionID, int xbotID, int posMode, AM4AAxisP2PParams p, double timeout, int priority)
         {
-            if (p.axisID < 0 || p.axisID > 5 || !(p.mvel > 0) || !Enum.IsDefined(typeof(POSITIONMODE), posMode)) return Invalid;
+            int axis = p.axisID - 1;
+            if (axis < 0 || axis > 5 || !(p.mvel > 0) || !Enum.IsDefined(typeof(POSITIONMODE), posMode)) return Invalid;
             return (int)Send(xbotID, cmdLabel, m =>
             {
                 double[] s = m.FinalTarget;
-                double t = posMode == (int)POSITIONMODE.RELATIVE ? s[p.axisID] + p.tPos : p.tPos;
+                double t = posMode == (int)POSITIONMODE.RELATIVE ? s[axis] + p.tPos : p.tPos;
                 var target = new double?[6];
-                target[p.axisID] = t;
-                if (p.axisID < 2 && !SimulatedPMC.InArea(p.axisID == 0 ? t : s[0], p.axisID == 1 ? t : s[1])) return double.NaN;
+                target[axis] = t;
+                if (axis < 2 && !SimulatedPMC.InArea(axis == 0 ? t : s[0], axis == 1 ? t : s[1])) return double.NaN;
                 return m.Enqueue(target, p.mvel, cmdLabel);
             }, out _);
         }
@@ -653,13 +654,16 @@ namespace PMCLIB
 
         // ---- functions: motions recorded once, run on chosen movers ----
 
-        public int StartFunction(int functionID, int option)
+        /// <summary>Starts recording a function for xbotCount movers; gives its ID, the next free one, back.</summary>
+        public int StartFunction(int xbotCount, out int functionID)
         {
+            functionID = 0;
             if (Conn() != OK) return Conn();
             lock (SimulatedPMC.Sync)
             {
-                if (functionID < 1 || SimulatedPMC.OpenFunction != 0) return Invalid;
-                SimulatedPMC.Functions[functionID] = new SimulatedPMC.SimFunction();
+                if (xbotCount < 1 || SimulatedPMC.OpenFunction != 0) return Invalid;
+                functionID = Enumerable.Range(1, SimulatedPMC.Functions.Count + 1).First(id => !SimulatedPMC.Functions.ContainsKey(id));
+                SimulatedPMC.Functions[functionID] = new SimulatedPMC.SimFunction { XbotCount = xbotCount };
                 SimulatedPMC.OpenFunction = functionID;
             }
             return OK;
@@ -709,7 +713,7 @@ namespace PMCLIB
             {
                 if (!SimulatedPMC.Functions.TryGetValue(functionID, out var f) || !f.Enabled) return NotFound;
                 var recorded = f.Commands.Select(c => c.xbot).Distinct().ToList();
-                if (xbotIDs == null || xbotIDs.Length < recorded.Count) return Invalid;
+                if (xbotIDs == null || xbotIDs.Length < Math.Max(recorded.Count, f.XbotCount)) return Invalid;
                 for (int k = 0; k < recorded.Count; k++)
                 {
                     var r = SimulatedPMC.CheckMover(xbotIDs[k], out _);

@@ -58,6 +58,7 @@ namespace PMCLIB
         internal sealed class SimFunction
         {
             public bool Enabled;
+            public int XbotCount;
             public readonly List<(int xbot, int label, Func<SimMover, double> cmd)> Commands = new List<(int, int, Func<SimMover, double>)>();
         }
         internal static int OpenFunction;
@@ -103,6 +104,7 @@ namespace PMCLIB
 
         static SimulatedPMC()
         {
+            StartLayout();
             ResetParts += ResetRaw;
             ResetRaw();
         }
@@ -186,12 +188,6 @@ namespace PMCLIB
         internal static SimMover[] MoversOnFlyway(int flywayID)
         {
             return Movers.Values.Where(m => { var p = m.Position; return FlywayAt(p[0], p[1]) == flywayID; }).ToArray();
-        }
-
-        /// <summary>Zero-based slot of a mover (its place in the PMC's mover table), or -1.</summary>
-        internal static int SlotOf(int xbotID)
-        {
-            return Movers.Keys.ToList().IndexOf(xbotID);
         }
 
         internal static SimMover MoverInSlot(int slot)

@@ -1,6 +1,9 @@
 // Stand-in for the maker's PMCLIB (not in this repository): the state of one simulated PMC.
 // Every facade of this stand-in (PMCCommands, PMAppCommands, PMCXI, TM4A, AM4A, TraceService)
 // acts on this one state. Tests and examples set it up with SimulatedPMC.Setup.
+// Until Setup is called, the PMC has the layout that the environment variable SIMULATED_PMC names, as
+// COLUMNSxROWS or COLUMNSxROWS:MOVERS (default 2x2): that grid of flyways and MOVERS movers (default one a flyway),
+// IDs from 1, each at the centre of the next flyway in order (along x, then y). Setup replaces it.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -207,6 +210,17 @@ namespace PMCLIB
         public static void Setup(int columns, int rows, params (int id, double x, double y)[] movers)
         {
             Setup("127.0.0.1", columns, rows, movers);
+        }
+
+        /// <summary>The layout that SIMULATED_PMC names (see the top of this file), set before any Setup.</summary>
+        private static void StartLayout()
+        {
+            string[] layout = (Environment.GetEnvironmentVariable("SIMULATED_PMC") ?? "2x2").Split('x', ':');
+            FlywayColumns = int.Parse(layout[0]);
+            FlywayRows = int.Parse(layout[1]);
+            int movers = layout.Length > 2 ? int.Parse(layout[2]) : FlywayColumns * FlywayRows;
+            for (int i = 0; i < movers; i++)
+                Movers[i + 1] = new SimMover(i + 1, FlywaySize * (i % FlywayColumns + 0.5), FlywaySize * (i / FlywayColumns + 0.5));
         }
 
         /// <summary>As Setup, with the address at which the PMC answers.</summary>

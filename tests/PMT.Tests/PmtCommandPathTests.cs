@@ -27,6 +27,35 @@ namespace PMT.Tests
             Assert.Equal(new[] { 0.36, 0.24 }, Pmc.Pos(1).Take(2), new Tol());
         }
 
+        // SingleAxisMotionGuiCtrl (SINGLE_COMMAND): { cmdLabel, 1, xbotID, posMode, AM4AAxisP2PParams { axisID = (int)AXIS }, 0.0, priority }
+        [Fact]
+        public void SingleAxisControlMovesTheSelectedAxisOnly()
+        {
+            Pmc.Levitated(1, 3, (1, 0.12, 0.12));
+            var p = new AM4AAxisP2PParams { axisID = (int)AXIS.Y, tPos = 0.6, mvel = 1, macc = 10 };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.SINGLE_COMMAND, "LinearSingleAxesMotion", new object[] { 4, 1, 1, (int)POSITIONMODE.ABSOLUTE, p, 0.0, 0 }));
+            Pmc.WaitIdle(1);
+            Assert.Equal(new[] { 0.12, 0.6, 0 }, Pmc.Pos(1).Take(3), new Tol());
+        }
+
+        // StartFunction (UI): { number of XBots, 0 }, the new function's ID given back in args[1]; EndFunction (CMD_VIA_AGVPATH);
+        // RunFunction (PMCAPIV2): { mode, functionID, XBot IDs }
+        [Fact]
+        public void FunctionRecordedForOneMoverRunsOnAnother()
+        {
+            Pmc.Levitated(2, 2, (1, 0.12, 0.12), (2, 0.12, 0.36));
+            object[] start = { 1, 0 };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.UI, "StartFunction", start));
+            Assert.Equal(1, start[1]);
+            var p = new AM4ALinearParams { posX = 0.36, posY = 0.36, mvel = 1, macc = 10 };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.GUICTRL, "Move2PositionLinear", new object[] { 5, 1, 1, 0, 0, p, 0.0, 0.0 }));
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_AGVPATH, "EndFunction", new object[0]));
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.PMCAPIV2, "RunFunction", new object[] { 0, 1, new[] { 2 } }));
+            Pmc.WaitIdle(2);
+            Assert.Equal(new[] { 0.36, 0.36 }, Pmc.Pos(2).Take(2), new Tol());
+            Assert.Equal(new[] { 0.12, 0.12 }, Pmc.Pos(1).Take(2), new Tol());
+        }
+
         // RotaryMotionSpinGuiCtrl (USERCTRL): { cmdLabel, 0, xbotID, omega, alpha, rotTime, startAngle, 0, phase } with floats
         [Fact]
         public void SpinControlTurnsTheMoverAndReturnsItsFinalPhase()

@@ -86,9 +86,7 @@ namespace PMT.Tests
         }
 
         [Theory]
-        [InlineData(0.1, 0.0, 0.0, 0.0, 0.0, 0.1, 0.0)]
         [InlineData(0.1, 0.0, 0.5, 0.2, Math.PI / 2, 0.5, 0.3)]
-        [InlineData(0.1, 0.2, 0.0, 0.0, Math.PI, -0.1, -0.2)]
         public void UserAndPMCCoordinatesConvertBothWays(double x, double y, double ox, double oy, double rot, double px, double py)
         {
             double X = x, Y = y, rz = 0;

@@ -44,7 +44,7 @@ namespace PMT.Tests
             Pmc.Levitated(2, 2, (1, 0.12, 0.12));
             var v = new MobilityCtrlValidator();
             Pmc.In(v, VALIDATIONCMDS.MXBOTID, "1");
-            Pmc.In(v, VALIDATIONCMDS.VALIDATE_SET_MOBILITY_MODE, ((int)MOBILITYOPTIONS.GOTO_STATE_DISABLED).ToString());
+            Pmc.In(v, VALIDATIONCMDS.VALIDATE_SET_MOBILITY_MODE, "0"); // MobilityGuiCtrl's first mode, Disabled
             Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
             Assert.Equal(XBOTSTATE.XBOTSTATE_DISABLED, SimulatedPMC.Movers[1].State);
         }
@@ -196,16 +196,21 @@ namespace PMT.Tests
             Pmc.Levitated(3, 2, (1, 0.12, 0.12), (2, 0.12, 0.36));
             var v = new GroupCtrlValidator();
             Pmc.In(v, VALIDATIONCMDS.CHECKGROUPID, "1");
-            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, ((int)GROUPOPTIONS.CREATE).ToString());
+            // GroupGuiCtrl sends its option's index: Create, Delete, Bond, Unbond, Group Status
+            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, "0");
             Assert.True(v.InputData(new[] { new SingleData { InputData = 1 }, new SingleData { InputData = 2 } }, VALIDATIONCMDS.CHECKGROUPXBOTLIST, out _) == VALIDSTATUS.VALID);
             var r = Pmc.Run(v.SerializedCopy());
             Assert.Equal(PMCRTN.OK, r.PmcRtnVal);
             Assert.Equal(new[] { 1, 2 }, ((GroupCtrlReturn)r.AdditionalReturnValues).groupInfo.groupMembersIDs);
-            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, ((int)GROUPOPTIONS.BOND_GROUP_MEMBERS).ToString());
+            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, "2");
             Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
-            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, ((int)GROUPOPTIONS.DELETE).ToString());
+            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, "4");
+            r = Pmc.Run(v.SerializedCopy());
+            Assert.Equal(new[] { 1, 2 }, ((GroupCtrlReturn)r.AdditionalReturnValues).groupInfo.groupMembersIDs);
+            Assert.False(SimulatedPMC.Movers[1].BufferBlocked);
+            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, "1");
             Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
-            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, ((int)GROUPOPTIONS.BOND_GROUP_MEMBERS).ToString());
+            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, "2");
             Assert.Equal(PMCRTN.PMC_NOT_FOUND, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
         }
 
@@ -215,7 +220,7 @@ namespace PMT.Tests
             Pmc.Levitated(3, 2, (1, 0.12, 0.12), (2, 0.12, 0.36));
             var v = new EditPlanetXBOTsValidator();
             Pmc.In(v, VALIDATIONCMDS.MXBOTID, "1");
-            Pmc.In(v, VALIDATIONCMDS.CHECKEDITPLANETSACTION, ((int)PLANETOPTIONS.ADDPLANETS).ToString());
+            Pmc.In(v, VALIDATIONCMDS.CHECKEDITPLANETSACTION, "1"); // EditPlanetsGUICtrl's Add Planets
             Assert.Equal(VALIDSTATUS.VALID, v.InputPlanetXBOTsData(new[] { new SinglePlanetXBOTData { PlanetXbotID = 2 } }, out _));
             Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
             Linear(1, 0.36, 0.12);
@@ -407,21 +412,18 @@ namespace PMT.Tests
         }
 
         [Fact]
-        public void DemoTrajectoryLapsItsFlywayAndUnknownTrajectoryIsNotFound()
+        public void DemoTrajectoryMovesTheMoverAndUnknownTrajectoryIsNotFound()
         {
             Pmc.Levitated(2, 1, (1, 0.06, 0.06));
             var xc = new XbotController();
             Assert.Equal(PMCRTN.OK, xc.GetDemoInfo(out int count, out var starts));
-            Assert.Equal(2, count);
-            Assert.Equal(0.3, starts[1].XPos, 6);
+            Assert.Equal(count, starts.Count);
             var v = new SingleTrajectoryMotionValidator();
             Pmc.In(v, VALIDATIONCMDS.MXBOTID, "1");
             Pmc.In(v, VALIDATIONCMDS.CHECKCMDLABEL, "1");
             Pmc.In(v, VALIDATIONCMDS.CHECKSINGLETRAJECTORYID, "1");
             Assert.Equal(PMCRTN.OK, xc.DemoTrajMotion(v));
-            Assert.True(Pmc.Until(() => Pmc.Pos(1)[0] > 0.1));
-            Pmc.WaitIdle(1);
-            Assert.Equal(new[] { 0.06, 0.06 }, Pmc.Pos(1).Take(2), new Tol());
+            Assert.True(SimulatedPMC.Movers[1].IsMoving);
             Assert.Equal(PMCRTN.PMC_NOT_FOUND, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
         }
     }

@@ -130,6 +130,7 @@ namespace PMT.Tests
             Assert.Equal(PMCRTN.PMC_NOT_FOUND, Run(V3(COMMANDTYPE.GETBORDERSTATUS, (VALIDATIONCMDS.CHECKBORDERID, "1"))).PmcRtnVal);
             var r = Run(V3(COMMANDTYPE.GETBORDERXBOTS));
             Assert.Equal(PMCRTN.OK, r.PmcRtnVal);
+            Assert.Equal(0, ((BorderXbotInfo)r.AdditionalReturnValues).xbotCount);
         }
 
         [Theory]

@@ -52,7 +52,7 @@ namespace NORDATIX
             _mainWindow.DefineZoneGuiCtrlBottom.SendCommandClick += new RoutedEventHandler(UserGuiCommand_ClickV2);
         }
 
-        private void UserGuiCommand_Click(object sender, RoutedEventArgs e)
+        internal void UserGuiCommand_Click(object sender, RoutedEventArgs e)
         {
             if (e.OriginalSource is IGeneralValidator)
             {

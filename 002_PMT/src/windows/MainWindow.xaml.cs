@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -41,9 +40,7 @@ namespace NORDATIX
             _externalDemos = new ExternalDemos();
 
             // The V1 controls that CommandProcessor does not hook go to the same handler as the ones it does.
-            RoutedEventHandler runCommand = (RoutedEventHandler)typeof(CommandProcessor)
-                .GetMethod("UserGuiCommand_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                .CreateDelegate(typeof(RoutedEventHandler), _cmdProcessor);
+            RoutedEventHandler runCommand = _cmdProcessor.UserGuiCommand_Click;
             LevitationCtrlBottom.LevitationClick += runCommand;
             MobilityCtrlBottom.MobilityClick += runCommand;
             ShortAxesCtrlBottom.ShortAxesMotionClick += runCommand;
@@ -102,6 +99,7 @@ namespace NORDATIX
             PMCConstants.PMCVersion = _sysInfoManager.GetPMCVersion();
             PMInfoLoader.UpdatePMCConnectionStatus(true);
             PMInfoLoader.UpdatePMCStatus(APIHelper.SysCommands.GetPMCStatus());
+            _mastershipManager.GainMastership();
             _sysInfoManager.StartSysMonitor();
             _mastershipManager.StartMonitoringMastership();
             XbotsMonitor.StartXbotsMonitoring();

@@ -43,7 +43,7 @@ namespace PMCLIB
 
         public int LandingControl(int regionID, int xbotID, int want, int speed, float force)
         {
-            if (force < 0) return Invalid;
+            if (force < -50 || force > 50) return Invalid;
             return LandingControl(regionID, xbotID, want, speed);
         }
 
@@ -758,19 +758,19 @@ namespace PMCLIB
                 var on = SimulatedPMC.MoversInZone(new SimulatedPMC.SimZone { Xbl = d.bl.x, Ybl = d.bl.y, Xtr = d.tr.x, Ytr = d.tr.y });
                 int[] Of(int type) => road.Spaces.Where(s => s.Value == type).Select(s => s.Key).ToArray();
                 status.xbots = on; status.nXbots = on.Length;
-                status.entrances = Of(0); status.nEntrances = status.entrances.Length;
-                status.exits = Of(1); status.nExits = status.exits.Length;
-                status.buffers = Of(2); status.nBuffers = status.buffers.Length;
+                status.entrances = Of(1); status.nEntrances = status.entrances.Length;
+                status.exits = Of(2); status.nExits = status.exits.Length;
+                status.buffers = Of(3); status.nBuffers = status.buffers.Length;
                 status.bl = d.bl; status.tr = d.tr;
             }
             return OK;
         }
 
-        /// <summary>Marks a space of a road as entrance (0), exit (1) or buffer (2).</summary>
+        /// <summary>Marks a space of a road as unused (0), entrance (1), exit (2) or buffer (3).</summary>
         public int ConfigRoadSpace(int roadID, int spaceIndex, int spaceType)
         {
             if (Conn() != OK) return Conn();
-            if (spaceIndex < 0 || spaceType < 0 || spaceType > 2) return Invalid;
+            if (spaceIndex < 0 || spaceType < 0 || spaceType > 3) return Invalid;
             lock (SimulatedPMC.Sync)
             {
                 if (!SimulatedPMC.Roads.TryGetValue(roadID, out var road)) return NotFound;
@@ -791,13 +791,13 @@ namespace PMCLIB
                 status = new AM4ARoadSpaceStatus
                 {
                     spaceType = type, eStatus = on.Length > 0 ? 1 : 0, xbotID = on.FirstOrDefault(),
-                    spaceX = tr.x - bl.x, spaceY = tr.y - bl.y, bl = bl, tr = tr,
+                    spaceX = (bl.x + tr.x) / 2, spaceY = (bl.y + tr.y) / 2, bl = bl, tr = tr,
                 };
             }
             return OK;
         }
 
-        /// <summary>Drives a mover to the centre of a road's entrance space.</summary>
+        /// <summary>Drives a mover to the entry point (centre) of a road's entrance space.</summary>
         public int SendXbotToRoad(int xbotID, int entranceRoadID, int entranceIndex, int exitRoadID, int exitIndex, float maxSpeed, float maxAccel)
         {
             if (Conn() != OK) return Conn();
@@ -805,8 +805,8 @@ namespace PMCLIB
             PMCXYPos bl, tr;
             lock (SimulatedPMC.Sync)
             {
-                if (!SimulatedPMC.Roads.TryGetValue(entranceRoadID, out var road) || !road.Spaces.TryGetValue(entranceIndex, out int t) || t != 0) return NotFound;
-                if (!SimulatedPMC.Roads.TryGetValue(exitRoadID, out var exit) || !exit.Spaces.TryGetValue(exitIndex, out int u) || u != 1) return NotFound;
+                if (!SimulatedPMC.Roads.TryGetValue(entranceRoadID, out var road) || !road.Spaces.TryGetValue(entranceIndex, out int t) || t != 1) return NotFound;
+                if (!SimulatedPMC.Roads.TryGetValue(exitRoadID, out var exit) || !exit.Spaces.TryGetValue(exitIndex, out int u) || u != 2) return NotFound;
                 SimulatedPMC.SpaceBox(road, entranceIndex, out bl, out tr);
             }
             return (int)Send(xbotID, 0, SimulatedPMC.Linear(0, false, LINEARPATHTYPE.DIRECT, (bl.x + tr.x) / 2, (bl.y + tr.y) / 2, maxSpeed), out _);
@@ -817,7 +817,7 @@ namespace PMCLIB
             if (Conn() != OK) return Conn();
             lock (SimulatedPMC.Sync)
             {
-                if (!SimulatedPMC.Roads.TryGetValue(roadID, out var road) || !road.Spaces.TryGetValue(exitIndex, out int t) || t != 1) return NotFound;
+                if (!SimulatedPMC.Roads.TryGetValue(roadID, out var road) || !road.Spaces.TryGetValue(exitIndex, out int t) || t != 2) return NotFound;
             }
             return OK;
         }

@@ -81,7 +81,8 @@ namespace PMCLIB
             }
         }
 
-        /// <summary>Deactivating a zone stops and lands its movers; activating (or returning its movers) levitates them.</summary>
+        /// <summary>As the program names the operations: 1 activates a zone (levitates its movers), 2 deactivates it (stops and
+        /// lands them), 3 enters and 0 leaves discovery mode (the movers stay as they are).</summary>
         public PMCRTN ZoneControl(int zoneID, ZONEOPERATION operation)
         {
             lock (SimulatedPMC.Sync)
@@ -89,8 +90,8 @@ namespace PMCLIB
                 if (!SimulatedPMC.Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
                 if (!SimulatedPMC.Zones.TryGetValue(zoneID, out var z)) return PMCRTN.PMC_NOT_FOUND;
                 if (!Enum.IsDefined(typeof(ZONEOPERATION), operation)) return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
-                if (operation == ZONEOPERATION.DISCOVERY_MODE_OPERATION) return PMCRTN.OK;
-                bool activate = operation != ZONEOPERATION.DE_ACTIVATE;
+                if (operation == ZONEOPERATION.DISCOVERY_MODE_OPERATION || operation == ZONEOPERATION.DE_ACTIVATE) return PMCRTN.OK;
+                bool activate = operation == ZONEOPERATION.ACTIVATE;
                 if (activate && SimulatedPMC.Status != PMCSTATUS.PMCSTATUS_OPERATIONAL) return PMCRTN.PMC_INVALID_STATE;
                 foreach (int id in SimulatedPMC.MoversInZone(z))
                 {

@@ -430,7 +430,7 @@ namespace PMCLIB
             lock (SimulatedPMC.Sync)
             {
                 if (!SimulatedPMC.Connected) return PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER;
-                if (!Enum.IsDefined(typeof(XBOTTYPE), moverType) || stereotypeID < 1 || stereotypeID > 255 || stereotypeData == null
+                if (!Enum.IsDefined(typeof(XBOTTYPE), moverType) || stereotypeID < 0 || stereotypeID > 255 || stereotypeData == null
                     || stereotypeData.payloadkg < 0 || stereotypeData.emergencyDeceleration < 0)
                     return PMCRTN.PMCRTN_INVALID_INPUT_DATA;
                 SimulatedPMC.Stereotypes[((int)moverType, stereotypeID)] = stereotypeData.Copy();

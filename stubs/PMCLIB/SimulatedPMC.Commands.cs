@@ -11,7 +11,7 @@ namespace PMCLIB
     public static partial class SimulatedPMC
     {
         /// <summary>Motion macros use IDs in this range; movers use the IDs below it.</summary>
-        public const int FirstMacroID = 128, LastMacroID = 191;
+        public const int FirstMacroID = 128, LastMacroID = 255;
         /// <summary>Speeds used where a command gives none (6-DOF, auto-driving).</summary>
         public const double DefaultSpeed = 1.0, DefaultRotarySpeed = 1.0;
 
@@ -478,10 +478,9 @@ namespace PMCLIB
                         g = null;
                         break;
                     case GROUPOPTIONS.BOND_GROUP_MEMBERS:
-                    case GROUPOPTIONS.BONDDECOUPLE:
                         if (Groups.Any(o => o.Key != groupID && o.Value.Bonded && o.Value.Members.Intersect(g.Members).Any())) return PMCRTN.PMC_INVALID_STATE;
                         g.Bonded = true;
-                        g.BondOption = option == GROUPOPTIONS.BONDDECOUPLE ? bond : GROUPBONDOPTIONS.FIXED_OFFSET;
+                        g.BondOption = bond;
                         break;
                     case GROUPOPTIONS.UNBOND_GROUP_MEMBERS:
                         g.Bonded = false;

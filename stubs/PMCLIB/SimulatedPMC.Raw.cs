@@ -44,7 +44,8 @@ namespace PMCLIB
         internal static bool SectorOff;
         internal static int SectorState => (int)(Status == PMCSTATUS.PMCSTATUS_OPERATIONAL && !SectorOff ? SECTORSTATE.SECTORSTATE_ACTIVE : SECTORSTATE.SECTORSTATE_INACTIVE);
         internal static uint DigitalOutput;
-        internal static readonly SortedDictionary<int, int> XidStations = new SortedDictionary<int, int>();
+        /// <summary>XID scan stations by ID: the mover each was made for and its bounds (that mover's flyway).</summary>
+        internal static readonly SortedDictionary<int, (int xbotID, SimZone box)> XidStations = new SortedDictionary<int, (int, SimZone)>();
         internal static readonly Dictionary<ulong, int> XidKeys = new Dictionary<ulong, int>();
         internal static readonly SortedSet<int> AccidentFlyways = new SortedSet<int>();
         internal static readonly Dictionary<int, MoverExtra> Extras = new Dictionary<int, MoverExtra>();

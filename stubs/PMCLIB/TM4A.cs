@@ -688,15 +688,21 @@ namespace PMCLIB
             return OK;
         }
 
-        /// <summary>Defines a scan station at the given mover's place.</summary>
-        public int CreateXIDScanStation(int xbotID, int stationType, double x, double y, double rz, double reserved)
+        /// <summary>Defines a scan station on the given mover's flyway; gives back its ID and bounds.</summary>
+        public int CreateXIDScanStation(int xbotID, out int stationID, out double minX, out double minY, out double maxX, out double maxY)
         {
+            stationID = 0;
+            minX = minY = maxX = maxY = 0;
             int r = SimulatedPMC.CheckMoverID(xbotID);
             if (r != OK) return r;
             lock (SimulatedPMC.Sync)
             {
-                int id = SimulatedPMC.XidStations.Count == 0 ? 1 : SimulatedPMC.XidStations.Keys.Max() + 1;
-                SimulatedPMC.XidStations[id] = xbotID;
+                double[] p = SimulatedPMC.Movers[xbotID].Position;
+                double s = SimulatedPMC.FlywaySize;
+                minX = Math.Floor(p[0] / s) * s; minY = Math.Floor(p[1] / s) * s;
+                maxX = minX + s; maxY = minY + s;
+                stationID = SimulatedPMC.XidStations.Count == 0 ? 1 : SimulatedPMC.XidStations.Keys.Max() + 1;
+                SimulatedPMC.XidStations[stationID] = (xbotID, new SimulatedPMC.SimZone { Xbl = minX, Ybl = minY, Xtr = maxX, Ytr = maxY });
             }
             return OK;
         }
@@ -715,15 +721,17 @@ namespace PMCLIB
             return OK;
         }
 
-        public int GetXIDStationStatus(int stationID, out int state, out int xbotID, out int count)
+        /// <summary>The movers on a station, its state (0 idle, 2 done once scanned) and the type of the mover it was made for.</summary>
+        public int GetXIDStationStatus(int stationID, out int count, out int state, out int xbotType)
         {
-            state = xbotID = count = 0;
+            count = state = xbotType = 0;
             if (Conn() != OK) return Conn();
             lock (SimulatedPMC.Sync)
             {
-                if (!SimulatedPMC.XidStations.TryGetValue(stationID, out xbotID)) return NotFound;
-                state = SimulatedPMC.XidScanned ? 1 : 0;
-                count = SimulatedPMC.XidStations.Count;
+                if (!SimulatedPMC.XidStations.TryGetValue(stationID, out var station)) return NotFound;
+                count = SimulatedPMC.MoversInZone(station.box).Length;
+                state = SimulatedPMC.XidScanned ? 2 : 0;
+                xbotType = SimulatedPMC.Extra(station.xbotID).MoverType;
             }
             return OK;
         }
@@ -766,7 +774,11 @@ namespace PMCLIB
         public int RecoverAccidentFlyway(int flywayID)
         {
             if (Conn() != OK) return Conn();
-            lock (SimulatedPMC.Sync) return SimulatedPMC.AccidentFlyways.Remove(flywayID) ? OK : NotFound;
+            lock (SimulatedPMC.Sync)
+            {
+                if (flywayID == 0) { SimulatedPMC.AccidentFlyways.Clear(); return OK; } // 0: all flyways
+                return SimulatedPMC.AccidentFlyways.Remove(flywayID) ? OK : NotFound;
+            }
         }
 
         // ---- external digital I/O ----

@@ -113,14 +113,37 @@ namespace PMT.Tests
                 mvel = 1f, macc = 10f, orientation = 0, direction = 0,
             };
             Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.USERCTRL, "RoadTrafficControl", new object[] { 0, 1, road }));
-            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_AGVPATH, "ConfigRoadSpace", new object[] { 1, 0, 0 }));
-            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_AGVPATH, "ConfigRoadSpace", new object[] { 1, 3, 1 }));
+            // space types as GetRoadSpaceStatus reads them: 0 unused, 1 entrance, 2 exit, 3 buffer
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_AGVPATH, "ConfigRoadSpace", new object[] { 1, 0, 1 }));
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_AGVPATH, "ConfigRoadSpace", new object[] { 1, 3, 2 }));
             Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.TMLID, "SendXbotToRoad", new object[] { 1, 1, 0, 1, 3, 1f, 10f }));
             Pmc.WaitIdle(1);
             Assert.Equal(new[] { 0.12, 0.12 }, Pmc.Pos(1).Take(2), new Tol());
             object[] status = { 1, 0, new AM4ARoadSpaceStatus() };
             Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.UT, "GetRoadSpaceStatus", status));
-            Assert.Equal(1, ((AM4ARoadSpaceStatus)status[2]).xbotID);
+            var space = (AM4ARoadSpaceStatus)status[2];
+            Assert.Equal(1, space.xbotID);
+            Assert.Equal(1, space.spaceType);
+            Assert.Equal(new[] { 0.12, 0.12 }, new[] { space.spaceX, space.spaceY }, new Tol());
+        }
+
+        // XIDCreateStationUserCtrl (CMDSRC_SERVER): { xbotID, 0, 0.0 x 4 }, the station's ID and bounds given back in args[1..5];
+        // XIDStartStationScanUserCtrl and XIDGetStationStatusGuiCtrl (XBOT_CONTROL) then use that ID: { stationID, 0 },
+        // { stationID, 0, 0, 0 } read back as mover count, XID_STATION_STATUS, XBOTTYPE
+        [Fact]
+        public void XidStationCreatedOnAMoverIsScannedAndReportsItsMovers()
+        {
+            Pmc.Levitated(2, 1, (1, 0.36, 0.12));
+            object[] create = { 1, 0, 0.0, 0.0, 0.0, 0.0 };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMDSRC_SERVER, "CreateXIDScanStation", create));
+            Assert.Equal(1, create[1]);
+            Assert.Equal(new[] { 0.24, 0, 0.48, 0.24 }, create.Skip(2).Cast<double>(), new Tol());
+            object[] status = { create[1], 0, 0, 0 };
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.XBOT_CONTROL, "GetXIDStationStatus", status));
+            Assert.Equal(new object[] { 1, 1, (int)XID_STATION_STATUS.IDLE }, status.Take(3));
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.XBOT_CONTROL, "ControlXIDScanStation", new object[] { create[1], 0 }));
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.XBOT_CONTROL, "GetXIDStationStatus", status));
+            Assert.Equal((int)XID_STATION_STATUS.DONE, status[2]);
         }
 
         // On a gained connection MainWindow stores the PMC's version; the loader then sets every feature flag from

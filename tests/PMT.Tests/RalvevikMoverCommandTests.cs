@@ -203,7 +203,13 @@ namespace PMT.Tests
             Assert.Equal(PMCRTN.OK, r.PmcRtnVal);
             Assert.Equal(new[] { 1, 2 }, ((GroupCtrlReturn)r.AdditionalReturnValues).groupInfo.groupMembersIDs);
             Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, "2");
+            Pmc.In(v, VALIDATIONCMDS.CHECKGROUPBONDOPTION, "1"); // the control's bond Option 1: short axes decoupled
             Assert.Equal(PMCRTN.OK, Pmc.Run(v.SerializedCopy()).PmcRtnVal);
+            var lift = new PMCShortAxisPos { z = 0.002 };
+            Assert.Equal(PMCRTN.OK, new XbotController().ShortAxesMotion(1, 0, lift, new PMCShortAxisPos { z = 0.01, rx = 0.1, ry = 0.1, rz = 0.1 }, out _));
+            Pmc.WaitIdle(1);
+            Assert.Equal(0.002, Pmc.Pos(1)[2], 6);
+            Assert.Equal(0, Pmc.Pos(2)[2], 6);
             Pmc.In(v, VALIDATIONCMDS.CHECKGROUPOPTION, "4");
             r = Pmc.Run(v.SerializedCopy());
             Assert.Equal(new[] { 1, 2 }, ((GroupCtrlReturn)r.AdditionalReturnValues).groupInfo.groupMembersIDs);

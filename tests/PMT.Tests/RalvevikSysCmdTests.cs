@@ -26,7 +26,7 @@ namespace PMT.Tests
             Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.LOCALGUICONTROLLER, "DefineZone", def));
             var off = new ZoneControlValidatorAndExecutor();
             Pmc.In(off, VALIDATIONCMDS.CHECKZONEID, "1");
-            Pmc.In(off, VALIDATIONCMDS.CHECKZONEOPERATION, ((int)ZONEOPERATION.DE_ACTIVATE).ToString());
+            Pmc.In(off, VALIDATIONCMDS.CHECKZONEOPERATION, "2"); // ZoneControlGuiCtrl's Deactivate, as CommandProcessor's history names 2
             Assert.Equal(PMCRTN.OK, Pmc.Run(off).PmcRtnVal);
             Assert.False(SimulatedPMC.Movers[1].Levitated);
             Assert.True(SimulatedPMC.Movers[2].Levitated);

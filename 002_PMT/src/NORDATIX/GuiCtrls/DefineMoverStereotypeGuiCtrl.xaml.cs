@@ -7,7 +7,7 @@ namespace NORDATIX
 	/// <summary>
 	/// Interaction logic for DefineMoverStereotypeGuiCtrl.xaml
 	/// </summary>
-	public partial class DefineMoverStereotypeGuiCtrl : UserControl, IGuiInputsValidator
+	public partial class DefineMoverStereotypeGuiCtrl : UserControl, IGuiInputsValidator, IGeneralValidator
 	{
         DefineMoverStereotypeValidatorAndExecutor _validator;
 

@@ -8,7 +8,7 @@ namespace NORDATIX
     /// <summary>
     /// Interaction logic for ConfigDigitalInputCtrl.xaml
     /// </summary>
-    public partial class ConfigDigitalInputCtrl : UserControl, IGuiInputsValidator
+    public partial class ConfigDigitalInputCtrl : UserControl, IGuiInputsValidator, IGeneralValidator
     {
 
         #region Attached Dependency Properties

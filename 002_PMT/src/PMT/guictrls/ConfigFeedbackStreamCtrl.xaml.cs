@@ -8,7 +8,7 @@ namespace NORDATIX
     /// <summary>
     /// Interaction logic for ConfigFeedbackStreamCtrl.xaml
     /// </summary>
-    public partial class ConfigFeedbackStreamCtrl : UserControl, IGuiInputsValidator
+    public partial class ConfigFeedbackStreamCtrl : UserControl, IGuiInputsValidator, IGeneralValidator
     {
         #region Attached Dependency Properties
 

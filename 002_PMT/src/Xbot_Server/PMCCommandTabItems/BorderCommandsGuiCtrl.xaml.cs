@@ -7,7 +7,7 @@ using PMCLIB;
 
 namespace NORDATIX
 {
-    public partial class BorderCommandsGuiCtrl : UserControl, IGuiInputsValidator, IGuiCommandExecutor
+    public partial class BorderCommandsGuiCtrl : UserControl, IGuiInputsValidator, IGeneralValidator, IGuiCommandExecutor
     {
         public static readonly DependencyProperty PMCommandTypeProperty = DependencyProperty.Register("PMCommandType", typeof(COMMANDTYPE), typeof(BorderCommandsGuiCtrl));
 

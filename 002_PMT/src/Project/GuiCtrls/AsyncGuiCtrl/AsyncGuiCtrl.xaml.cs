@@ -77,7 +77,7 @@ namespace NORDATIX
                      VALIDATIONCMDS.PM_VALID_ASYNCMOT_TYPE, false, null, false);
 
             VALIDSTATUS cmdValidStatus = _asyncMotionValidator.CheckAllValidity();
-            if (cmdValidStatus == VALIDSTATUS.WARNING || cmdValidStatus == VALIDSTATUS.INFO)
+            if (cmdValidStatus >= VALIDSTATUS.WARNING)
                 return true;
             else
             {

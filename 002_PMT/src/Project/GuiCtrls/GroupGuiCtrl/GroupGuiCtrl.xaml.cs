@@ -102,7 +102,7 @@ namespace NORDATIX
                 errorMessage += Environment.NewLine + nothing;
             }
 
-            if (_groupCommandValidator.CheckAllValidity() == VALIDSTATUS.WARNING)
+            if (_groupCommandValidator.CheckAllValidity() >= VALIDSTATUS.WARNING)
                 return true;
             else
             {

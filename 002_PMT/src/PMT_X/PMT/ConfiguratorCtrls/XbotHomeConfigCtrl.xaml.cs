@@ -496,6 +496,12 @@ namespace NORDATIX
       this.DetectionList = new ObservableCollection<int>();
     }
 
+    private void XbotTableGrid_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
+    {
+      if (e.PropertyName == "XbotType")
+        e.Column = (DataGridColumn) this.Resources["XbotTypeColumn"];
+    }
+
     private void XbotTableGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
     {
       FrameworkElement editingElement = e.EditingElement;

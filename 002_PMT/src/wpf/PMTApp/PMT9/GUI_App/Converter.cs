@@ -483,4 +483,21 @@ namespace NORDATIX
             return null;
         }
     }
+
+    /// <summary>
+    /// True when the list of XBot values (values[1]) holds the XBot (values[0]); values[2], the list's Count, only
+    /// makes the binding update when the list changes.
+    /// </summary>
+    public class XBotInListConverter : IMultiValueConverter
+    {
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            return values[0] is XBot xbot && values[1] is System.Collections.Generic.ICollection<int> list && list.Contains(xbot.Value);
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
 }

@@ -31,10 +31,10 @@ namespace NORDATIX
 
         public MainWindow()
         {
+            new SimplePTMCtrlVM(); // before InitializeComponent: the Simple Mode panel shows SimplePTMCtrlVM.Instance
             InitializeComponent();
             CmdHistListbox.ItemsSource = _cmdHistList;
             sharedXbotsGUIManager = new XbotsGUIManager(XbotCanvas, PreviewMeterToPixelFactor);
-            new SimplePTMCtrlVM();
             _cmdProcessor = new CommandProcessor(this);
             _uiHelper = new UiHelper(this);
             _externalDemos = new ExternalDemos();

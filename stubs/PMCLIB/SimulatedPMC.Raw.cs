@@ -162,16 +162,17 @@ namespace PMCLIB
         {
             lock (Sync)
             {
-                ErrorLog.Add($"ERR:{LogTime()}:{text}");
-                KeepSnapshot(false, text);
+                DateTime now = DateTime.Now;
+                ErrorLog.Add($"ERR:{LogTime(now)}:{text}");
+                KeepSystemSnapshot(now);
             }
         }
 
-        private static string LogTime() => DateTime.Now.ToString("yyyy'/'MM'/'dd HH':'mm':'ss'.'fff", System.Globalization.CultureInfo.InvariantCulture);
+        private static string LogTime(DateTime time) => time.ToString("yyyy'/'MM'/'dd HH':'mm':'ss'.'fff", System.Globalization.CultureInfo.InvariantCulture);
 
         internal static void LogWarning(string text)
         {
-            lock (Sync) WarningLog.Add($"WRN:{LogTime()}:{text}");
+            lock (Sync) WarningLog.Add($"WRN:{LogTime(DateTime.Now)}:{text}");
         }
 
         internal static int FlywayCount => FlywayColumns * FlywayRows;

@@ -242,7 +242,8 @@ namespace PMT.Tests
         }
 
         // GetSystemSnapshotsWindow: the licence refusal is logged with a snapshot, the fieldbus recorder leaves one when stopped;
-        // Download Files fetches them into the zip; Delete All Snapshots removes them from the PMC
+        // Download Files fetches them into the zip, which the error log viewer opens with the error's snapshot;
+        // Delete All Snapshots removes them from the PMC
         [Fact]
         public void PmtWindowJob_SnapshotsListedDownloadedAndDeleted()
         {
@@ -254,18 +255,44 @@ namespace PMT.Tests
             string zip = Path.Combine(_dir, "diag.zip");
             Assert.True(SnapshotFetcher.AccessPMC(Chosen(true, true, true), default(PMNETDiagnosisSnapshot), out string error, out _, zip, "127.0.0.1"), error);
             var entries = ZipEntries(zip);
-            Assert.Equal(new[] { "ErrorLog.txt", "Snapshots/FBSnapshot_001.txt", "Snapshots/SysSnapshot_001.txt", "WarningLog.txt" }, entries.Keys.OrderBy(n => n));
-            Assert.Contains("Licence update refused", entries["Snapshots/SysSnapshot_001.txt"]);
+            // the system snapshot's folder, named by its time, with the two trace files the error log viewer reads
+            string folder = entries.Keys.Single(n => n.EndsWith("/DynamicTraceAM.txt")).Replace("DynamicTraceAM.txt", "");
+            Assert.Matches(@"^snapshots/\d{14}/$", folder);
+            Assert.Equal(new[] { "ErrorLog.txt", "WarningLog.txt", folder + "DynamicTraceAM.txt", folder + "DynamicTraceTMRT.txt", "snapshots/FBSnapshot_001.txt" },
+                entries.Keys.OrderBy(n => n, StringComparer.Ordinal));
             Assert.Contains("Licence update refused", entries["ErrorLog.txt"]);
             // ErrorLogVisualiser reads the downloaded log into time and message
             string line = entries["ErrorLog.txt"].Split('\n').Select(l => l.Trim()).First(l => l.EndsWith("Licence update refused"));
             Assert.True(new ErrorLogVisualiserViewModel().GetMessageFromLine(line, out ErrorLogMessage message));
             Assert.Equal("Licence update refused", message.ErrorMessage);
             Assert.True(Math.Abs((DateTime.Now - message.SpecifiedDate).TotalMinutes) < 5);
+            Assert.True(Math.Abs((DateTime.ParseExact(folder.Substring(10, 14), "yyyyMMddHHmmss", null) - message.SpecifiedDate).TotalSeconds) <= 0.5);
+
+            // ErrorLogVisualiser opens the zip: the error has its snapshot, whose traces chart when its line is selected
+            var viewer = new ErrorLogVisualiserViewModel();
+            viewer.OpenErrorLogClick.Execute(zip);
+            ErrorLogMessage logged = viewer.DisplayingMessages.Single(m => m.ErrorMessage == "Licence update refused");
+            Assert.True(logged.IsError);
+            Assert.True(logged.HasSnapShot);
+            viewer.getSelectedItem = -1;
+            viewer.getSelectedItem = viewer.DisplayingMessages.IndexOf(logged);
+            Assert.True(viewer.HasPlot);
+            viewer.PlotArrays[0].DataNameAM = DataNAMEAM.RefY;
+            viewer.PlotArrays[0].IsAddedToSingleChart = true;
+            viewer.PlotArrays[1].Datafile = DataFile.TMRT;
+            viewer.PlotArrays[1].XbotID = 1;
+            viewer.PlotArrays[1].DataNameTMRT = DataNAMETMRT.PosX;
+            viewer.PlotArrays[1].IsAddedToSingleChart = true;
+            Assert.Equal(2, viewer.SingleChart.Series.Count);
+            Assert.All(viewer.SingleChart.Series.Select(series => series.Values), values =>
+            {
+                Assert.Equal(1000, values.Count);
+                Assert.All(values.Cast<double>(), v => Assert.Equal(0.06, v, 6));
+            });
 
             // a specific date without snapshots: only the fieldbus snapshot and the log come
             Assert.True(SnapshotFetcher.AccessPMC(Chosen(true, true, true, DateTime.Today.AddDays(-3)), default(PMNETDiagnosisSnapshot), out error, out string warning, zip, "127.0.0.1"), error);
-            Assert.Equal(new[] { "ErrorLog.txt", "Snapshots/FBSnapshot_001.txt", "WarningLog.txt" }, ZipEntries(zip).Keys.OrderBy(n => n));
+            Assert.Equal(new[] { "ErrorLog.txt", "WarningLog.txt", "snapshots/FBSnapshot_001.txt" }, ZipEntries(zip).Keys.OrderBy(n => n, StringComparer.Ordinal));
 
             Assert.Equal(0, APIHelper.Tm4a.DeleteAllSnapshots());
             Assert.False(SnapshotFetcher.AccessPMC(Chosen(true, true, false), default(PMNETDiagnosisSnapshot), out error, out warning, zip, "127.0.0.1"));

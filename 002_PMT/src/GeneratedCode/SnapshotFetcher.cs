@@ -53,7 +53,7 @@ namespace NORDATIX
                                 if (!(fieldbus ? files.FieldbusSnapshot : files.Snapshot && IsInChosenDays(files, taken[i]))) continue;
                                 if (APIHelper.Tm4a.ReadSnapshotFile(names[i], out byte[] content) == 0)
                                 {
-                                    AddEntry(zip, "Snapshots/" + names[i], content);
+                                    AddEntry(zip, "snapshots/" + names[i], content);
                                     entries++;
                                     fetched++;
                                 }

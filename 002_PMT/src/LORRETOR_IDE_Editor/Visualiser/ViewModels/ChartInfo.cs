@@ -1,4 +1,6 @@
 using System.Collections.ObjectModel;
+using LiveCharts;
+using LiveCharts.Geared;
 
 namespace NORDATIX
 {
@@ -19,10 +21,23 @@ namespace NORDATIX
     }
 
     /// <summary>
-    /// The traces drawn together on the visualiser's single chart.
+    /// The traces drawn together on the visualiser's single chart; Series holds a line of each.
     /// </summary>
     class SingleChart
     {
         public ObservableCollection<ChartInfo> ChartsToPlot { get; } = new ObservableCollection<ChartInfo>();
+        public SeriesCollection Series { get; } = new SeriesCollection();
+
+        public SingleChart()
+        {
+            ChartsToPlot.CollectionChanged += (s, e) =>
+            {
+                Series.Clear();
+                foreach (ChartInfo chart in ChartsToPlot)
+                {
+                    Series.Add(new GLineSeries { Title = chart.Description, Values = chart.RealData.AsGearedValues() });
+                }
+            };
+        }
     }
 }

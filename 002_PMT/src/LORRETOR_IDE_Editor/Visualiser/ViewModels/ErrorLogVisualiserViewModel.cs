@@ -195,7 +195,7 @@ namespace NORDATIX
                 //Here we handle the case if the first snapshot is already later than the first Error
                 if (!is1stsnapshotEarlierThanfirstError)
                 {
-                    if (ErrorMessages[0].SpecifiedDate > SnapShotDataCollection[snappointer].SpecifiedDate)
+                    if (ErrorMessages[0].SpecifiedDate > SnapShotDataCollection[snappointer].SpecifiedDate.AddSeconds(0.5))
                     {
                         continue;
                     }
@@ -249,16 +249,13 @@ namespace NORDATIX
         {
             try
             {
-                System.Windows.Forms.OpenFileDialog fileDialog = new System.Windows.Forms.OpenFileDialog();
-                fileDialog.Filter = "Zip files (*.zip)|*.zip";
-                fileDialog.Title = "Load Log Files";
-                fileDialog.RestoreDirectory = true;
-                fileDialog.CheckFileExists = true;
-                if (fileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                // the zip named by the caller, else the one the user picks
+                string fileName = commandParameter as string ?? PickErrorLogFile();
+                if (fileName != null)
                 {
-                    using (ZipArchive archive = ZipFile.OpenRead(fileDialog.FileName))
+                    using (ZipArchive archive = ZipFile.OpenRead(fileName))
                     {
-                        FilePath = fileDialog.FileName;
+                        FilePath = fileName;
                         ErrorMessages = new TrulyObservableCollection<ErrorLogMessage>() { };
                         ErrorMessagesOnly = new TrulyObservableCollection<ErrorLogMessage>();
                         DisplayingMessages = new TrulyObservableCollection<ErrorLogMessage>() { };
@@ -395,15 +392,31 @@ namespace NORDATIX
                         }
                         else
                         {
-                            MessageBox.Show("Please select a zip file that contains ErrorLog or WarningLog.");
+                            ShowMessage("Please select a zip file that contains ErrorLog or WarningLog.");
                         }                        
                     }
                 }
             }
             catch (Exception)
             {
-                MessageBox.Show("Unable to Load the error log file", "Loading Failed", MessageBoxButton.OK, MessageBoxImage.Hand);
+                ShowMessage("Unable to Load the error log file", "Loading Failed", true);
             }
+        }
+
+        // Message boxes come from here, so the code that reads the log runs where WPF does not load.
+        private static void ShowMessage(string message, string caption = "", bool isError = false)
+        {
+            MessageBox.Show(message, caption, MessageBoxButton.OK, isError ? MessageBoxImage.Hand : MessageBoxImage.None);
+        }
+
+        private static string PickErrorLogFile()
+        {
+            System.Windows.Forms.OpenFileDialog fileDialog = new System.Windows.Forms.OpenFileDialog();
+            fileDialog.Filter = "Zip files (*.zip)|*.zip";
+            fileDialog.Title = "Load Log Files";
+            fileDialog.RestoreDirectory = true;
+            fileDialog.CheckFileExists = true;
+            return fileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK ? fileDialog.FileName : null;
         }
 
         public void UpdateSnapData(byte[] BinaryData,string EntryName, SnapShotData snapdata)
@@ -692,7 +705,7 @@ namespace NORDATIX
             }
             catch (Exception)
             {
-                System.Windows.MessageBox.Show("Fail to read data");
+                ShowMessage("Fail to read data");
             }
         }
 

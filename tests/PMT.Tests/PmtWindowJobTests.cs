@@ -274,7 +274,6 @@ namespace PMT.Tests
             ErrorLogMessage logged = viewer.DisplayingMessages.Single(m => m.ErrorMessage == "Licence update refused");
             Assert.True(logged.IsError);
             Assert.True(logged.HasSnapShot);
-            viewer.getSelectedItem = -1;
             viewer.getSelectedItem = viewer.DisplayingMessages.IndexOf(logged);
             Assert.True(viewer.HasPlot);
             viewer.PlotArrays[0].DataNameAM = DataNAMEAM.RefY;

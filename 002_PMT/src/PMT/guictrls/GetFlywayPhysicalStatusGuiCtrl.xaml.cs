@@ -44,8 +44,8 @@ namespace NORDATIX
         // Constructor
         public GetFlywayPhysicalStatusGuiCtrl()
         {
-            InitializeComponent();
             FlywayPhysicalInfo = new ObservableCollection<FlywayStatusProperties> { };
+            InitializeComponent();
             _cmdName = "GetFlywayTemp";
         }
 

@@ -627,7 +627,7 @@ namespace NORDATIX
         }
 
         #region PlotSelection
-        public int listviewIndex;
+        public int listviewIndex = -1;
         public int getSelectedItem
         {
             get { return listviewIndex; }

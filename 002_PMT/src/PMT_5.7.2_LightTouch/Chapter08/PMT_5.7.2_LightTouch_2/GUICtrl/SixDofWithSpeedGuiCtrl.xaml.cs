@@ -118,7 +118,7 @@ namespace NORDATIX {
         }
 
         public CommandHistoryDisplayEntry ProcessReturn (PMCRTN rtnCode, object[] args) {
-            string cmdLog = ">>[SixDofMotionVel] for XBot " + args[1]?.ToString();
+            string cmdLog = ">>[SixDofMotionVel] for XBot " + args[2]?.ToString();
             string replyLog = string.Format("Reply: {0}", rtnCode);
             if (rtnCode == PMCRTN.ReplyOK) {
                 replyLog += string.Format(" | Travel Time: {0:F3}s", args[4]);

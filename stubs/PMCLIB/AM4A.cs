@@ -766,11 +766,11 @@ namespace PMCLIB
             return OK;
         }
 
-        /// <summary>Marks a space of a road as unused (0), entrance (1), exit (2) or buffer (3).</summary>
+        /// <summary>Marks a space of a road (counted from 1) as unused (0), entrance (1), exit (2) or buffer (3).</summary>
         public int ConfigRoadSpace(int roadID, int spaceIndex, int spaceType)
         {
             if (Conn() != OK) return Conn();
-            if (spaceIndex < 0 || spaceType < 0 || spaceType > 3) return Invalid;
+            if (spaceIndex < 1 || spaceType < 0 || spaceType > 3) return Invalid;
             lock (SimulatedPMC.Sync)
             {
                 if (!SimulatedPMC.Roads.TryGetValue(roadID, out var road)) return NotFound;
@@ -783,6 +783,7 @@ namespace PMCLIB
         {
             status = new AM4ARoadSpaceStatus();
             if (Conn() != OK) return Conn();
+            if (spaceIndex < 1) return Invalid;
             lock (SimulatedPMC.Sync)
             {
                 if (!SimulatedPMC.Roads.TryGetValue(roadID, out var road) || !road.Spaces.TryGetValue(spaceIndex, out int type)) return NotFound;
@@ -801,7 +802,7 @@ namespace PMCLIB
         public int SendXbotToRoad(int xbotID, int entranceRoadID, int entranceIndex, int exitRoadID, int exitIndex, float maxSpeed, float maxAccel)
         {
             if (Conn() != OK) return Conn();
-            if (!(maxSpeed > 0) || !(maxAccel > 0)) return Invalid;
+            if (!(maxSpeed > 0) || !(maxAccel > 0) || entranceIndex < 1 || exitIndex < 1) return Invalid;
             PMCXYPos bl, tr;
             lock (SimulatedPMC.Sync)
             {
@@ -815,6 +816,7 @@ namespace PMCLIB
         public int ReleaseRoadExit(int roadID, int exitIndex)
         {
             if (Conn() != OK) return Conn();
+            if (exitIndex < 1) return Invalid;
             lock (SimulatedPMC.Sync)
             {
                 if (!SimulatedPMC.Roads.TryGetValue(roadID, out var road) || !road.Spaces.TryGetValue(exitIndex, out int t) || t != 2) return NotFound;

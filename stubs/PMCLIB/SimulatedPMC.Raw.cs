@@ -65,7 +65,7 @@ namespace PMCLIB
         internal static int OpenFunction;
         internal static readonly SortedDictionary<int, SimRoad> Roads = new SortedDictionary<int, SimRoad>();
 
-        /// <summary>A road: a rectangle cut into spaces of the largest mover's size along its orientation (0 x, 1 y).</summary>
+        /// <summary>A road: a rectangle cut into spaces of the largest mover's size along its orientation (0 x, 1 y), space 1 at bl.</summary>
         internal sealed class SimRoad
         {
             public AM4ARoadTrafficDef Def;
@@ -76,7 +76,7 @@ namespace PMCLIB
         {
             var d = road.Def;
             double sx = d.maxSizeX > 0 ? d.maxSizeX : FlywaySize / 2, sy = d.maxSizeY > 0 ? d.maxSizeY : FlywaySize / 2;
-            bl = d.orientation == 1 ? new PMCXYPos { x = d.bl.x, y = d.bl.y + index * sy } : new PMCXYPos { x = d.bl.x + index * sx, y = d.bl.y };
+            bl = d.orientation == 1 ? new PMCXYPos { x = d.bl.x, y = d.bl.y + (index - 1) * sy } : new PMCXYPos { x = d.bl.x + (index - 1) * sx, y = d.bl.y };
             tr = d.orientation == 1 ? new PMCXYPos { x = d.tr.x, y = bl.y + sy } : new PMCXYPos { x = bl.x + sx, y = d.tr.y };
         }
         internal const uint SerialNumber = 4200117;

@@ -113,13 +113,13 @@ namespace PMT.Tests
                 mvel = 1f, macc = 10f, orientation = 0, direction = 0,
             };
             Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.USERCTRL, "RoadTrafficControl", new object[] { 0, 1, road }));
-            // space types as GetRoadSpaceStatus reads them: 0 unused, 1 entrance, 2 exit, 3 buffer
-            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_AGVPATH, "ConfigRoadSpace", new object[] { 1, 0, 1 }));
-            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_AGVPATH, "ConfigRoadSpace", new object[] { 1, 3, 2 }));
-            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.TMLID, "SendXbotToRoad", new object[] { 1, 1, 0, 1, 3, 1f, 10f }));
+            // spaces counted from 1; types as GetRoadSpaceStatus reads them: 0 unused, 1 entrance, 2 exit, 3 buffer
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_AGVPATH, "ConfigRoadSpace", new object[] { 1, 1, 1 }));
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.CMD_VIA_AGVPATH, "ConfigRoadSpace", new object[] { 1, 4, 2 }));
+            Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.TMLID, "SendXbotToRoad", new object[] { 1, 1, 1, 1, 4, 1f, 10f }));
             Pmc.WaitIdle(1);
             Assert.Equal(new[] { 0.12, 0.12 }, Pmc.Pos(1).Take(2), new Tol());
-            object[] status = { 1, 0, new AM4ARoadSpaceStatus() };
+            object[] status = { 1, 1, new AM4ARoadSpaceStatus() };
             Assert.Equal(PMCRTN.OK, CmdExecutor.RunCommandV2(COMMANDSOURCE.UT, "GetRoadSpaceStatus", status));
             var space = (AM4ARoadSpaceStatus)status[2];
             Assert.Equal(1, space.xbotID);

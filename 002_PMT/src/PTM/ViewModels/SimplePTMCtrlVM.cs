@@ -33,7 +33,7 @@ namespace NORDATIX
         private float angularAcceleration;
         private float angularSpeed;
         private int macroID;
-        private DataTracerMainWindow dataTracerWindow;
+        private TracerAndLoggerWindow dataTracerWindow;
         public static SimplePTMCtrlVM Instance { get; set; }
 
         public SimplePTMCtrlVM()
@@ -268,7 +268,7 @@ namespace NORDATIX
             {
                 if (dataTracerWindow is null || !dataTracerWindow.IsLoaded)
                 {
-                    dataTracerWindow = new DataTracerMainWindow();
+                    dataTracerWindow = new TracerAndLoggerWindow();
                     dataTracerWindow.Closed += (s, e) => dataTracerWindow = null;
                 }
 

@@ -14,6 +14,7 @@ namespace NORDATIX
     public partial class DiagnosticsPopupCtrl : UserControl, INotifyPropertyChanged
     {
         private bool isFBSnapshotRunning;
+        private bool isFBSnapshotReverting;
 
         internal ObservableCollection<TextBlock> _observedErrorLog;
 
@@ -272,12 +273,15 @@ namespace NORDATIX
 
         private void FieldbusSnapshot_Checked(object sender, RoutedEventArgs e)
         {
+            if (isFBSnapshotReverting) return;
             const bool doESTAsecond = false;
 
             var apiResult = APIHelper.Tm4a.FBSnapshotControl(true, doESTAsecond);
             if (apiResult != 0)
             {
+                isFBSnapshotReverting = true;
                 this.FieldbusSnapshotTB.IsChecked = false;
+                isFBSnapshotReverting = false;
                 MessageBox.Show("Unable to turn on the Fieldbus Snapshot");
             }
             XbotsMonitor.CopyXBotPositionForFBSnapshotStart();
@@ -285,10 +289,13 @@ namespace NORDATIX
 
         private void FieldbusSnapshot_Unchecked(object sender, RoutedEventArgs e)
         {
+            if (isFBSnapshotReverting) return;
             var result = APIHelper.Tm4a.FBSnapshotControl(false, false);
             if (result != 0)
             {
+                isFBSnapshotReverting = true;
                 this.FieldbusSnapshotTB.IsChecked = true;
+                isFBSnapshotReverting = false;
                 MessageBox.Show("Unable to turn off the Fieldbus Snapshot");
             }
         }

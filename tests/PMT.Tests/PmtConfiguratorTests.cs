@@ -33,6 +33,20 @@ namespace PMT.Tests
             return model;
         }
 
+        // SaveConfigToXMLFile with the edited layout, then the layout tab filled from the file loaded back
+        private static FlywayLayoutModel SavedAndLoadedBack(SysConfigurationWorker worker, ISystemSettingsInfo sys, FlywayLayoutModel layout)
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                ConfigurationXMLWorker.SaveConfigurationToXML(path, sys, worker.GetCurrentXbotSettings(), layout,
+                    (IUserFeedbackSettingsInfo)worker.GetCurrentFeedbackSettings());
+                ConfigurationXMLWorker.LoadConfigurationFromXML(path, out var fileSys, out _, out var fileLayout, out _, out _, out _);
+                return LayoutTab(fileLayout, fileSys);
+            }
+            finally { File.Delete(path); }
+        }
+
         // The write back to the PMC (WriteToPMCAsyncNew) is not run: the simulated PMC holds no licence, its status
         // query answers PMC_INVALID_LICENSE and the write gives up waiting for an inactive system.
         [Fact]
@@ -175,18 +189,10 @@ namespace PMT.Tests
             var x = layout.GetFlywaysGridPositions().OrderBy(p => p.FlywayXGridPosition).Select(p => p.FlywayXPositionM).ToList();
             Assert.Equal(new[] { 0.0, 0.24, 0.49 }, x.Select(v => Math.Round(v, 4)));
 
-            string path = Path.GetTempFileName();
-            try
-            {
-                ConfigurationXMLWorker.SaveConfigurationToXML(path, sys, worker.GetCurrentXbotSettings(), layout,
-                    (IUserFeedbackSettingsInfo)worker.GetCurrentFeedbackSettings());
-                ConfigurationXMLWorker.LoadConfigurationFromXML(path, out var fileSys, out _, out var fileLayout, out _, out _, out _);
-                var loaded = LayoutTab(fileLayout, fileSys);
-                Assert.True(loaded.CheckValidity(out err, true, sys.GetSystemSyncMode(), true), err);
-                Assert.Equal(x.Select(v => Math.Round(v, 4)),
-                    loaded.GetFlywaysGridPositions().OrderBy(p => p.FlywayXGridPosition).Select(p => Math.Round(p.FlywayXPositionM, 4)));
-            }
-            finally { File.Delete(path); }
+            var loaded = SavedAndLoadedBack(worker, sys, layout);
+            Assert.True(loaded.CheckValidity(out err, true, sys.GetSystemSyncMode(), true), err);
+            Assert.Equal(x.Select(v => Math.Round(v, 4)),
+                loaded.GetFlywaysGridPositions().OrderBy(p => p.FlywayXGridPosition).Select(p => Math.Round(p.FlywayXPositionM, 4)));
         }
 
         // The cam generator's path (two lines with a corner) smoothed and sampled as SaveTrajectoryWindow saves it,
@@ -251,16 +257,8 @@ namespace PMT.Tests
             Assert.Equal(2, layout.OriginRotation);
             Assert.True(layout.CheckValidity(out string err, true, sys.GetSystemSyncMode(), true), err);
 
-            string path = Path.GetTempFileName();
-            try
-            {
-                ConfigurationXMLWorker.SaveConfigurationToXML(path, sys, worker.GetCurrentXbotSettings(), layout,
-                    (IUserFeedbackSettingsInfo)worker.GetCurrentFeedbackSettings());
-                ConfigurationXMLWorker.LoadConfigurationFromXML(path, out var fileSys, out _, out var fileLayout, out _, out _, out _);
-                var loaded = LayoutTab(fileLayout, fileSys);
-                Assert.Equal((0.5, -0.25, 2), (loaded.OriginXm, loaded.OriginYm, loaded.OriginRotation));
-            }
-            finally { File.Delete(path); }
+            var loaded = SavedAndLoadedBack(worker, sys, layout);
+            Assert.Equal((0.5, -0.25, 2), (loaded.OriginXm, loaded.OriginYm, loaded.OriginRotation));
         }
     }
 }

@@ -409,11 +409,11 @@ namespace FenvaNo
                 await WaitUntilXbotsIdleOrStopped(rotaryXBotIDs, cancelToken);
 
                 double rackV1Y = 0.4165 + rackCalibrationY;
-                double rackV2Y = rackV1Y - 0.12 + rackCalibrationY;
-                double rackV3Y = rackV2Y - 0.12 + rackCalibrationY;
+                double rackV2Y = rackV1Y - 0.12;
+                double rackV3Y = rackV2Y - 0.12;
                 double rackVFly1Y = 0.09175 + rackCalibrationY;
                 double rackVFly2Y = 0.212 + rackCalibrationY;
-                double rackVFly3Y = rackVFly1Y + 0.24 + rackCalibrationY;
+                double rackVFly3Y = rackVFly1Y + 0.24;
 
                 ushort trigLB1 = 130;
                 ushort trigLB2 = 131;

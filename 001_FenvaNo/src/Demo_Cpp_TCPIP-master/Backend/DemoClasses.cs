@@ -175,7 +175,7 @@ namespace FenvaNo
                 lock (_demoLocker)
                 {
                     // Manual Stop requires waiting for Task finished for next audit mode activation
-                    if (!_mainDemoTask.IsCanceled && !_mainDemoTask.IsCompleted && !_mainDemoTask.IsFaulted)
+                    if (!_mainDemoTask.IsCanceled && !_mainDemoTask.IsCompleted && !_mainDemoTask.IsFaulted && Task.CurrentId != _mainDemoTask.Id)
                     {
                         _mainDemoTask.Wait();
                     }
@@ -445,9 +445,14 @@ namespace FenvaNo
 
 
                             await Task.Delay(300);
-                        } while (!correctPMCStateToActivate);
+                        } while (!correctPMCStateToActivate && !cancelToken.IsCancellationRequested);
 
                     });
+
+                    if (cancelToken.IsCancellationRequested)
+                    {
+                        return PMCRTN.OTHER_ERROR;
+                    }
 
 
                     Console.WriteLine("PMC is not in Operation mode and in correct state to activate, will now activate PMC.");

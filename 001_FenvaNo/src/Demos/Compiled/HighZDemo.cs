@@ -423,6 +423,8 @@ namespace FenvaNo
                         target_X[i] = 0.9 - i * 0.28;
                         target_Y[i] = 0.24;
                     }
+                    ReturnValue = _mainCommander.AsyncMotionSI(2, ASYNCOPTIONS.ASYNC_OFF,
+                        _currXbotIDs.XBotIDsArray, target_X, target_Y);
                     await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                     _monitoringTimer.Start();
                 }
@@ -570,6 +572,8 @@ namespace FenvaNo
                     _mainCommander.MotionBufferControl(0, MOTIONBUFFEROPTIONS.BUFFER_NEW);
                     double[] target_BDD_X = new double[] { 0.64, 0.36 };
                     double[] target_BDD_Y = new double[] { 0.24, 0.24 };
+                    ReturnValue = _mainCommander.AsyncMotionSI(2, ASYNCOPTIONS.ASYNC_OFF,
+                        _currXbotIDs.XBotIDsArray, target_BDD_X, target_BDD_Y);
 
                     await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
                     _monitoringTimer.Start();

@@ -48,7 +48,7 @@ namespace FenvaNo.Demos
                 if (await ActivateAndLevitateXBOTs(cancelToken, true) == PMCRTN.PMC_SUCCESS && !cancelToken.IsCancellationRequested)
                 {
                     _currXbotIDs = _mainCommander.GetXBotIDS();
-                    if (_currXbotIDs.XBotCount <= 12)
+                    if (_currXbotIDs.XBotCount >= 6 && _currXbotIDs.XBotCount <= 12)
                     {
                         initializeAllCounters();
                         #region AddUSERMacro
@@ -397,7 +397,7 @@ namespace FenvaNo.Demos
             {
                 try
                 {
-                    while (stationXbotCount < Stations[stationID - 1].XbotNum)
+                    while (stationXbotCount < Stations[stationID - 1].XbotNum && !cancelToken.IsCancellationRequested)
                     {
                         retval = _mainCommander.GetQueueStatus(incomingQueueID);
                         if (retval.queueStatus.XBotAvailableAtExit)
@@ -412,9 +412,13 @@ namespace FenvaNo.Demos
                             stationXbotCount++;
                         }
                     }
+                    if (cancelToken.IsCancellationRequested)
+                    {
+                        break;
+                    }
                     Stations[stationID - 1].MotionCommands?.Invoke(Stations[stationID - 1].StationXbotIds);
                     await WaitUntilXbotsIdleOrStopped(Stations[stationID - 1].StationXbotIds, cancelToken);
-                    while (stationXbotCount > 0)
+                    while (stationXbotCount > 0 && !cancelToken.IsCancellationRequested)
                     {
                         retval = _mainCommander.GetQueueStatus(outgoingQueueID);
                         if (retval.queueStatus.EntryReadyToReceiveXBot)
@@ -428,7 +432,10 @@ namespace FenvaNo.Demos
                                 mainCommander.GetXbotStatus(XbotToProcessId);
                                 mainCommander.GetXbotStatus(XbotToProcessId - 1);
                             }
-                            stationXbotCount--;
+                            else
+                            {
+                                stationXbotCount--;
+                            }
                         }
                     }
                 }

@@ -71,7 +71,6 @@ namespace FenvaNo
 
                                 while (!cancelToken.IsCancellationRequested)
                                 {
-                                    _demoNumber = 2;
                                     switch (_demoNumber)
                                     {
 
@@ -419,6 +418,8 @@ namespace FenvaNo
                             moverProties[i].propertyValue = 0.0;
                         }
 
+                        ReturnValue = _mainCommander.SetMoverProperties(14, moverProties);
+
                         MoverProperty[] moverProtiesTwo = new MoverProperty[_currXbotIDs.XBotCount - 14];
                         for (int i = 0; i < 2; i++)
                         {
@@ -426,6 +427,8 @@ namespace FenvaNo
                             moverProtiesTwo[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
                             moverProtiesTwo[i].propertyValue = 0.0;
                         }
+
+                        ReturnValue = _mainCommander.SetMoverProperties(_currXbotIDs.XBotCount - 14, moverProtiesTwo);
                     }
 
                     _mainCommander.GroupControl(GROUPOPTIONS.GO_DELETEGROUP, 0);

@@ -148,6 +148,7 @@ namespace FenvaNo.Demos
                     ReturnValue = _mainCommander.RunMotionMacro(0, MAC_FLIPPING_LOOP, MAC_FLIPPING_LOOP);
                 }
 
+                cancelToken.ThrowIfCancellationRequested();
                 ReturnValue = _mainCommander.MotionBufferControl(0, MOTIONBUFFEROPTIONS.BLOCKBUFFER).PmcRtn;
 
                 ReturnValue = _mainCommander.RunMotionMacro(0, MAC_144, _currXbotIDs.XBotIDsArray[0]);

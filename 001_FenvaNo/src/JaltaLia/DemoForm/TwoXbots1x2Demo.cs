@@ -76,10 +76,10 @@ namespace FenvaNo
                         if (_currXbotIDs.XBotCount == 2)
                         {
                             initializeAllCounters();
+                            _demoNumber = 0;
 
                             while (!cancelToken.IsCancellationRequested)
                             {
-                                _demoNumber = 1;
 
                                 switch (_demoNumber)
                                 {

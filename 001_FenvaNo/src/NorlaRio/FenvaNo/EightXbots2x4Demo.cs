@@ -392,11 +392,11 @@ namespace FenvaNo
                 await WaitUntilXbotsIdleOrStopped(rotaryXBotIDs, cancelToken);
 
                 double rackDLFull1 = 0.4165 + rackCalibrationY;
-                double rackDLFull2 = rackDLFull1 - 0.12 + rackCalibrationY;
-                double rackDLFull3 = rackDLFull2 - 0.12 + rackCalibrationY;
+                double rackDLFull2 = rackDLFull1 - 0.12;
+                double rackDLFull3 = rackDLFull2 - 0.12;
                 double rackDLFull4 = 0.09175 + rackCalibrationY;
                 double rackDLFull5 = 0.212 + rackCalibrationY;
-                double rackDLFull6 = rackDLFull4 + 0.24 + rackCalibrationY;
+                double rackDLFull6 = rackDLFull4 + 0.24;
                 ushort pinionCmdLbDbLoop = 130;
                 ushort rackCmdLbDbLoop = 131;
 

@@ -230,6 +230,7 @@ namespace FenvaNo
                                                 {
                                                     await FullEightXbotsDemo(1.0, 1.0, 10.0, 10.0, 0.01, 0.2, 0.4, cancelToken);
                                                 }
+                                                loopCounter++;
                                                 break;
                                             }
                                         case 7:

@@ -92,8 +92,8 @@ namespace FenvaNo
                         //List of XBOTs to run the pack expo flyways
                         _currXbotIDs = _mainCommander.GetXBotIDS();
 
-                        //only run the demo if there are no more than 14 xbots
-                        if (_currXbotIDs.XBotCount <= 14)
+                        //only run the demo if there are exactly 14 xbots
+                        if (_currXbotIDs.XBotCount == 14)
                         {
                             initializeAllCounters();
 

@@ -711,8 +711,9 @@ namespace FenvaNo
                     int snakeShiftCounter1 = 0;
                     int snakeShiftCounter2 = 0;
                     int totalShiftCounter = 5;
-                    while (rackShiftCounter < totalShiftCounter || snakeShiftCounter1 < totalShiftCounter || snakeShiftCounter2 < totalShiftCounter)
+                    while ((rackShiftCounter < totalShiftCounter || snakeShiftCounter1 < totalShiftCounter || snakeShiftCounter2 < totalShiftCounter) && !cancelToken.IsCancellationRequested)
                     {
+                        await Task.Delay(1);
                         XBotStatus rackStat = _mainCommander.GetXbotStatus(grp1[0]);
                         XBotStatus snakeStat1 = _mainCommander.GetXbotStatus(grp2[0]);
                         XBotStatus snakeStat2 = _mainCommander.GetXbotStatus(grp3[0]);

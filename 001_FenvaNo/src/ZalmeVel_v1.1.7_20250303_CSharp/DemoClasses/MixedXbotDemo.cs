@@ -23,8 +23,8 @@ namespace FenvaNo
         internal MixedXbotDemo()
         {
             _demoNumber = 0;
-            _rowNum = 2;
-            _columnNum = 2;
+            _rowNum = 4;
+            _columnNum = 8;
         }
 
         internal override bool StartDemo(Int32 loopCount = 0)
@@ -395,6 +395,11 @@ namespace FenvaNo
                     {
                         if (j == 0)
                         {
+                            if (i > 0)
+                            {
+                                startTrigger.triggerXbotID = _currXbotIDs.XBotIDsArray[i - 1];
+                                ReturnValue = _mainCommander.WaitUntil(0, _currXbotIDs.XBotIDsArray[i], TRIGGERSOURCE.DISPLACEMENT_TRIGGER, startTrigger);
+                            }
                             ReturnValue = _mainCommander.LinearMotionSI(0, _currXbotIDs.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_ABSOLUTE,
                                 LINEARPATHTYPE.LINEARPATH_1D_XY, 0.12, 0.48, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
                         }

@@ -60,8 +60,8 @@ namespace FenvaNo
                     {
                         _currXbotIDs = _mainCommander.GetXBotIDS();
 
-                        //check that there are at most 4 xbots
-                        if (_currXbotIDs.XBotCount <= 4)
+                        //check that there are at least 2 and at most 4 xbots
+                        if (_currXbotIDs.XBotCount >= 2 && _currXbotIDs.XBotCount <= 4)
                         {
                             //clear the motion macros
                             for (int i = 128; i <= 180; i++)

@@ -40,7 +40,7 @@ namespace NORDATIX
         /// </summary>
         public COMMANDSOURCE cmdSource
         {
-            get { return RALVEVIK.COMMANDSOURCE.NET; }
+            get { return RALVEVIK.COMMANDSOURCE.LOCAL; }
         }
 
         /// <summary>

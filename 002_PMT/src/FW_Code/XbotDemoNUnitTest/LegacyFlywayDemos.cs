@@ -64,7 +64,6 @@ namespace NORDATIX
                                 if (xbotStatus == XBOTSTATE.INACTIVE)
                                 {
                                     allXBOTsActivated = false;
-                                    counter--;
                                     await Task.Delay(sleepTime);
                                     break;
                                 }

@@ -705,6 +705,7 @@ namespace NORDATIX
             }
             catch (Exception)
             {
+                SnapShottoPlot = new SnapShotData();
                 ShowMessage("Fail to read data");
             }
         }

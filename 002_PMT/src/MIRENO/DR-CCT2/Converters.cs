@@ -246,10 +246,10 @@ namespace NORDATIX
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            bool objValue = (value is Visibility && (Visibility)value == Visibility.Visible);
+            bool objValue = (value is Visibility && (Visibility)value == Visibility.Collapsed);
 
             if (parameter != null)
-                if ((bool)parameter)
+                if (bool.Parse((string)parameter))
                     objValue = !objValue;
 
             return objValue;

@@ -217,9 +217,9 @@ namespace NORDATIX
             {
                 BusyContent = "Saving the Absolute ID Data";
                 IsBusy = true;
-                using (FileStream createStream = File.Create(saveFileDialog.FileName))
+                try
                 {
-                    try
+                    using FileStream createStream = File.Create(saveFileDialog.FileName);
                     {
                         var document = new GlobalIDManifest
                         {
@@ -233,10 +233,10 @@ namespace NORDATIX
                         await JsonSerializer.SerializeAsync(createStream, document, jsonoptions);
                         createStream.Dispose();
                     }
-                    catch (Exception)
-                    {
-                        MessageBox.Show("Unknown error occurred while trying to save to file, please try again", "Error Saving File");
-                    }
+                }
+                catch (Exception)
+                {
+                    MessageBox.Show("Unknown error occurred while trying to save to file, please try again", "Error Saving File");
                 }
                 IsBusy = false;
             }

@@ -451,6 +451,9 @@ namespace NORDATIX
 
             else if (direction == GETPOINTDIRECTION.BACKWARD)
             {
+                OldPointX = Pt3X;
+                OldPointY = Pt3Y;
+
                 for (int i = nSteps; i > 0; i--)
                 {
 
@@ -465,7 +468,7 @@ namespace NORDATIX
                     if (NewPtDist > Distance)
                     {
 
-                        t = (Convert.ToDouble(i + 1) + (Distance - LastPtDist) / (NewPtDist - LastPtDist)) / Convert.ToDouble(nSteps);
+                        t = (Convert.ToDouble(i + 1) - (Distance - LastPtDist) / (NewPtDist - LastPtDist)) / Convert.ToDouble(nSteps);
 
                         NewPointX = TrajectorySmoothing.RationalBezierFunction(t, new double[3] { Pt1X, Pt2X, Pt3X }, Curve.Weights);
                         NewPointY = TrajectorySmoothing.RationalBezierFunction(t, new double[3] { Pt1Y, Pt2Y, Pt3Y }, Curve.Weights);

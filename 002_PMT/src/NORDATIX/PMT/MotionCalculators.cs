@@ -20,6 +20,12 @@ namespace NORDATIX
             double Decel = MaxDecel;
             double Accel = MaxAccel;
 
+            // Lower the peak speed when the distance is too short to reach maximum speed
+            if ((Math.Pow(MaxSpeed, 2) - Math.Pow(StartSpeed, 2)) / (2 * Accel) + (Math.Pow(MaxSpeed, 2) - Math.Pow(EndSpeed, 2)) / (2 * Decel) > Distance)
+            {
+                MaxSpeed = Math.Sqrt((2 * Accel * Decel * Distance + Decel * Math.Pow(StartSpeed, 2) + Accel * Math.Pow(EndSpeed, 2)) / (Accel + Decel));
+            }
+
             double DecelTime = Math.Abs((Math.Pow(EndSpeed, 2) - Math.Pow(MaxSpeed, 2)) / (2 * Decel));
             double AccelTime = Math.Abs((Math.Pow(MaxSpeed, 2) - Math.Pow(StartSpeed, 2)) / (2 * Accel));
 
@@ -38,7 +44,7 @@ namespace NORDATIX
             // First, accelerate from intial speed to maximum speed. Add positions to trajectory every timestep
             if (TimeAccel > EPS)
             {
-                Trajectory = Accelerate(StartSpeed, MaxSpeed, Decel, 0, TimeStepInd, Trajectory, ref NumSteps, ref LastValue);
+                Trajectory = Accelerate(StartSpeed, MaxSpeed, Accel, 0, TimeStepInd, Trajectory, ref NumSteps, ref LastValue);
             }
 
             // Second, continue at constant maximum speed. Add positions to trajectory every timestep
@@ -50,7 +56,7 @@ namespace NORDATIX
             // Finally, decelerate from maximum speed to end speed. Add positions to trajectory every timestep
             if (TimeDecel > EPS)
             {
-                Trajectory = Decelerate(MaxSpeed, EndSpeed, Accel, TimeStepInd, Trajectory, ref NumSteps, ref LastValue);
+                Trajectory = Decelerate(MaxSpeed, EndSpeed, Decel, TimeStepInd, Trajectory, ref NumSteps, ref LastValue);
             }
 
             // Include input movement
@@ -185,7 +191,10 @@ namespace NORDATIX
 
             }
             List<double> SubPath = GetSubPath1DTrajectory(SubPathGeometries, Trajectory1D.Last(), StartSpeed, TimeInterval);
-            SubPath.RemoveAt(0);
+            if (SubPathCount != 0 && SubPath.Count > 0)
+            {
+                SubPath.RemoveAt(0);
+            }
             Trajectory1D.AddRange(SubPath);
 
             return Trajectory1D;
@@ -202,7 +211,7 @@ namespace NORDATIX
             for (int t = 0; t < Trajectory1D.Count; t++)
             {
                 double CoordLen = Trajectory1D[t] - StartLengthValue;
-                if (CoordLen >= Geometries[GeomInd].Length)
+                while (CoordLen >= Geometries[GeomInd].Length && GeomInd < Geometries.Count - 1)
                 {
                     GeomInd = GeomInd + 1;
                     if (GeomInd >= Geometries.Count)

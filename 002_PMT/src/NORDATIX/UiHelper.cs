@@ -58,13 +58,21 @@ namespace NORDATIX
                                 // Clear currently held XBOTs in XBOT List
                                 ClearAllXBOTPreviews();
 
-                                for (int i = 0; i < numXBOTs; i++)
+                                try
                                 {
-                                    XBOTPreviewPos currentXbot = new XBOTPreviewPos();
-                                    currentXbot.XbotID = br.ReadInt32();
-                                    currentXbot.XPosMeters = br.ReadDouble();
-                                    currentXbot.YPosMeters = br.ReadDouble();
-                                    previewXbotsList.Add(currentXbot);
+                                    for (int i = 0; i < numXBOTs; i++)
+                                    {
+                                        XBOTPreviewPos currentXbot = new XBOTPreviewPos();
+                                        currentXbot.XbotID = br.ReadInt32();
+                                        currentXbot.XPosMeters = br.ReadDouble();
+                                        currentXbot.YPosMeters = br.ReadDouble();
+                                        previewXbotsList.Add(currentXbot);
+                                    }
+                                }
+                                catch
+                                {
+                                    _mutex.ReleaseMutex();
+                                    throw;
                                 }
 
                                 _mutex.ReleaseMutex();

@@ -581,7 +581,7 @@ namespace NORDATIX
             if (currLogger._currXbotDynamicSettings.MotionPossible)
             {
                 MoverStereotypeData tempMSData = new MoverStereotypeData();
-                tempMSData.performanceLevel = 0;
+                tempMSData.performanceLevel = currLogger._currXbotDynamicSettings.PerfLevel;
                 tempMSData.payloadkg = currLogger._currXbotDynamicSettings.Payloadeqmasskg;
                 tempMSData.payloadCGXm = currLogger._currXbotDynamicSettings.Payloadcgxm;
                 tempMSData.payloadCGYm = currLogger._currXbotDynamicSettings.Payloadcgym;
@@ -1097,6 +1097,7 @@ namespace NORDATIX
                             if (xbotStatus.PmcRtn != PMCRTN.OK)
                             {
                                 currLogger._defaultXbotDynamicSettings.MotionPossible = false;
+                                currLogger._currXbotDynamicSettings.MotionPossible = false;
                                 break;
                             }
 
@@ -1109,11 +1110,12 @@ namespace NORDATIX
                         }
 
                         if (Math.Abs(xbotStatus.FeedbackPositionSI[0] -
-                                     currLogger._dynamicMotionSettings.StartingXm) > 0.001 ||
+                                     currLogger._dynamicMotionSettings.StartingXm2) > 0.001 ||
                             Math.Abs(xbotStatus.FeedbackPositionSI[1] -
-                                     currLogger._dynamicMotionSettings.StartingYm) > 0.001)
+                                     currLogger._dynamicMotionSettings.StartingYm2) > 0.001)
                         {
                             currLogger._defaultXbotDynamicSettings.MotionPossible = false;
+                            currLogger._currXbotDynamicSettings.MotionPossible = false;
                         }
                     }
                 }

@@ -33,7 +33,9 @@ namespace NORDATIX
         {
             string commandExecutedMSG = $">>[Get XBot Target Station] for XBot ID {args[0]}";
 
-            TargetStationReturnTextBox.Text = $"Station ID: {args[1]}\nBay ID: {args[2]}";
+            TargetStationReturnTextBox.Text = rtnCode == PMCRTN.PMC_SUCCESS
+                ? $"Station ID: {args[1]}\nBay ID: {args[2]}"
+                : $"Reply: {rtnCode}";
 
             return new CommandHistoryDisplayEntry(commandExecutedMSG, $"Reply: {rtnCode}", rtnCode != PMCRTN.PMC_SUCCESS);
         }

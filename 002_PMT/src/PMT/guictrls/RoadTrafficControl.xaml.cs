@@ -23,7 +23,7 @@ namespace NORDATIX
 
         public CommandHistoryDisplayEntry ProcessReturn(PMCLIB.PMCRTN rtnCode, object[] args)
         {
-            return new CommandHistoryDisplayEntry($">>[Road Control] for Road ID {args[1].ToString()}", $"Reply: {rtnCode.ToString()}", rtnCode != PMCLIB.PMCRTN.Error);
+            return new CommandHistoryDisplayEntry($">>[Road Control] for Road ID {args[1].ToString()}", $"Reply: {rtnCode.ToString()}", rtnCode != PMCLIB.PMCRTN.OK);
         }
 
         // Create custom routed events

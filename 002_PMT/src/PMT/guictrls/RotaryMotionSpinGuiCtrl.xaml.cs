@@ -26,7 +26,7 @@ namespace NORDATIX
 
         public CommandHistoryDisplayEntry ProcessReturn(PMCLIB.PMCRTN rtnCode, object[] args)
         {
-            return new CommandHistoryDisplayEntry($">>[Rotary Spin] for XBot ID {args[2].ToString()}", rtnCode.ToString(), rtnCode != PMCLIB.PMCRTN.Error);
+            return new CommandHistoryDisplayEntry($">>[Rotary Spin] for XBot ID {args[2].ToString()}", rtnCode.ToString(), rtnCode != PMCLIB.PMCRTN.OK);
         }
         // Create custom routed events
         public static readonly RoutedEvent SendCommandEvent = EventManager.RegisterRoutedEvent(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.FullName,

@@ -70,7 +70,7 @@ namespace NORDATIX
 			if (IsLoaded)
 			{
 				if (((ComboBoxItem)InputMotionMode.SelectedItem).Content.ToString() == "Relative Motion"
-					&& IDGroup.InputXbotID.LabelContent == "Macro ID" && cbPreview.IsEnabled)
+					&& IDGroup.InputXbotID.LabelContent == "Macro ID")
 				{
 					cbPreview.IsEnabled = false;
 					cbPreview.IsChecked = false;

@@ -111,8 +111,10 @@ namespace NORDATIX
                     ConfigurationXMLWorker.SaveConfigurationToXML(dlg.FileName, sysSettings, xbotSettings, flywaySettings, feedbackSettings, xbotHomePositions);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Console.WriteLine(ex);
+                System.Windows.MessageBox.Show("Failed to save configuration to PC. Details: " + ex.Message);
             }
 
         }

@@ -63,6 +63,11 @@ namespace NORDATIX
         /// </summary>
         private void AddCamButton_Click(object sender, RoutedEventArgs e)
         {
+            if (IsCamLoaded == false)
+            {
+                MessageBox.Show("The stored cams are not loaded yet.", "Error");
+                return;
+            }
             var dlg = new Microsoft.Win32.OpenFileDialog { Filter = "Cam Files (*.txt)|*.txt|All Files (*.*)|*.*" };
             if (dlg.ShowDialog() != true)
                 return;

@@ -250,9 +250,10 @@ namespace NORDATIX
         this.Dispatcher.Invoke((Action) (() =>
         {
           this.XBotHomeTable.Clear();
-          for (int index = 0; index < inputSettings.GetXbotCount(); ++index)
+          for (int index = 0; index < inputSettings.GetXbotCount() && index < homePositions.Length; ++index)
             this.XBotHomeTable.Add(new SingleXbotHomeDataGUI(homePositions[index], this.layoutModel == null ? FLYWAYGRIDSIZE.SMALL : this.layoutModel.GridSize));
-          this.GenerateHomeXBotType = XBot.FromValue((int) this.XBotHomeTable[0].XbotType, ConfigurationConstants.Instance.SystemSeries);
+          if (this.XBotHomeTable.Count > 0)
+            this.GenerateHomeXBotType = XBot.FromValue((int) this.XBotHomeTable[0].XbotType, ConfigurationConstants.Instance.SystemSeries);
         }));
       if (inputSettings == null)
         return;

@@ -408,7 +408,7 @@ namespace NORDATIX
             }
             catch
             {
-                e.Result = UnsmoothedGeometries;
+                throw;
             }
 
         }
@@ -424,6 +424,9 @@ namespace NORDATIX
             {
                 //args errored
                 MessageBox.Show(e.Error.Message);
+                IsPathSmoothable = true;
+                AddMotionAvailable = true; // reenable add motion
+                ToggleSmoothingAvailable = true; //reenable toggle smoothing
             }
 
             else
@@ -642,10 +645,11 @@ namespace NORDATIX
         //edit motion window callback
         private void EditMotion(object input)
         {
-            if (CommandHistorySelection < 0 || CommandHistorySelection >= UnsmoothedGeometries.Count)
+            int EditIndex = GetUnsmoothedIndex(CommandHistorySelection);
+            if (EditIndex < 0 || EditIndex >= UnsmoothedGeometries.Count)
                 return;
             //pass geometry to edit to view model
-            IGeometries GeometryToEdit = UnsmoothedGeometries[CommandHistorySelection];
+            IGeometries GeometryToEdit = UnsmoothedGeometries[EditIndex];
             //new edit motion window 
             EditMotionWindow Window = new EditMotionWindow();
             EditMotionWindowViewModel ViewModel = new EditMotionWindowViewModel(GeometryToEdit);
@@ -656,18 +660,27 @@ namespace NORDATIX
             //show dialog
             Window.ShowDialog();
 
-            UnsmoothedGeometries[CommandHistorySelection] = ViewModel.GeometryEdit;
+            UnsmoothedGeometries[EditIndex] = ViewModel.GeometryEdit;
 
             IsPathSmoothable = true;
-            if (CommandHistorySelection < UnsmoothedGeometries.Count - 1) //if it's not the last command, run smoothing
+            if (EditIndex < UnsmoothedGeometries.Count - 1) //if it's not the last command, run smoothing
             {
                 SmoothTrajectory(input);
                 DisplayUnsmoothedGeometries = false;
 
             }
+            else SmoothedGeometries[SmoothedGeometries.FindLastIndex(g => !(g is BezierCurvePath))] = ViewModel.GeometryEdit;
             UpdatePathDisplay();
             UpdatePathScale();
 
+        }
+
+        //map a command history index to its index in the unsmoothed list
+        private int GetUnsmoothedIndex(int historyIndex)
+        {
+            if (DisplayUnsmoothedGeometries) return historyIndex;
+            if (historyIndex < 0 || historyIndex >= SmoothedGeometries.Count || SmoothedGeometries[historyIndex] is BezierCurvePath) return -1;
+            return SmoothedGeometries.Take(historyIndex).Count(g => !(g is BezierCurvePath));
         }
 
         public double XTarget
@@ -716,7 +729,7 @@ namespace NORDATIX
 
             VALIDSTATUS Validity = _camGeneratorMotionValidator.CheckAllValidity();
 
-            if (MotionSelection == MOTIONTYPE.ARCMOTION) //Arc Motion radius validation get's direct access to single param validator due to dynamic value
+            if (MotionSelection == MOTIONTYPE.ARCMOTION && Validity == VALIDSTATUS.VALID) //Arc Motion radius validation get's direct access to single param validator due to dynamic value
             {
                 SingleParamValidator TempValidator = new SingleParamValidator();
                 string NonANumberError = "Please enter only numbers";

@@ -39,6 +39,13 @@ namespace NORDATIX
             }
         }
 
+        protected override void ClearItems() {
+            foreach (T item in this.Items) {
+                item.PropertyChanged -= ItemPropertyChanged;
+            }
+            base.ClearItems();
+        }
+
         private void ItemPropertyChanged(object sender, PropertyChangedEventArgs e) {
             NotifyCollectionChangedEventArgs a = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, sender, sender, this.IndexOf((T)sender));
             OnCollectionChanged(a);

@@ -279,7 +279,7 @@ namespace RALVEVIK.APICompatibility
 
                 GCHandle pinMinfo = GCHandle.Alloc(Pmcxi.DataBuffer, GCHandleType.Pinned);
 
-                for (int i = 0; i < xNum; i++)
+                for (int i = 0; i < Math.Min(xNum, 150); i++)
                 {
                     Pmcxi.DataBufPtr = Marshal.UnsafeAddrOfPinnedArrayElement(Pmcxi.DataBuffer, 600 + 24 + i * Marshal.SizeOf(posInfo));
 
@@ -338,7 +338,7 @@ namespace RALVEVIK.APICompatibility
 
                 GCHandle pinMinfo = GCHandle.Alloc(Pmcxi.DataBuffer, GCHandleType.Pinned);
 
-                for (int i = 0; i < xNum; i++)
+                for (int i = 0; i < Math.Min(xNum, 150); i++)
                 {
                     Pmcxi.DataBufPtr = Marshal.UnsafeAddrOfPinnedArrayElement(Pmcxi.DataBuffer, 600 + 32 + i * Marshal.SizeOf(posInfo));
 

@@ -87,9 +87,11 @@ namespace RALVEVIK.APICompatibility
                 {
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 8, rtnErrCode, 0, 4);
                     rtnCode = rtnErrCode[0];
+                    GCHandle pinnedRcv = GCHandle.Alloc(Pmcxi.rcvBuffer, GCHandleType.Pinned);
                     Pmcxi.DataBufPtr = Marshal.UnsafeAddrOfPinnedArrayElement(Pmcxi.rcvBuffer, 16);
 
                     TM4ASetXIDFromKeyResult_116 rtnResult =(TM4ASetXIDFromKeyResult_116)Marshal.PtrToStructure(Pmcxi.DataBufPtr, typeof(TM4ASetXIDFromKeyResult_116));
+                    pinnedRcv.Free();
 
                     isExisting = rtnResult.isExistingXbot.Take((int)xidSpec.numXbots).Select(x => x == 1).ToArray();
                 }
@@ -279,8 +281,10 @@ namespace RALVEVIK.APICompatibility
                     //Get return error code at the first 4 bytes of the received buffer
                     rtnCode = BitConverter.ToInt32(Pmcxi.rcvBuffer, 8);
 
+                    GCHandle pinnedRcv = GCHandle.Alloc(Pmcxi.rcvBuffer, GCHandleType.Pinned);
                     Pmcxi.DataBufPtr = Marshal.UnsafeAddrOfPinnedArrayElement(Pmcxi.rcvBuffer, 16);
                     TM4AGetAllMoverScanStatus_116 scanInfo = (TM4AGetAllMoverScanStatus_116)Marshal.PtrToStructure(Pmcxi.DataBufPtr, typeof(TM4AGetAllMoverScanStatus_116));
+                    pinnedRcv.Free();
 
                     isScanned = scanInfo.scanStatus.Take((int)scanInfo.numXbots).Select(x => x != 0).ToArray();
 

@@ -33,12 +33,12 @@ namespace RALVEVIK
         /// <summary>
         /// Input x target for validation purpose.
         /// </summary>
-        /// <param name="xTarget">x target user value (in mm)</param>
+        /// <param name="xTarget">x target user value (in m)</param>
         /// <param name="errorMessage">error message response</param>
         public VALIDSTATUS InputXTarget(string xTarget, out string errorMessage)
         {
             string title = "Please enter only numbers";
-            string message = string.Format("Please enter an X Target between the range of [{0} , {1}]", ParameterLimits.MinX*1000, ParameterLimits.MaxX*1000);
+            string message = string.Format("Please enter an X Target between the range of [{0} , {1}]", ParameterLimits.MinX, ParameterLimits.MaxX);
 
             VALIDSTATUS status = _xTargetValidator.InputParamString(xTarget.ToString(), out errorMessage, typeof(double), ParameterLimits.MinX, ParameterLimits.MaxX, title, message);
 
@@ -48,12 +48,12 @@ namespace RALVEVIK
         /// <summary>
         /// Input y target for validation purpose.
         /// </summary>
-        /// <param name="yTarget">y target user value (in mm)</param>
+        /// <param name="yTarget">y target user value (in m)</param>
         /// <param name="errorMessage">error message response</param>
         public VALIDSTATUS InputYTarget(string yTarget, out string errorMessage)
         {
             string title = "Please enter only numbers";
-            string message = string.Format("Please enter a Y Target between the range of [{0} , {1}]", ParameterLimits.MinY*1000, ParameterLimits.MaxY*1000);
+            string message = string.Format("Please enter a Y Target between the range of [{0} , {1}]", ParameterLimits.MinY, ParameterLimits.MaxY);
 
             VALIDSTATUS status = _yTargetValidator.InputParamString(yTarget.ToString(), out errorMessage, typeof(double), ParameterLimits.MinY, ParameterLimits.MaxY, title, message);
 

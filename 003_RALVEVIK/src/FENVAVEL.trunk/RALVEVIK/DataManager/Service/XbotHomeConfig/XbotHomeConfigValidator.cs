@@ -38,9 +38,9 @@ namespace RALVEVIK
 
             var increment = 60000;
 
-            for (int x = minX; x <= maxX; x+=increment)
+            for (int x = minX; x <= maxX; x = (x < maxX && x + increment > maxX) ? maxX : x + increment)
             {
-                for (int y = minY; y <= maxY; y+=increment)
+                for (int y = minY; y <= maxY; y = (y < maxY && y + increment > maxY) ? maxY : y + increment)
                 {
                     var isInRange = gridPositions.Any(p => ((x >= (int)Math.Round((p.FlywayXPositionM - maxFlywayExtensionM) * 1E6)) && (x <= (int)Math.Round((p.FlywayXPositionM + p.FlywayXRangeM + maxFlywayExtensionM) * 1E6)))
                     && ((y >= (int)Math.Round((p.FlywayYPositionM - maxFlywayExtensionM) * 1E6)) && (y <= (int)Math.Round((p.FlywayYPositionM + p.FlywayYRangeM + maxFlywayExtensionM) * 1E6))));
@@ -131,6 +131,10 @@ namespace RALVEVIK
             List<FlywayGridPosition> resultPositions = new List<FlywayGridPosition>();
             foreach (var gridPos in flywayGrids.ToList())
             {
+                if (!flywayGrids.Contains(gridPos))
+                {
+                    continue;
+                }
                 var gridSizeX = gridPos.FlywayType.SizeX / (int)gridSize;
                 var gridSizeY = gridPos.FlywayType.SizeY / (int)gridSize;
                 var hoz = flywayGrids.Find(x => x.FlywayXGridPosition == gridPos.FlywayXGridPosition && x.FlywayYGridPosition == gridPos.FlywayYGridPosition + gridSizeY);
@@ -140,6 +144,7 @@ namespace RALVEVIK
                 if(hoz != null && ver != null && diag != null)
                 {
                     resultPositions.Add(gridPos);
+                    flywayGrids.Remove(gridPos);
                     flywayGrids.Remove(hoz);
                     flywayGrids.Remove(ver);
                     flywayGrids.Remove(diag);

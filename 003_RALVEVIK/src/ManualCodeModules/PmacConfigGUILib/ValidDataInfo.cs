@@ -401,10 +401,10 @@ namespace RALVEVIK
             errorMessage = "";
             string numsError = "Please enter only numbers for target RZ position.";
             string rangeError = "The target RZ position is limited to the range of " +
-                "[" + Math.Min(ParameterLimits.MinRZmr, ParameterLimits.MinRZmr - ParameterLimits.MaxRXYmr).ToString() +
+                "[" + Math.Min(ParameterLimits.MinRZmr, ParameterLimits.MinRZmr - ParameterLimits.MaxRZmr).ToString() +
                 ", " + Math.Max(ParameterLimits.MaxRZmr, ParameterLimits.MaxRZmr - ParameterLimits.MinRZmr).ToString() + "] mr.";
             return _rzValidator.InputParamString(targetRZmr, out errorMessage, typeof(double),
-                Math.Min(ParameterLimits.MinRZmr, ParameterLimits.MinRZmr - ParameterLimits.MaxRXYmr),
+                Math.Min(ParameterLimits.MinRZmr, ParameterLimits.MinRZmr - ParameterLimits.MaxRZmr),
                 Math.Max(ParameterLimits.MaxRZmr, ParameterLimits.MaxRZmr - ParameterLimits.MinRZmr),
                 numsError, rangeError);
         }

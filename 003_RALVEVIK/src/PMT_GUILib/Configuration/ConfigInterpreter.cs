@@ -429,6 +429,7 @@ namespace RALVEVIK.Configuration
                 trajSettings[i].trajID = traj.head[i].trajID;
                 trajSettings[i].timeIntervalSecs = traj.head[i].interval;
                 trajSettings[i].motionAxisMode = traj.head[i].axisType;
+                Array.Resize(ref trajSettings[i].description, traj.head[i].label.Length);
                 Array.Copy(traj.head[i].label, trajSettings[i].description, traj.head[i].label.Length);
                 trajSettings[i].activeAxis = new bool[7];
                 for (int j = 0; j < traj.head[i].axisNum; j++)
@@ -570,7 +571,7 @@ namespace RALVEVIK.Configuration
 
                 for (int i = 0; i < layoutBase.flywayCount; i++)
                 {
-                    DecoderRtn = _ucDecoder.WriteVariable(inputUC, "flw-gcfg-gMode", (layoutBase.gapXPosition > 0.0) ? 1 : 0, "0");
+                    DecoderRtn = _ucDecoder.WriteVariable(inputUC, "flw-gcfg-gMode", (layoutBase.gapXPosition > 0.0) ? 1 : 0, "0-" + i.ToString() + "-0");
                     DecoderRtn = _ucDecoder.WriteArray(inputUC, "flw-gcfg-gap", fullLine, "0-" + i.ToString() + "-0");
                 }
             }

@@ -60,7 +60,11 @@ namespace RALVEVIK
                     currRetStatus = InputLevitation(dataString, out errorMessage);
                     break;
                 case VALIDATIONCMDS.CHECKLEVITATIONSPEED:
-                    _leviationSpeed = int.Parse(dataString);
+                    if (!int.TryParse(dataString, out _leviationSpeed))
+                    {
+                        errorMessage = "Levitation speed was not in a valid integer format.";
+                        return VALIDSTATUS.INVALID;
+                    }
                     currRetStatus = VALIDSTATUS.VALID;
                     break;
                 case VALIDATIONCMDS.CHECKLANDEDZFORCE:

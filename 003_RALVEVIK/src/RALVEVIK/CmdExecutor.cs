@@ -142,8 +142,8 @@ namespace RALVEVIK
                 var methodInfo = type.GetMethods()
                     .Where(m => m.Name == cmdName)
                     .FirstOrDefault(m => m.GetParameters().Length == inputArgs.Length &&
-                                         m.GetParameters().Select(p => p.IsOut ? p.ParameterType.GetElementType() : p.ParameterType)
-                                              .SequenceEqual(inputArgs.Select(a => a?.GetType() ?? typeof(object))));
+                                         m.GetParameters().Zip(inputArgs, (p, a) => { Type t = p.IsOut ? p.ParameterType.GetElementType() : p.ParameterType; return a == null ? (p.IsOut || !t.IsValueType) : t == a.GetType(); })
+                                              .All(ok => ok));
 
                 if (methodInfo == null)
                     return (PMCRTN)(-2);

@@ -176,7 +176,7 @@ namespace RALVEVIK.Diagnostics
                 .ThenBy(x => x.flwID)
                 .ToList();
             Dictionary<int, int> orderedIndexMap = Enumerable.Range(0, flywayGridPositions.Count)
-                .ToDictionary(idx => flwLinks[idx].flwID, idx => idx);
+                .ToDictionary(idx => sortedLink[idx].flwID, idx => idx);
             List<FlywayGridPosition> sortedGrid = flywayGridPositions
                 .OrderBy(x => orderedIndexMap[x.Logic_ID]).ToList();
 

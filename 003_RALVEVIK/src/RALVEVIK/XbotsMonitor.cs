@@ -79,7 +79,9 @@ namespace RALVEVIK
 
             try
             {
-                PMCLIB.PMCRTN retVal = UseTM4AGetAllXbotPos();
+                PMCLIB.PMCRTN retVal;
+                lock (XbotMonitorLock)
+                    retVal = UseTM4AGetAllXbotPos();
 
                 if (retVal == PMCLIB.PMCRTN.PMC_SUCCESS)
                 {
@@ -108,11 +110,15 @@ namespace RALVEVIK
 
             try
             {
-                ReadAdditionalXBOTInfo = true;
-                PMCLIB.PMCRTN retVal = UseAM4AGetAllXbotStatusPos();
-                ReadAdditionalXBOTInfo = false;
+                PMCLIB.PMCRTN retVal;
+                lock (XbotMonitorLock)
+                {
+                    ReadAdditionalXBOTInfo = true;
+                    retVal = UseAM4AGetAllXbotStatusPos();
+                    ReadAdditionalXBOTInfo = false;
 
-                CheckXBOTStates();
+                    CheckXBOTStates();
+                }
 
                 if (retVal == PMCLIB.PMCRTN.PMC_SUCCESS)
                 {
@@ -830,15 +836,15 @@ namespace RALVEVIK
             XBotDataAtFBSnapshotStart = XbotsDataList.Copy();
             for (int i = 0; i < XBotDataAtFBSnapshotStart.Count; i++)
             {
-                if (XBotDataAtFBSnapshotStart[i].XbotType == 2 && (XBotDataAtFBSnapshotStart[i].RZPos % Math.PI > Math.PI / 4 && XBotDataAtFBSnapshotStart[i].RZPos % Math.PI < Math.PI / 4 * 3))
+                if (XBotDataAtFBSnapshotStart[i].XbotType == 2 && (Math.Abs(XBotDataAtFBSnapshotStart[i].RZPos % Math.PI) > Math.PI / 4 && Math.Abs(XBotDataAtFBSnapshotStart[i].RZPos % Math.PI) < Math.PI / 4 * 3))
                 {
                     XBotDataAtFBSnapshotStart[i].XbotType = 3;
                 }
-                else if (XBotDataAtFBSnapshotStart[i].XbotType == 4 && (XBotDataAtFBSnapshotStart[i].RZPos % Math.PI > Math.PI / 4 && XBotDataAtFBSnapshotStart[i].RZPos % Math.PI < Math.PI / 4 * 3))
+                else if (XBotDataAtFBSnapshotStart[i].XbotType == 4 && (Math.Abs(XBotDataAtFBSnapshotStart[i].RZPos % Math.PI) > Math.PI / 4 && Math.Abs(XBotDataAtFBSnapshotStart[i].RZPos % Math.PI) < Math.PI / 4 * 3))
                 {
                     XBotDataAtFBSnapshotStart[i].XbotType = 5;
                 }
-                else if (XBotDataAtFBSnapshotStart[i].XbotType == 8 && (XBotDataAtFBSnapshotStart[i].RZPos % Math.PI > Math.PI / 4 && XBotDataAtFBSnapshotStart[i].RZPos % Math.PI < Math.PI / 4 * 3))
+                else if (XBotDataAtFBSnapshotStart[i].XbotType == 8 && (Math.Abs(XBotDataAtFBSnapshotStart[i].RZPos % Math.PI) > Math.PI / 4 && Math.Abs(XBotDataAtFBSnapshotStart[i].RZPos % Math.PI) < Math.PI / 4 * 3))
                 {
                     XBotDataAtFBSnapshotStart[i].XbotType = 9;
                 }

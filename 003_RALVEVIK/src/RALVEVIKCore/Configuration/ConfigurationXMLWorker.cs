@@ -50,6 +50,7 @@ namespace RALVEVIK
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

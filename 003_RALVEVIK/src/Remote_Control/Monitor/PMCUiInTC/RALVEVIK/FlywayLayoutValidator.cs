@@ -484,7 +484,12 @@ namespace RALVEVIK
                         throw new InvalidInputDataException("The defined province is too large, please reduce the number of province flyways selected.");
                     }
 
-                    RecursiveFindFlywayNeighbours(ref provFlwMap, provFlws[0].FlywayXGridPosition, provFlws[0].FlywayYGridPosition);
+                    RecursiveFindFlywayNeighbours(ref provFlwMap, provFlws[0].FlywayXGridPosition - provFlws.Min(x => x.FlywayXGridPosition), provFlws[0].FlywayYGridPosition - provFlws.Min(x => x.FlywayYGridPosition));
+
+                    if (provFlwMap.Cast<bool>().Contains(true))
+                    {
+                        throw new InvalidInputDataException("All flyways of a province must be connected to each other.");
+                    }
 
                     var provFlwStators = provFlws.Join(statorGrid,
                         flwPt => flwPt.Logic_ID,

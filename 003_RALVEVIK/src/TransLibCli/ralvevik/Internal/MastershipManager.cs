@@ -142,6 +142,11 @@ namespace RALVEVIK
             masterTimer.Stop();
             try
             {
+                lock (masterLocker)
+                {
+                    _prevMasterStatus.IsMaster = _currMasterStatus.IsMaster;
+                    _prevMasterStatus.IsGatewayBlocked = _currMasterStatus.IsGatewayBlocked;
+                }
                 PMCRTN rtn = UpdateMastershipStatus();
                 if (rtn == PMCRTN.OK || rtn == PMCRTN.DISCONNECTED_FROM_CELL_CONTROLLER)
                 {
@@ -213,8 +218,6 @@ namespace RALVEVIK
             // Read the latest from HAL
             try
             {
-                _prevMasterStatus.IsMaster = _currMasterStatus.IsMaster;
-                _prevMasterStatus.IsGatewayBlocked = _currMasterStatus.IsGatewayBlocked;
                 TM4A.TM4AMasterShipStatus status;
                 PMCRTN rtn = (PMCRTN)APIHelper.Tm4a.MasterShipControl(
                     out status,

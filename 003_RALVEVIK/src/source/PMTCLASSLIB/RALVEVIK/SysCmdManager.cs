@@ -84,7 +84,12 @@ namespace RALVEVIK
         {
             try
             {
-                return (PMCRTN)APIHelper.Tm4a.RebootPMC(0);
+                PMCRTN rtn = (PMCRTN)APIHelper.Tm4a.RebootPMC(0);
+                if (rtn == PMCRTN.Success)
+                {
+                    PMCRebootEventTrigger();
+                }
+                return rtn;
             }
             catch(Exception)
             {

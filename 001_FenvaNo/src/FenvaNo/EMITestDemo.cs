@@ -203,6 +203,7 @@ namespace FenvaNo.Demos
                 }
 
                 // group control to all xbots and start moving
+                cancelToken.ThrowIfCancellationRequested();
                 ReturnValue = _mainCommander.MotionBufferControl(0, MOTIONBUFFEROPTIONS.BUFF_REMOVE_ALL).PmcRtn;
                 ReturnValue = _mainCommander.RunMotionMacro(0, macro1, _currXbotIDs.XBotIDsArray[0]);
                 ReturnValue = _mainCommander.RunMotionMacro(0, macro2, _currXbotIDs.XBotIDsArray[1]);

@@ -123,6 +123,9 @@ namespace PMT.Tests
             Assert.True(DemoClasses._isDemoRunning);
             AssertReaches((1, 0.12, 0.18), (2, 0.24, 0.18));
             AssertAllMoversMove();
+            // the sections run in turn, the circulation first (its moves are labelled from 1000 on)
+            var commands = (IXBotCommands)new PMCCommands(PMCXI.PmcxiStatic, TM4A.Tm4aStatic, AM4A.Am4aStatic);
+            Assert.True(Pmc.Until(() => SimulatedPMC.Movers.Keys.Any(id => commands.GetXbotStatus(id).cmdLabel >= 1000), 10), "the circulation did not run");
             StopAndCheckStopped();
         }
 

@@ -107,6 +107,7 @@ namespace FenvaNo
                                             {
                                                 await RotaryOnly(0.01, 0.2, 0.4, 10.0, 0.0, 0.0, cancelToken);
                                             }
+                                            loopCounter++;
                                             break;
                                         }
                                     default:

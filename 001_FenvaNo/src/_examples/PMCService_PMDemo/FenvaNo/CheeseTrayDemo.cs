@@ -218,7 +218,7 @@ namespace FenvaNo
                             linearPathType: LINEARPATHTYPE.Lagging_Path,
                             endPointX_m: -0.24 * 1000 * 0.001, //mm-->m
                             endPointY_m: 0,
-                            endRotation_rad: maxLinearSpeed,
+                            endRotation_rad: 0,
                             maxLinearSpeed_mps: maxLinearSpeed,
                             maxLinearAccel_mpsSec: maxLinearAccel
                             );

@@ -209,5 +209,18 @@ namespace PMT.Tests
             Assert.All(SimulatedPMC.Movers.Values, m => Assert.False(m.Levitated));
             Assert.Equal(PMCSTATUS.PMCSTATUS_INACTIVE, SimulatedPMC.Status);
         }
+
+        [Fact]
+        public void PackExpo14DemoWithTooFewMoversDeactivatesAndStopsByItself()
+        {
+            SetupPMC(4, 1, (1, 0.12, 0.12), (2, 0.36, 0.12), (3, 0.60, 0.12));
+            var demo = new PackExpo14Demo();
+            Assert.True(demo.StartDemo());
+            bool stopped = Pmc.Until(() => !DemoClasses._isDemoRunning, 8);
+            if (!stopped) demo.StopDemo();
+            Assert.True(stopped, "demo did not stop by itself");
+            Assert.Equal(1, Messages("Incorret number of XBOTs, will deactivate XBOTs"));
+            Assert.All(SimulatedPMC.Movers.Values, m => Assert.False(m.Levitated));
+        }
     }
 }

@@ -260,9 +260,9 @@ namespace NORDATIX
             {
                 if (Path.GetExtension(openFileDialog.FileName) == ".dat")
                 {
-                    using Stream openfileStream = openFileDialog.OpenFile();
                     try
                     {
+                        using Stream openfileStream = openFileDialog.OpenFile();
                         var BF = new BinaryFormatter { Binder = new XBOTeDocDataBinder() };
                         var openData = BF.Deserialize(openfileStream) as List<XBOTeDocData>;
                         foreach (var xbotData in openData)
@@ -295,9 +295,9 @@ namespace NORDATIX
                 }
                 else
                 {
-                    using Stream openfileStream = openFileDialog.OpenFile();
                     try
                     {
+                        using Stream openfileStream = openFileDialog.OpenFile();
                         var openData = (await JsonSerializer.DeserializeAsync<GlobalIDManifest>(openfileStream)).Entries;
                         foreach (var xbotData in openData)
                         {

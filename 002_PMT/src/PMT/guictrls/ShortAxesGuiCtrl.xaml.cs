@@ -143,7 +143,7 @@ namespace NORDATIX
 				{
 
 					if (((ComboBoxItem)InputMotionMode.SelectedItem).Content.ToString() == "Relative Motion"
-						&& IDGroup.InputXbotID.LabelContent == "Macro ID" && cbPreview.IsEnabled)
+						&& IDGroup.InputXbotID.LabelContent == "Macro ID")
 					{
 						cbPreview.IsEnabled = false;
 						cbPreview.IsChecked = false;

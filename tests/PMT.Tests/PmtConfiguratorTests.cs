@@ -223,6 +223,11 @@ namespace PMT.Tests
                 Assert.Equal(trajectory.Count, data.PointCount);
             }
             finally { File.Delete(file); }
+
+            // a motion too short to reach its max speed stays on its line and ends at its end
+            var shortMove = new SaveTrajectoryWindowViewModel(new List<IGeometries> { new LinePath(new Coordinates(0, 0), new Coordinates(0.01, 0), 1, 0, 10) }).GetSampledTrajectory(out message);
+            Assert.All(shortMove, p => Assert.InRange(p[0], 0, 10 + 1e-6));
+            Assert.Equal(10, shortMove.Last()[0], 3);
         }
 
         // The home tab's table: each row's XBot ID checked against the others and the configured count

@@ -83,6 +83,17 @@ namespace PMT.Tests
             Assert.Equal(valid, XbotHomeConfigValidator.CheckXbotHomeBounds(home, Grid((0, 0), (1, 0)), new FlywayOriginInfo(), SYSTEM_SERIES.SERIES3) == VALIDSTATUS.VALID);
         }
 
+        [Fact]
+        public void XbotHomeFarEdgeIsCheckedAndLargeMoverBlocksDoNotOverlap()
+        {
+            // M3-12 (210 mm) at x = 155 mm reaches 260 mm, past the flyway's 240 mm + 15 mm overhang
+            var home = new SingleXbotHomeData(1, 155, 120, XBot.M312);
+            Assert.Equal(VALIDSTATUS.INVALID, XbotHomeConfigValidator.CheckXbotHomeBounds(home, Grid((0, 0)), new FlywayOriginInfo(), SYSTEM_SERIES.SERIES3));
+            // a 3 x 3 flyway square holds one 2 x 2 block, whatever order the flyways come in
+            foreach (var grid in new[] { Grid((0, 0), (1, 0), (2, 0), (0, 1), (1, 1), (2, 1), (0, 2), (1, 2), (2, 2)), Grid((1, 1), (1, 2), (2, 1), (2, 2), (0, 0), (0, 1), (1, 0), (2, 0), (0, 2)) })
+                Assert.Equal(1, XbotHomeConfigValidator.CountAvailablePositionsForLargeMover(grid, FLYWAYGRIDSIZE.GRIDSIZE240, out _, out _));
+        }
+
         [Theory]
         [InlineData(240, 120, true)]
         [InlineData(200, 120, false)]

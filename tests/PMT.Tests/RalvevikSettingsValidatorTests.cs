@@ -37,6 +37,20 @@ namespace PMT.Tests
             Assert.Equal(VALIDSTATUS.INVALID, v.InputFlywayLayout(Grid(), out err));
         }
 
+        [Fact]
+        public void ProvinceInTwoPiecesIsRefused()
+        {
+            Pmc.Start(1, 1);
+            foreach (var (a, b, valid) in new[] { (4, 5, true), (3, 5, false) })
+            {
+                var grid = Grid((0, 0), (1, 0), (2, 0), (0, 1), (1, 1), (2, 1));
+                grid[0].IsMasterNode = true;
+                grid[a].ProvinceID = grid[b].ProvinceID = 1;
+                Assert.True(valid == (new FlywayLayoutValidator().InputFlywayLayout(grid, out string err) == VALIDSTATUS.VALID), err);
+                Assert.Equal(valid, !err.Contains("connected"));
+            }
+        }
+
         [Theory]
         [InlineData(VALIDATIONCMDS.CHECKPMCIPADDRESS, "198.51.100.3", true)]
         [InlineData(VALIDATIONCMDS.CHECKPMCIPADDRESS, "127.0.0.1", false)]

@@ -77,6 +77,9 @@ namespace PMT.Tests
                 Assert.Equal(w.GetCurrentXbotSettings().GetXbotCount(), xbot.GetXbotCount());
                 Assert.Equal(w.GetCurrentSystemSettings().GetOperationMode(), sys.GetOperationMode());
                 Assert.Equal("", warning);
+                // a file that cannot be written is reported, not taken as saved
+                Assert.ThrowsAny<IOException>(() => ConfigurationXMLWorker.SaveConfigurationToXML(Path.Combine(path + ".none", "c.xml"),
+                    w.GetCurrentSystemSettings(), w.GetCurrentXbotSettings(), w.GetCurrentLayoutSettings(), (IUserFeedbackSettingsInfo)w.GetCurrentFeedbackSettings()));
             }
             finally { File.Delete(path); }
         }

@@ -9,7 +9,7 @@ using System.Windows.Controls;
 namespace NORDATIX
 {
     /// <summary>
-    /// Interaction logic for GCodeGuiCtrl.xaml
+    /// Interaction logic for GCodeControl.xaml
     /// </summary>
     public partial class GCodeControl : UserControl, IGeneralValidator, IGuiInputsValidator, IGuiCommandExecutor
     {

@@ -9,7 +9,7 @@ using System.Windows.Controls;
 namespace NORDATIX
 {
     /// <summary>
-    /// Interaction logic for QueryAccidentMoverCtrl.xaml
+    /// Interaction logic for QueryAccidentMoversCtrl.xaml
     /// </summary>
     public partial class QueryAccidentMoversCtrl : UserControl, IGUICommandExecutorV2, IGUICommandDataV2
     {

@@ -1,7 +1,7 @@
 namespace NORDATIX
 {
     /// <summary>
-    /// Interaction logic for SingleFlywayLayoutCtrl.xaml
+    /// Interaction logic for SingleFlywayLayoutView.xaml
     /// </summary>
     public partial class SingleFlywayLayoutView
     {

@@ -274,9 +274,9 @@ namespace NORDATIX
         private void FieldbusSnapshot_Checked(object sender, RoutedEventArgs e)
         {
             if (isFBSnapshotReverting) return;
-            const bool doESTAsecond = false;
+            const bool stopOnEStop = false;
 
-            var apiResult = APIHelper.Tm4a.FBSnapshotControl(true, doESTAsecond);
+            var apiResult = APIHelper.Tm4a.FBSnapshotControl(true, stopOnEStop);
             if (apiResult != 0)
             {
                 isFBSnapshotReverting = true;

@@ -161,13 +161,13 @@ namespace NORDATIX
             e.Handled = true;
             try
             {
-                var savez80FileDialog = new Microsoft.Win32.SaveFileDialog
+                var saveFileDialog = new Microsoft.Win32.SaveFileDialog
                 {
                     FileName = "LantaVia_ErrorLog",
                     DefaultExt = ".txt",
                     Filter = "Text Files (.txt)|*.txt"
                 };
-                var result = savez80FileDialog.ShowDialog();
+                var result = saveFileDialog.ShowDialog();
                 if (result == true)
                 {
                     string[] logStrings;
@@ -186,7 +186,7 @@ namespace NORDATIX
                         logStrings = new string[1] { "No errors detected" };
                     }
 
-                    FileWriter.SaveStringsToFile(savez80FileDialog.FileName, logStrings, false);
+                    FileWriter.SaveStringsToFile(saveFileDialog.FileName, logStrings, false);
                 }
             }
             catch (Exception exception)

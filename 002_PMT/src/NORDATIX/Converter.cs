@@ -373,9 +373,9 @@ namespace NORDATIX
             {
                 if (value[1] is double layoutRangeY)
                 {
-                    if (value[2] is double leftRangeMm)
+                    if (value[2] is double leftRangeM)
                     {
-                        if (value[3] is double bottomRangeMm)
+                        if (value[3] is double bottomRangeM)
                         {
                             if (value[4] is SingleFlywayLayoutVM singleFlywayLayoutVM)
                             {
@@ -383,10 +383,10 @@ namespace NORDATIX
                                 double layoutRangeMmY = Math.Round((layoutRangeY - singleFlywayLayoutVM.FlywayYRangeM) * 1000, 1);
 
                                 return new Thickness(
-                                    leftRangeMm * 1000 / 2,
+                                    leftRangeM * 1000 / 2,
                                     layoutRangeMmY / 2,
                                     layoutRangeMmX / 2,
-                                    bottomRangeMm * 1000 / 2);
+                                    bottomRangeM * 1000 / 2);
                             }
                         }
                     }

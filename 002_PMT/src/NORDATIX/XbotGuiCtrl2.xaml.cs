@@ -277,7 +277,7 @@ namespace NORDATIX {
         }
 
         public static readonly DependencyProperty StereoCgZProperty =
-            DependencyProperty.Register("StereoCgZ", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata((double)0.0, StereotypeChanged));
+            DependencyProperty.Register("StereoCgZ", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata(0.0, StereotypeChanged));
 
         public double StereoCgY {
             get { return (double)GetValue(StereoCgYProperty); }
@@ -285,7 +285,7 @@ namespace NORDATIX {
         }
 
         public static readonly DependencyProperty StereoCgYProperty =
-            DependencyProperty.Register("StereoCgY", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata((double)0.0, StereotypeChanged));
+            DependencyProperty.Register("StereoCgY", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata(0.0, StereotypeChanged));
 
         public double StereoCgX {
             get { return (double)GetValue(StereoCgXProperty); }
@@ -293,7 +293,7 @@ namespace NORDATIX {
         }
 
         public static readonly DependencyProperty StereoCgXProperty =
-            DependencyProperty.Register("StereoCgX", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata((double)0.0, StereotypeChanged));
+            DependencyProperty.Register("StereoCgX", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata(0.0, StereotypeChanged));
 
         public double XPosStereo {
             get { return (double)GetValue(XPosStereoProperty); }
@@ -301,7 +301,7 @@ namespace NORDATIX {
         }
 
         public static readonly DependencyProperty XPosStereoProperty =
-            DependencyProperty.Register("XPosStereo", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata((double)0.0, StereotypeChanged));
+            DependencyProperty.Register("XPosStereo", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata(0.0, StereotypeChanged));
 
         public double XNegStereo {
             get { return (double)GetValue(XNegStereoProperty); }
@@ -309,7 +309,7 @@ namespace NORDATIX {
         }
 
         public static readonly DependencyProperty XNegStereoProperty =
-            DependencyProperty.Register("XNegStereo", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata((double)0.0, StereotypeChanged));
+            DependencyProperty.Register("XNegStereo", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata(0.0, StereotypeChanged));
 
         public double YPosStereo {
             get { return (double)GetValue(YPosStereoProperty); }
@@ -317,7 +317,7 @@ namespace NORDATIX {
         }
 
         public static readonly DependencyProperty YPosStereoProperty =
-            DependencyProperty.Register("YPosStereo", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata((double)0.0, StereotypeChanged));
+            DependencyProperty.Register("YPosStereo", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata(0.0, StereotypeChanged));
 
         public double YNegStereo {
             get { return (double)GetValue(YNegStereoProperty); }
@@ -325,7 +325,7 @@ namespace NORDATIX {
         }
 
         public static readonly DependencyProperty YNegStereoProperty =
-            DependencyProperty.Register("YNegStereo", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata((double)0.0, StereotypeChanged));
+            DependencyProperty.Register("YNegStereo", typeof(double), typeof(XbotGuiCtrl2), new PropertyMetadata(0.0, StereotypeChanged));
 
         private static void StereotypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
             (d as XbotGuiCtrl2)?.UpdateStereotypeGUI();

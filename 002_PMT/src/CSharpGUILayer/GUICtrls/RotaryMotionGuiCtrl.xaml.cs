@@ -137,7 +137,7 @@ namespace NORDATIX
                     mvel,                   // valid values are all floats > 0 and MUST be in radians/sec
                     macc,                   // valid values are all floats > 0 and MUST be in radians/sec^2
                     rz,                     // valid values are ANY FLOAT and MUST be in radians
-                    (int)0,                        // unused, possibly int used for motion mode setting
+                    0,                        // unused, possibly int used for motion mode setting
                     tt,                     // travel time; unused, included for future use
                     motionmode              // Trapezoidal (0) S-Curve (1)
                 };

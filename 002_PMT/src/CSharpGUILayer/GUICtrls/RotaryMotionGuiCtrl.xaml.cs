@@ -123,7 +123,7 @@ namespace NORDATIX
                 float mvel = (float)mvelInput.GetValue() / 60.0f * 2.0f * 3.1415926f;
                 float macc = (float)maccInput.GetValue() ;
                 float rz = (float)rzInput.GetValue() / 180.0f * 3.1415926f;
-                double tt = 0;
+                double travelTime = 0;
                 int motionmode = InputMotionModeCombo.SelectedIndex;
 
 
@@ -138,7 +138,7 @@ namespace NORDATIX
                     macc,                   // valid values are all floats > 0 and MUST be in radians/sec^2
                     rz,                     // valid values are ANY FLOAT and MUST be in radians
                     0,                        // unused, possibly int used for motion mode setting
-                    tt,                     // travel time; unused, included for future use
+                    travelTime,                     // travel time; unused, included for future use
                     motionmode              // Trapezoidal (0) S-Curve (1)
                 };
 

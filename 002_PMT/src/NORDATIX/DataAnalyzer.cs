@@ -322,12 +322,12 @@ namespace NORDATIX
                     outputStringArray = new string[] { "No data detected" };
                 }
                 // the first sweep
-                string tempString = "";
-                string tempString2 = "";
-                tempString = currentSetting.GetDescriptiveValue(sweep1);
-                tempString2 = currentSetting.GetDescriptiveValue(sweep2);
+                string sweep1Description = "";
+                string sweep2Description = "";
+                sweep1Description = currentSetting.GetDescriptiveValue(sweep1);
+                sweep2Description = currentSetting.GetDescriptiveValue(sweep2);
                 // save the string data
-                FileWriter.SaveStringsToFile(Path.Combine(_testLogsPath, $"{_loggedTestNumber} {tempString} {tempString2}.txt"), outputStringArray);
+                FileWriter.SaveStringsToFile(Path.Combine(_testLogsPath, $"{_loggedTestNumber} {sweep1Description} {sweep2Description}.txt"), outputStringArray);
 
                 // also here's a file for parsing the results after the tests are done
                 string toSaveString = "";

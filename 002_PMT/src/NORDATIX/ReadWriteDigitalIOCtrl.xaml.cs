@@ -87,7 +87,7 @@ namespace NORDATIX
             }
             else
             {
-                string des1 = ">>[Read External Digital I/O]";
+                string cmdOutput = ">>[Read External Digital I/O]";
                 if (rtnCode == PMCRTN.PMC_SUCCESS)
                 {
                     ReadSignal = args[0].ToString();
@@ -96,7 +96,7 @@ namespace NORDATIX
                 {
                     ReadSignal = "";
                 }
-                return new CommandHistoryDisplayEntry(des1, rtnCode.ToString(), (uint)rtnCode != (uint)PMCRTN.PMC_SUCCESS);
+                return new CommandHistoryDisplayEntry(cmdOutput, rtnCode.ToString(), (uint)rtnCode != (uint)PMCRTN.PMC_SUCCESS);
             }
         }
 

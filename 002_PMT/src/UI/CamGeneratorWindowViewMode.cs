@@ -187,29 +187,29 @@ namespace NORDATIX
                 if (Geometry is ArcPath)
                 {
                     ArcPath A = Geometry as ArcPath;
-                    ArcSegment Mov = new ArcSegment();
-                    Mov.Point = new Point(Origin.X + A.EndCoords.X, Origin.Y + A.EndCoords.Y);
-                    Mov.Size = new Size(A.Radius, A.Radius);
-                    Mov.SweepDirection = A.ArcDirection == ARCDIRECTION.CW ? SweepDirection.Clockwise : SweepDirection.Counterclockwise;
-                    Mov.IsLargeArc = A.ArcType == ARCTYPE.MAJORARC;
-                    Mov.IsStroked = true;
-                    PathFigures.Segments.Add(Mov);
+                    ArcSegment segment = new ArcSegment();
+                    segment.Point = new Point(Origin.X + A.EndCoords.X, Origin.Y + A.EndCoords.Y);
+                    segment.Size = new Size(A.Radius, A.Radius);
+                    segment.SweepDirection = A.ArcDirection == ARCDIRECTION.CW ? SweepDirection.Clockwise : SweepDirection.Counterclockwise;
+                    segment.IsLargeArc = A.ArcType == ARCTYPE.MAJORARC;
+                    segment.IsStroked = true;
+                    PathFigures.Segments.Add(segment);
                 }
                 else if (Geometry is LinePath)
                 {
-                    LineSegment Mov = new LineSegment();
-                    Mov.Point = new Point(Origin.X + Geometry.EndCoords.X, Origin.Y + Geometry.EndCoords.Y);
-                    Mov.IsStroked = true;
-                    PathFigures.Segments.Add(Mov);
+                    LineSegment segment = new LineSegment();
+                    segment.Point = new Point(Origin.X + Geometry.EndCoords.X, Origin.Y + Geometry.EndCoords.Y);
+                    segment.IsStroked = true;
+                    PathFigures.Segments.Add(segment);
 
                 }
                 else if (Geometry is BezierCurvePath)
                 {
                     var B = Geometry as BezierCurvePath;
-                    QuadraticBezierSegment Mov = new QuadraticBezierSegment(); //Opted to use the Quadratic Bezier Segment due to the presence of midpoint
-                    Mov.Point1 = new Point(Origin.X + B.ControlPoints[1].X, Origin.Y + B.ControlPoints[1].Y);
-                    Mov.Point2 = new Point(Origin.X + B.ControlPoints[2].X, Origin.Y + B.ControlPoints[2].Y);
-                    PathFigures.Segments.Add(Mov);
+                    QuadraticBezierSegment segment = new QuadraticBezierSegment(); //Opted to use the Quadratic Bezier Segment due to the presence of midpoint
+                    segment.Point1 = new Point(Origin.X + B.ControlPoints[1].X, Origin.Y + B.ControlPoints[1].Y);
+                    segment.Point2 = new Point(Origin.X + B.ControlPoints[2].X, Origin.Y + B.ControlPoints[2].Y);
+                    PathFigures.Segments.Add(segment);
                     
                 }
                 bool GeometryValid;

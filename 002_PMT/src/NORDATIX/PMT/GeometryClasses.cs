@@ -326,8 +326,7 @@ namespace NORDATIX
             double ArcCenterXValue = ArcCenter.X;
             double ArcCenterYValue = ArcCenter.Y;
 
-            double StartAngle = Math.Atan2(StartYValue - ArcCenterYValue, StartXValue - ArcCenterXValue);
-            return StartAngle;
+            return Math.Atan2(StartYValue - ArcCenterYValue, StartXValue - ArcCenterXValue);
         }
 
     }

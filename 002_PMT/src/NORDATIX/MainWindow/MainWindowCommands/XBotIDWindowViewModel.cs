@@ -496,8 +496,7 @@ namespace NORDATIX
         int FindNextAvailableID()
         {
             var addresses = XBotIDDataList.Select(x => x.NewID).ToList();
-            var maxNumber = Enumerable.Range(1, int.MaxValue).Except(addresses).First();
-            return maxNumber;
+            return Enumerable.Range(1, int.MaxValue).Except(addresses).First();
         }
 
         void DataGridAddingItem(object parameter)

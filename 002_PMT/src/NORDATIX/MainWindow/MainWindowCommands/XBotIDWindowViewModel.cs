@@ -356,7 +356,7 @@ namespace NORDATIX
                         Hcg = Enumerable.Repeat((float)0, 250).ToArray(),
                         xWeight = Enumerable.Repeat((float)0, 250).ToArray(),
                         mAcc = Enumerable.Repeat((float)0, 250).ToArray(),
-                        mType = Enumerable.Repeat((int)0, 250).ToArray(),
+                        mType = Enumerable.Repeat(0, 250).ToArray(),
                         xSize = Enumerable.Repeat((float)0, 250).ToArray(),
                         ySize = Enumerable.Repeat((float)0, 250).ToArray()
                     };
@@ -382,7 +382,7 @@ namespace NORDATIX
                         Hcg = Enumerable.Repeat((float)0, 150).ToArray(),
                         xWeight = Enumerable.Repeat((float)0, 150).ToArray(),
                         mAcc = Enumerable.Repeat((float)0, 150).ToArray(),
-                        mType = Enumerable.Repeat((int)0, 150).ToArray(),
+                        mType = Enumerable.Repeat(0, 150).ToArray(),
                         xSize = Enumerable.Repeat((float)0, 150).ToArray(),
                         ySize = Enumerable.Repeat((float)0, 150).ToArray()
                     };

@@ -120,8 +120,8 @@ namespace NORDATIX
                     MessageBox.Show("Invalid Absolute ID Data. " + XBotIDDataList.First(x => x.Error != string.Empty).Error, "Invalid Inputs", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return;
                 }
-                var rdlt = MessageBox.Show("Writing XBOT Property Settings will reboot the PMC. Would you like to proceed?", "PMC Reboot Required", MessageBoxButton.YesNo);
-                if (rdlt == MessageBoxResult.Yes)
+                var confirmResult = MessageBox.Show("Writing XBOT Property Settings will reboot the PMC. Would you like to proceed?", "PMC Reboot Required", MessageBoxButton.YesNo);
+                if (confirmResult == MessageBoxResult.Yes)
                 {
                     var writeResult = await WriteMoverEDocs();
                     if (writeResult != 0)
@@ -149,8 +149,8 @@ namespace NORDATIX
             {
                 if (PMCompatibility.IsResetXbotIDsAvailable)
                 {
-                    var rdlt = MessageBox.Show("Are you sure that you want to reset the XBot IDs?", "Resetting XBot IDs", MessageBoxButton.YesNo);
-                    if (rdlt == MessageBoxResult.Yes)
+                    var confirmResult = MessageBox.Show("Are you sure that you want to reset the XBot IDs?", "Resetting XBot IDs", MessageBoxButton.YesNo);
+                    if (confirmResult == MessageBoxResult.Yes)
                     {
                         if (APIHelper.Tm4a.ResetXbotIDs() != 0)
                         {
@@ -165,8 +165,8 @@ namespace NORDATIX
                 }
                 else
                 {
-                    var rdlt = MessageBox.Show("Resetting Absolute ID Registrations will reboot the PMC. Would you like to proceed?", "PMC Reboot Required", MessageBoxButton.YesNo);
-                    if (rdlt == MessageBoxResult.Yes)
+                    var confirmResult = MessageBox.Show("Resetting Absolute ID Registrations will reboot the PMC. Would you like to proceed?", "PMC Reboot Required", MessageBoxButton.YesNo);
+                    if (confirmResult == MessageBoxResult.Yes)
                     {
                         var am4ax = new RALVEVIK.APICompatibility.AM4AXBOTEDoc_116
                         {

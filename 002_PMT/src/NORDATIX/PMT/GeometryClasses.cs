@@ -501,8 +501,8 @@ namespace NORDATIX
 
             int nSteps = RALVEVIK.CamGeneratorConstants.BezierSteps * 100;
 
-            double XVal1 = Pt1X;
-            double YVal1 = Pt1Y;
+            double PrevXVal = Pt1X;
+            double PrevYVal = Pt1Y;
 
             for (int i = 0; i <= nSteps; i++)
             {
@@ -511,9 +511,9 @@ namespace NORDATIX
                 double XVal = TrajectorySmoothing.RationalBezierFunction(t, new double[] { Pt1X, Pt2X, Pt3X }, Weights);
                 double YVal = TrajectorySmoothing.RationalBezierFunction(t, new double[] { Pt1Y, Pt2Y, Pt3Y }, Weights);
 
-                length += MotionCalculators.GetMagnitude(XVal - XVal1, YVal - YVal1);
-                XVal1 = XVal;
-                YVal1 = YVal;
+                length += MotionCalculators.GetMagnitude(XVal - PrevXVal, YVal - PrevYVal);
+                PrevXVal = XVal;
+                PrevYVal = YVal;
             }
 
             return length;

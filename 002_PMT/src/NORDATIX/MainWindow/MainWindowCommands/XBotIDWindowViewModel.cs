@@ -33,12 +33,12 @@ namespace NORDATIX
             get
             {
                 var localarray = new byte[8];
-                var byteArr = BitConverter.GetBytes(XIDHighBytes);
-                Array.Reverse(byteArr);
-                var byteArr2 = BitConverter.GetBytes(XIDLowBytes);
-                Array.Reverse(byteArr2);
-                Buffer.BlockCopy(byteArr, 0, localarray, 0, 4);
-                Buffer.BlockCopy(byteArr2, 0, localarray, 4, 4);
+                var highBytes = BitConverter.GetBytes(XIDHighBytes);
+                Array.Reverse(highBytes);
+                var lowBytes = BitConverter.GetBytes(XIDLowBytes);
+                Array.Reverse(lowBytes);
+                Buffer.BlockCopy(highBytes, 0, localarray, 0, 4);
+                Buffer.BlockCopy(lowBytes, 0, localarray, 4, 4);
                 return localarray;
             }
         }

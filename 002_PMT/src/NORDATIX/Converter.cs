@@ -59,12 +59,12 @@ namespace NORDATIX
                     {
                         if (value[3] is int wiringTunnelLength)
                         {
-                            int mul = 1;
+                            int bottomGap = 1;
                             if(renderWiringTunnel)
                             {
-                                mul = wiringTunnelLength;
+                                bottomGap = wiringTunnelLength;
                             }
-                            return gridPos - flwHeight - (mul);
+                            return gridPos - flwHeight - (bottomGap);
                         }
                     }
                 }

@@ -89,7 +89,7 @@ namespace RALVEVIK
             errorMessage = "";
             string expectedDataTypeString = "Please enter only integers for levitation selection";
             string expectedRange = "The levitation selection is limited to the range of [0, 1].";
-            return this._levitationValidator.InputParamString(levitationChoice, out errorMessage, typeof(Int32), (Int32)0, (Int32)1,
+            return this._levitationValidator.InputParamString(levitationChoice, out errorMessage, typeof(Int32), 0, 1,
                 expectedDataTypeString, expectedRange);
         }
 

@@ -48,8 +48,8 @@ namespace RALVEVIK
                     errorMessage = "";
                     string expectedDataTypeString = "Please enter only integers for mobility mode";
                     string expectedRange = "The mobility mode is limited to the range of [0, " + Enum.GetValues(typeof(AXISNAMES)).Cast<int>().Max().ToString() + "]";
-                    currRetStatus = this._mobilityModeValidator.InputParamString(dataString, out errorMessage, typeof(Int32), (Int32)0,
-                        (Int32)Enum.GetValues(typeof(AXISNAMES)).Cast<int>().Max(), expectedDataTypeString, expectedRange);
+                    currRetStatus = this._mobilityModeValidator.InputParamString(dataString, out errorMessage, typeof(Int32), 0,
+                        Enum.GetValues(typeof(AXISNAMES)).Cast<int>().Max(), expectedDataTypeString, expectedRange);
                     break;
             }
 

@@ -78,7 +78,7 @@ namespace RALVEVIK
             errorMessage = "";
             string expectedDataTypeString = "Please enter only integers for motion mode";
             string expectedRange = "The motion mode is limited to the range of [0, " + ParameterLimits.MaxMotionMode.ToString() + "].";
-            return this._modeValidator.InputParamString(motionMode, out errorMessage, typeof(Int32), (Int32)0,
+            return this._modeValidator.InputParamString(motionMode, out errorMessage, typeof(Int32), 0,
                 ParameterLimits.MaxMotionMode, expectedDataTypeString, expectedRange);
         }
 
@@ -123,8 +123,8 @@ namespace RALVEVIK
                 case VALIDATIONCMDS.CHECKSHORTAXESCENTERMODE:
                     expectedDataTypeString = "Please enter only integers for the rotation center Option";
                     expectedRange = "The rotation center option is limited to the range of [0, " + Enum.GetValues(typeof(SHORTAXESCENTERMODE)).Cast<int>().Max().ToString() + "].";
-                    currRetStatus = this._rotationCenterValidator.InputParamString(dataString, out errorMessage, typeof(Int32), (Int32)0,
-                        (Int32)Enum.GetValues(typeof(SHORTAXESCENTERMODE)).Cast<int>().Max(), expectedDataTypeString, expectedRange);
+                    currRetStatus = this._rotationCenterValidator.InputParamString(dataString, out errorMessage, typeof(Int32), 0,
+                        Enum.GetValues(typeof(SHORTAXESCENTERMODE)).Cast<int>().Max(), expectedDataTypeString, expectedRange);
                     break;
                 case VALIDATIONCMDS.CHECKSHORTAXESCENTERXMM:
                     expectedDataTypeString = "Please enter only numbers for the short axes center x";

@@ -286,7 +286,7 @@ namespace RALVEVIK.APICompatibility
                     TM4AGetAllMoverScanStatus_116 scanInfo = (TM4AGetAllMoverScanStatus_116)Marshal.PtrToStructure(Pmcxi.DataBufPtr, typeof(TM4AGetAllMoverScanStatus_116));
                     pinnedRcv.Free();
 
-                    isScanned = scanInfo.scanStatus.Take((int)scanInfo.numXbots).Select(x => x != 0).ToArray();
+                    isScanned = scanInfo.scanStatus.Take(scanInfo.numXbots).Select(x => x != 0).ToArray();
 
                     xbotIDs = scanInfo.xbotIDs.Take(scanInfo.numXbots).Select(x => x).ToArray();
                 }

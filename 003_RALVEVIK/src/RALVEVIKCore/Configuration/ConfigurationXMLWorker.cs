@@ -305,7 +305,7 @@ namespace RALVEVIK
             #region mm
             //PLANARMOVERPART
             config.mm = new XmlMM();
-            config.mm.detection_type = (int)xbotSettings.GetDetectionType();
+            config.mm.detection_type = xbotSettings.GetDetectionType();
             config.mm.max_mover = xbotSettings.GetXbotCount();
 
             if(PMCompatibility.IsDetectionListAvailable && config.sys.sim == (int)OPERATION_MODE.OFFLINE && config.mm.detection_type == -1)

@@ -44,7 +44,7 @@ namespace RALVEVIK
 
         public SystemSettingsValidator()
         {
-            int index = (int)Enum.GetValues(typeof(ValidatorIndex)).Cast<int>().Max() + 1; //Fixed Index Value every time.
+            int index = Enum.GetValues(typeof(ValidatorIndex)).Cast<int>().Max() + 1; //Fixed Index Value every time.
             _systemSettings = new SingleParamValidator[index];
             for (int i = 0; i < index; ++i)
             {
@@ -193,7 +193,7 @@ namespace RALVEVIK
                     break;
 
                 case VALIDATIONCMDS.CHECKPMCCYCLES:
-                    int maxCycle = (int)Enum.GetValues(typeof(PMCNUMCYCLES)).Cast<int>().Max() + 1; //Fixed Index Value every time.
+                    int maxCycle = Enum.GetValues(typeof(PMCNUMCYCLES)).Cast<int>().Max() + 1; //Fixed Index Value every time.
                     typeErrorMessage = "Please enter only integers for the PowerLink Node ID";
                     rangeErrorMessage = "The PowerLink Node ID is limited to the range of [0," + maxCycle + " ].";
                     status = _systemSettings[(int)ValidatorIndex.PMCNUMCYCLES].InputParamString(

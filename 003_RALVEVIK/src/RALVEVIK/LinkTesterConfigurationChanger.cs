@@ -100,8 +100,7 @@ namespace RALVEVIK
 
                 return await Task.Run(() =>
                 {
-                    var RetVal = (PMCRTN)APIHelper.Tm4a.SetPMCConfigXML(XMLByte.Length, XMLByte, out TM4ASetPMCConfigXMLStruct result);
-                    return RetVal;
+                    return (PMCRTN)APIHelper.Tm4a.SetPMCConfigXML(XMLByte.Length, XMLByte, out TM4ASetPMCConfigXMLStruct result);
                 });
 
             }

@@ -35,8 +35,7 @@ namespace RALVEVIK
 
         public int DefineTrace(TMXITraceParams traceParameters, CMD_DOMAIN domain)
         {
-            var defineTracerStatus = DefineTraceParameters(traceParameters, domain);
-            return defineTracerStatus;
+            return DefineTraceParameters(traceParameters, domain);
 
         }
 

@@ -97,10 +97,10 @@ namespace RALVEVIK.APICompatibility
 
 
                 int num;
-                if (xbotNum < 150)
+                if (xbotNum < PMCXI116.MAXMOVER)
                     num = xbotNum;
                 else
-                    num = 150;
+                    num = PMCXI116.MAXMOVER;
 
                 for (int i = 0; i < num; i++)
                 {
@@ -147,10 +147,10 @@ namespace RALVEVIK.APICompatibility
                 //If you want to send more than 150 xbots, you should to send a multi-cmd
 
                 int num;
-                if (xbotNum < 150)
+                if (xbotNum < PMCXI116.MAXMOVER)
                     num = xbotNum;
                 else
-                    num = 150;
+                    num = PMCXI116.MAXMOVER;
 
                 for (int i = 0; i < num; i++)
                 {
@@ -203,8 +203,8 @@ namespace RALVEVIK.APICompatibility
                 bArray = BitConverter.GetBytes(signal);
                 int num;
 
-                if (xbotNum > 150)
-                    num = 150;
+                if (xbotNum > PMCXI116.MAXMOVER)
+                    num = PMCXI116.MAXMOVER;
                 else
                     num = xbotNum;
 
@@ -279,7 +279,7 @@ namespace RALVEVIK.APICompatibility
 
                 GCHandle pinMinfo = GCHandle.Alloc(Pmcxi.DataBuffer, GCHandleType.Pinned);
 
-                for (int i = 0; i < Math.Min(xNum, 150); i++)
+                for (int i = 0; i < Math.Min(xNum, PMCXI116.MAXMOVER); i++)
                 {
                     Pmcxi.DataBufPtr = Marshal.UnsafeAddrOfPinnedArrayElement(Pmcxi.DataBuffer, 600 + 24 + i * Marshal.SizeOf(posInfo));
 
@@ -338,7 +338,7 @@ namespace RALVEVIK.APICompatibility
 
                 GCHandle pinMinfo = GCHandle.Alloc(Pmcxi.DataBuffer, GCHandleType.Pinned);
 
-                for (int i = 0; i < Math.Min(xNum, 150); i++)
+                for (int i = 0; i < Math.Min(xNum, PMCXI116.MAXMOVER); i++)
                 {
                     Pmcxi.DataBufPtr = Marshal.UnsafeAddrOfPinnedArrayElement(Pmcxi.DataBuffer, 600 + 32 + i * Marshal.SizeOf(posInfo));
 
@@ -402,10 +402,10 @@ namespace RALVEVIK.APICompatibility
                 Buffer.BlockCopy(BitConverter.GetBytes(nParts), 0, Pmcxi.DataBuffer, 8, 4);
 
                 int nAssign;
-                if (nParts <= 150)
+                if (nParts <= PMCXI116.MAXMOVER)
                     nAssign = nParts;
                 else
-                    nAssign = 150;
+                    nAssign = PMCXI116.MAXMOVER;
                 Buffer.BlockCopy(xbotID, 0, Pmcxi.DataBuffer, 16, 4 * nAssign);
                 Buffer.BlockCopy(partType, 0, Pmcxi.DataBuffer, 600 + 16, 4 * nAssign);
 

@@ -74,7 +74,7 @@ namespace RALVEVIK.APICompatibility
                 xidSpec.numXbots = (uint)xidConfig.Length;
                 
                 //Make the remaining spaces all 0
-                Array.Resize(ref xidConfig, 150);
+                Array.Resize(ref xidConfig, PMCXI116.MAXMOVER);
                 xidSpec.rtID = xidConfig.Select(x => x.xbotID).ToArray();
                 xidSpec.rLow = xidConfig.Select(x => x.rLow).ToArray();
                 xidSpec.rHigh = xidConfig.Select(x => x.rHigh).ToArray();
@@ -119,8 +119,8 @@ namespace RALVEVIK.APICompatibility
 
                 // If you want to send more than 150 xbots, you should send a multiple cmd
                 int num;
-                if (xbotNum > 150)
-                    num = 150;
+                if (xbotNum > PMCXI116.MAXMOVER)
+                    num = PMCXI116.MAXMOVER;
                 else
                     num = xbotNum;
 
@@ -150,7 +150,7 @@ namespace RALVEVIK.APICompatibility
             lock (Pmcxi.PMCXILock)
             {
                 xbotNum = 0;
-                R2AID = new int[150];
+                R2AID = new int[PMCXI116.MAXMOVER];
                 //Initialize
                 UInt32 cmdNum = 0xa0f;
                 UInt32 dataLen = 4;
@@ -168,7 +168,7 @@ namespace RALVEVIK.APICompatibility
 
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 16, rtnErrCode, 0, 4);
                     xbotNum = (int)rtnErrCode[0];
-                    if (xbotNum > 150 )
+                    if (xbotNum > PMCXI116.MAXMOVER )
                         return rtnCode;
                     for (int i = 0; i < xbotNum; i++)
                     {
@@ -208,7 +208,7 @@ namespace RALVEVIK.APICompatibility
 
                     Buffer.BlockCopy(Pmcxi.rcvBuffer, 16, rtnErrCode, 0, 4);
                     nXbot = rtnErrCode[0];
-                    if (nXbot <= 0 || nXbot > 150)
+                    if (nXbot <= 0 || nXbot > PMCXI116.MAXMOVER)
                         return rtnCode;
                     bdID = new int[nXbot];
                     xbotID = new int[nXbot];

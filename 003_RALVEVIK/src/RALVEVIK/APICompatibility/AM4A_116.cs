@@ -96,18 +96,18 @@ namespace RALVEVIK.APICompatibility
                 Buffer.BlockCopy(bArray, 0, Pmcxi.DataBuffer, 16, bArray.Length);
 
 
-                int num;
+                int sentXbotCount;
                 if (xbotNum < PMCXI116.MAXMOVER)
-                    num = xbotNum;
+                    sentXbotCount = xbotNum;
                 else
-                    num = PMCXI116.MAXMOVER;
+                    sentXbotCount = PMCXI116.MAXMOVER;
 
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < sentXbotCount; i++)
                 {
                     bArray = BitConverter.GetBytes(xbotID[i]);
                     Buffer.BlockCopy(bArray, 0, Pmcxi.DataBuffer, 20 + i * 4, bArray.Length);
                 }
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < sentXbotCount; i++)
                 {
                     bArray = BitConverter.GetBytes(trajID[i]);
                     Buffer.BlockCopy(bArray, 0, Pmcxi.DataBuffer, 620 + i * 4, bArray.Length);
@@ -146,18 +146,18 @@ namespace RALVEVIK.APICompatibility
 
                 //If you want to send more than 150 xbots, you should to send a multi-cmd
 
-                int num;
+                int sentXbotCount;
                 if (xbotNum < PMCXI116.MAXMOVER)
-                    num = xbotNum;
+                    sentXbotCount = xbotNum;
                 else
-                    num = PMCXI116.MAXMOVER;
+                    sentXbotCount = PMCXI116.MAXMOVER;
 
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < sentXbotCount; i++)
                 {
                     bArray = BitConverter.GetBytes(xbotID[i]);
                     Buffer.BlockCopy(bArray, 0, Pmcxi.DataBuffer, 16 + i * 4, bArray.Length);
                 }
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < sentXbotCount; i++)
                 {
                     bArray = BitConverter.GetBytes(trajID[i]);
                     Buffer.BlockCopy(bArray, 0, Pmcxi.DataBuffer, 616 + i * 4, bArray.Length);
@@ -201,19 +201,19 @@ namespace RALVEVIK.APICompatibility
                 Buffer.BlockCopy(bArray, 0, Pmcxi.DataBuffer, 12, bArray.Length);
 
                 bArray = BitConverter.GetBytes(signal);
-                int num;
+                int sentXbotCount;
 
                 if (xbotNum > PMCXI116.MAXMOVER)
-                    num = PMCXI116.MAXMOVER;
+                    sentXbotCount = PMCXI116.MAXMOVER;
                 else
-                    num = xbotNum;
+                    sentXbotCount = xbotNum;
 
 
                 Buffer.BlockCopy(bArray, 0, Pmcxi.DataBuffer, 16, bArray.Length);
-                bArray = BitConverter.GetBytes(num);
+                bArray = BitConverter.GetBytes(sentXbotCount);
                 Buffer.BlockCopy(bArray, 0, Pmcxi.DataBuffer, 20, bArray.Length);
 
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < sentXbotCount; i++)
 
                 {
 
@@ -222,7 +222,7 @@ namespace RALVEVIK.APICompatibility
 
                 }
 
-                for (int i = 1; i <= num; i++)
+                for (int i = 1; i <= sentXbotCount; i++)
                 {
 
                     bArray = BitConverter.GetBytes(minfo[i - 1].stmID);

@@ -118,13 +118,13 @@ namespace RALVEVIK.APICompatibility
                 Buffer.BlockCopy(bArray, 0, Pmcxi.DataBuffer, 8, bArray.Length);
 
                 // If you want to send more than 150 xbots, you should send a multiple cmd
-                int num;
+                int sentXbotCount;
                 if (xbotNum > PMCXI116.MAXMOVER)
-                    num = PMCXI116.MAXMOVER;
+                    sentXbotCount = PMCXI116.MAXMOVER;
                 else
-                    num = xbotNum;
+                    sentXbotCount = xbotNum;
 
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < sentXbotCount; i++)
                 {
                     bArray = BitConverter.GetBytes(RID[i]);
                     Buffer.BlockCopy(bArray, 0, Pmcxi.DataBuffer, 12 + i * 4, bArray.Length);

@@ -108,19 +108,19 @@ internal class SingleFlywayData : PositionData
 
 	internal void SetFlywaySeries(uint flwSeries, uint flwGen)
 	{
-		byte[] array = BitConverter.GetBytes(flwSeries).ToArray();
-		byte[] bytes = BitConverter.GetBytes(flwGen);
-		uint num = array[0];
-		uint num2 = array[1];
-		string text = $"{bytes[0]:X}.{bytes[1]:X}";
-		if (Enum.IsDefined(typeof(FLYWAYSUBSERIES), num2))
+		byte[] seriesBytes = BitConverter.GetBytes(flwSeries).ToArray();
+		byte[] generationBytes = BitConverter.GetBytes(flwGen);
+		uint seriesNumber = seriesBytes[0];
+		uint subSeries = seriesBytes[1];
+		string generationText = $"{generationBytes[0]:X}.{generationBytes[1]:X}";
+		if (Enum.IsDefined(typeof(FLYWAYSUBSERIES), subSeries))
 		{
-			FlywaySeries = $"S{num}-{(FLYWAYSUBSERIES)num2}-{text}";
-			FlywayModel = (FLYWAYSUBSERIES)num2;
+			FlywaySeries = $"S{seriesNumber}-{(FLYWAYSUBSERIES)subSeries}-{generationText}";
+			FlywayModel = (FLYWAYSUBSERIES)subSeries;
 		}
 		else
 		{
-			FlywaySeries = $"S{num}-Unknown-{text}";
+			FlywaySeries = $"S{seriesNumber}-Unknown-{generationText}";
 			FlywayModel = FLYWAYSUBSERIES.AS;
 		}
 	}

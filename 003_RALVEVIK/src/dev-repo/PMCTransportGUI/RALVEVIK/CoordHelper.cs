@@ -8,10 +8,10 @@ namespace RALVEVIK
         public static void UserToPMCCoord(ref double Xm,ref double Ym,ref double RzRad, double XOffsetM, double YOffsetM, double rzRotationRad)
         {
             // rotate 
-            var temp1 = Math.Cos(rzRotationRad) * Xm - Math.Sin(rzRotationRad) * Ym + XOffsetM;
-            var temp2 = Math.Sin(rzRotationRad) * Xm + Math.Cos(rzRotationRad) * Ym + YOffsetM;
-            Xm = temp1;
-            Ym = temp2;
+            var pmcX = Math.Cos(rzRotationRad) * Xm - Math.Sin(rzRotationRad) * Ym + XOffsetM;
+            var pmcY = Math.Sin(rzRotationRad) * Xm + Math.Cos(rzRotationRad) * Ym + YOffsetM;
+            Xm = pmcX;
+            Ym = pmcY;
             if (PMCompatibility.IsXYXbotTypeRemoved)
             {
                 RzRad += rzRotationRad;
@@ -20,21 +20,21 @@ namespace RALVEVIK
 
         public static void UserToPMCCoordRotateXY(ref double X,ref double Y)
         {
-            var temp1 = Math.Cos(PMCConstants.RzOriginRotationRad) * X - Math.Sin(PMCConstants.RzOriginRotationRad) * Y;
-            var temp2 = Math.Sin(PMCConstants.RzOriginRotationRad) * X + Math.Cos(PMCConstants.RzOriginRotationRad) * Y;
-            X = temp1;
-            Y = temp2;
+            var rotatedX = Math.Cos(PMCConstants.RzOriginRotationRad) * X - Math.Sin(PMCConstants.RzOriginRotationRad) * Y;
+            var rotatedY = Math.Sin(PMCConstants.RzOriginRotationRad) * X + Math.Cos(PMCConstants.RzOriginRotationRad) * Y;
+            X = rotatedX;
+            Y = rotatedY;
         }
 
         public static void PMCToUserCoord(ref double Xm, ref double Ym, ref double RzRad, double XOffsetM, double YOffsetM, double rzRotationRad)
         {
             // de-offset
-            var temp1 = Xm - XOffsetM;
-            var temp2 = Ym - YOffsetM;
+            var shiftedX = Xm - XOffsetM;
+            var shiftedY = Ym - YOffsetM;
 
             //Inverse rotation, hence -RzRad
-            Xm = Math.Cos(-rzRotationRad) * temp1 - Math.Sin(-rzRotationRad) * temp2;
-            Ym = Math.Sin(-rzRotationRad) * temp1 + Math.Cos(-rzRotationRad) * temp2;
+            Xm = Math.Cos(-rzRotationRad) * shiftedX - Math.Sin(-rzRotationRad) * shiftedY;
+            Ym = Math.Sin(-rzRotationRad) * shiftedX + Math.Cos(-rzRotationRad) * shiftedY;
             if (PMCompatibility.IsXYXbotTypeRemoved)
             {
                 RzRad -= rzRotationRad;

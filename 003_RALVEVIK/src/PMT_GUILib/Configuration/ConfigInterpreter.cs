@@ -217,9 +217,9 @@ namespace RALVEVIK.Configuration
                     {
                         if (flwIDs[i] != layoutGrid[j].Logic_ID) continue;
                         
-                        int tmp;
-                        DecoderRtn = _ucDecoder.ReadVariable(inputUC, "flw-config-data", out tmp, string.Format("0-{0}-127", j));
-                        ZoneXIDs[j] = tmp;
+                        int zoneXID;
+                        DecoderRtn = _ucDecoder.ReadVariable(inputUC, "flw-config-data", out zoneXID, string.Format("0-{0}-127", j));
+                        ZoneXIDs[j] = zoneXID;
                         break;
                     }
                 }
@@ -295,10 +295,10 @@ namespace RALVEVIK.Configuration
                         int[] full_int_data;
                         DecoderRtn = _ucDecoder.ReadArray(inputUC, "flw-prov-cfg-data", out full_int_data, "0-" + i.ToString() + "-" + j.ToString() + "-0");
 
-                        var tmpinfo = flywayLinkParams.Find(x => x.flwID == flwID);
+                        var flwLink = flywayLinkParams.Find(x => x.flwID == flwID);
                         for (int k = 0; k < relSteps; k++)
-                            tmpinfo.data[tmpinfo.stepNum + k] = full_int_data[k];
-                        tmpinfo.stepNum = absSteps;
+                            flwLink.data[flwLink.stepNum + k] = full_int_data[k];
+                        flwLink.stepNum = absSteps;
                     }
                 }
             }
@@ -311,7 +311,7 @@ namespace RALVEVIK.Configuration
             edgesInfo = new List<FlywayEdgesInfo>();
             for (int i = 0; i < flwNo; i++)
             {
-                var tmp = new FlywayEdgesInfo();
+                var flwEdgesInfo = new FlywayEdgesInfo();
 
                 int[] bdIDs;
                 DecoderRtn = _ucDecoder.ReadArray(inputUC, "flw-edge-bdID", out bdIDs, $"0-{i}-0");
@@ -320,16 +320,16 @@ namespace RALVEVIK.Configuration
                 int[] edgeCtrls;
                 DecoderRtn = _ucDecoder.ReadArray(inputUC, "flw-edge-eCtrl", out edgeCtrls, $"0-{i}-0");
 
-                tmp.flwID = i + 1;
-                tmp.edges = new SingleEdgeInfo[4];
+                flwEdgesInfo.flwID = i + 1;
+                flwEdgesInfo.edges = new SingleEdgeInfo[4];
                 for (int j = 0; j < 4; j++)
                 {
-                    tmp.edges[j] = new SingleEdgeInfo((EDGEDIRECTION)j);
-                    tmp.edges[j].borderID = bdIDs[j];
-                    tmp.edges[j].borderSyncType = (EDGESYNC)edgeSyncConfigs[j];
-                    tmp.edges[j].edgeType = (EDGETYPE)edgeCtrls[j];
+                    flwEdgesInfo.edges[j] = new SingleEdgeInfo((EDGEDIRECTION)j);
+                    flwEdgesInfo.edges[j].borderID = bdIDs[j];
+                    flwEdgesInfo.edges[j].borderSyncType = (EDGESYNC)edgeSyncConfigs[j];
+                    flwEdgesInfo.edges[j].edgeType = (EDGETYPE)edgeCtrls[j];
                 }
-                edgesInfo.Add(tmp);
+                edgesInfo.Add(flwEdgesInfo);
             }
         }
 

@@ -91,10 +91,10 @@ namespace RALVEVIK
 			{
 				mapping[i] = new int[] { layout.mapping.col[i], layout.mapping.row[i], layout.flwType[i]};
 			}
-			var tempMap = mapping.OrderBy(x => x[0]).ThenBy(x => x[1]).ToArray();
-			var confCols = tempMap.Select(x => x[0]).ToArray();
-			var confRows = tempMap.Select(x => x[1]).ToArray();
-			var flywayTypes = tempMap.Select(x => x[2]).ToArray();
+			var sortedMapping = mapping.OrderBy(x => x[0]).ThenBy(x => x[1]).ToArray();
+			var confCols = sortedMapping.Select(x => x[0]).ToArray();
+			var confRows = sortedMapping.Select(x => x[1]).ToArray();
+			var flywayTypes = sortedMapping.Select(x => x[2]).ToArray();
 			var layoutMappingdOrdered = new XmlLayoutMapping()
 			{
 				col = confCols,
@@ -214,27 +214,27 @@ namespace RALVEVIK
 
         private void UpdateEdgeInfo()
         {
-            int x = 0, y = 0;
+            int flwCellsX = 0, flwCellsY = 0;
             if ((int)(Flw.layout.gridSize * 1000) == 120)
             {
-                x = 2; y = 2;
+                flwCellsX = 2; flwCellsY = 2;
             }
             else
             {
-                x = 1; y = 1;
+                flwCellsX = 1; flwCellsY = 1;
             }
             var flyways = GetFlywaysGridPositions();
             edgesInfos = new List<FlywayEdgesInfo>();
             var maxXpos = flyways.Select(f => f.FlywayXGridPosition).Max();
             var maxYpos = flyways.Select(f => f.FlywayYGridPosition).Max();
-            int[,] mat = new int[maxXpos + x + 3, maxYpos + y + 3];
+            int[,] occupiedCells = new int[maxXpos + flwCellsX + 3, maxYpos + flwCellsY + 3];
             foreach (var flyway in flyways)
             {
-                for (int i = flyway.FlywayXGridPosition + 1; i <= flyway.FlywayXGridPosition + x; i++)
+                for (int i = flyway.FlywayXGridPosition + 1; i <= flyway.FlywayXGridPosition + flwCellsX; i++)
                 {
-                    for (int j = flyway.FlywayYGridPosition + 1; j <= flyway.FlywayYGridPosition + y; j++)
+                    for (int j = flyway.FlywayYGridPosition + 1; j <= flyway.FlywayYGridPosition + flwCellsY; j++)
                     {
-                        mat[i, j] = 1;
+                        occupiedCells[i, j] = 1;
                     }
                 }
             }
@@ -245,21 +245,21 @@ namespace RALVEVIK
                 var bottom = EDGETYPE.OUTER;
                 var left = EDGETYPE.OUTER;
                 var right = EDGETYPE.OUTER;
-                for (int i = flyway.FlywayXGridPosition + 1; i <= flyway.FlywayXGridPosition + x; i++)
+                for (int i = flyway.FlywayXGridPosition + 1; i <= flyway.FlywayXGridPosition + flwCellsX; i++)
                 {
-                    if (mat[i, flyway.FlywayYGridPosition + y + 1] == 1)
+                    if (occupiedCells[i, flyway.FlywayYGridPosition + flwCellsY + 1] == 1)
                         top = EDGETYPE.INNER;
-                    if (mat[i, flyway.FlywayYGridPosition] == 1)
+                    if (occupiedCells[i, flyway.FlywayYGridPosition] == 1)
                         bottom = EDGETYPE.INNER;
                 }
                 edgeConfigInfo.edges[0].edgeType = top;
                 edgeConfigInfo.edges[2].edgeType = bottom;
 
-                for (int j = flyway.FlywayYGridPosition + 1; j <= flyway.FlywayYGridPosition + y; j++)
+                for (int j = flyway.FlywayYGridPosition + 1; j <= flyway.FlywayYGridPosition + flwCellsY; j++)
                 {
-                    if (mat[flyway.FlywayXGridPosition + x + 1, j] == 1)
+                    if (occupiedCells[flyway.FlywayXGridPosition + flwCellsX + 1, j] == 1)
                         right = EDGETYPE.INNER;
-                    if (mat[flyway.FlywayXGridPosition, j] == 1)
+                    if (occupiedCells[flyway.FlywayXGridPosition, j] == 1)
                         left = EDGETYPE.INNER;
                 }
                 edgeConfigInfo.edges[1].edgeType = right;

@@ -936,7 +936,7 @@ namespace NORDATIX
             cgzSettings = new AutoSweepSetting();
             motionSettings = new DynamicMotionSettings();
 
-            double moverDepth = 0.5d;
+            double moverMass = 0.5d;
             double moverWidth = 0.1d;
             double moverLength = 0.1d;
             double moverHeight = 0.01d;
@@ -945,15 +945,15 @@ namespace NORDATIX
                 return false;
             }
 
-            double refXCG = (moverDepth * moverWidth / 2d + payloadInfo.Payloadeqmasskg *
+            double refXCG = (moverMass * moverWidth / 2d + payloadInfo.Payloadeqmasskg *
                 (payloadInfo.Payloadcgxm + moverWidth / 2d)) /
-                (moverDepth + payloadInfo.Payloadeqmasskg) - moverWidth / 2d;
-            double refYCG = (moverDepth * moverLength / 2d + payloadInfo.Payloadeqmasskg *
+                (moverMass + payloadInfo.Payloadeqmasskg) - moverWidth / 2d;
+            double refYCG = (moverMass * moverLength / 2d + payloadInfo.Payloadeqmasskg *
                 (payloadInfo.Payloadcgym + moverLength / 2d)) /
-                (moverDepth + payloadInfo.Payloadeqmasskg) - moverLength / 2d;
-            double refZCG = (moverDepth * moverHeight / 2d + payloadInfo.Payloadeqmasskg *
+                (moverMass + payloadInfo.Payloadeqmasskg) - moverLength / 2d;
+            double refZCG = (moverMass * moverHeight / 2d + payloadInfo.Payloadeqmasskg *
                 (payloadInfo.Payloadcgzm + moverHeight / 2d)) /
-                (moverDepth + payloadInfo.Payloadeqmasskg) - moverHeight / 2d;
+                (moverMass + payloadInfo.Payloadeqmasskg) - moverHeight / 2d;
             if (Math.Abs(refXCG) > 0.001d)
             {
                 cgxySettings.HighValue = refXCG;

@@ -1898,7 +1898,7 @@ namespace NORDATIX
                     {
                         for (int j = 0; j < resultList.Count; ++j)
                         {
-                            double cvar = 0.0;
+                            double sum = 0.0;
                             double minValue = double.MaxValue;
                             double maxValue = double.MinValue;
                             GLineSeries newSeries = new GLineSeries();
@@ -1909,7 +1909,7 @@ namespace NORDATIX
                             for (int i = 0; i < resultLength; i++)
                             {
                                 axisValue[i] = resultList[j].trace_buf[i];
-                                cvar += axisValue[i];
+                                sum += axisValue[i];
                                 if (axisValue[i] < minValue) minValue = axisValue[i];
                                 if (axisValue[i] > maxValue) maxValue = axisValue[i];
                             }
@@ -1921,7 +1921,7 @@ namespace NORDATIX
                             SeriesCollection[j].Clear();
                             SeriesCollection[j].Add(newSeries);
                             SetYAxisTitle(j, resultDescription[j]);
-                            Mean[j] = (cvar / arrayLength);
+                            Mean[j] = (sum / arrayLength);
                             Min[j] = minValue;
                             Max[j] = maxValue;
                         }

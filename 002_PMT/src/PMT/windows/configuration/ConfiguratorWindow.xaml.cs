@@ -375,8 +375,8 @@ namespace NORDATIX
                 if (disconnectedLinks.Count > 0)
                 {
                     System.Windows.MessageBox.Show("Diagnosis complete, a broken HDMI link was found.");
-                    var flywayLayoutVM = TranslateConfigUsingNodeID(layoutInfo.GetFlywaysGridPositions(), disconnectedLinks.Last());
-                    SpecificWiringWindow wiringWindow = new SpecificWiringWindow(layoutInfo.GetFlywaysGridPositions(), layoutInfo.GetXDirectionFlywayCount(), layoutInfo.GetYDirectionFlywayCount(), flywayLayoutVM);
+                    var disconnectedEdge = TranslateConfigUsingNodeID(layoutInfo.GetFlywaysGridPositions(), disconnectedLinks.Last());
+                    SpecificWiringWindow wiringWindow = new SpecificWiringWindow(layoutInfo.GetFlywaysGridPositions(), layoutInfo.GetXDirectionFlywayCount(), layoutInfo.GetYDirectionFlywayCount(), disconnectedEdge);
                     wiringWindow.ShowDialog();
                 }
                 else

@@ -856,9 +856,9 @@ namespace NORDATIX
                 if (result == MessageBoxResult.Yes)
                     WriteConfigurationToPMC(sysSettings, flywaySettings, xbotSetting, feedbackSetting, trajectoryConfiguration, camConfiguration, xbotHomePosList.ToArray());
             }
-            catch (Exception test)
+            catch (Exception ex)
             {
-                Console.WriteLine(test);
+                Console.WriteLine(ex);
                 Console.WriteLine("Failed to write system configuration");
                 MessageBox.Show("Failed to program PMC, please verify the settings", "Exception");
             }
@@ -937,9 +937,9 @@ namespace NORDATIX
                 await _activePmcConfigurationWorker.ReadConfigurationFromPMCAsync(false);
                 Window_Loaded(null, null);
             }
-            catch (Exception test)
+            catch (Exception ex)
             {
-                Console.WriteLine(test);
+                Console.WriteLine(ex);
                 Console.WriteLine("Failed to read configuration from PMC");
             }
 

@@ -106,7 +106,7 @@ namespace NORDATIX
         {
             try
             {
-                int xbot_id = InputIDCommandLabel.GetCommandLabel();
+                int commandLabel = InputIDCommandLabel.GetCommandLabel();
                 int delay = 1;
                 int xBotID = InputIDCommandLabel.GetXBotID();
 
@@ -130,7 +130,7 @@ namespace NORDATIX
                     cmdLB = this.InputTriggerCmdLabel.GetValue(),
                 };
 
-                _cmdArgs = new Object[] { xbot_id, delay, xBotID, trig_params };
+                _cmdArgs = new Object[] { commandLabel, delay, xBotID, trig_params };
                 RoutedEventArgs newEventArgs = new RoutedEventArgs(CommandTriggerWaitUntilGuiCtrl.SendCommandEvent);
                 this.RaiseEvent(newEventArgs);
             }

@@ -44,7 +44,7 @@ namespace NORDATIX
             try
             {
                 //get Id from the gui control
-                int cmdOp = InputIDCommandLabel.GetCommandLabel();
+                int cmdLabel = InputIDCommandLabel.GetCommandLabel();
                 int includeLocalHelpOption = 0;
                 int XbotId = InputIDCommandLabel.GetXBotID();
                 var omega = (float)this.mvelInput.GetValue() / 60 * (2 * (float)Math.PI);
@@ -54,7 +54,7 @@ namespace NORDATIX
                 double phase = 0;
 
 
-                _cmdArgs = new object[] { cmdOp, includeLocalHelpOption, XbotId, omega, alpha, rotTime, startAngle, 0, phase};
+                _cmdArgs = new object[] { cmdLabel, includeLocalHelpOption, XbotId, omega, alpha, rotTime, startAngle, 0, phase};
 
                 // Invoking the event
                 RoutedEventArgs newEventArgs = new RoutedEventArgs(SendCommandEvent);

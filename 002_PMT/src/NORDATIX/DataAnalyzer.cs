@@ -335,7 +335,7 @@ namespace NORDATIX
                     $"performanceLevel:{currentSetting.PerfLevel} payloadkg:{currentSetting.Payloadeqmasskg.ToString("F3")} payloadx:{currentSetting.Payloadcgxm.ToString("F3")} payloady:{currentSetting.Payloadcgym.ToString("F3")} payloadz:{currentSetting.Payloadcgzm.ToString("F3")}\n" +
                     $"evaluatedResult:{currentSetting.EvaluationResult} performanceResult:{currentSetting.PerformanceResult} stabilityResult:{currentSetting.StabilityResult} passedTest:{currentSetting.MotionPossible} \n";
 
-                FileWriter.SaveStringsToFile(_testLogsPath + "TestSummary.txt", new string[] { toSaveString }, saveMoveStrings: false);
+                FileWriter.SaveStringsToFile(_testLogsPath + "TestSummary.txt", new string[] { toSaveString }, overwrite: false);
                 _loggedTestNumber++;
             }
             catch (Exception)

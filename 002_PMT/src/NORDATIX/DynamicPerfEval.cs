@@ -94,7 +94,7 @@ namespace NORDATIX
 
             try
             {
-                FileWriter.SaveStringsToFile(Path.Combine(testLogsPath ?? "", "PerformanceEvaluation.txt"), log.ToArray(), saveMoveStrings: false);
+                FileWriter.SaveStringsToFile(Path.Combine(testLogsPath ?? "", "PerformanceEvaluation.txt"), log.ToArray(), overwrite: false);
             }
             catch (Exception)
             {

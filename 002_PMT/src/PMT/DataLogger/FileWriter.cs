@@ -8,17 +8,17 @@ namespace NORDATIX
     static class FileWriter
     {
         /// <summary>
-        /// Writes <paramref name="lines"/>, one per line. With <paramref name="saveMoveStrings"/> the file is
+        /// Writes <paramref name="lines"/>, one per line. With <paramref name="overwrite"/> the file is
         /// written anew; without, the lines are appended (e.g. a running test summary).
         /// </summary>
-        public static void SaveStringsToFile(string path, string[] lines, bool saveMoveStrings = true)
+        public static void SaveStringsToFile(string path, string[] lines, bool overwrite = true)
         {
             string directory = Path.GetDirectoryName(path);
             if (!string.IsNullOrEmpty(directory))
             {
                 Directory.CreateDirectory(directory);
             }
-            if (saveMoveStrings)
+            if (overwrite)
             {
                 File.WriteAllLines(path, lines);
             }

@@ -54,17 +54,17 @@ namespace NORDATIX
         {
             try
             {
-                int nxb = viewModel.PartOnXbotList.Count;
-                int[] xbid = new int[viewModel.PartOnXbotList.Count];
-                int[] part = new int[viewModel.PartOnXbotList.Count];
+                int count = viewModel.PartOnXbotList.Count;
+                int[] xbotIDs = new int[viewModel.PartOnXbotList.Count];
+                int[] partIDs = new int[viewModel.PartOnXbotList.Count];
 
                 for (int index = 0; index < viewModel.PartOnXbotList.Count; index++)
                 {
-                    xbid[index] = viewModel.PartOnXbotList[index].XbotID;
-                    part[index] = viewModel.PartOnXbotList[index].PartID;
+                    xbotIDs[index] = viewModel.PartOnXbotList[index].XbotID;
+                    partIDs[index] = viewModel.PartOnXbotList[index].PartID;
                 }
 
-                _cmdArgs = new object[] { nxb, xbid, part };
+                _cmdArgs = new object[] { count, xbotIDs, partIDs };
 
                 RoutedEventArgs newEventArgs = new RoutedEventArgs(SendCommandEvent);
                 RaiseEvent(newEventArgs);

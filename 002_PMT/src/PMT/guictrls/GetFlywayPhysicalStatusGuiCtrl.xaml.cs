@@ -55,7 +55,7 @@ namespace NORDATIX
         #region 处理GetFlywayPhysicalStatus回复 用于更新cmdarg
         public CommandHistoryDisplayEntry ProcessReturn(PMCLIB.PMCRTN rtnCode, Object[] args)
         {
-            string messageA = ">>[Get Flyway Physical Status] for Flyway ID" + args[0]?.ToString();
+            string displayText = ">>[Get Flyway Physical Status] for Flyway ID" + args[0]?.ToString();
             if (rtnCode == PMCRTN.RTN_OK)
             {
                 FlywayPhysicalInfo.Clear();
@@ -67,7 +67,7 @@ namespace NORDATIX
                     MotorTemp = (float)args[4],
                 });
             }
-            return new CommandHistoryDisplayEntry(messageA, "Reply: " + rtnCode.ToString(), rtnCode != PMCRTN.RTN_OK);
+            return new CommandHistoryDisplayEntry(displayText, "Reply: " + rtnCode.ToString(), rtnCode != PMCRTN.RTN_OK);
         }
         #endregion
 

@@ -37,11 +37,11 @@ namespace NORDATIX
 
     public void UpdateDisplay(int zLayerIndx, double xZero, double yZero, double ratio)
     {
-      double num = ratio > 2.0 ? 2.0 : (ratio < 0.5 ? 0.5 : ratio);
+      double scale = ratio > 2.0 ? 2.0 : (ratio < 0.5 ? 0.5 : ratio);
       Canvas.SetBottom((UIElement) this, yZero);
       Canvas.SetLeft((UIElement) this, xZero);
       Panel.SetZIndex((UIElement) this, zLayerIndx);
-      this.OriginScale = num;
+      this.OriginScale = scale;
     }
 
     public double GetCanvasXSize() => this.mainCanvas.Width;

@@ -118,7 +118,7 @@ namespace NORDATIX
                 return;
             }
 
-            PositionData deepCopyPosData = (PositionData)((PositionData)XbotsMonitor.XbotsDataList[sharedXbotIndex]).Clone();
+            PositionData deepCopyPosData = (PositionData)XbotsMonitor.XbotsDataList[sharedXbotIndex].Clone();
             if (_isPreview)
             {
                 _previewX = _xbotPreviewData.XPos;
@@ -308,7 +308,7 @@ namespace NORDATIX
                 return;
             }
 
-            PositionData deepCopyPosData = (PositionData)((PositionData)XbotsMonitor.VirtualXbotDataList[sharedXbotIndex]).Clone();
+            PositionData deepCopyPosData = (PositionData)XbotsMonitor.VirtualXbotDataList[sharedXbotIndex].Clone();
 
             double realXmm = deepCopyPosData.XPos;
             double realYmm = deepCopyPosData.YPos;
@@ -421,7 +421,7 @@ namespace NORDATIX
             if (XbotsMonitor.VirtualXbotDataList[sharedXbotIndex].XbotID != sharedXbotID)
             {
                 sharedXbotID = XbotsMonitor.VirtualXbotDataList[sharedXbotIndex].XbotID;
-                sharedXbotGuiCtrl.UpdateXbotID(sharedXbotID,(int)XbotsMonitor.VirtualXbotDataList[sharedXbotIndex].XbotID, _isMacroID);
+                sharedXbotGuiCtrl.UpdateXbotID(sharedXbotID,XbotsMonitor.VirtualXbotDataList[sharedXbotIndex].XbotID, _isMacroID);
             }
         }
 

@@ -115,7 +115,7 @@ namespace NORDATIX
                 int numLoops = 1;
                 int idXBot = this.InputIDCommandLabel.GetXBotID();
                 int posMode = MotionMode;
-                int pathType = (int)this.InputPathType.SelectedIndex;
+                int pathType = this.InputPathType.SelectedIndex;
                 double cornerRadius = pathType == 0 ? 0 : this.InputCornerRadius.GetValue() / 1000.0;
                 double delTime = 0;
 

@@ -140,8 +140,7 @@ namespace NORDATIX
         /// </summary>
         public CommandHistoryDisplayEntry ProcessReturn(PMCRTN rtnCode, object[] args)
         {
-            string cmdDisp = ">>[Activate Mover]";
-            return (new CommandHistoryDisplayEntry(cmdDisp, rtnCode.ToString(), rtnCode != PMCRTN.PMCRTN_OK));
+            return (new CommandHistoryDisplayEntry(">>[Activate Mover]", rtnCode.ToString(), rtnCode != PMCRTN.PMCRTN_OK));
         }
     }
 }

@@ -139,8 +139,7 @@ namespace NORDATIX
         /// </summary>
         public CommandHistoryDisplayEntry ProcessReturn(PMCRTN rtnCode, object[] args)
         {
-            string cmdDisp = ">>[Start Automated XID Scan]";
-            return (new CommandHistoryDisplayEntry(cmdDisp, rtnCode.ToString(), rtnCode != PMCRTN.PMCRTN_OK));
+            return (new CommandHistoryDisplayEntry(">>[Start Automated XID Scan]", rtnCode.ToString(), rtnCode != PMCRTN.PMCRTN_OK));
         }
     }
 }

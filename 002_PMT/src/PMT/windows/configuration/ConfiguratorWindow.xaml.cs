@@ -425,10 +425,8 @@ namespace NORDATIX
 
             cancellationToken.ThrowIfCancellationRequested();
 
-            PMCSTATUS statusAfterReboot = await RebootFlywayWithCancel(cancellationToken).
+            return await RebootFlywayWithCancel(cancellationToken).
                 RunAndTimeoutAfter(TimeSpan.FromSeconds(60), "Timed out trying to reboot the flyway, please manually power cycle the flyways and try again.");
-
-            return statusAfterReboot;
         }
 
         private async Task<PMCSTATUS> RebootPMCWithCancel(CancellationToken cancellation)

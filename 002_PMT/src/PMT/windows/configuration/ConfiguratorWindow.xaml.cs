@@ -653,7 +653,7 @@ namespace NORDATIX
             #endregion
 
 
-            if (sysSettings.GetSystemSeries() == 4 && !PMCompatibility.IsSeries4SystemAvailable)
+            if (sysSettings.GetSystemSeries() == (int)SYSTEM_SERIES.SERIES4 && !PMCompatibility.IsSeries4SystemAvailable)
             {
                 FlywayConfigurationCtrl.SystemSeries = SYSTEM_SERIES.SystemSeries3;
                 Application.Current.Dispatcher.Invoke(() =>

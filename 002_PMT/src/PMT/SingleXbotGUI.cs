@@ -129,12 +129,12 @@ namespace NORDATIX
             }
             else
             {
-                double realXmm = deepCopyPosData.XPos;
-                double realYmm = deepCopyPosData.YPos;
+                double realX = deepCopyPosData.XPos;
+                double realY = deepCopyPosData.YPos;
                 double realRz = deepCopyPosData.RZPos;
-                CoordHelper.UserToPMCCoord(ref realXmm, ref realYmm, ref realRz, PMCConstants.XOriginOffsetM, PMCConstants.YOriginOffsetM, PMCConstants.RzOriginRotationRad);
-                deepCopyPosData.XPos = realXmm;
-                deepCopyPosData.YPos = realYmm;
+                CoordHelper.UserToPMCCoord(ref realX, ref realY, ref realRz, PMCConstants.XOriginOffsetM, PMCConstants.YOriginOffsetM, PMCConstants.RzOriginRotationRad);
+                deepCopyPosData.XPos = realX;
+                deepCopyPosData.YPos = realY;
                 deepCopyPosData.RZPos = realRz;
             }
             if (_xbotType != XbotsMonitor.XbotsDataList[sharedXbotIndex].XbotType)
@@ -310,12 +310,12 @@ namespace NORDATIX
 
             PositionData deepCopyPosData = (PositionData)XbotsMonitor.VirtualXbotDataList[sharedXbotIndex].Clone();
 
-            double realXmm = deepCopyPosData.XPos;
-            double realYmm = deepCopyPosData.YPos;
+            double realX = deepCopyPosData.XPos;
+            double realY = deepCopyPosData.YPos;
             double realRz = deepCopyPosData.RZPos;
-            CoordHelper.UserToPMCCoord(ref realXmm, ref realYmm, ref realRz, PMCConstants.XOriginOffsetM, PMCConstants.YOriginOffsetM, PMCConstants.RzOriginRotationRad);
-            deepCopyPosData.XPos = realXmm;
-            deepCopyPosData.YPos = realYmm;
+            CoordHelper.UserToPMCCoord(ref realX, ref realY, ref realRz, PMCConstants.XOriginOffsetM, PMCConstants.YOriginOffsetM, PMCConstants.RzOriginRotationRad);
+            deepCopyPosData.XPos = realX;
+            deepCopyPosData.YPos = realY;
             deepCopyPosData.RZPos = realRz;
 
             if (_xbotType != XbotsMonitor.VirtualXbotDataList[sharedXbotIndex].XbotType)

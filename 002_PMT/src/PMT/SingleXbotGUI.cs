@@ -145,7 +145,7 @@ namespace NORDATIX
             {
                 TransformGroup tGroup = new TransformGroup();
                 TranslateTransform tTransform = new TranslateTransform();
-                RotateTransform rTransform2 = new RotateTransform();
+                RotateTransform rTransform = new RotateTransform();
                 ScaleTransform sTransform = new ScaleTransform();
 
                 if (!_isPreview)
@@ -171,19 +171,19 @@ namespace NORDATIX
                 if (!_isPreview)
                 {
                     double degreeZ = -deepCopyPosData.RZPosDegrees;
-                    rTransform2.Angle = degreeZ - Convert.ToInt32(degreeZ / 180) * 180;
+                    rTransform.Angle = degreeZ - Convert.ToInt32(degreeZ / 180) * 180;
                     
                 }
                 else
                 {
                     double degreeZ = -_previewRz * 57.2958;
-                    rTransform2.Angle = degreeZ - Convert.ToInt32(degreeZ / 180) * 180;
+                    rTransform.Angle = degreeZ - Convert.ToInt32(degreeZ / 180) * 180;
                 }
                 sharedXbotGuiCtrl.UpdateOrientation(XbotsMonitor.XbotsDataList[sharedXbotIndex].XbotOrientation);
-                rTransform2.CenterX = sharedXbotGuiCtrl.Width / 2;
-                rTransform2.CenterY = sharedXbotGuiCtrl.Height / 2;
+                rTransform.CenterX = sharedXbotGuiCtrl.Width / 2;
+                rTransform.CenterY = sharedXbotGuiCtrl.Height / 2;
 
-                tGroup.Children.Add(rTransform2);
+                tGroup.Children.Add(rTransform);
                 tGroup.Children.Add(sTransform);
                 tGroup.Children.Add(tTransform);
                 sharedXbotGuiCtrl.RenderTransform = tGroup;
@@ -232,7 +232,7 @@ namespace NORDATIX
                 {
                     var group = sharedXbotGuiCtrl.RenderTransform as TransformGroup;
 
-                    RotateTransform rTransform2 = new RotateTransform();
+                    RotateTransform rTransform = new RotateTransform();
                     double degreeZ;
                     if (!_isPreview)
                     {
@@ -246,10 +246,10 @@ namespace NORDATIX
                         sharedXbotGuiCtrl.UpdateOrientation(0);
                     }
 
-                    rTransform2.Angle = -degreeZ;
-                    rTransform2.CenterX = sharedXbotGuiCtrl.Width / 2;
-                    rTransform2.CenterY = sharedXbotGuiCtrl.Height / 2;
-                    group.Children[0] = rTransform2;
+                    rTransform.Angle = -degreeZ;
+                    rTransform.CenterX = sharedXbotGuiCtrl.Width / 2;
+                    rTransform.CenterY = sharedXbotGuiCtrl.Height / 2;
+                    group.Children[0] = rTransform;
                     previousPosData.RZPos = deepCopyPosData.RZPos;
                 }
                 ;
@@ -326,7 +326,7 @@ namespace NORDATIX
             {
                 TransformGroup tGroup = new TransformGroup();
                 TranslateTransform tTransform = new TranslateTransform();
-                RotateTransform rTransform2 = new RotateTransform();
+                RotateTransform rTransform = new RotateTransform();
                 ScaleTransform sTransform = new ScaleTransform();
 
                 
@@ -346,15 +346,15 @@ namespace NORDATIX
 
                 {
                     double degreeZ = -deepCopyPosData.RZPosDegrees;
-                    rTransform2.Angle = degreeZ - Convert.ToInt32(degreeZ / 180) * 180;
+                    rTransform.Angle = degreeZ - Convert.ToInt32(degreeZ / 180) * 180;
 
                 }
              
                 sharedXbotGuiCtrl.UpdateOrientation(XbotsMonitor.VirtualXbotDataList[sharedXbotIndex].XbotOrientation);
-                rTransform2.CenterX = sharedXbotGuiCtrl.Width / 2;
-                rTransform2.CenterY = sharedXbotGuiCtrl.Height / 2;
+                rTransform.CenterX = sharedXbotGuiCtrl.Width / 2;
+                rTransform.CenterY = sharedXbotGuiCtrl.Height / 2;
 
-                tGroup.Children.Add(rTransform2);
+                tGroup.Children.Add(rTransform);
                 tGroup.Children.Add(sTransform);
                 tGroup.Children.Add(tTransform);
                 sharedXbotGuiCtrl.RenderTransform = tGroup;
@@ -391,17 +391,17 @@ namespace NORDATIX
                 {
                     var group = sharedXbotGuiCtrl.RenderTransform as TransformGroup;
 
-                    RotateTransform rTransform2 = new RotateTransform();
+                    RotateTransform rTransform = new RotateTransform();
                     double degreeZ;
                     {
                         degreeZ = deepCopyPosData.RZPosDegrees;
                         sharedXbotGuiCtrl.UpdateOrientation(XbotsMonitor.VirtualXbotDataList[sharedXbotIndex].XbotOrientation);
                     }
 
-                    rTransform2.Angle = -degreeZ;
-                    rTransform2.CenterX = sharedXbotGuiCtrl.Width / 2;
-                    rTransform2.CenterY = sharedXbotGuiCtrl.Height / 2;
-                    group.Children[0] = rTransform2;
+                    rTransform.Angle = -degreeZ;
+                    rTransform.CenterX = sharedXbotGuiCtrl.Width / 2;
+                    rTransform.CenterY = sharedXbotGuiCtrl.Height / 2;
+                    group.Children[0] = rTransform;
                     previousPosData.RZPos = deepCopyPosData.RZPos;
                 }
                 ;

@@ -133,7 +133,7 @@ namespace NORDATIX
                     CommandHistoryEntry tempCmdHistEntry = new CommandHistoryEntry();
                     tempCmdHistEntry.CmdType = pmcReturn.CmdType;
                     tempCmdHistEntry.CmdDataObject = cmdInputs;
-                    string _NamingMoverStr = System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                    string namingMoverStr = System.Windows.Application.Current.Dispatcher.Invoke(() =>
                     {
                         return SystemInfoBindingClass.Instance.NamingMoverStr;
                     });
@@ -142,7 +142,7 @@ namespace NORDATIX
                     {
                         case COMMANDTYPE.ASYNC_MOTION_CMD:
                             tempCmdHistEntry.DispName = ">>[Async Motion]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + ((IAsyncCmdInfo)cmdInputs).GetAsyncMotionData().Count.ToString() + " " + _NamingMoverStr + "s";
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + ((IAsyncCmdInfo)cmdInputs).GetAsyncMotionData().Count.ToString() + " " + namingMoverStr + "s";
                             break;
                         case COMMANDTYPE.GROUP_CONTROL:
                             tempCmdHistEntry.DispName = ">>[Group Control]";
@@ -184,7 +184,7 @@ namespace NORDATIX
 
                         case COMMANDTYPE.LEVITATION_CONTROL:
                             tempCmdHistEntry.DispName = ">>[Levitation]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + _NamingMoverStr + ((IXbotIDLabelInfo)(ILevitationCmdInfo)cmdInputs).GetXbotID().ToString();
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + namingMoverStr + ((IXbotIDLabelInfo)(ILevitationCmdInfo)cmdInputs).GetXbotID().ToString();
                             switch (((ILevitationCmdInfo)cmdInputs).WantLevitation())
                             {
                                 case (int)LEVITATED_MODE.LANDED:
@@ -198,7 +198,7 @@ namespace NORDATIX
 
                         case COMMANDTYPE.MOBILITY_CONTROL:
                             tempCmdHistEntry.DispName = ">>[Mobility]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + _NamingMoverStr + ((IXbotIDLabelInfo)(IMobilityCtrlInfo)cmdInputs).GetXbotID().ToString();
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + namingMoverStr + ((IXbotIDLabelInfo)(IMobilityCtrlInfo)cmdInputs).GetXbotID().ToString();
                             switch (((IMobilityCtrlInfo)cmdInputs).GetMobilityMode())
                             {
                                 case MOBILITYOPTIONS.GOTO_STATE_DISABLED:
@@ -215,7 +215,7 @@ namespace NORDATIX
 
                         case COMMANDTYPE.MOTION_BUFFER_CTRL:
                             tempCmdHistEntry.DispName = ">>[Motion Buffer]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + _NamingMoverStr + ((IXbotIDLabelInfo)(IMotionBufferCmdInfo)cmdInputs).GetXbotID().ToString();
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + namingMoverStr + ((IXbotIDLabelInfo)(IMotionBufferCmdInfo)cmdInputs).GetXbotID().ToString();
                             switch ((MOTIONBUFFEROPTIONS)((IMotionBufferCmdInfo)cmdInputs).GetMotionBufferOption())
                             {
                                 case MOTIONBUFFEROPTIONS.MOTION_BUFFER_BLOCK:
@@ -264,12 +264,12 @@ namespace NORDATIX
                         case COMMANDTYPE.RUN_MOTION_MACRO:
                             tempCmdHistEntry.DispName = ">>[Run Motion Macro]";
                             tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " Macro " + ((IRunMacroCmdInfo)cmdInputs).GetMotionMacroID().ToString() + ": ";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " ran by " + _NamingMoverStr + " " + ((IRunMacroCmdInfo)cmdInputs).GetXbotID().ToString() + ".";
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " ran by " + namingMoverStr + " " + ((IRunMacroCmdInfo)cmdInputs).GetXbotID().ToString() + ".";
                             break;
 
                         case COMMANDTYPE.INDIVIDUAL_AXES_MOTION:
                             tempCmdHistEntry.DispName = ">>[Short Axes Motion]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + _NamingMoverStr + ((IXbotIDLabelInfo)(IShortAxesCmdInfo)cmdInputs).GetXbotID().ToString();
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + namingMoverStr + ((IXbotIDLabelInfo)(IShortAxesCmdInfo)cmdInputs).GetXbotID().ToString();
                             switch (((IShortAxesCmdInfo)cmdInputs).GetMotionMode())
                             {
                                 case POSITIONMODE.Absolute:
@@ -291,7 +291,7 @@ namespace NORDATIX
 
                         case COMMANDTYPE.PLANAR_AXES_MOTION:
                             tempCmdHistEntry.DispName = ">>[Six Dof Motion]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + _NamingMoverStr + ((IXbotIDLabelInfo)(ISixDofCmdInfo)cmdInputs).GetXbotID().ToString();
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + namingMoverStr + ((IXbotIDLabelInfo)(ISixDofCmdInfo)cmdInputs).GetXbotID().ToString();
                             tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " to [" +
                                         ((IXYTargetInfo)(ISixDofCmdInfo)cmdInputs).GetTargetXmm().ToString("F0") + "mm, " +
                                         ((IXYTargetInfo)(ISixDofCmdInfo)cmdInputs).GetTargetYmm().ToString("F0") + "mm, " +
@@ -303,17 +303,17 @@ namespace NORDATIX
 
                         case COMMANDTYPE.SYNC_MOTION_CMD:
                             tempCmdHistEntry.DispName = ">>[Sync Motion]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + ((ISyncCmdInfo)cmdInputs).GetSyncMotionData().Count.ToString() + " " + _NamingMoverStr + "s";
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + ((ISyncCmdInfo)cmdInputs).GetSyncMotionData().Count.ToString() + " " + namingMoverStr + "s";
                             break;
 
                         case COMMANDTYPE.TRAJECTORY_MOTION:
                             tempCmdHistEntry.DispName = ">>[Trajectory Motion]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + ((IMultiTrajectoryCmdInfo)cmdInputs).GetTrajectoryCmdInfo().Count.ToString() + " " + _NamingMoverStr + "s";
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + ((IMultiTrajectoryCmdInfo)cmdInputs).GetTrajectoryCmdInfo().Count.ToString() + " " + namingMoverStr + "s";
                             break;
 
                         case COMMANDTYPE.STOP_MOTION:
                             tempCmdHistEntry.DispName = ">>[Stop Motion]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + _NamingMoverStr + ((IXbotIDLabelInfo)(IStopMotionInfo)cmdInputs).GetXbotID().ToString();
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + namingMoverStr + ((IXbotIDLabelInfo)(IStopMotionInfo)cmdInputs).GetXbotID().ToString();
                             break;
 
                         case COMMANDTYPE.CONFIG_DIGITAL_INPUT:
@@ -323,22 +323,22 @@ namespace NORDATIX
 
                         case COMMANDTYPE.CONFIG_FEEDBACK_STREAM:
                             tempCmdHistEntry.DispName = ">>[Configure Feedback Stream]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + ((IConfigFeedbackStreamCmdInfo)cmdInputs).GetConfigFeedbackStreamData().Count.ToString() + " " + _NamingMoverStr + "s";
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + ((IConfigFeedbackStreamCmdInfo)cmdInputs).GetConfigFeedbackStreamData().Count.ToString() + " " + namingMoverStr + "s";
                             break;
 
                         case COMMANDTYPE.CONFIG_REFERENCE_STREAM:
                             tempCmdHistEntry.DispName = ">>[Configure Reference Stream]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + ((IConfigReferenceStreamCmdInfo)cmdInputs).GetConfigReferenceStreamData().Count.ToString() + " " + _NamingMoverStr + "s";
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + ((IConfigReferenceStreamCmdInfo)cmdInputs).GetConfigReferenceStreamData().Count.ToString() + " " + namingMoverStr + "s";
                             break;
 
                         case COMMANDTYPE.EDIT_SUN_XBOTS:
                             tempCmdHistEntry.DispName = ">>[Edit Planet XBOTs]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for Sun " + _NamingMoverStr + " ID " + ((IXbotIDLabelInfo)(IEditPlanetsCmdInfo)cmdInputs).GetXbotID().ToString();
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for Sun " + namingMoverStr + " ID " + ((IXbotIDLabelInfo)(IEditPlanetsCmdInfo)cmdInputs).GetXbotID().ToString();
                             break;
 
                         case COMMANDTYPE.MOTION_INTERRUPT:
                             tempCmdHistEntry.DispName = ">>[Motion Interrupt]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + _NamingMoverStr + ((IXbotIDLabelInfo)(IMotionInterruptInfo)cmdInputs).GetXbotID().ToString();
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " " + namingMoverStr + ((IXbotIDLabelInfo)(IMotionInterruptInfo)cmdInputs).GetXbotID().ToString();
                             switch (((IMotionInterruptInfo)cmdInputs).GetMotionInterruptOption())
                             {
                                 case (int)MOTION_INTERRUPT_OPTION.RESUMED:
@@ -352,7 +352,7 @@ namespace NORDATIX
 
                         case COMMANDTYPE.CAM_CONTROL:
                             tempCmdHistEntry.DispName = ">>[Cam Control]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + _NamingMoverStr + " " + ((IXbotIDLabelInfo)(ICamControlInfo)cmdInputs).GetXbotID().ToString();
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + namingMoverStr + " " + ((IXbotIDLabelInfo)(ICamControlInfo)cmdInputs).GetXbotID().ToString();
                             break;
 
                         case COMMANDTYPE.DISCOVER:
@@ -361,13 +361,13 @@ namespace NORDATIX
                             break;
 
                         case COMMANDTYPE.SET_MOVER_CONTROL_PARAMS:
-                            tempCmdHistEntry.DispName = ">>[Set " + _NamingMoverStr + " Control Params]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + _NamingMoverStr + " " + ((ISetMoverCtrlParamsInfo)cmdInputs).GetXbotID().ToString() +
+                            tempCmdHistEntry.DispName = ">>[Set " + namingMoverStr + " Control Params]";
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + namingMoverStr + " " + ((ISetMoverCtrlParamsInfo)cmdInputs).GetXbotID().ToString() +
                                                                                     " to " + ((ISetMoverCtrlParamsInfo)cmdInputs).GetControlParamPreset().ToString();
                             break;
 
                         case COMMANDTYPE.DEFINE_MOVER_STEREOTYPE:
-                            tempCmdHistEntry.DispName = ">>[Define " + _NamingMoverStr + " Stereotype]";
+                            tempCmdHistEntry.DispName = ">>[Define " + namingMoverStr + " Stereotype]";
                             tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for Stereotype " + ((IValidatorV2)cmdInputs).GetStoredData(VALIDATIONCMDS.STEREO_ID).ToString();
                             break;
 
@@ -385,13 +385,13 @@ namespace NORDATIX
                             break;
 
                         case COMMANDTYPE.ASSIGN_MOVER_STEREOTYPE:
-                            tempCmdHistEntry.DispName = ">>[Assign " + _NamingMoverStr + " Stereotype]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + _NamingMoverStr + " " + ((IValidatorV2)cmdInputs).GetStoredData(VALIDATIONCMDS.MOVER_ID).ToString();
+                            tempCmdHistEntry.DispName = ">>[Assign " + namingMoverStr + " Stereotype]";
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + namingMoverStr + " " + ((IValidatorV2)cmdInputs).GetStoredData(VALIDATIONCMDS.MOVER_ID).ToString();
                             break;
 
                         case COMMANDTYPE.GET_STATUS:
-                            tempCmdHistEntry.DispName = ">>[Get " + _NamingMoverStr + " Status]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + _NamingMoverStr + " " + ((IValidatorV2)cmdInputs).GetStoredData(VALIDATIONCMDS.MOVER_ID).ToString();
+                            tempCmdHistEntry.DispName = ">>[Get " + namingMoverStr + " Status]";
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + namingMoverStr + " " + ((IValidatorV2)cmdInputs).GetStoredData(VALIDATIONCMDS.MOVER_ID).ToString();
                             try
                             {
                                 _mainWindow.GetXbotStatusCtrlBottom.UpdateXBOTStatusResults((XBotStatus)pmcReturn.AdditionalReturnValues);
@@ -410,11 +410,11 @@ namespace NORDATIX
                             break;
 
                         case COMMANDTYPE.ACTIVATE:
-                            tempCmdHistEntry.DispName = ">>[Activate " + _NamingMoverStr + "s]";
+                            tempCmdHistEntry.DispName = ">>[Activate " + namingMoverStr + "s]";
                             break;
 
                         case COMMANDTYPE.DEACTIVATE:
-                            tempCmdHistEntry.DispName = ">>[Deactivate " + _NamingMoverStr + "s]";
+                            tempCmdHistEntry.DispName = ">>[Deactivate " + namingMoverStr + "s]";
                             break;
 
                         case COMMANDTYPE.GET_ZONE_INFO:
@@ -442,8 +442,8 @@ namespace NORDATIX
                             break;
 
                         case COMMANDTYPE.GIVE_XBOT_TO_QUEUE:
-                            tempCmdHistEntry.DispName = ">>[Give " + _NamingMoverStr + " To Queue]";
-                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + _NamingMoverStr + " " + ((IValidatorV2)cmdInputs).GetStoredData(VALIDATIONCMDS.MOVER_ID).ToString();
+                            tempCmdHistEntry.DispName = ">>[Give " + namingMoverStr + " To Queue]";
+                            tempCmdHistEntry.DispName = tempCmdHistEntry.DispName + " for " + namingMoverStr + " " + ((IValidatorV2)cmdInputs).GetStoredData(VALIDATIONCMDS.MOVER_ID).ToString();
                             break;
 
                         case COMMANDTYPE.SET_QUEUE_EXIT_EMPTY:

@@ -62,8 +62,8 @@ namespace NORDATIX
       catch
       {
       }
-      RoutedEventArgs e1 = new RoutedEventArgs(IDCtrl_Validation.UserInputChangedEvent);
-      this.RaiseEvent(e1);
+      RoutedEventArgs newEventArgs = new RoutedEventArgs(IDCtrl_Validation.UserInputChangedEvent);
+      this.RaiseEvent(newEventArgs);
     }
 
     public bool IsCommandLabelVisible

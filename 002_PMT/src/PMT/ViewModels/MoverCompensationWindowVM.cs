@@ -73,10 +73,10 @@ namespace NORDATIX.Windows.ViewModels
         {
             try
             {
-                var hasErrors = CompTable.FirstOrDefault(x => !string.IsNullOrEmpty(x.Error));
-                if (hasErrors != null)
+                var invalidEntry = CompTable.FirstOrDefault(x => !string.IsNullOrEmpty(x.Error));
+                if (invalidEntry != null)
                 {
-                    MessageBox.Show($"Cannot write to PMC. {hasErrors.Error}", "Invalid Value", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show($"Cannot write to PMC. {invalidEntry.Error}", "Invalid Value", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
 

@@ -42,24 +42,24 @@ namespace NORDATIX
             get
             {
                 // Convert inputs on the fly to multiples of radians in PMC
-                string tmpStr = childTextBox.Text;
+                string text = childTextBox.Text;
                 try
                 {
-                    double tmpVal;
+                    double angle;
                     if (InputUnitCombo.SelectedIndex == 0)
                     {
-                        if (double.TryParse(tmpStr, out tmpVal))
+                        if (double.TryParse(text, out angle))
                         {
-                            tmpVal = tmpVal / 180 * Math.PI * 1000;
-                            tmpStr = tmpVal.ToString();
+                            angle = angle / 180 * Math.PI * 1000;
+                            text = angle.ToString();
                         }
                     }
                 }
                 catch (Exception)
                 {
-                    tmpStr = "0";
+                    text = "0";
                 }
-                return tmpStr;
+                return text;
             }
             set { childTextBox.Text = value; }
         }

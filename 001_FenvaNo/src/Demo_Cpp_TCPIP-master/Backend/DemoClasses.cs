@@ -462,8 +462,8 @@ namespace FenvaNo
                 if (ReturnValue == PMCRTN.OK && !cancelToken.IsCancellationRequested)
                 {
                     XBotIDs allXbotIDs = new XBotIDs();
+                    Boolean wrongPMCState = false;
                     Boolean discoveryFinished = false;
-                    Boolean discoveryFoundNothing = false;
 
                     for (int i = 0; i < 30; i++)
                     {
@@ -477,38 +477,38 @@ namespace FenvaNo
                             case PMCSTATUS.POWER_DOWN_ERR:
                             case PMCSTATUS.NO_NETWORK:
                             {
-                                discoveryFinished = true;
-                                discoveryFoundNothing = false;
+                                wrongPMCState = true;
+                                discoveryFinished = false;
                                 break;
                             }
                             case PMCSTATUS.AUDIT_READY:
                             case PMCSTATUS.ACTIVE_OPERATION:
                             {
+                                wrongPMCState = false;
                                 discoveryFinished = false;
-                                discoveryFoundNothing = false;
                                 break;
                             }
                             case PMCSTATUS.READY_AUTOMATION:
                             {
-                                discoveryFinished = false;
-                                discoveryFoundNothing = true;
+                                wrongPMCState = false;
+                                discoveryFinished = true;
                                 break;
                             }
                             default:
                             {
+                                wrongPMCState = false;
                                 discoveryFinished = false;
-                                discoveryFoundNothing = false;
                                 break;
                             }
                         }
 
-                        if (discoveryFinished)
+                        if (wrongPMCState)
                         {
                             taskRtnVal = PMCRTN.OTHER_ERROR;
                             Console.WriteLine("Activating in wrong PMC state");
                             return taskRtnVal;
                         }
-                        else if (discoveryFoundNothing)
+                        else if (discoveryFinished)
                         {
                             allXbotIDs = _mainCommander.GetXBotIDS();
                             break;
@@ -523,7 +523,7 @@ namespace FenvaNo
                     Boolean statusToLevitate;
                     Boolean allInCorrectStates = false;
 
-                    if (discoveryFoundNothing)
+                    if (discoveryFinished)
                     {
                         for (int j = 0; j < 3; j++)
                         {

@@ -32,16 +32,16 @@ namespace FenvaNo.Demos
                     _mainCommander.MotionBufferControl(0, MOTIONBUFFEROPTIONS.RELEASEBUFFER);
                     //arrange in the expected quadrant, otherwise when playback occurs they may collide, destroying them
                     //move the XBOTs to their starting positions
-                    var dests = new double[_currXbotIDs.XBotCount];
-                    var frameIDs = new double[_currXbotIDs.XBotCount];
-                    dests[0] = 0.060; //X XBOT ID 1
-                    dests[1] = 0.420; //X XBOT ID 2
-                    dests[2] = 0.180; //X XBOT ID 3
-                    frameIDs[0] = 0.12; //Y XBOT ID 1
-                    frameIDs[1] = 0.36; //Y XBOT ID 2
-                    frameIDs[2] = 0.6; //Y XBOT ID 3
+                    var xDests = new double[_currXbotIDs.XBotCount];
+                    var yDests = new double[_currXbotIDs.XBotCount];
+                    xDests[0] = 0.060; //X XBOT ID 1
+                    xDests[1] = 0.420; //X XBOT ID 2
+                    xDests[2] = 0.180; //X XBOT ID 3
+                    yDests[0] = 0.12; //Y XBOT ID 1
+                    yDests[1] = 0.36; //Y XBOT ID 2
+                    yDests[2] = 0.6; //Y XBOT ID 3
 
-                    ReturnValue = _mainCommander.AsyncMotionSI(_currXbotIDs.XBotCount, ASYNCOPTIONS.MOVEALL, _currXbotIDs.XBotIDsArray, dests, frameIDs);
+                    ReturnValue = _mainCommander.AsyncMotionSI(_currXbotIDs.XBotCount, ASYNCOPTIONS.MOVEALL, _currXbotIDs.XBotIDsArray, xDests, yDests);
                     await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 
                     _monitoringTimer.Start();

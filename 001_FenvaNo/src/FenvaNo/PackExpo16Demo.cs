@@ -680,16 +680,16 @@ namespace FenvaNo
                 int[] circleLeft1 = { _currXbotIDs.XBotIDsArray[0], _currXbotIDs.XBotIDsArray[1], _currXbotIDs.XBotIDsArray[2], _currXbotIDs.XBotIDsArray[3] };
                 double[] circleLeft1x = { 0.06, circle1X, 0.06, circle1X };
                 double[] circleLeft1y = { circle1Y, circle1Y, circle2Y, circle2Y };
-                double[] xliSpeeds2 = new double[4];
-                double[] xliSplineRatio = { 1.0, 1.0, 1.0, 1.0 };
-                double[] xliRadii = { 10.0, 10.0, 10.0, 10.0 };
-                _mainCommander.SyncMotionSI(4, circleLeft1, circleLeft1x, circleLeft1y, xliSpeeds2, xliSplineRatio, xliRadii);
+                double[] circleEndSpeeds = new double[4];
+                double[] circleMaxSpeeds = { 1.0, 1.0, 1.0, 1.0 };
+                double[] circleMaxAccels = { 10.0, 10.0, 10.0, 10.0 };
+                _mainCommander.SyncMotionSI(4, circleLeft1, circleLeft1x, circleLeft1y, circleEndSpeeds, circleMaxSpeeds, circleMaxAccels);
 
                 double midGroupCircleStartX = 0.6;
                 int[] circleBlockMid1 = { _currXbotIDs.XBotIDsArray[6], _currXbotIDs.XBotIDsArray[7], _currXbotIDs.XBotIDsArray[14], _currXbotIDs.XBotIDsArray[15] };
                 double[] circleBlockMid1x = { midGroupCircleStartX, midGroupCircleStartX + 0.24, midGroupCircleStartX + 0.24, midGroupCircleStartX };
                 double[] circleBlockMid1y = { 0.6, 0.6, 0.12, 0.12 };
-                _mainCommander.SyncMotionSI(4, circleBlockMid1, circleBlockMid1x, circleBlockMid1y, xliSpeeds2, xliSplineRatio, xliRadii);
+                _mainCommander.SyncMotionSI(4, circleBlockMid1, circleBlockMid1x, circleBlockMid1y, circleEndSpeeds, circleMaxSpeeds, circleMaxAccels);
 
                 double xRight1 = 1.38 - rightPlanetCircleRadius;
                 double yRight1 = 0.66 - rightPlanetCircleRadius * 2 - (0.36 - rightPlanetCircleRadius * 2) / 2.0;
@@ -709,7 +709,7 @@ namespace FenvaNo
                 int[] circleRight1 = { _currXbotIDs.XBotIDsArray[8], _currXbotIDs.XBotIDsArray[9], _currXbotIDs.XBotIDsArray[10], _currXbotIDs.XBotIDsArray[11] };
                 double[] circleRight1x = { circleRight1sx, circleRight1mx, circleRight1mmx, circleRight1mmmx };
                 double[] circleRight1y = { circleRight1sy, circleRight1my, circleRight1mmy, circleRight1mmmy };
-                _mainCommander.SyncMotionSI(4, circleRight1, circleRight1x, circleRight1y, xliSpeeds2, xliSplineRatio, xliRadii);
+                _mainCommander.SyncMotionSI(4, circleRight1, circleRight1x, circleRight1y, circleEndSpeeds, circleMaxSpeeds, circleMaxAccels);
 
                 await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 

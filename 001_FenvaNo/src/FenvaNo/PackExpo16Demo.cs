@@ -1200,14 +1200,14 @@ namespace FenvaNo
 
                 double[] pckX = { 0.78, 0.9, 1.02, 1.14 };
 
-                double[] tmp1 = new double[4];
-                double[] tmp2 = { 1.0, 1.0, 1.0, 1.0 };
-                double[] tmp3 = { 10.0, 10.0, 10.0, 10.0 };
+                double[] endSpeeds = new double[4];
+                double[] maxSpeeds = { 1.0, 1.0, 1.0, 1.0 };
+                double[] maxAccels = { 10.0, 10.0, 10.0, 10.0 };
                 ReturnValue = _mainCommander.SyncMotionSI(4, 
                     new int[] { _currXbotIDs.XBotIDsArray[6], _currXbotIDs.XBotIDsArray[7], _currXbotIDs.XBotIDsArray[8], _currXbotIDs.XBotIDsArray[9] }, 
                     pckX, 
                     new double[] { 0.66, 0.66, 0.66, 0.66 }, 
-                    tmp1, tmp2, tmp3).PmcRtn;
+                    endSpeeds, maxSpeeds, maxAccels).PmcRtn;
 
                 ReturnValue = _mainCommander.SyncMotionSI(2, new int[] { _currXbotIDs.XBotIDsArray[14], _currXbotIDs.XBotIDsArray[15] },
                     new double[] { 0.66, 0.54 },

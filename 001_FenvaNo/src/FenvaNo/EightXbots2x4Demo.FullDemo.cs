@@ -612,32 +612,32 @@ namespace FenvaNo
                         ReturnValue = _mainCommander.LinearMotionSI(0, squareMacroID, POSITIONMODE.RELATIVE, LINEARPATHTYPE.DIRECT, 0.06, -0.24, 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;
                         _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.SAVEMACRO, squareMacroID);
                     }
-                    int ButtefrkyMacroID = 156;
+                    int relativeButterflyMacroID = 156;
                     int numButterfly = 2;
-                    if (!IsMacroPreconfigured(ButtefrkyMacroID, 3 + numButterfly * 4))
+                    if (!IsMacroPreconfigured(relativeButterflyMacroID, 3 + numButterfly * 4))
                     {
-                        _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.CLEARMACRO, ButtefrkyMacroID);
-                        ReturnValue = _mainCommander.LinearMotionSI(0, ButtefrkyMacroID, POSITIONMODE.RELATIVE,
+                        _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.CLEARMACRO, relativeButterflyMacroID);
+                        ReturnValue = _mainCommander.LinearMotionSI(0, relativeButterflyMacroID, POSITIONMODE.RELATIVE,
                                                      LINEARPATHTYPE.DIRECT, 0.0, 0.18, maxArcSpeed, maxLinearSpeed, 10).PmcRtn;
                         for (int z = 0; z < numButterfly; z++)
                         {
-                            ReturnValue = _mainCommander.ArcMotionMetersRadians(0, ButtefrkyMacroID, ARCMODE.TARGETRADIUS, ARCTYPE.MAJORARC,
+                            ReturnValue = _mainCommander.ArcMotionMetersRadians(0, relativeButterflyMacroID, ARCMODE.TARGETRADIUS, ARCTYPE.MAJORARC,
                                                              ARCDIRECTION.CLOCKWISE, POSITIONMODE.RELATIVE, 0.12, 0.0, maxArcSpeed,
                                                              maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;
-                            ReturnValue = _mainCommander.LinearMotionSI(0, ButtefrkyMacroID, POSITIONMODE.RELATIVE,
+                            ReturnValue = _mainCommander.LinearMotionSI(0, relativeButterflyMacroID, POSITIONMODE.RELATIVE,
                                                          LINEARPATHTYPE.DIRECT, 0.0, -0.12, maxArcSpeed, maxLinearSpeed, 10).PmcRtn;
-                            ReturnValue = _mainCommander.ArcMotionMetersRadians(0, ButtefrkyMacroID, ARCMODE.TARGETRADIUS, ARCTYPE.MAJORARC,
+                            ReturnValue = _mainCommander.ArcMotionMetersRadians(0, relativeButterflyMacroID, ARCMODE.TARGETRADIUS, ARCTYPE.MAJORARC,
                                                              ARCDIRECTION.CLOCKWISE, POSITIONMODE.RELATIVE, -0.12, 0.0, maxArcSpeed,
                                                              maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;
-                            ReturnValue = _mainCommander.LinearMotionSI(0, ButtefrkyMacroID, POSITIONMODE.RELATIVE,
+                            ReturnValue = _mainCommander.LinearMotionSI(0, relativeButterflyMacroID, POSITIONMODE.RELATIVE,
                                                          LINEARPATHTYPE.DIRECT, 0.0, 0.12, maxArcSpeed, maxLinearSpeed, 10).PmcRtn;
                         }
-                        ReturnValue = _mainCommander.ArcMotionMetersRadians(0, ButtefrkyMacroID, ARCMODE.TARGETRADIUS, ARCTYPE.MAJORARC, ARCDIRECTION.CLOCKWISE,
+                        ReturnValue = _mainCommander.ArcMotionMetersRadians(0, relativeButterflyMacroID, ARCMODE.TARGETRADIUS, ARCTYPE.MAJORARC, ARCDIRECTION.CLOCKWISE,
                                                          POSITIONMODE.RELATIVE, 0.12, 0.0, maxArcSpeed, maxLinearSpeed,
                                                          maxArcAccel, 0.06, 0.0).PmcRtn;
-                        ReturnValue = _mainCommander.LinearMotionSI(0, ButtefrkyMacroID, POSITIONMODE.RELATIVE,
+                        ReturnValue = _mainCommander.LinearMotionSI(0, relativeButterflyMacroID, POSITIONMODE.RELATIVE,
                                                      LINEARPATHTYPE.DIRECT, 0.0, -0.18, 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;
-                        _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.SAVEMACRO, ButtefrkyMacroID);
+                        _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.SAVEMACRO, relativeButterflyMacroID);
                     }
                     int macroOfstMS = 157;
                     if (!IsMacroPreconfigured(macroOfstMS, 2))
@@ -731,7 +731,7 @@ namespace FenvaNo
                         if (snakeStat1.XBOTState == XBOTSTATE.STOPPED && snakeStat1.FeedbackPositionSI[0] < 0.36)
                         {
                             if (snakeShiftCounter1 < totalShiftCounter && rackStat.XBOTState == XBOTSTATE.STOPPED && rackStat.FeedbackPositionSI[0] > 0.12)
-                                ReturnValue = _mainCommander.RunMotionMacro(2, ButtefrkyMacroID, grp2[0]);
+                                ReturnValue = _mainCommander.RunMotionMacro(2, relativeButterflyMacroID, grp2[0]);
                         }
                         else if (snakeStat1.XBOTState == XBOTSTATE.STOPPED && snakeStat1.FeedbackPositionSI[0] > 0.36)
                         {

@@ -984,37 +984,37 @@ namespace FenvaNo
 
                 numOfLoops = 2;
 
-                int referenveWaveMacroID = 135;
+                int referenceWaveMacroID = 135;
                 double referenceMaxSpeed = maxLinearSpeed / 5.0;
                 double referenceMaxAccel = maxLinearAccel / 5.0;
-                if (!IsMacroPreconfigured(referenveWaveMacroID, 3 + 2 * numOfLoops))
+                if (!IsMacroPreconfigured(referenceWaveMacroID, 3 + 2 * numOfLoops))
                 {
-                    ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.MM_CLEAR, referenveWaveMacroID).PmcRtn;
-                    ReturnValue = _mainCommander.LinearMotionSI(0, referenveWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, 0.24, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
+                    ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.MM_CLEAR, referenceWaveMacroID).PmcRtn;
+                    ReturnValue = _mainCommander.LinearMotionSI(0, referenceWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, 0.24, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
                     for (int i = 0; i < numOfLoops; i++)
                     {
-                        ReturnValue = _mainCommander.LinearMotionSI(0, referenveWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, -0.48, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
-                        ReturnValue = _mainCommander.LinearMotionSI(0, referenveWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, 0.48, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
+                        ReturnValue = _mainCommander.LinearMotionSI(0, referenceWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, -0.48, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
+                        ReturnValue = _mainCommander.LinearMotionSI(0, referenceWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, 0.48, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
                     }
 
-                    ReturnValue = _mainCommander.LinearMotionSI(0, referenveWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, -0.48, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
-                    ReturnValue = _mainCommander.LinearMotionSI(0, referenveWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, 0.24, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
-                    ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.END_CLEAR, referenveWaveMacroID).PmcRtn;
+                    ReturnValue = _mainCommander.LinearMotionSI(0, referenceWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, -0.48, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
+                    ReturnValue = _mainCommander.LinearMotionSI(0, referenceWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, 0.24, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
+                    ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.END_CLEAR, referenceWaveMacroID).PmcRtn;
                 }
                 
-                int referenveDownWaveMacroID = 136;
-                if (!IsMacroPreconfigured(referenveDownWaveMacroID, 3 + 2 * numOfLoops))
+                int referenceDownWaveMacroID = 136;
+                if (!IsMacroPreconfigured(referenceDownWaveMacroID, 3 + 2 * numOfLoops))
                 {
-                    ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.MM_CLEAR, referenveDownWaveMacroID).PmcRtn;
-                    ReturnValue = _mainCommander.LinearMotionSI(0, referenveDownWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, -0.24, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
+                    ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.MM_CLEAR, referenceDownWaveMacroID).PmcRtn;
+                    ReturnValue = _mainCommander.LinearMotionSI(0, referenceDownWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, -0.24, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
                     for (int i = 0; i < numOfLoops; i++)
                     {
-                        ReturnValue = _mainCommander.LinearMotionSI(0, referenveDownWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, 0.48, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
-                        ReturnValue = _mainCommander.LinearMotionSI(0, referenveDownWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, -0.48, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
+                        ReturnValue = _mainCommander.LinearMotionSI(0, referenceDownWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, 0.48, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
+                        ReturnValue = _mainCommander.LinearMotionSI(0, referenceDownWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, -0.48, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
                     }
-                    ReturnValue = _mainCommander.LinearMotionSI(0, referenveDownWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, 0.48, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
-                    ReturnValue = _mainCommander.LinearMotionSI(0, referenveDownWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, -0.24, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
-                    ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.END_CLEAR, referenveDownWaveMacroID).PmcRtn;
+                    ReturnValue = _mainCommander.LinearMotionSI(0, referenceDownWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, 0.48, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
+                    ReturnValue = _mainCommander.LinearMotionSI(0, referenceDownWaveMacroID, POSITIONMODE.RELATIVE_POSITION, LINEARPATHTYPE.LINEAR, 0, -0.24, 0, referenceMaxSpeed, referenceMaxAccel).PmcRtn;
+                    ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.END_CLEAR, referenceDownWaveMacroID).PmcRtn;
                 }
 
                 //set up each group of planets around its reference xbot
@@ -1093,11 +1093,11 @@ namespace FenvaNo
                 {
                     if (i % 2 == 0)
                     {
-                        ReturnValue = _mainCommander.RunMotionMacro(0, referenveWaveMacroID, referenceIDs[i]);
+                        ReturnValue = _mainCommander.RunMotionMacro(0, referenceWaveMacroID, referenceIDs[i]);
                     }
                     else
                     {
-                        ReturnValue = _mainCommander.RunMotionMacro(0, referenveDownWaveMacroID, referenceIDs[i]);
+                        ReturnValue = _mainCommander.RunMotionMacro(0, referenceDownWaveMacroID, referenceIDs[i]);
                     }
                 }
                 await WaitUntilXbotsIdleOrStopped(referenceIDs, cancelToken, false);
@@ -1329,20 +1329,20 @@ namespace FenvaNo
                     ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.END_CLEAR, sunSharpLeftTurnMacroID).PmcRtn;
                 }
 
-                int verticalRecatngleRouteMacroID = 145;
+                int verticalRectangleRouteMacroID = 145;
 
                 int motionCountInPreparationOfEditRectangle = 4;
 
-                if (!IsMacroPreconfigured(verticalRecatngleRouteMacroID, motionCountInPreparationOfEditRectangle))
+                if (!IsMacroPreconfigured(verticalRectangleRouteMacroID, motionCountInPreparationOfEditRectangle))
                 {
                     double macroMaxLinearSpeed = maxLinearSpeed * speedFactor;
-                    ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.MM_CLEAR, verticalRecatngleRouteMacroID).PmcRtn;
+                    ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.MM_CLEAR, verticalRectangleRouteMacroID).PmcRtn;
                     //make a rectangle on the edge of flyway and come back to original position
-                    ReturnValue = _mainCommander.LinearMotionSI(0, verticalRecatngleRouteMacroID, POSITIONMODE.ABSOLUTE_POSITION, LINEARPATHTYPE.LINEAR, (0.24 * _columnNum) - 0.18, (0.24 * _rowNum) - 0.18 - planetRelative, 0, macroMaxLinearSpeed, maxLinearAccel).PmcRtn;
-                    ReturnValue = _mainCommander.LinearMotionSI(0, verticalRecatngleRouteMacroID, POSITIONMODE.ABSOLUTE_POSITION, LINEARPATHTYPE.LINEAR, (0.24 * _columnNum) - 0.18, 0.18 + planetRelative, 0, macroMaxLinearSpeed, maxLinearAccel).PmcRtn;
-                    ReturnValue = _mainCommander.LinearMotionSI(0, verticalRecatngleRouteMacroID, POSITIONMODE.ABSOLUTE_POSITION, LINEARPATHTYPE.LINEAR, 0.18, 0.18 + planetRelative, 0, macroMaxLinearSpeed, maxLinearAccel).PmcRtn;
-                    ReturnValue = _mainCommander.LinearMotionSI(0, verticalRecatngleRouteMacroID, POSITIONMODE.ABSOLUTE_POSITION, LINEARPATHTYPE.LINEAR, 0.18, (0.24 * _rowNum) - 0.18 - planetRelative, 0, macroMaxLinearSpeed, maxLinearAccel).PmcRtn;
-                    ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.END_CLEAR, verticalRecatngleRouteMacroID).PmcRtn;
+                    ReturnValue = _mainCommander.LinearMotionSI(0, verticalRectangleRouteMacroID, POSITIONMODE.ABSOLUTE_POSITION, LINEARPATHTYPE.LINEAR, (0.24 * _columnNum) - 0.18, (0.24 * _rowNum) - 0.18 - planetRelative, 0, macroMaxLinearSpeed, maxLinearAccel).PmcRtn;
+                    ReturnValue = _mainCommander.LinearMotionSI(0, verticalRectangleRouteMacroID, POSITIONMODE.ABSOLUTE_POSITION, LINEARPATHTYPE.LINEAR, (0.24 * _columnNum) - 0.18, 0.18 + planetRelative, 0, macroMaxLinearSpeed, maxLinearAccel).PmcRtn;
+                    ReturnValue = _mainCommander.LinearMotionSI(0, verticalRectangleRouteMacroID, POSITIONMODE.ABSOLUTE_POSITION, LINEARPATHTYPE.LINEAR, 0.18, 0.18 + planetRelative, 0, macroMaxLinearSpeed, maxLinearAccel).PmcRtn;
+                    ReturnValue = _mainCommander.LinearMotionSI(0, verticalRectangleRouteMacroID, POSITIONMODE.ABSOLUTE_POSITION, LINEARPATHTYPE.LINEAR, 0.18, (0.24 * _rowNum) - 0.18 - planetRelative, 0, macroMaxLinearSpeed, maxLinearAccel).PmcRtn;
+                    ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.END_CLEAR, verticalRectangleRouteMacroID).PmcRtn;
                 }
 
                 int sunSharpRightTurnMacroID = 146;
@@ -1528,7 +1528,7 @@ namespace FenvaNo
                     int circleDrawCount = 6;
                     for (int i = 0; i < circleDrawCount; i++)
                     {
-                        ReturnValue = _mainCommander.RunMotionMacro(0, verticalRecatngleRouteMacroID, sunID[0]);
+                        ReturnValue = _mainCommander.RunMotionMacro(0, verticalRectangleRouteMacroID, sunID[0]);
                     }
                     ReturnValue = _mainCommander.MotionBufferControl(0, MOTIONBUFFEROPTIONS.MB_CONTINUE).PmcRtn;
 

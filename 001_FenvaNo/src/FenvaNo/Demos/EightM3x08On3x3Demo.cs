@@ -112,7 +112,7 @@ namespace FenvaNo.Demos
                             {
                                 break;
                             }
-                            await SinlgeCirculation(0.8, 0.8, 8, 8,cancelToken);
+                            await SingleCirculation(0.8, 0.8, 8, 8,cancelToken);
                             break;
                         // Double circulation around network (2 xBOTs circulate around network)
                         case 2:
@@ -152,7 +152,7 @@ namespace FenvaNo.Demos
             }
         }
 
-        private async Task SinlgeCirculation(double maxArcSpeed, double maxLinearSpeed, double maxLinearAccel, double maxArcAccel, CancellationToken cancelToken)
+        private async Task SingleCirculation(double maxArcSpeed, double maxLinearSpeed, double maxLinearAccel, double maxArcAccel, CancellationToken cancelToken)
         {
             try
             {

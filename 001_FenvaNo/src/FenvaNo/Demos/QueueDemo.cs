@@ -73,7 +73,7 @@ namespace FenvaNo.Demos
                                 case 1:
                                     if (!cancelToken.IsCancellationRequested)
                                     {
-                                        await QueueExmapleStationOriented(1, 1, 10, 10, cancelToken);
+                                        await QueueExampleStationOriented(1, 1, 10, 10, cancelToken);
                                     }
                                     break;
                                 default:
@@ -542,7 +542,7 @@ namespace FenvaNo.Demos
             }
             ReturnValue = _mainCommander.RunMotionMacro(0, macroID, xbotIds[0]);
         }
-        private async Task QueueExmapleQueueOriented(double maxArcSpeed, double maxLinearSpeed, double maxLinearAccel, double maxArcAccel, CancellationToken cancelToken)
+        private async Task QueueExampleQueueOriented(double maxArcSpeed, double maxLinearSpeed, double maxLinearAccel, double maxArcAccel, CancellationToken cancelToken)
         {
             try
             {
@@ -720,7 +720,7 @@ namespace FenvaNo.Demos
                 Console.WriteLine(e);
             }
         }
-        private async Task QueueExmapleStationOriented(double maxArcSpeed, double maxLinearSpeed, double maxLinearAccel, double maxArcAccel, CancellationToken cancelToken)
+        private async Task QueueExampleStationOriented(double maxArcSpeed, double maxLinearSpeed, double maxLinearAccel, double maxArcAccel, CancellationToken cancelToken)
         {
             try
             {

@@ -17,7 +17,7 @@ namespace FenvaNo
             double maxLinearSpeed,
             double maxLinearAccel,
             double rackCalibrationY,
-            double pinionCalirationY,
+            double pinionCalibrationY,
             CancellationToken cancelToken)
         {
             try
@@ -29,8 +29,8 @@ namespace FenvaNo
 
                 double beltEngageX = 0.903;
 
-                double beltMaxEngageY = 0.4195 + pinionCalirationY;
-                double beltMinEngageY = 0.0627 + pinionCalirationY;
+                double beltMaxEngageY = 0.4195 + pinionCalibrationY;
+                double beltMinEngageY = 0.0627 + pinionCalibrationY;
 
                 if (cancelToken.IsCancellationRequested == false)
                 {
@@ -205,8 +205,8 @@ namespace FenvaNo
 
                 await WaitUntilXbotsIdleOrStopped(rotaryXBotIDs, cancelToken);
 
-                double pinionBottomY = 0.2972 + pinionCalirationY;
-                double middleBottom = 0.18035 + pinionCalirationY;
+                double pinionBottomY = 0.2972 + pinionCalibrationY;
+                double middleBottom = 0.18035 + pinionCalibrationY;
 
                 if (cancelToken.IsCancellationRequested == false)
                 {

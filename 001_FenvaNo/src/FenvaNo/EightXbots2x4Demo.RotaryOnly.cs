@@ -12,7 +12,7 @@ namespace FenvaNo
         #region --- 8 XBOTS 2x4 ROTARY & LINEAR DEMO ---
 
         private async Task RotaryOnly(double maxApproachSpeed, double maxTravelSpeed, double maxLinearSpeed, double maxLinearAccel,
-            double rackCalibrationY, double pinionCalirationY, CancellationToken cancelToken)
+            double rackCalibrationY, double pinionCalibrationY, CancellationToken cancelToken)
         {
             try
             {
@@ -73,8 +73,8 @@ namespace FenvaNo
                 ReturnValue = _mainCommander.LinearMotionSI(0, rotaryXBotIDs[1], POSITIONMODE.RELATIVE, LINEARPATHTYPE.DIRECT, 0.005, 0, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
 
                 double beltEngageX = 0.903 - x_LeftShift;
-                double beltMaxEngageY = 0.2095 + 0.21 + pinionCalirationY;
-                double beltMinEngageY = 0.0627 + pinionCalirationY;
+                double beltMaxEngageY = 0.2095 + 0.21 + pinionCalibrationY;
+                double beltMinEngageY = 0.0627 + pinionCalibrationY;
 #endregion
 
 #region -- Commanded Motion ---
@@ -229,9 +229,9 @@ namespace FenvaNo
                 // Wait for the rotary movers to complete before proceeding with remainder of movement track
                 await WaitUntilXbotsIdleOrStopped(rotaryXBotIDs, cancelToken);
 
-                double beltMaxEngageFinY = 0.2972 + pinionCalirationY;
+                double beltMaxEngageFinY = 0.2972 + pinionCalibrationY;
 
-                double middleBottom = 0.18035 + pinionCalirationY;
+                double middleBottom = 0.18035 + pinionCalibrationY;
 
                 if (!cancelToken.IsCancellationRequested)
                 {

@@ -163,42 +163,42 @@ namespace FenvaNo
 
                 if (!cancelToken.IsCancellationRequested)
                 {
-                    MoverProperty[] moverProties;
+                    MoverProperty[] moverProperties;
                     // Maximum 14 Xbots in one SetMoverProperties command
                     if (_currXbotIDs.XBotCount <= 14)
                     {
-                        moverProties = new MoverProperty[_currXbotIDs.XBotCount];
+                        moverProperties = new MoverProperty[_currXbotIDs.XBotCount];
                         for (int i = 0; i < _currXbotIDs.XBotCount; i++)
                         {
-                            moverProties[i].moverID = _currXbotIDs.XBotIDsArray[i];
-                            moverProties[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
-                            moverProties[i].propertyValue = 0.0;
+                            moverProperties[i].moverID = _currXbotIDs.XBotIDsArray[i];
+                            moverProperties[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
+                            moverProperties[i].propertyValue = 0.0;
                         }
 
-                        ReturnValue = _mainCommander.SetMoverProperties(_currXbotIDs.XBotCount, moverProties);
+                        ReturnValue = _mainCommander.SetMoverProperties(_currXbotIDs.XBotCount, moverProperties);
                     }
 
                     if (_currXbotIDs.XBotCount > 14)
                     {
-                        moverProties = new MoverProperty[14];
+                        moverProperties = new MoverProperty[14];
                         for (int i = 0; i < 14; i++)
                         {
-                            moverProties[i].moverID = _currXbotIDs.XBotIDsArray[i];
-                            moverProties[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
-                            moverProties[i].propertyValue = 0.0;
+                            moverProperties[i].moverID = _currXbotIDs.XBotIDsArray[i];
+                            moverProperties[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
+                            moverProperties[i].propertyValue = 0.0;
                         }
 
-                        ReturnValue = _mainCommander.SetMoverProperties(14, moverProties);
+                        ReturnValue = _mainCommander.SetMoverProperties(14, moverProperties);
 
-                        MoverProperty[] moverProtiesTwo = new MoverProperty[_currXbotIDs.XBotCount - 14];
+                        MoverProperty[] moverPropertiesTwo = new MoverProperty[_currXbotIDs.XBotCount - 14];
                         for (int i = 0; i < 2; i++)
                         {
-                            moverProtiesTwo[i].moverID = _currXbotIDs.XBotIDsArray[14 + i];
-                            moverProtiesTwo[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
-                            moverProtiesTwo[i].propertyValue = 0.0;
+                            moverPropertiesTwo[i].moverID = _currXbotIDs.XBotIDsArray[14 + i];
+                            moverPropertiesTwo[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
+                            moverPropertiesTwo[i].propertyValue = 0.0;
                         }
 
-                        ReturnValue = _mainCommander.SetMoverProperties(_currXbotIDs.XBotCount - 14, moverProtiesTwo);
+                        ReturnValue = _mainCommander.SetMoverProperties(_currXbotIDs.XBotCount - 14, moverPropertiesTwo);
                     }
 
                     _mainCommander.GroupControl(GROUPOPTIONS.GO_DELETEGROUP, 0);
@@ -393,42 +393,42 @@ namespace FenvaNo
 
                 if (!cancelToken.IsCancellationRequested)
                 {
-                    MoverProperty[] moverProties;
+                    MoverProperty[] moverProperties;
                     // Maximum 14 Xbots in one SetMoverProperties command
                     if (_currXbotIDs.XBotCount <= 14)
                     {
-                        moverProties = new MoverProperty[_currXbotIDs.XBotCount];
+                        moverProperties = new MoverProperty[_currXbotIDs.XBotCount];
                         for (int i = 0; i < _currXbotIDs.XBotCount; i++)
                         {
-                            moverProties[i].moverID = _currXbotIDs.XBotIDsArray[i];
-                            moverProties[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
+                            moverProperties[i].moverID = _currXbotIDs.XBotIDsArray[i];
+                            moverProperties[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
                             
-                            moverProties[i].propertyValue = 0.0;
+                            moverProperties[i].propertyValue = 0.0;
                         }
 
-                        ReturnValue = _mainCommander.SetMoverProperties(_currXbotIDs.XBotCount, moverProties);
+                        ReturnValue = _mainCommander.SetMoverProperties(_currXbotIDs.XBotCount, moverProperties);
                     }
                     if (_currXbotIDs.XBotCount > 14)
                     {
-                        moverProties = new MoverProperty[14];
+                        moverProperties = new MoverProperty[14];
                         for (int i = 0; i < 14; i++)
                         {
-                            moverProties[i].moverID = _currXbotIDs.XBotIDsArray[i];
-                            moverProties[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
-                            moverProties[i].propertyValue = 0.0;
+                            moverProperties[i].moverID = _currXbotIDs.XBotIDsArray[i];
+                            moverProperties[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
+                            moverProperties[i].propertyValue = 0.0;
                         }
 
-                        ReturnValue = _mainCommander.SetMoverProperties(14, moverProties);
+                        ReturnValue = _mainCommander.SetMoverProperties(14, moverProperties);
 
-                        MoverProperty[] moverProtiesTwo = new MoverProperty[_currXbotIDs.XBotCount - 14];
+                        MoverProperty[] moverPropertiesTwo = new MoverProperty[_currXbotIDs.XBotCount - 14];
                         for (int i = 0; i < 2; i++)
                         {
-                            moverProtiesTwo[i].moverID = _currXbotIDs.XBotIDsArray[14 + i];
-                            moverProtiesTwo[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
-                            moverProtiesTwo[i].propertyValue = 0.0;
+                            moverPropertiesTwo[i].moverID = _currXbotIDs.XBotIDsArray[14 + i];
+                            moverPropertiesTwo[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
+                            moverPropertiesTwo[i].propertyValue = 0.0;
                         }
 
-                        ReturnValue = _mainCommander.SetMoverProperties(_currXbotIDs.XBotCount - 14, moverProtiesTwo);
+                        ReturnValue = _mainCommander.SetMoverProperties(_currXbotIDs.XBotCount - 14, moverPropertiesTwo);
                     }
 
                     _mainCommander.GroupControl(GROUPOPTIONS.GO_DELETEGROUP, 0);
@@ -853,26 +853,26 @@ namespace FenvaNo
 
                 if (!cancelToken.IsCancellationRequested)
                 {
-                    MoverProperty[] moverProties;
-                    moverProties = new MoverProperty[_currXbotIDs.XBotCount];
+                    MoverProperty[] moverProperties;
+                    moverProperties = new MoverProperty[_currXbotIDs.XBotCount];
                     for (int i = 0; i < _currXbotIDs.XBotCount; i++)
                     {
-                        moverProties[i].moverID = _currXbotIDs.XBotIDsArray[i];
-                        moverProties[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
-                        moverProties[i].propertyValue = 0.55;
+                        moverProperties[i].moverID = _currXbotIDs.XBotIDsArray[i];
+                        moverProperties[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
+                        moverProperties[i].propertyValue = 0.55;
                     }
 
-                    ReturnValue = _mainCommander.SetMoverProperties(14, moverProties);
+                    ReturnValue = _mainCommander.SetMoverProperties(14, moverProperties);
 
-                    moverProties = new MoverProperty[_currXbotIDs.XBotCount];
+                    moverProperties = new MoverProperty[_currXbotIDs.XBotCount];
                     for (int i = 0; i < 2; i++)
                     {
-                        moverProties[i].moverID = _currXbotIDs.XBotIDsArray[14 + i];
-                        moverProties[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
-                        moverProties[i].propertyValue = 0.55;
+                        moverProperties[i].moverID = _currXbotIDs.XBotIDsArray[14 + i];
+                        moverProperties[i].propertyID = MOVERPROPERTY.MP_SHORTAXESCAPACITYMULTIPLIER;
+                        moverProperties[i].propertyValue = 0.55;
                     }
 
-                    ReturnValue = _mainCommander.SetMoverProperties(2, moverProties);
+                    ReturnValue = _mainCommander.SetMoverProperties(2, moverProperties);
 
                     _mainCommander.GroupControl(GROUPOPTIONS.GO_DELETEGROUP, 0);
                     _mainCommander.MotionBufferControl(0, MOTIONBUFFEROPTIONS.MO_EXECUTEBUFFER);

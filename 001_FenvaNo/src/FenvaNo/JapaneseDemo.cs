@@ -1182,14 +1182,14 @@ namespace FenvaNo
                     ReturnValue = _mainCommander.GroupControl(GROUPOPTIONS.GRP_ADD_XBOT, groupNum[1], 2, group2).PmcRtn;
                     ReturnValue = _mainCommander.GroupControl(GROUPOPTIONS.GRP_ADD_XBOT, groupNum[2], 2, group3).PmcRtn;
                     ReturnValue = _mainCommander.GroupControl(GROUPOPTIONS.GRP_ADD_XBOT, groupNum[3], 2, group4).PmcRtn;
-                    for (int ttemp = 0; ttemp < 4; ttemp++)
+                    for (int groupIndex = 0; groupIndex < 4; groupIndex++)
                     {
-                        ReturnValue = _mainCommander.GroupControl(GROUPOPTIONS.GRP_LEVITATE, groupNum[ttemp]).PmcRtn;
+                        ReturnValue = _mainCommander.GroupControl(GROUPOPTIONS.GRP_LEVITATE, groupNum[groupIndex]).PmcRtn;
                     }
                     int N_row = 5;
-                    for (int tempII = 0; tempII < N_row; tempII++)//4 mover circles X N_row times
+                    for (int circleRound = 0; circleRound < N_row; circleRound++)//4 mover circles X N_row times
                     {
-                        if (tempII == 0)
+                        if (circleRound == 0)
                         {
                             _mainCommander.WaitUntilNew(0, _currXbotIDs.XBotIDsArray[1], TRIGGERSOURCE.WAITUNTIL_DISPLACEMENT_PERCENTAGE, WaitStartParas[0]);
                             _mainCommander.LinearMotionSI(0, _currXbotIDs.XBotIDsArray[1], POSITIONMODE.PM_INCREMENTAL, LINEARPATHTYPE.LP_ABS_XY,
@@ -1211,11 +1211,11 @@ namespace FenvaNo
                             _mainCommander.WaitUntilNew(0, _currXbotIDs.XBotIDsArray[3], TRIGGERSOURCE.WAITUNTIL_DISPLACEMENT_PERCENTAGE, WaitStartParas[2]);
                             _mainCommander.LinearMotionSI(0, _currXbotIDs.XBotIDsArray[3], POSITIONMODE.PM_INCREMENTAL, LINEARPATHTYPE.LP_ABS_XY,
                                     -120 / 1000.0, 0.0, maxArcSpeed, maxLinearSpeed, maxLinearAccel);
-                        }//if tempII==0
+                        }//if circleRound==0
                         for (int i = 0; i < 4; i++)
                         {
                             _mainCommander.RunMotionMacro(0, GeneralMacro, _currXbotIDs.XBotIDsArray[i]);
-                            if (tempII < (N_row - 1))
+                            if (circleRound < (N_row - 1))
                             {
                                 _mainCommander.LinearMotionSI(0, _currXbotIDs.XBotIDsArray[i], POSITIONMODE.PM_ABSOLUTE, LINEARPATHTYPE.LP_ABS_XY,
                                     120 / 1000.0, 180 / 1000.0 + 240 / 1000.0 * (rowNum - 1), maxArcSpeed, maxLinearSpeed, maxLinearAccel);

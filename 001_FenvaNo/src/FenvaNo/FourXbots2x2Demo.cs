@@ -963,9 +963,9 @@ namespace FenvaNo
                 if (!IsMacroPreconfigured(GeneralMacro, 3)) /// only loop between 2 rows
                 {
                     _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.EDIT_SOFT_LOAD, GeneralMacro);
-                    _mainCommander.ArcMotionMetersRadians(0, GeneralMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.12), (double)(0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0);  // exiting from drone flyway top level
-                    _mainCommander.LinearMotionSI(0, GeneralMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.36), (double)(0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxLinearSpeed, maxLinearAccel);  // moving along the top level
-                    _mainCommander.ArcMotionMetersRadians(0, GeneralMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.36), (double)(0.18 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0);  // move to drone flyway bottom level
+                    _mainCommander.ArcMotionMetersRadians(0, GeneralMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.12), (0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0);  // exiting from drone flyway top level
+                    _mainCommander.LinearMotionSI(0, GeneralMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.36), (0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxLinearSpeed, maxLinearAccel);  // moving along the top level
+                    _mainCommander.ArcMotionMetersRadians(0, GeneralMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.36), (0.18 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0);  // move to drone flyway bottom level
                     _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.EDIT_SAVE, GeneralMacro);
                 }
 
@@ -973,10 +973,10 @@ namespace FenvaNo
                 if (!IsMacroPreconfigured(loopMacro, 4))
                 {
                     ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.EDIT_SOFT_LOAD, loopMacro).PmcRtn;
-                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, loopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.12), (double)(0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // exiting from drone flyway top level
-                    ReturnValue = _mainCommander.LinearMotionSI(0, loopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.36), (double)(0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxLinearSpeed, maxLinearAccel).PmcRtn;  // moving along the top level
-                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, loopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.36), (double)(0.18 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // move to drone flyway bottom level
-                    ReturnValue = _mainCommander.LinearMotionSI(0, loopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.24), (double)(0.18 + 0.24 * (rowNum - 1.0)), 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;  // backup to maximum position resolution
+                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, loopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.12), (0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // exiting from drone flyway top level
+                    ReturnValue = _mainCommander.LinearMotionSI(0, loopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.36), (0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxLinearSpeed, maxLinearAccel).PmcRtn;  // moving along the top level
+                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, loopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.36), (0.18 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // move to drone flyway bottom level
+                    ReturnValue = _mainCommander.LinearMotionSI(0, loopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.24), (0.18 + 0.24 * (rowNum - 1.0)), 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;  // backup to maximum position resolution
                     ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.EDIT_SAVE, loopMacro).PmcRtn;
                 }
 
@@ -984,10 +984,10 @@ namespace FenvaNo
                 if (!IsMacroPreconfigured(fullGrouploopMacro, 4))
                 {
                     ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.EDIT_SOFT_LOAD, fullGrouploopMacro).PmcRtn;
-                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, fullGrouploopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.12), (double)(0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // exiting from drone flyway top level
-                    ReturnValue = _mainCommander.LinearMotionSI(0, fullGrouploopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.24), (double)(0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxLinearSpeed, maxLinearAccel).PmcRtn;  // moving along the top level
-                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, fullGrouploopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.24), (double)(0.18 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // move to drone flyway bottom level
-                    ReturnValue = _mainCommander.LinearMotionSI(0, fullGrouploopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.12), (double)(0.18 + 0.24 * (rowNum - 1.0)), 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;  // backup to maximum position resolution
+                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, fullGrouploopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.12), (0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // exiting from drone flyway top level
+                    ReturnValue = _mainCommander.LinearMotionSI(0, fullGrouploopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.24), (0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxLinearSpeed, maxLinearAccel).PmcRtn;  // moving along the top level
+                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, fullGrouploopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.24), (0.18 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // move to drone flyway bottom level
+                    ReturnValue = _mainCommander.LinearMotionSI(0, fullGrouploopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.12), (0.18 + 0.24 * (rowNum - 1.0)), 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;  // backup to maximum position resolution
                     ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.EDIT_SAVE, fullGrouploopMacro).PmcRtn;
                 }
 
@@ -1079,7 +1079,7 @@ namespace FenvaNo
                             CommandLabelTriggerParams.triggerCmdLabel = commandLabel;
                             CommandLabelTriggerParams.triggerXbotID = _currXbotIDs.XBotIDsArray[1];
                             ReturnValue = _mainCommander.WaitUntilNew(0, _currXbotIDs.XBotIDsArray[0], TRIGGERSOURCE.TRIGGER_BY_COMMAND_EXE, CommandLabelTriggerParams);
-                            ReturnValue = _mainCommander.LinearMotionSI(commandLabel, _currXbotIDs.XBotIDsArray[1], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.24), (double)(0.18 + 0.24 * (_rowNum - 1)), 0.0, maxLinearSpeed, maxArcAccel).PmcRtn; // feeding the 2nd xbot to its path 
+                            ReturnValue = _mainCommander.LinearMotionSI(commandLabel, _currXbotIDs.XBotIDsArray[1], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.24), (0.18 + 0.24 * (_rowNum - 1)), 0.0, maxLinearSpeed, maxArcAccel).PmcRtn; // feeding the 2nd xbot to its path 
                             commandLabel = Convert.ToUInt16(commandLabel + 1);
                             displacementTriggerParams.triggerXbotID = _currXbotIDs.XBotIDsArray[0];
                             endTriggerParams.triggerXbotID = _currXbotIDs.XBotIDsArray[0];
@@ -1134,11 +1134,11 @@ namespace FenvaNo
                             _mainCommander.RunMotionMacro(0, GeneralMacro, _currXbotIDs.XBotIDsArray[j]);    // run loop
                             if (loop < loopTimes - 1)
                             {
-                                _mainCommander.LinearMotionSI(0, _currXbotIDs.XBotIDsArray[j], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, 0.12, (double)(0.18 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxLinearSpeed, maxLinearAccel); // park at bottom drone flyway
+                                _mainCommander.LinearMotionSI(0, _currXbotIDs.XBotIDsArray[j], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, 0.12, (0.18 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxLinearSpeed, maxLinearAccel); // park at bottom drone flyway
                             }
                             else
                             {
-                                _mainCommander.LinearMotionSI(0, _currXbotIDs.XBotIDsArray[j], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, 0.12 * (j + 1), (double)(0.18 + 0.24 * (rowNum - 1.0)), 0.0, maxLinearSpeed, maxLinearAccel); // park at bottom drone flyway
+                                _mainCommander.LinearMotionSI(0, _currXbotIDs.XBotIDsArray[j], POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, 0.12 * (j + 1), (0.18 + 0.24 * (rowNum - 1.0)), 0.0, maxLinearSpeed, maxLinearAccel); // park at bottom drone flyway
                             }
                         }
                     }
@@ -1374,10 +1374,10 @@ namespace FenvaNo
                 if (!IsMacroPreconfigured(loopMacro, 4))
                 {
                     ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.EDIT_SOFT_LOAD, loopMacro).PmcRtn;
-                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, loopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.12), (double)(0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // exiting from drone flyway top level
-                    ReturnValue = _mainCommander.LinearMotionSI(0, loopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.36), (double)(0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxLinearSpeed, maxLinearAccel).PmcRtn;  // moving along the top level
-                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, loopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.36), (double)(0.18 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // move to drone flyway bottom level
-                    ReturnValue = _mainCommander.LinearMotionSI(0, loopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.24), (double)(0.18 + 0.24 * (rowNum - 1.0)), 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;  // backup to maximum position resolution
+                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, loopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.12), (0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // exiting from drone flyway top level
+                    ReturnValue = _mainCommander.LinearMotionSI(0, loopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.36), (0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxLinearSpeed, maxLinearAccel).PmcRtn;  // moving along the top level
+                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, loopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.36), (0.18 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // move to drone flyway bottom level
+                    ReturnValue = _mainCommander.LinearMotionSI(0, loopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.24), (0.18 + 0.24 * (rowNum - 1.0)), 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;  // backup to maximum position resolution
                     ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.EDIT_SAVE, loopMacro).PmcRtn;
                 }
                 // loop macros for all in group
@@ -1385,10 +1385,10 @@ namespace FenvaNo
                 if (!IsMacroPreconfigured(fullGrouploopMacro, 4))
                 {
                     ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.EDIT_SOFT_LOAD, fullGrouploopMacro).PmcRtn;
-                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, fullGrouploopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.12), (double)(0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // exiting from drone flyway top level
-                    ReturnValue = _mainCommander.LinearMotionSI(0, fullGrouploopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.24), (double)(0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxLinearSpeed, maxLinearAccel).PmcRtn;  // moving along the top level
-                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, fullGrouploopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.24), (double)(0.18 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // move to drone flyway bottom level
-                    ReturnValue = _mainCommander.LinearMotionSI(0, fullGrouploopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.12), (double)(0.18 + 0.24 * (rowNum - 1.0)), 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;  // backup to maximum position resolution
+                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, fullGrouploopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.12), (0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // exiting from drone flyway top level
+                    ReturnValue = _mainCommander.LinearMotionSI(0, fullGrouploopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.24), (0.06 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxLinearSpeed, maxLinearAccel).PmcRtn;  // moving along the top level
+                    ReturnValue = _mainCommander.ArcMotionMetersRadians(0, fullGrouploopMacro, ARCMODE.DEF_X_Y, ARCTYPE.TANGENT, ARCDIRECTION.CW, POSITIONMODE.ABSOLUTE, (0.24), (0.18 + 0.24 * (rowNum - 1.0)), maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0.0).PmcRtn;  // move to drone flyway bottom level
+                    ReturnValue = _mainCommander.LinearMotionSI(0, fullGrouploopMacro, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, (0.12), (0.18 + 0.24 * (rowNum - 1.0)), 0.0, maxLinearSpeed, maxLinearAccel).PmcRtn;  // backup to maximum position resolution
                     ReturnValue = _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.EDIT_SAVE, fullGrouploopMacro).PmcRtn;
                 }
                 // running demo

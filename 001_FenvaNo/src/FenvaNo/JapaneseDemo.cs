@@ -174,7 +174,7 @@ namespace FenvaNo
                 }
                 int MID_A = 128;
                 int iCycleNum = 3;
-                _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.MMO_ERASEMACRODATA, (int)MID_A);
+                _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.MMO_ERASEMACRODATA, MID_A);
                 double dBreakTime = 57 / 1000.0;
                 double dShortWaitTime = 0.2;
                 double dUltraSpeed = 4.0;

@@ -51,8 +51,7 @@ namespace FenvaNo.Demos
 
                 if (await CheckNetworkAndMastership())
                 {
-                    PMCRTN returnResult = await ActivateAndLevitateXBOTs(cancelToken, false);
-                    if (returnResult == PMCRTN.PMC_SUCCESS)
+                    if (await ActivateAndLevitateXBOTs(cancelToken, false) == PMCRTN.PMC_SUCCESS)
                     {
                         if (!cancelToken.IsCancellationRequested)
                         {

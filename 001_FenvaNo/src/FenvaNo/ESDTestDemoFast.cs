@@ -53,8 +53,7 @@ namespace FenvaNo.Demos
 
                 if (await CheckNetworkAndMastership())
                 {
-                    PMCRTN returnResult = await ActivateAndLevitateXBOTs(cancelToken, true);
-                    if (returnResult == PMCRTN.PMC_SUCCESS)
+                    if (await ActivateAndLevitateXBOTs(cancelToken, true) == PMCRTN.PMC_SUCCESS)
                     {
                         if (!cancelToken.IsCancellationRequested)
                         {

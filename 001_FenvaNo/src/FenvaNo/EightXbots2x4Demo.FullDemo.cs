@@ -888,8 +888,7 @@ namespace FenvaNo
                     double[] grpOffsetPosX = new double[4];
                     double[] grpVelocity = new double[4] { 1.0, 1.0, 1.0, 1.0 };
                     double[] grpAccel = new double[4] { 10.0, 10.0, 10.0, 10.0 };
-                    MotionRtn motRtn1 = _mainCommander.SyncMotionSI(4, grp4, grpInitalPosX, grpInitalPosY, grpOffsetPosX, grpVelocity, grpAccel);
-                    ReturnValue = motRtn1.PmcRtn;
+                    ReturnValue = _mainCommander.SyncMotionSI(4, grp4, grpInitalPosX, grpInitalPosY, grpOffsetPosX, grpVelocity, grpAccel).PmcRtn;
                     await WaitUntilXbotsIdleOrStopped(sixXBotIDs, cancelToken, false);
                     WaitUntilTriggerParams waitTillTrigger = new WaitUntilTriggerParams
                     {

@@ -149,8 +149,7 @@ namespace FenvaNo
 
                             try
                             {
-                                var returnValue = _mainCommander.DeactivateXBOTS();
-                                UINotifier.RaiseMessageByEvent(returnValue.ToString());
+                                UINotifier.RaiseMessageByEvent(_mainCommander.DeactivateXBOTS().ToString());
                             }
                             catch (Exception)
                             {

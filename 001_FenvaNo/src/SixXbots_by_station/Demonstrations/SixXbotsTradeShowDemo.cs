@@ -1111,8 +1111,7 @@ namespace FenvaNo
         double[] xbotsForStartingEndVelo = { 0, 0, 0, 0 };
         double[] xbotsForStartingMaxVelo = { 1, 1, 1, 1 };
         double[] xbotsForStartingMaxAccel = { 10, 10, 10, 10 };
-        MotionRtn rtn = _mainCommander.SyncMotionSI(4, xbotsForStarting, xbotsForStartingXPos, xbotsForStartingYPos, xbotsForStartingEndVelo, xbotsForStartingMaxVelo, xbotsForStartingMaxAccel);
-        ReturnValue = rtn.PmcRtn;
+        ReturnValue = _mainCommander.SyncMotionSI(4, xbotsForStarting, xbotsForStartingXPos, xbotsForStartingYPos, xbotsForStartingEndVelo, xbotsForStartingMaxVelo, xbotsForStartingMaxAccel).PmcRtn;
 
         await WaitUntilXbotsIdleOrStopped(_currXbotIDs.XBotIDsArray, cancelToken, false);
 

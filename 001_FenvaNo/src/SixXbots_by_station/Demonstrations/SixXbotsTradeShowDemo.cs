@@ -348,7 +348,7 @@ namespace FenvaNo
         }
 
         const int snakeMainMacroID = 129;
-        const double snakeMainMacroTolarance = 0.005;
+        const double snakeMainMacroTolerance = 0.005;
         double tempSlowSpeed = 0.08;
 
         if (!IsMacroPreconfigured(snakeMainMacroID, 7))
@@ -359,8 +359,8 @@ namespace FenvaNo
           ReturnValue = _mainCommander.LinearMotionSI(0, snakeMainMacroID, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, 0.24, 0.055, tempSlowSpeed, maxLinearSpeed, maxLinearAccel).PmcRtn;
           ReturnValue = _mainCommander.LinearMotionSI(0, snakeMainMacroID, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, 0.5975, 0.055, maxArcSpeed, tempSlowSpeed, maxLinearAccel).PmcRtn;
           ReturnValue = _mainCommander.ArcMotionMetersRadians(0, snakeMainMacroID, ARCMODE.ANGLE, ARCTYPE.EXPLICIT, ARCDIRECTION.COUNTERCLOCKWISE, POSITIONMODE.ABSOLUTE, 0.5975, 0.18, maxArcSpeed, maxArcSpeed, maxArcAccel, 0.0625, 0).PmcRtn;
-          ReturnValue = _mainCommander.LinearMotionSI(0, snakeMainMacroID, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, 0.24 + snakeMainMacroTolarance, 0.18, maxArcSpeed, maxLinearSpeed, maxLinearAccel).PmcRtn;
-          ReturnValue = _mainCommander.ArcMotionMetersRadians(0, snakeMainMacroID, ARCMODE.ANGLE, ARCTYPE.EXPLICIT, ARCDIRECTION.CLOCKWISE, POSITIONMODE.ABSOLUTE, 0.24 + snakeMainMacroTolarance, 0.3, maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0).PmcRtn;
+          ReturnValue = _mainCommander.LinearMotionSI(0, snakeMainMacroID, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, 0.24 + snakeMainMacroTolerance, 0.18, maxArcSpeed, maxLinearSpeed, maxLinearAccel).PmcRtn;
+          ReturnValue = _mainCommander.ArcMotionMetersRadians(0, snakeMainMacroID, ARCMODE.ANGLE, ARCTYPE.EXPLICIT, ARCDIRECTION.CLOCKWISE, POSITIONMODE.ABSOLUTE, 0.24 + snakeMainMacroTolerance, 0.3, maxArcSpeed, maxArcSpeed, maxArcAccel, 0.06, 0).PmcRtn;
           ReturnValue = _mainCommander.LinearMotionSI(0, snakeMainMacroID, POSITIONMODE.ABSOLUTE, LINEARPATHTYPE.TRAPEZOIDAL, 0.6, 0.3, maxArcSpeed, maxLinearSpeed, maxLinearAccel).PmcRtn;
           _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.END, snakeMainMacroID);
         }
@@ -628,17 +628,17 @@ namespace FenvaNo
 
           if (currCycle != 0)
           {
-            WaitUntilTriggerParams triggerParaPermantGrp = new WaitUntilTriggerParams();
-            triggerParaPermantGrp.CmdLabelTriggerType = TRIGGERCMDLABELTYPE.ABSTRACT;
-            triggerParaPermantGrp.triggerCmdLabel = STATION_START_LB;
-            triggerParaPermantGrp.triggerCmdType = TRIGGERCMDTYPE.MOTION;
-            triggerParaPermantGrp.triggerXbotID = stationXbotIDs[2];
+            WaitUntilTriggerParams triggerParaPermanentGrp = new WaitUntilTriggerParams();
+            triggerParaPermanentGrp.CmdLabelTriggerType = TRIGGERCMDLABELTYPE.ABSTRACT;
+            triggerParaPermanentGrp.triggerCmdLabel = STATION_START_LB;
+            triggerParaPermanentGrp.triggerCmdType = TRIGGERCMDTYPE.MOTION;
+            triggerParaPermanentGrp.triggerXbotID = stationXbotIDs[2];
 
-            ReturnValue = _mainCommander.WaitUntilNew(0, stationXbotIDs[1], TRIGGERSOURCE.CMDLABEL, triggerParaPermantGrp);
-            triggerParaPermantGrp.triggerXbotID = stationXbotIDs[1];
-            ReturnValue = _mainCommander.WaitUntilNew(0, stationXbotIDs[0], TRIGGERSOURCE.CMDLABEL, triggerParaPermantGrp);
-            triggerParaPermantGrp.triggerXbotID = stationXbotIDs[0];
-            ReturnValue = _mainCommander.WaitUntilNew(0, permanentGrp[0], TRIGGERSOURCE.CMDLABEL, triggerParaPermantGrp);
+            ReturnValue = _mainCommander.WaitUntilNew(0, stationXbotIDs[1], TRIGGERSOURCE.CMDLABEL, triggerParaPermanentGrp);
+            triggerParaPermanentGrp.triggerXbotID = stationXbotIDs[1];
+            ReturnValue = _mainCommander.WaitUntilNew(0, stationXbotIDs[0], TRIGGERSOURCE.CMDLABEL, triggerParaPermanentGrp);
+            triggerParaPermanentGrp.triggerXbotID = stationXbotIDs[0];
+            ReturnValue = _mainCommander.WaitUntilNew(0, permanentGrp[0], TRIGGERSOURCE.CMDLABEL, triggerParaPermanentGrp);
 
           }
 

@@ -230,7 +230,7 @@ namespace FenvaNo
             boxWaitParams[(int)BOXPOSITIONS2BY3.BOXWAIT].displacementThresholdMeters = 0.18;
             boxWaitParams[(int)BOXPOSITIONS2BY3.BOXWAIT].displacementTriggerType = TRIGGERDISPLACEMENTTYPE.GREATER_THAN;
             boxWaitParams[(int)BOXPOSITIONS2BY3.BOXDROP].CmdLabelTriggerType = TRIGGERCMDLABELTYPE.CMD_EXECUTING;
-            boxWaitParams[(int)BOXPOSITIONS2BY3.BOXDROP].triggerCmdLabel = (ushort)502;
+            boxWaitParams[(int)BOXPOSITIONS2BY3.BOXDROP].triggerCmdLabel = (ushort)IMPORTANTCMDLABELS.BOXFINALLOAD;
 
             //CmdLabel and displacement parameters
             for (int i = 0; i < trayWaitParams.Count(); i++)
@@ -239,7 +239,7 @@ namespace FenvaNo
             }
 
             trayWaitParams[(int)TRAYPOSITIONS2BY3.TRAYSHUFFLES3].CmdLabelTriggerType = TRIGGERCMDLABELTYPE.CMD_EXECUTING;
-            trayWaitParams[(int)TRAYPOSITIONS2BY3.TRAYSHUFFLES3].triggerCmdLabel = (ushort)500;
+            trayWaitParams[(int)TRAYPOSITIONS2BY3.TRAYSHUFFLES3].triggerCmdLabel = (ushort)IMPORTANTCMDLABELS.BOXWAITFORTRAY;
             trayWaitParams[(int)TRAYPOSITIONS2BY3.TRAYSHUFFLES3].displacementTriggerMode = TRIGGERDISPLACEMENTMODE.Y_ONLY;
             trayWaitParams[(int)TRAYPOSITIONS2BY3.TRAYSHUFFLES3].displacementTriggerType = TRIGGERDISPLACEMENTTYPE.GREATER_THAN;
             trayWaitParams[(int)TRAYPOSITIONS2BY3.TRAYSHUFFLES3].displacementThresholdMeters = 0.18;
@@ -250,7 +250,7 @@ namespace FenvaNo
             trayWaitParams[(int)TRAYPOSITIONS2BY3.BOXFOLD].displacementTriggerType = TRIGGERDISPLACEMENTTYPE.LESS_THAN;
             trayWaitParams[(int)TRAYPOSITIONS2BY3.BOXFOLD].displacementThresholdMeters = 0.4;
             trayWaitParams[(int)TRAYPOSITIONS2BY3.TRAYWAIT2].CmdLabelTriggerType = TRIGGERCMDLABELTYPE.CMD_EXECUTING;
-            trayWaitParams[(int)TRAYPOSITIONS2BY3.TRAYWAIT2].triggerCmdLabel = (ushort)501;
+            trayWaitParams[(int)TRAYPOSITIONS2BY3.TRAYWAIT2].triggerCmdLabel = (ushort)IMPORTANTCMDLABELS.TOTRAYUNLOAD;
             trayWaitParams[(int)TRAYPOSITIONS2BY3.TRAYWAIT2].displacementTriggerMode = TRIGGERDISPLACEMENTMODE.X_ONLY;
             trayWaitParams[(int)TRAYPOSITIONS2BY3.TRAYWAIT2].displacementTriggerType = TRIGGERDISPLACEMENTTYPE.LESS_THAN;
             trayWaitParams[(int)TRAYPOSITIONS2BY3.TRAYWAIT2].displacementThresholdMeters = 0.53;

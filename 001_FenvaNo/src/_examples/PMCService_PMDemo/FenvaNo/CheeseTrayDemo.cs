@@ -163,19 +163,19 @@ namespace FenvaNo
                 int[] createDropOff1Macros = new int[]{ graspAndLiftMacroBaseIndex, graspAndLiftMacroBaseIndex + 1, graspAndLiftMacroBaseIndex + 2};
                 int[] createDropOff2Macros = new int[] { graspAndLiftMacroBaseIndex + 3, graspAndLiftMacroBaseIndex + 4, graspAndLiftMacroBaseIndex + 5 };
 
-                ushort mactoLabel1 = 999;
-                ushort mactoLabel2 = (ushort)(mactoLabel1 + 1);
-                ushort mactoLabel3 = (ushort)(mactoLabel1 + 2);
+                ushort macroLabel1 = 999;
+                ushort macroLabel2 = (ushort)(macroLabel1 + 1);
+                ushort macroLabel3 = (ushort)(macroLabel1 + 2);
 
                 // trigger for single XBOT             
-                WaitUntilTriggerParams macroLabel1Trigger = new WaitUntilTriggerParams { CmdLabelTriggerType = TRIGGERCMDLABELTYPE.TRIGGER_XbotID_CmdLabel, triggerCmdLabel = mactoLabel1, triggerCmdType = TRIGGERCMDTYPE.MOTION_COMPLETE};
+                WaitUntilTriggerParams macroLabel1Trigger = new WaitUntilTriggerParams { CmdLabelTriggerType = TRIGGERCMDLABELTYPE.TRIGGER_XbotID_CmdLabel, triggerCmdLabel = macroLabel1, triggerCmdType = TRIGGERCMDTYPE.MOTION_COMPLETE};
                 
                 // trigger for two XBOTS (find per XBOT)
                 WaitUntilTriggerParams[] macroLabel2Trigger = new WaitUntilTriggerParams[createDropOff1Macros.Length];
                 for (int i = 0; i < createDropOff1Macros.Length; i++)
                 {
                     macroLabel2Trigger[i].CmdLabelTriggerType = TRIGGERCMDLABELTYPE.TRIGGER_XbotID_CmdLabel;
-                    macroLabel2Trigger[i].triggerCmdLabel = mactoLabel2;
+                    macroLabel2Trigger[i].triggerCmdLabel = macroLabel2;
                     macroLabel2Trigger[i].triggerCmdType = TRIGGERCMDTYPE.MOTION_COMPLETE;
                     macroLabel2Trigger[i].triggerXbotID = _currXbotIDs.XBotIDsArray[i * 2]; //only left side
                 }
@@ -183,7 +183,7 @@ namespace FenvaNo
                 for (int i = 0; i < createDropOff2Macros.Length; i++)
                 {
                     macroLabel3Trigger[i].CmdLabelTriggerType = TRIGGERCMDLABELTYPE.TRIGGER_XbotID_CmdLabel;
-                    macroLabel3Trigger[i].triggerCmdLabel = mactoLabel3;
+                    macroLabel3Trigger[i].triggerCmdLabel = macroLabel3;
                     macroLabel3Trigger[i].triggerCmdType = TRIGGERCMDTYPE.MOTION_COMPLETE;
                     macroLabel3Trigger[i].triggerXbotID = _currXbotIDs.XBotIDsArray[i * 2 + 1]; //only right side
                 }
@@ -198,7 +198,7 @@ namespace FenvaNo
                     if (i == 0)
                     {
                         _mainCommander.LinearMotionSI(
-                            macroIndex: mactoLabel1,//XBOT will tell us when its retracted
+                            macroIndex: macroLabel1,//XBOT will tell us when its retracted
                             moverID: createRetractAndGraspMacros[i],
                             positionMode: POSITIONMODE.RELATIVE_MODE,
                             linearPathType: LINEARPATHTYPE.Lagging_Path,
@@ -212,7 +212,7 @@ namespace FenvaNo
                     else
                     {
                         _mainCommander.LinearMotionSI(
-                            macroIndex: mactoLabel1,//XBOT will tell us when its retracted
+                            macroIndex: macroLabel1,//XBOT will tell us when its retracted
                             moverID: createRetractAndGraspMacros[i],
                             positionMode: POSITIONMODE.RELATIVE_MODE,
                             linearPathType: LINEARPATHTYPE.Lagging_Path,
@@ -270,7 +270,7 @@ namespace FenvaNo
                         );
                     //Get ready to grasp (all 6 XBOTs should line up above the three stacks)
                     _mainCommander.LinearMotionSI(
-                        macroIndex: mactoLabel2,//all XBOTs will wait for one another to finish this move
+                        macroIndex: macroLabel2,//all XBOTs will wait for one another to finish this move
                         moverID: createGraspAndLiftMacros[i],
                         positionMode: POSITIONMODE.RELATIVE_MODE,
                         linearPathType: LINEARPATHTYPE.Lagging_Path,
@@ -326,7 +326,7 @@ namespace FenvaNo
                     _mainCommander.EditMotionMacro(MOTIONMACROOPTIONS.ERASE_MacroOption, createDropOff1Macros[i]);
                     //retract:
                     _mainCommander.LinearMotionSI(
-                        macroIndex: mactoLabel1,//XBOT will tell us when its retracted
+                        macroIndex: macroLabel1,//XBOT will tell us when its retracted
                         moverID: createDropOff1Macros[i],
                         positionMode: POSITIONMODE.RELATIVE_MODE,
                         linearPathType: LINEARPATHTYPE.Lagging_Path,
@@ -350,7 +350,7 @@ namespace FenvaNo
                         );
                     //move up to the drop-off row:
                     _mainCommander.LinearMotionSI(
-                        macroIndex: mactoLabel3, //XBOT will tell us when it has reached the drop-off row
+                        macroIndex: macroLabel3, //XBOT will tell us when it has reached the drop-off row
                         moverID: createDropOff1Macros[i],
                         positionMode: POSITIONMODE.ABSOLUTE_MODE,
                         linearPathType: LINEARPATHTYPE.Lagging_Path,

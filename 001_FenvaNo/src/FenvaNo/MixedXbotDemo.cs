@@ -838,70 +838,70 @@ namespace FenvaNo
                 ReturnValue = _mainCommander.GroupControl(GROUPOPTIONS.GROUP_START, 3, 0, null).PmcRtn;
                 //runs a planet macro runXtimes with 2 interbots LEFT and RIGHT
                 Int32 single_run = 7;
-                XBotIDs test = new XBotIDs();
-                test.XBotCount = 4;
-                test.XBotIDsArray = new Int32[] { _currXbotIDs.XBotIDsArray[0], _currXbotIDs.XBotIDsArray[1], _currXbotIDs.XBotIDsArray[2], _currXbotIDs.XBotIDsArray[4] };
+                XBotIDs planetMacroXbots = new XBotIDs();
+                planetMacroXbots.XBotCount = 4;
+                planetMacroXbots.XBotIDsArray = new Int32[] { _currXbotIDs.XBotIDsArray[0], _currXbotIDs.XBotIDsArray[1], _currXbotIDs.XBotIDsArray[2], _currXbotIDs.XBotIDsArray[4] };
                 
                 for (Int32 j = 0; j < single_run;j++)
                 {
                     if(j == 0)
                     {
                         ReturnValue = _mainCommander.MotionBufferControl(default, MOTIONBUFFEROPTIONS.MOTIONBUFFER_ADD).PmcRtn;
-                        for (Int32 i = 0; i < test.XBotCount; i++)
+                        for (Int32 i = 0; i < planetMacroXbots.XBotCount; i++)
                         {
                             switch (i)
                             {
                                  case 0:
                                     continue;    
                                  case 1:
-                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, test.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
+                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, planetMacroXbots.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
                                              LINEARPATHTYPE.LINEARPATH_1D_XY, 0, -0.48, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
-                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, test.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
+                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, planetMacroXbots.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
                                         LINEARPATHTYPE.LINEARPATH_1D_XY, -0.48, 0, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
                                     break;
                                  case 2:
-                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, test.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
+                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, planetMacroXbots.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
                                         LINEARPATHTYPE.LINEARPATH_1D_XY, 0.48, 0, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
-                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, test.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
+                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, planetMacroXbots.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
                                         LINEARPATHTYPE.LINEARPATH_1D_XY, 0, -0.48, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
-                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, test.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
+                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, planetMacroXbots.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
                                         LINEARPATHTYPE.LINEARPATH_1D_XY, -0.48, 0, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
                                     break;
                                  case 3:
-                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, test.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL, LINEARPATHTYPE.LINEARPATH_1D_XY, -0.48, 0, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
+                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, planetMacroXbots.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL, LINEARPATHTYPE.LINEARPATH_1D_XY, -0.48, 0, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
                                     break;
                             }
                         }
                     }
-                    for (Int32 i = 0; i < test.XBotCount; i++)
-                        ReturnValue = _mainCommander.RunMotionMacro(0, (UInt16)planetMacroID, test.XBotIDsArray[i]);
+                    for (Int32 i = 0; i < planetMacroXbots.XBotCount; i++)
+                        ReturnValue = _mainCommander.RunMotionMacro(0, (UInt16)planetMacroID, planetMacroXbots.XBotIDsArray[i]);
                     if (j == 0)
                         ReturnValue = _mainCommander.MotionBufferControl(default, MOTIONBUFFEROPTIONS.MOTIONBUFFER_QUEUE).PmcRtn;
                     if(j== single_run-1)
                     {
-                        for (Int32 i = 0; i < test.XBotCount; i++)
+                        for (Int32 i = 0; i < planetMacroXbots.XBotCount; i++)
                         {
                             switch (i)
                             {
                                 case 0:
-                                    ReturnValue = _mainCommander.RunMotionMacro(0, (UInt16)planetMacroID, test.XBotIDsArray[i]);
+                                    ReturnValue = _mainCommander.RunMotionMacro(0, (UInt16)planetMacroID, planetMacroXbots.XBotIDsArray[i]);
                                     continue;                               
                                 case 1:
-                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, test.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
+                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, planetMacroXbots.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
                                         LINEARPATHTYPE.LINEARPATH_1D_XY, 0, 0.48, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
-                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, test.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
+                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, planetMacroXbots.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
                                         LINEARPATHTYPE.LINEARPATH_1D_XY, 0.48, 0, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
                                     break;
                                 case 2:
-                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, test.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
+                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, planetMacroXbots.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
                                         LINEARPATHTYPE.LINEARPATH_1D_XY, 0, 0.48, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
                                     break;
                                 case 3:
-                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, test.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
+                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, planetMacroXbots.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
                                         LINEARPATHTYPE.LINEARPATH_1D_XY, 0, 0.48, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
-                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, test.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
+                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, planetMacroXbots.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
                                         LINEARPATHTYPE.LINEARPATH_1D_XY, 0.48, 0, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
-                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, test.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
+                                    ReturnValue = _mainCommander.LinearMotionSI(movement_num, planetMacroXbots.XBotIDsArray[i], POSITIONMODE.POSITIONMODE_INCREMENTAL,
                                         LINEARPATHTYPE.LINEARPATH_1D_XY, 0, -0.48, 0, maxLinearSpeed, maxLinearAccel).PmcRtn;
                                     break;
                             }                           

@@ -33,7 +33,7 @@ namespace FenvaNo
 
                     _mainDemoTask = Task.Run(new Action(async () =>
                         {
-                            await TestNoisyPositionpProgram(_taskToken);
+                            await TestNoisyPositionProgram(_taskToken);
                         }), _taskToken);
 
                     _isDemoRunning = true;
@@ -48,7 +48,7 @@ namespace FenvaNo
 
         }
 
-        private async Task TestNoisyPositionpProgram(CancellationToken cancelToken)
+        private async Task TestNoisyPositionProgram(CancellationToken cancelToken)
         {
             try
             {

@@ -1674,7 +1674,7 @@ namespace FenvaNo
           _monitoringTimer.Start();
         }
 
-        var t = XbotsShortAxesSeperate(cancelToken);
+        var t = XbotsShortAxesSeparate(cancelToken);
 
         ReturnValue = _mainCommander.RotaryMotionTimedSpin(0, _currXbotIDs.XBotIDsArray[2], 0, -maxRotSpeedRadPerS, maxRotationAccel, rotationTimeSec).PmcRtn;
         ReturnValue = _mainCommander.RotaryMotionTimedSpin(0, _currXbotIDs.XBotIDsArray[3], 0, maxRotSpeedRadPerS, maxRotationAccel, rotationTimeSec).PmcRtn;
@@ -1835,7 +1835,7 @@ namespace FenvaNo
       }
     }
 
-    private async Task XbotsShortAxesSeperate(CancellationToken cancelToken)
+    private async Task XbotsShortAxesSeparate(CancellationToken cancelToken)
     {
       //short axes oscillations of several movers, each running its own macro
       try

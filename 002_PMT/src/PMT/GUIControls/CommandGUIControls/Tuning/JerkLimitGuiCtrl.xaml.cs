@@ -69,6 +69,7 @@ namespace NORDATIX
 
         private void SelectedAxis_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            viewModel.SelectedAxis = SelectedAxis.SelectedIndex;
             viewModel.UpdateJerkUnit();
         }
     }

@@ -19,7 +19,7 @@ namespace NORDATIX
 
         public void UpdateJerkUnit()
         {
-            if (SelectedAxis == 1)
+            if (SelectedAxis >= 3) // Rx, Ry and Rz
             {
                 JerkLabelUnit = "(rad/s³)";
             }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using PMCLIB;
 using RALVEVIK;
+using RALVEVIK.Configuration;
 using Xunit;
 
 namespace PMT.Tests
@@ -82,6 +83,27 @@ namespace PMT.Tests
                     w.GetCurrentSystemSettings(), w.GetCurrentXbotSettings(), w.GetCurrentLayoutSettings(), (IUserFeedbackSettingsInfo)w.GetCurrentFeedbackSettings()));
             }
             finally { File.Delete(path); }
+        }
+
+        [Fact]
+        public void LayoutWithProvincesWritesItsProvinceCount()
+        {
+            Pmc.Start(3, 2);
+            var v = new FlywayLayoutValidator();
+            var grid = new[] { (0, 0), (1, 0), (2, 0), (0, 1), (1, 1), (2, 1) }.Select((c, i) => new FlywayGridPosition
+                { Logic_ID = i + 1, FlywayXGridPosition = c.Item1, FlywayYGridPosition = c.Item2, IsMasterNode = i == 0 }).ToList();
+            grid[3].ProvinceID = 2;
+            grid[4].ProvinceID = grid[5].ProvinceID = 1;
+            Assert.True(v.InputFlywayLayout(grid, out string err) == VALIDSTATUS.VALID, err);
+            Assert.Equal(0, TM4A.Tm4aStatic.ReadUCMCSDes(out byte[] des));
+            TM4A.Tm4aStatic.GetMachineConstant(ConfigurationHandlerNumber.UCONFIG, out byte[] config, 0);
+            var flyways = v.GetFlywaysGridPositions().ToArray();
+            new ConfigInterpreter(des).UpdateFlywayLayout(ref config, new PMFlywayLayoutBase { flywayCount = flyways.Length, layoutXSize = 3, layoutYSize = 2 },
+                flyways, v.GetStatorClusterInfo().ToArray());
+            var uc = new PMCMCS();
+            uc.LoadDesFile(des);
+            uc.ReadVariable(config, "flw-nPCS", out int provinces, "0");
+            Assert.Equal(2, provinces);
         }
 
         [Fact]

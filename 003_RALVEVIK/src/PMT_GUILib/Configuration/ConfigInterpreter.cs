@@ -622,7 +622,7 @@ namespace RALVEVIK.Configuration
 
             if (PMCompatibility.IsFlywayProvinceAvailable)
             {
-                DecoderRtn = _ucDecoder.WriteVariable(inputUC, "flw-nPCS", layoutGrid.Where(x => x.ProvinceID == 0).Count(), "0");
+                DecoderRtn = _ucDecoder.WriteVariable(inputUC, "flw-nPCS", layoutGrid.Where(x => x.ProvinceID != 0).Select(x => x.ProvinceID).Distinct().Count(), "0");
             }
         }
 

@@ -640,7 +640,7 @@ namespace RALVEVIK
                             {
                                 try
                                 {
-                                    if (i < XbotsDataList.Count)
+                                    if (i < XbotsDataList.Count && XbotsDataList[i].XbotID == currXBotID)
                                     {
                                         XbotsDataList.RemoveAt(i); //Figure search second time for removal change due to specific move command.
                                         for (int x = i; x < XbotsDataList.Count; x++)
@@ -653,7 +653,10 @@ namespace RALVEVIK
                                 {
                                 }
 
-                                i = xbotCount + 1;
+                                // Leave this X-bot out of the IDs, so the later ones are still read into the entries in line with them
+                                currActiveXbotIDs = currActiveXbotIDs.Take(i).Concat(currActiveXbotIDs.Skip(i + 1)).ToArray();
+                                xbotCount--;
+                                i--;
                             }
                         }
                         else

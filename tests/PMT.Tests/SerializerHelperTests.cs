@@ -24,6 +24,13 @@ namespace PMT.Tests
             }
             finally { File.Delete(path); }
             Assert.Null(SerializerHelper.ReadFromFile(path));
+            // a file holding a type that is not saved data is not read
+            try
+            {
+                Assert.True(SerializerHelper.WriteToFile(new System.Text.StringBuilder("0.12"), path));
+                Assert.Null(SerializerHelper.ReadFromFile(path));
+            }
+            finally { File.Delete(path); }
         }
     }
 }

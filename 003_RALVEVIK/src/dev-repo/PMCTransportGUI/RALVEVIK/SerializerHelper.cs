@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace RALVEVIK
@@ -50,7 +52,7 @@ namespace RALVEVIK
             {
                 using (Stream stream = File.OpenRead(filePath))
                 {
-                    var formatter = new BinaryFormatter();
+                    var formatter = new BinaryFormatter { Binder = new SavedDataBinder() };
                     return formatter.Deserialize(stream);
                 }
             }
@@ -59,6 +61,31 @@ namespace RALVEVIK
                 Console.WriteLine(ex);
                 Console.WriteLine("Could not load file");
                 return null;
+            }
+        }
+
+        /// <summary>
+        /// Lets a saved file hold data only: primitives, strings, enums, arrays and generic collections of them, and the types
+        /// of this library and of PMCLIB. Any other type in the file stops the read.
+        /// </summary>
+        private sealed class SavedDataBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, true);
+                if (!IsSavedData(type))
+                    throw new SerializationException("A saved file may not hold " + typeName);
+                return type;
+            }
+
+            private static bool IsSavedData(Type type)
+            {
+                if (type.IsArray)
+                    return IsSavedData(type.GetElementType());
+                if (type.IsGenericType)
+                    return type.Namespace == "System.Collections.Generic" && type.GetGenericArguments().All(IsSavedData);
+                return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime)
+                    || type.Assembly == typeof(SerializerHelper).Assembly || type.Assembly == typeof(PMCLIB.PMCRTN).Assembly;
             }
         }
 

@@ -11,20 +11,21 @@ namespace NORDATIX
             try
             {
                 // The raw data composition:
-                // Modulus: 128 bytes or 1024 bits, common to [Private Key].Modulus, and [Public Key].Modulus
+                // Modulus: the key's size in bytes (128 bytes for 1024 bits), common to [Private Key].Modulus, and [Public Key].Modulus
                 // Exponent: 3 bytes - an int value. Always 0x10001 by convention. Common to both Private and Public Keys
-                // D: 128 bytes, the private exponent
-                // P, Q, DP, DQ, InverseQ all 64 bytes
-                byte[] keyData = new byte[128 + 3 + 128 + 64 + 64 + 64 + 64 + 64];
+                // D: as many bytes as the Modulus, the private exponent
+                // P, Q, DP, DQ, InverseQ all half as many bytes
+                int size = rsaParams.Modulus.Length, half = size / 2;
+                byte[] keyData = new byte[size + 3 + size + half * 5];
 
-                Array.Copy(rsaParams.Modulus, 0, keyData, 0, 128);
-                Array.Copy(rsaParams.Exponent, 0, keyData, 128, 3);
-                Array.Copy(rsaParams.D, 0, keyData, 131, 128);
-                Array.Copy(rsaParams.P, 0, keyData, 259, 64);
-                Array.Copy(rsaParams.Q, 0, keyData, 323, 64);
-                Array.Copy(rsaParams.DP, 0, keyData, 387, 64);
-                Array.Copy(rsaParams.DQ, 0, keyData, 451, 64);
-                Array.Copy(rsaParams.InverseQ, 0, keyData, 515, 64);
+                Array.Copy(rsaParams.Modulus, 0, keyData, 0, size);
+                Array.Copy(rsaParams.Exponent, 0, keyData, size, 3);
+                Array.Copy(rsaParams.D, 0, keyData, size + 3, size);
+                Array.Copy(rsaParams.P, 0, keyData, 2 * size + 3, half);
+                Array.Copy(rsaParams.Q, 0, keyData, 2 * size + 3 + half, half);
+                Array.Copy(rsaParams.DP, 0, keyData, 2 * size + 3 + half * 2, half);
+                Array.Copy(rsaParams.DQ, 0, keyData, 2 * size + 3 + half * 3, half);
+                Array.Copy(rsaParams.InverseQ, 0, keyData, 2 * size + 3 + half * 4, half);
 
                 return Convert.ToBase64String(keyData);
             }
@@ -39,12 +40,13 @@ namespace NORDATIX
             try
             {
                 // The raw data composition:
-                // Modulus: 128 bytes or 1024 bits, common to [Private Key].Modulus, and [Public Key].Modulus
+                // Modulus: the key's size in bytes (128 bytes for 1024 bits), common to [Private Key].Modulus, and [Public Key].Modulus
                 // Exponent: 3 bytes - an int value. Always 0x10001 by convention. Common to both Private and Public Keys
-                byte[] keyData = new byte[128 + 3];
+                int size = rsaParams.Modulus.Length;
+                byte[] keyData = new byte[size + 3];
 
-                Array.Copy(rsaParams.Modulus, 0, keyData, 0, 128);
-                Array.Copy(rsaParams.Exponent, 0, keyData, 128, 3);
+                Array.Copy(rsaParams.Modulus, 0, keyData, 0, size);
+                Array.Copy(rsaParams.Exponent, 0, keyData, size, 3);
 
                 return Convert.ToBase64String(keyData);
             }
@@ -63,27 +65,28 @@ namespace NORDATIX
 
                 RSAParameters rsaParams = new RSAParameters();
                 // The raw data composition:
-                // Modulus: 128 bytes or 1024 bits, common to [Private Key].Modulus, and [Public Key].Modulus
+                // Modulus: the key's size in bytes (128 bytes for 1024 bits), common to [Private Key].Modulus, and [Public Key].Modulus
                 // Exponent: 3 bytes - an int value. Always 0x10001 by convention. Common to both Private and Public Keys
-                // D: 128 bytes, the private exponent
-                // P, Q, DP, DQ, InverseQ all 64 bytes
-                rsaParams.Modulus = new byte[128];
+                // D: as many bytes as the Modulus, the private exponent
+                // P, Q, DP, DQ, InverseQ all half as many bytes
+                int size = (keyData.Length - 3) * 2 / 9, half = size / 2;
+                rsaParams.Modulus = new byte[size];
                 rsaParams.Exponent = new byte[3];
-                rsaParams.D = new byte[128];
-                rsaParams.P = new byte[64];
-                rsaParams.Q = new byte[64];
-                rsaParams.DP = new byte[64];
-                rsaParams.DQ = new byte[64];
-                rsaParams.InverseQ = new byte[64];
+                rsaParams.D = new byte[size];
+                rsaParams.P = new byte[half];
+                rsaParams.Q = new byte[half];
+                rsaParams.DP = new byte[half];
+                rsaParams.DQ = new byte[half];
+                rsaParams.InverseQ = new byte[half];
 
-                Array.Copy(keyData, 0, rsaParams.Modulus, 0, 128);
-                Array.Copy(keyData, 128, rsaParams.Exponent, 0, 3);
-                Array.Copy(keyData, 131, rsaParams.D, 0, 128);
-                Array.Copy(keyData, 259, rsaParams.P, 0, 64);
-                Array.Copy(keyData, 323, rsaParams.Q, 0, 64);
-                Array.Copy(keyData, 387, rsaParams.DP, 0, 64);
-                Array.Copy(keyData, 451, rsaParams.DQ, 0, 64);
-                Array.Copy(keyData, 515, rsaParams.InverseQ, 0, 64);
+                Array.Copy(keyData, 0, rsaParams.Modulus, 0, size);
+                Array.Copy(keyData, size, rsaParams.Exponent, 0, 3);
+                Array.Copy(keyData, size + 3, rsaParams.D, 0, size);
+                Array.Copy(keyData, 2 * size + 3, rsaParams.P, 0, half);
+                Array.Copy(keyData, 2 * size + 3 + half, rsaParams.Q, 0, half);
+                Array.Copy(keyData, 2 * size + 3 + half * 2, rsaParams.DP, 0, half);
+                Array.Copy(keyData, 2 * size + 3 + half * 3, rsaParams.DQ, 0, half);
+                Array.Copy(keyData, 2 * size + 3 + half * 4, rsaParams.InverseQ, 0, half);
 
                 return rsaParams;
             }
@@ -102,13 +105,14 @@ namespace NORDATIX
 
                 RSAParameters rsaParams = new RSAParameters();
                 // The raw data composition:
-                // Modulus: 128 bytes or 1024 bits, common to [Private Key].Modulus, and [Public Key].Modulus
+                // Modulus: the key's size in bytes (128 bytes for 1024 bits), common to [Private Key].Modulus, and [Public Key].Modulus
                 // Exponent: 3 bytes - an int value. Always 0x10001 by convention. Common to both Private and Public Keys
-                rsaParams.Modulus = new byte[128];
+                int size = keyData.Length - 3;
+                rsaParams.Modulus = new byte[size];
                 rsaParams.Exponent = new byte[3];
 
-                Array.Copy(keyData, 0, rsaParams.Modulus, 0, 128);
-                Array.Copy(keyData, 128, rsaParams.Exponent, 0, 3);
+                Array.Copy(keyData, 0, rsaParams.Modulus, 0, size);
+                Array.Copy(keyData, size, rsaParams.Exponent, 0, 3);
 
                 return rsaParams;
             }

@@ -359,7 +359,7 @@ namespace RALVEVIK
                     {
                         for (int i = 1; i <= XbotCount; i++)
                         {
-                            if (i > XbotsDataList.Count)
+                            if (XbotsDataList.Count == 0) // entries are found by ID, so an X-bot left out of the list (offline) stops none of the later ones
                                 break;
                             System.Predicate<SingleXbotData> abs = (SingleXbotData xbot) => xbot.XbotID == AllXbotsPos.info[i - 1].xbotID;
 

@@ -86,7 +86,7 @@ namespace PMT.Tests
         }
 
         [Fact]
-        public void LayoutWithProvincesWritesItsProvinceCount()
+        public void LayoutWrittenToTheConfigurationKeepsItsProvincesAndZones()
         {
             Pmc.Start(3, 2);
             var v = new FlywayLayoutValidator();
@@ -94,16 +94,30 @@ namespace PMT.Tests
                 { Logic_ID = i + 1, FlywayXGridPosition = c.Item1, FlywayYGridPosition = c.Item2, IsMasterNode = i == 0 }).ToList();
             grid[3].ProvinceID = 2;
             grid[4].ProvinceID = grid[5].ProvinceID = 1;
+            grid[1].ZoneXID = 5;
             Assert.True(v.InputFlywayLayout(grid, out string err) == VALIDSTATUS.VALID, err);
             Assert.Equal(0, TM4A.Tm4aStatic.ReadUCMCSDes(out byte[] des));
-            TM4A.Tm4aStatic.GetMachineConstant(ConfigurationHandlerNumber.UCONFIG, out byte[] config, 0);
-            var flyways = v.GetFlywaysGridPositions().ToArray();
-            new ConfigInterpreter(des).UpdateFlywayLayout(ref config, new PMFlywayLayoutBase { flywayCount = flyways.Length, layoutXSize = 3, layoutYSize = 2 },
-                flyways, v.GetStatorClusterInfo().ToArray());
             var uc = new PMCMCS();
             uc.LoadDesFile(des);
-            uc.ReadVariable(config, "flw-nPCS", out int provinces, "0");
+            var flyways = v.GetFlywaysGridPositions().ToArray();
+            byte[] Write()
+            {
+                TM4A.Tm4aStatic.GetMachineConstant(ConfigurationHandlerNumber.UCONFIG, out byte[] config, 0);
+                new ConfigInterpreter(des).UpdateFlywayLayout(ref config, new PMFlywayLayoutBase { flywayCount = flyways.Length, layoutXSize = 3, layoutYSize = 2 },
+                    flyways, v.GetStatorClusterInfo().ToArray());
+                return config;
+            }
+            // the province count is that of the provinces, not of the flyways outside them
+            uc.ReadVariable(Write(), "flw-nPCS", out int provinces, "0");
             Assert.Equal(2, provinces);
+            // a PMC before multi-part configurations keeps a flyway's zone in the last entry of its link data
+            try
+            {
+                PMCConstants.PMCVersion = new System.Version(113, 0);
+                uc.ReadVariable(Write(), "flw-config-data", out int zone, "0-1-127");
+                Assert.Equal(5, zone);
+            }
+            finally { PMCConstants.PMCVersion = new SysStatusWorker().GetPMCVersion(); }
         }
 
         [Fact]

@@ -617,7 +617,8 @@ namespace RALVEVIK.Configuration
                 DecoderRtn = _ucDecoder.WriteVariable(inputUC, "flw-config-clusterID", flywayLinkInfo[i].clusterID, "0-" + i + "-0");
                 DecoderRtn = _ucDecoder.WriteVariable(inputUC, "flw-config-nodeID", flywayLinkInfo[i].nodeID, "0-" + i + "-0");
                 DecoderRtn = _ucDecoder.WriteVariable(inputUC, "flw-config-stepNum", flywayLinkInfo[i].stepNum, "0-" + i + "-0");
-                DecoderRtn = _ucDecoder.WriteArray(inputUC, "flw-config-data", flywayLinkInfo[i].data, "0-" + i + "-0");
+                //Before multipart the last entry holds the zone ID written above
+                DecoderRtn = _ucDecoder.WriteArray(inputUC, "flw-config-data", PMCompatibility.IsMultiPartConfigurationSupported ? flywayLinkInfo[i].data : flywayLinkInfo[i].data.Take(127).ToArray(), "0-" + i + "-0");
             }
 
             if (PMCompatibility.IsFlywayProvinceAvailable)

@@ -86,7 +86,7 @@ namespace PMT.Tests
         }
 
         [Fact]
-        public void LayoutWrittenToTheConfigurationKeepsItsProvincesAndZones()
+        public void LayoutAndMoversWrittenToTheConfigurationKeepTheirProvincesZonesAndType()
         {
             Pmc.Start(3, 2);
             var v = new FlywayLayoutValidator();
@@ -116,6 +116,11 @@ namespace PMT.Tests
                 PMCConstants.PMCVersion = new System.Version(113, 0);
                 uc.ReadVariable(Write(), "flw-config-data", out int zone, "0-1-127");
                 Assert.Equal(5, zone);
+                // and one mover type for all of its movers
+                TM4A.Tm4aStatic.GetMachineConstant(ConfigurationHandlerNumber.UCONFIG, out byte[] config, 0);
+                new ConfigInterpreter(des).UpdateXbotSettings(ref config, new PMXbotConfig { XbotCount = 3, XbotType = 4 });
+                uc.ReadVariable(config, "sys-mtype", out int type, "0");
+                Assert.Equal(4, type);
             }
             finally { PMCConstants.PMCVersion = new SysStatusWorker().GetPMCVersion(); }
         }

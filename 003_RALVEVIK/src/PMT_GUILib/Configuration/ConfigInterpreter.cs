@@ -771,7 +771,9 @@ namespace RALVEVIK.Configuration
 
             DecoderRtn = _ucDecoder.WriteVariable(inputUC, "sys-max_mover", xbotConfig.XbotCount, "0");
             int[] XbotTypeArray = Enumerable.Repeat(xbotConfig.XbotType, xbotConfig.XbotCount).ToArray();
-            DecoderRtn = _ucDecoder.WriteArray(inputUC, PMCXmlNamingCompatConv("mm-mtype"), XbotTypeArray, "0");
+            //Before V114 it is sys-mtype, one type for all of the Xbots
+            DecoderRtn = PMCompatibility.IsMultiPartConfigurationSupported ? _ucDecoder.WriteArray(inputUC, PMCXmlNamingCompatConv("mm-mtype"), XbotTypeArray, "0")
+                : _ucDecoder.WriteVariable(inputUC, PMCXmlNamingCompatConv("mm-mtype"), xbotConfig.XbotType, "0");
 
             double[] Homes = new double[]
             {

@@ -222,5 +222,19 @@ namespace PMT.Tests
             Assert.Equal(1, Messages("Incorret number of XBOTs, will deactivate XBOTs"));
             Assert.All(SimulatedPMC.Movers.Values, m => Assert.False(m.Levitated));
         }
+
+        [Fact]
+        public void TradeShowCombinedDemoWithOneLoopRunsTheSixXbotsDemoOnce()
+        {
+            // with too few movers the six xbots, top loader and YP demos each stop by themselves, the next then starts
+            SetupPMC(3, 2, (1, 0.12, 0.12), (2, 0.36, 0.12), (3, 0.60, 0.12));
+            var demo = new TradeShowDemo2x3Combined(1, 1, 1);
+            Assert.True(demo.StartDemo(1));
+            bool ended = Pmc.Until(() => Messages("Called StopDemo()") >= 3, 30);
+            Pmc.Until(() => Messages("Successfully started 6 xbots on 2x3 demo") >= 2, 1);
+            demo.StopDemo();
+            Assert.True(ended, "the three demos did not end");
+            Assert.Equal(1, Messages("Successfully started 6 xbots on 2x3 demo"));
+        }
     }
 }

@@ -83,9 +83,9 @@ namespace FenvaNo
         /// </summary>
         private void _originalYPDemo_EventDemoStopped(object sender, string e)
         {
+            _loopCounter++;
             if (_numberOfLoopsToRun == 0 || _loopCounter < _numberOfLoopsToRun)
             {
-                _loopCounter++;
                 if(!_isDemoRunning)
                 {
                     lock (_locker)

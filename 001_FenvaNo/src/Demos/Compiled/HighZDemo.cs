@@ -384,6 +384,7 @@ namespace FenvaNo
                 else
                 {
                     Console.WriteLine(e);
+                    StopDemo();
                     return;
                 }
             }
@@ -541,6 +542,7 @@ namespace FenvaNo
                 else
                 {
                     Console.WriteLine(e);
+                    StopDemo();
                     return;
                 }
             }
@@ -773,6 +775,7 @@ namespace FenvaNo
                 else
                 {
                     Console.WriteLine(e);
+                    StopDemo();
                     return;
                 }
             }

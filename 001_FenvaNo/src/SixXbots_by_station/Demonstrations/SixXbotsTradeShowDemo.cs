@@ -308,6 +308,7 @@ namespace FenvaNo
         else
         {
           Console.WriteLine(ex);
+          StopDemo();
         }
       }
     }
@@ -454,6 +455,7 @@ namespace FenvaNo
         else
         {
           Console.WriteLine(ex);
+          StopDemo();
         }
       }
     }
@@ -706,6 +708,7 @@ namespace FenvaNo
         else
         {
           Console.WriteLine(ex);
+          StopDemo();
         }
       }
     }
@@ -1217,6 +1220,7 @@ namespace FenvaNo
         else
         {
           Console.WriteLine(ex);
+          StopDemo();
         }
       }
     }
@@ -1414,6 +1418,7 @@ namespace FenvaNo
         else
         {
           Console.WriteLine(ex);
+          StopDemo();
         }
       }
     }
@@ -1573,6 +1578,7 @@ namespace FenvaNo
         else
         {
           Console.WriteLine(ex);
+          StopDemo();
         }
       }
     }
@@ -1697,6 +1703,7 @@ namespace FenvaNo
         else
         {
           Console.WriteLine(ex);
+          StopDemo();
         }
       }
     }

@@ -320,6 +320,7 @@ namespace FenvaNo
                     return;
                 }
                 Console.WriteLine(e);
+                StopDemo();
             }
         }
 
@@ -520,6 +521,7 @@ namespace FenvaNo
                     return;
                 }
                 Console.WriteLine(e);
+                StopDemo();
 
             }
         }
@@ -925,6 +927,7 @@ namespace FenvaNo
                     return;
                 }
                 Console.WriteLine(e);
+                StopDemo();
 
             }
         }
@@ -1547,6 +1550,7 @@ namespace FenvaNo
                     return;
                 }
                 Console.WriteLine(e);
+                StopDemo();
 
             }
         }

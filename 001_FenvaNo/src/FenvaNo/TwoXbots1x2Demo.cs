@@ -432,7 +432,10 @@ namespace FenvaNo
                 if (cancelToken.IsCancellationRequested)
                     Console.WriteLine("Demo cancelled");
                 else
+                {
                     Console.WriteLine(e);
+                    StopDemo();
+                }
             }
         }
 
@@ -695,7 +698,10 @@ namespace FenvaNo
                 if (cancelToken.IsCancellationRequested)
                     Console.WriteLine("Demo cancelled");
                 else
+                {
                     Console.WriteLine(e);
+                    StopDemo();
+                }
             }
         }
 
@@ -1006,7 +1012,10 @@ namespace FenvaNo
                 if (cancelToken.IsCancellationRequested)
                     Console.WriteLine("Demo cancelled");
                 else
+                {
                     Console.WriteLine(e);
+                    StopDemo();
+                }
             }
         }
 
@@ -1250,7 +1259,10 @@ namespace FenvaNo
                 if (cancelToken.IsCancellationRequested)
                     Console.WriteLine("Demo cancelled");
                 else
+                {
                     Console.WriteLine(e);
+                    StopDemo();
+                }
             }
         }
     }

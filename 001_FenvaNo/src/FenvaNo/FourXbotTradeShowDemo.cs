@@ -458,6 +458,7 @@ namespace FenvaNo
                     return;
                 }
                 Console.WriteLine(e);
+                StopDemo();
             }
         }
 
@@ -647,6 +648,7 @@ namespace FenvaNo
                     return;
                 }
                 Console.WriteLine(e);
+                StopDemo();
             }
         }
 
@@ -1362,6 +1364,7 @@ namespace FenvaNo
                     return;
                 }
                 Console.WriteLine(e);
+                StopDemo();
             }
         }
 
@@ -1828,6 +1831,7 @@ namespace FenvaNo
                     return;
                 }
                 Console.WriteLine(e);
+                StopDemo();
             }
 
         }

@@ -344,6 +344,7 @@ namespace FenvaNo.Demos
                     return;
                 }
                 Console.WriteLine(e);
+                StopDemo();
             }
         }
 
@@ -651,6 +652,7 @@ namespace FenvaNo.Demos
                     return;
                 }
                 Console.WriteLine(e);
+                StopDemo();
             }
         }
 
@@ -935,6 +937,7 @@ namespace FenvaNo.Demos
                     return;
                 }
                 Console.WriteLine(e);
+                StopDemo();
             }
         }
 
@@ -1090,6 +1093,7 @@ namespace FenvaNo.Demos
             catch(Exception e)
             {
                 Console.WriteLine(e);
+                StopDemo();
             }
         }
     }

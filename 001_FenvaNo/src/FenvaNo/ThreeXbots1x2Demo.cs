@@ -402,6 +402,7 @@ namespace FenvaNo
         else
         {
           Console.WriteLine(e);
+          StopDemo();
         }
       }
     }
@@ -575,6 +576,7 @@ namespace FenvaNo
         else
         {
           Console.WriteLine(e);
+          StopDemo();
         }
       }
     }
@@ -777,6 +779,7 @@ namespace FenvaNo
         else
         {
           Console.WriteLine(e);
+          StopDemo();
         }
       }
     }
@@ -1028,6 +1031,7 @@ namespace FenvaNo
         else
         {
           Console.WriteLine(e);
+          StopDemo();
         }
       }
     }
@@ -1322,6 +1326,7 @@ namespace FenvaNo
         else
         {
           Console.WriteLine(e);
+          StopDemo();
         }
       }
     }

@@ -325,6 +325,7 @@ namespace FenvaNo
                 else
                 {
                     Console.WriteLine(ex);
+                    StopDemo();
                 }
             }
         }//  private task Wave() for 16 Xbots 4x8 Demo
@@ -564,6 +565,7 @@ namespace FenvaNo
                 else
                 {
                     Console.WriteLine(ex);
+                    StopDemo();
                 }
             }
         }//  private task Snake() for 16 Xbots 4x8 Demo
@@ -780,6 +782,7 @@ namespace FenvaNo
                 else
                 {
                     Console.WriteLine(ex);
+                    StopDemo();
                 }
             }
         }//  private task VerticalSnake() for 16 Xbots 4x8 Demo

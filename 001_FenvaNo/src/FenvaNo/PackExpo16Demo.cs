@@ -378,6 +378,7 @@ namespace FenvaNo
                 else
                 {
                     Console.WriteLine(ex);
+                    StopDemo();
                 }
             }
         }
@@ -747,6 +748,7 @@ namespace FenvaNo
                 else
                 {
                     Console.WriteLine(ex);
+                    StopDemo();
                 }
             }
         }
@@ -1253,6 +1255,7 @@ namespace FenvaNo
                 else
                 {
                     Console.WriteLine(ex);
+                    StopDemo();
                 }
             }
         }

@@ -381,6 +381,7 @@ namespace FenvaNo
                     Console.WriteLine("Demo cancelled");
                 } else {
                     Console.WriteLine(e);
+                    StopDemo();
                 }//end of else
             }//catch exception
 
@@ -844,6 +845,7 @@ namespace FenvaNo
                 else
                 {
                     Console.WriteLine(e);
+                    StopDemo();
                 }//end of else
             }//catch exception
         } //end of function
@@ -1398,6 +1400,7 @@ namespace FenvaNo
                     Console.WriteLine("Demo cancelled");
                 } else {
                     Console.WriteLine(e);
+                    StopDemo();
                 }//end of else
             }//catch exception
         } //end of function

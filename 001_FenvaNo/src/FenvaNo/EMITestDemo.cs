@@ -221,6 +221,7 @@ namespace FenvaNo.Demos
                 else
                 {
                     Console.WriteLine(e);
+                    StopDemo();
                 }
             }
         }

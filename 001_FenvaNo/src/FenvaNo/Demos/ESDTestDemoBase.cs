@@ -168,6 +168,7 @@ namespace FenvaNo.Demos
                 else
                 {
                     Console.WriteLine(e);
+                    StopDemo();
                 }
             }
         }
